@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.Eventing.Reader;
+using Zaldaro.Axiom.Model.Case.Api;
+using Zaldaro.Axiom.Model.Case.Api.Evidence;
+using Zaldaro.Axiom.Model.Case.Api.ItemTags;
+using Zaldaro.Axiom.Model.Case.Api.Locations;
+using Zaldaro.Axiom.Model.Case.Api.Scan;
+using DiscUtils.CommonFileSystem;
+using Zaldaro.Axiom.Model.Case.Api.Sources;
+using Zaldaro.Axiom.Model.Case.Api.Sources.SourceAttributes;
+using Zaldaro.Axiom.Model.Case.Api.TypeId;
+using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
+using Zaldaro.Common.Constants;
+using Zaldaro.Common.Interfaces;
+using Zaldaro.Axiom.Common.Keywords;
+using Zaldaro.Data.Ief;
+using Zaldaro.Data.Indexing;
+using Zaldaro.DataCarver.Common;
+using Zaldaro.Engine.Common.Search.Artifacts;
+using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Engine.Features.Hasher;
+using Zaldaro.Engine.Features.Hasher.Configuration;
+using Zaldaro.FileHashing.Database;
+using Zaldaro.FileHashing.Models;
+using Zaldaro.Io;
+using Zaldaro.Jobs.DataAnonymization;
+using DiscUtils;
+using DiscUtils.Streams;
+using Zaldaro.Axiom.Platform.Api;
+using DiscUtils.Partitions;
+using Zaldaro.Common.Keywords.KeywordSearching;
+using Zaldaro.Common.Platform;
+using Zaldaro.Data.Indexing.Events;
+using Zaldaro.Engine.Common.SearchDefinitions.Extensions;
+using Zaldaro.Engine.Features.AndroidKeystore;
+using Zaldaro.Engine.Features.AppleKeychain;
+using Zaldaro.Engine.Features.ExifTool;
+using Zaldaro.Engine.Features.Volatility;
+using Zaldaro.Engine.Volatility.VolatilityJob;
+using Zaldaro.FileHashing.Keywords;
+using Zaldaro.Io.ItunesBackup;
+using Zaldaro.Io.StreamWrappers.NodeStreamLength;
+using Zaldaro.MTE.Ios.ItunesBacckup;
+using Zaldaro.Axiom.Api.Exif.Models;
+using Zaldaro.BadBlobTrackers;
+using Zaldaro.Common.Classifier.VideoChat;
+using Zaldaro.Common.Exif;
+using Zaldaro.Common.Keywords.KeywordSearching;
+using Zaldaro.Data.Indexing.SearcherCache;
+using Zaldaro.Engine.Artifacts.Searching;
+using Zaldaro.Engine.ArtifactProcessing.Results;
+using Zaldaro.Jobs.ArtifactsTabulation.Jobs;
+using Zaldaro.Jobs.DataAnonymization.Writing;
+using Zaldaro.Jobs.HashAnalysisJob;
+using Zaldaro.Model.Case;
+using Zaldaro.Model.Case.CaseTypes;
+using Zaldaro.Postprocessors.NetworkContent;
+using Zaldaro.Policies;
+using Zaldaro.Policies.SearchContext;
+using Zaldaro.Postprocessors.Decryption;
+using Zaldaro.Postprocessors.HashLookup;
+using Zaldaro.Retrieval.Client.Concrete;
+using Zaldaro.Retrieval.Client.Contracts;
+
+namespace Zaldaro.Engine.Common.Case
+{
+    /// <summary>
+    /// Summary of one scan's settings and outcome. Almost every member is settable. Collection
+    /// members without setters are filled in place.
+    /// </summary>
+    public interface ICaseSummary
+    {
+        Search.Artifacts.IArtifactHits ArtifactHits { get; set; }
+        /// <summary>
+        /// One tuple per result. ResultsFound is a string, not a count.
+        /// </summary>
+        ICollection<(string SearchType, string ResultsFound, string CoreArtifact, int ItemSeq)> Results { get; }
+        IDictionary<Platform, List<string>> SearchItems { get; }
+        IList<ISearchDefinitionSummary> Searches { get; }
+        IList<IVerifiedImageSummary> VerifiedImages { get; }
+        IList<IDecryptedImageSummary> DecryptedImages { get; }
+        IList<Jobs.Mem2Json.Mem2JsonResult> Mem2JsonResults { get; }
+        IScanSourceInformation SourceInformation { get; set; }
+        IReadOnlyList<Monitors.IResourceMonitor> ResourceMonitors { get; }
+        DateTime StartTime { get; set; }
+        DateTime EndTime { get; set; }
+        /// <summary>
+        /// These durations have their own setters. Nothing in this contract ties SearchDuration to
+        /// StartTime and EndTime, so keep them consistent.
+        /// </summary>
+        TimeSpan SearchDuration { get; set; }
+        TimeSpan IndexingDuration { get; set; }
+        TimeSpan DecryptionDuration { get; set; }
+        TimeSpan MemoryAnalysisDuration { get; set; }
+        string OutputFolder { get; set; }
+        ScanStatus Outcome { get; set; }
+        ICollection<Exception> Exceptions { get; }
+        string ProductName { get; set; }
+        Dictionary<Platform, BacklogItem> BacklogItemsToSearch { get; set; }
+        string ImageOutputPath { get; set; }
+        string DecryptedImageOutputPath { get; set; }
+        string Examiner { get; set; }
+        string UserName { get; set; }
+        string HostName { get; set; }
+        string CaseNumber { get; set; }
+        ICaseType CaseType { get; set; }
+        string CaseDescription { get; set; }
+        /// <summary>
+        /// Stored separately from CaseDescription.
+        /// </summary>
+        string AtlasCaseDescription { get; set; }
+        /// <summary>
+        /// Three states: true, false or null.
+        /// </summary>
+        bool? HasConsent { get; set; }
+        bool DeDupingOn { get; set; }
+        bool ImageHashingEnabled { get; set; }
+        bool ImageSegmentationEnabled { get; set; }
+        long SegmentSize { get; set; }
+        string AcquireCompressionType { get; set; }
+        bool AcquireCleanup { get; set; }
+        int KeywordCount { get; set; }
+        int YaraRuleFilesCount { get; set; }
+        int KeywordRegexCount { get; set; }
+        int SearchAlertCount { get; set; }
+        bool PictureCategorizationEnabled { get; set; }
+        bool SkipFilesByHashEnabled { get; set; }
+        bool ChatClassifiersEnabled { get; set; }
+        IEnumerable<string>? SelectedChatClassifiers { get; set; }
+        bool PictureClassifiersEnabled { get; set; }
+        IEnumerable<string>? SelectedPictureClassifiers { get; set; }
+        bool DafEnabled { get; set; }
+        bool LogoSet { get; set; }
+        IScan Scan { get; set; }
+        bool SearchArchives { get; set; }
+        bool SearchMobileBackups { get; set; }
+        bool TagFilesByMatchingHash { get; set; }
+        string OcrStatusDescription { get; set; }
+        /// <summary>
+        /// Unsigned, so the depth can never be negative.
+        /// </summary>
+        uint MaxNestedContainerDepth { get; set; }
+        bool IsTraining { get; set; }
+        long PhotoDNADistanceThreshold { get; set; }
+        SearchingMode SearchingMode { get; set; }
+        bool FbeEnabled { get; set; }
+        /// <summary>
+        /// Either bound may be null.
+        /// </summary>
+        DateTime? ArtifactHitFilterTimeWindowStart { get; set; }
+        DateTime? ArtifactHitFilterTimeWindowEnd { get; set; }
+        /// <summary>
+        /// Covers artifact hits that carry no date and time.
+        /// </summary>
+        bool ArtifactHitFilterIncludeNoDateTimeHits { get; set; }
+        PrivilegedContentMode? PrivilegedContentMode { get; set; }
+        IEnumerable<ITaggableKeyword>? PrivilegedContentKeywords { get; set; }
+        /// <summary>
+        /// Counts per keyword. Lookups rely on ITaggableKeyword's equality.
+        /// </summary>
+        IReadOnlyDictionary<ITaggableKeyword, int>? PrivilegedContentKeywordMatchCounter { get; set; }
+        List<string>? Notes { get; set; }
+        /// <summary>
+        /// Stored here independently of IAtlasWrapper.Enabled.
+        /// </summary>
+        bool AtlasEnabled { get; set; }
+        bool MitreAttackScanningEnabled { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using Zaldaro.Logging;
+using Zaldaro.Pinvokes.SafeNative;
+
+namespace Zaldaro.Engine.Common.Search
+{
+    public sealed class SymLinkParser : ISymLinkParser
+    {
+        public string ParseSymkLink(string path)
+        {
+            // Native reparse-point lookup on the given path.
+            var target = kernel32.GetReparsePointTarget(path);
+            return target;            
+        }
+    }
+}
