@@ -3,8 +3,6 @@ using Zaldaro.Application.Ief.Api;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Artifacts.Api.Engine.Options;
 using Zaldaro.Axiom.Platform.Api;
-using Zaldaro.Core.Resources;
-using Zaldaro.Image.Categorization.Managers;
 
 namespace Zaldaro.Engine.Common
 {

@@ -1,14 +1,9 @@
-using Zaldaro.Axiom.Model.Case.Api.Locations;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using DiscUtils;
-using DiscUtils.Partitions;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
-using Zaldaro.Axiom.Model.Case.Api.Scan.SearchDefinitions;
-using Zaldaro.Axiom.Model.Case.Api.Scan.SearchDefinitions.SourceReference;
 using Zaldaro.Contracts;
 using Zaldaro.Manager;
-using Zaldaro.Util;
 using Zaldaro.Axiom.Model.Case.Api;
 using Zaldaro.Engine.Common.Search;
 

@@ -4,7 +4,6 @@ using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Contracts;
 using Zaldaro.Manager;
 using DiscUtils;
-using DiscUtils.Partitions;
 
 namespace Zaldaro.Engine.Common.AccessibilityFilters
 {

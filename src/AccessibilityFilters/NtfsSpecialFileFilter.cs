@@ -7,7 +7,6 @@ using Zaldaro.Contracts;
 using Zaldaro.Manager;
 using DiscUtils;
 using DiscUtils.FileSystems.Ntfs;
-using Zaldaro.Util;
 
 namespace Zaldaro.Engine.Common.AccessibilityFilters
 {

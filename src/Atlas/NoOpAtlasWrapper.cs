@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Zaldaro.Axiom.Model.Case.Api.Items;
 using Zaldaro.AtlasIntegration.Api;
 using Zaldaro.Engine.Common.Case;
 using Zaldaro.Engine.Common.SearchDefinitions;
@@ -9,7 +8,6 @@ using Zaldaro.Jobs.Mem2Json;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.CaseTypes;
-using Zaldaro.Policies;
 using Zaldaro.Utilities.Monads;
 
 namespace Zaldaro.Engine.Common.Atlas

@@ -4,7 +4,6 @@ using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Common.Settings;
 using Zaldaro.Engine.Common.Search;
 using Zaldaro.Manager;
-using Zaldaro.Util;
 
 namespace Zaldaro.Engine.Common.Case
 {

@@ -9,18 +9,13 @@ using Zaldaro.Axiom.Api.Translators;
 using Zaldaro.Axiom.Common.Features;
 using Zaldaro.Axiom.Common.Keywords;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
-using Zaldaro.Axiom.Model.Helpers;
-using Zaldaro.Axiom.Model.Helpers.Case;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Common.Interfaces;
 using Zaldaro.Contracts;
 using Zaldaro.Engine.Common.Monitors;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Features;
-using Zaldaro.Licensing.Features;
 using Zaldaro.Utilities;
-using Zaldaro.Utilities.Dictionaries;
-using Zaldaro.Utilities.Helpers;
 using Zaldaro.Volatility.Models;
 using IScan = Zaldaro.Axiom.Model.Case.Api.Scan.IScan;
 

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using Zaldaro.Engine.Common.UserConfig;
 using Zaldaro.Utilities;
-using Zaldaro.Utilities.Future;
-using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Controller
 {

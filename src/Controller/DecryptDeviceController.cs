@@ -7,8 +7,6 @@ using Zaldaro.Io.Encryption.Api;
 using Zaldaro.Io.Encryption.Api.Decryption;
 using Zaldaro.Io.Encryption.Api.Items;
 using Zaldaro.Io.Encryption.Api.Statistics;
-using Zaldaro.Io.Encryption.Plugins.Common;
-using Zaldaro.Io.Encryption.Plugins.Common.Items;
 using System;
 using System.Collections.Generic;
 using System.IO;

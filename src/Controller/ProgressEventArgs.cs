@@ -1,5 +1,4 @@
 using System;
-using Zaldaro.Engine.Common.Searching;
 
 namespace Zaldaro.Engine.Common.Controller
 {

@@ -7,7 +7,6 @@ using Zaldaro.Engine.Common.SearchDefinitions;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Zaldaro.Engine.Common.Decryption.IosBackup;
 
 namespace Zaldaro.Engine.Common.Decryption
 {

@@ -1,5 +1,4 @@
 using Zaldaro.Axiom.Common.Api.Dependencies;
-using Zaldaro.Engine.Features.Media.FFmpeg;
 using Zaldaro.Localization;
 using Zaldaro.Logging;
 

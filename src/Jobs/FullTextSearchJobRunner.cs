@@ -1,4 +1,3 @@
-using Zaldaro.Utilities.Future;
 using Zaldaro.Jobs;
 using Zaldaro.Logging;
 using Zaldaro.Manager;

@@ -5,7 +5,6 @@ using Zaldaro.Jobs;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
 using Zaldaro.Model.JobKeys;
-using Zaldaro.Utilities.Future;
 
 namespace Zaldaro.Engine.Common.Jobs
 {

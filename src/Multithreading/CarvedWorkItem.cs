@@ -7,7 +7,6 @@ using DiscUtils.Streams;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Application.Search.SearchDefinitions;
 using Zaldaro.Artifacts.Api.Engine;
-using Zaldaro.Artifacts.Api.Metadata.Ids;
 using Zaldaro.Axiom.Api.Translators;
 using Zaldaro.Engine.Artifacts.Searching;
 using Zaldaro.Engine.ArtifactProcessing;

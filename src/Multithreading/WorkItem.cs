@@ -4,11 +4,9 @@ using Zaldaro.Application.Search.SearchDefinitions;
 using Zaldaro.Axiom.Api.Translators;
 using Zaldaro.Engine.ArtifactProcessing;
 using Zaldaro.Engine.Profiling;
-using Zaldaro.Utilities.Core;
 
 namespace Zaldaro.Engine.Common.Multithreading
 {
-    public delegate void NewItemStartedEventHandler();
     /// <summary>
     /// Base for queued jobs. Subclasses raise NewItemStarted as they move to each sub-item, which
     /// restarts the worker's timeout clock.

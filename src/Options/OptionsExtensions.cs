@@ -1,4 +1,3 @@
-using Zaldaro.Artifacts.Api.Options.Common;
 using Zaldaro.Engine.Artifacts.Options;
 
 namespace Zaldaro.Engine.Common.Options

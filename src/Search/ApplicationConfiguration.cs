@@ -9,7 +9,6 @@ using Zaldaro.Engine.Common.Search.Acquisition;
 using Zaldaro.Engine.Common.Search.Hunter;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Common.Utilities;
-using Zaldaro.Engine.Daf.EngineArtifact.AppFinder;
 using Zaldaro.Engine.Daf.Utilities;
 using Zaldaro.Features;
 using Zaldaro.Analytics;

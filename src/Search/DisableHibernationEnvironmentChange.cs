@@ -1,6 +1,5 @@
 using System;
 using Zaldaro.Logging;
-using Zaldaro.Pinvokes.SafeNative;
 
 namespace Zaldaro.Engine.Common.Search
 {

@@ -9,9 +9,6 @@ using Zaldaro.Controls.Api;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Application.Search.Locations;
 using Zaldaro.Engine.Common.Utilities;
-using Zaldaro.Utilities.Helpers;
-using Zaldaro.Utilities.Helpers.FileRepresentations;
-using Zaldaro.Engine.Common.Filesystems;
 
 namespace Zaldaro.Engine.Common.Search
 {

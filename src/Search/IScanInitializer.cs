@@ -2,8 +2,6 @@ using System;
 using Zaldaro.Application.Search.Hashing.Files;
 using Zaldaro.Engine.Common.Settings;
 using Zaldaro.Analytics;
-using Zaldaro.FileHashing.Model;
-using Zaldaro.File.Hashing.NSRL;
 using Zaldaro.Logging;
 using Zaldaro.Utilities.Monads;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Analytics;
-using Zaldaro.Utilities.CommonEvents;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Engine.Common.Search.Artifacts;
 using Zaldaro.Engine.Common.Search.Profiling.Performance;

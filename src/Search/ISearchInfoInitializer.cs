@@ -1,5 +1,4 @@
 using DiscUtils;
-using DiscUtils.Raw;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Application.Search.Locations;
 using Zaldaro.Application.Search.SearchDefinitions;

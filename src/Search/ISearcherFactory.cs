@@ -15,7 +15,6 @@ using Zaldaro.Engine.Features.AppleKeychain;
 using Zaldaro.Axiom.Api.Translators;
 using Zaldaro.Artifacts.Api.Engine.Options;
 using Zaldaro.Engine.Features.AndroidKeystore;
-using Zaldaro.Features.Api;
 
 namespace Zaldaro.Engine.Common.Search
 {

@@ -1,6 +1,4 @@
 using DiscUtils;
-using DiscUtils.Internal;
-using Zaldaro.Artifacts.Api.Metadata.Ids;
 using Zaldaro.Application.Ief.Api.Search;
 using System.Collections.Generic;
 using System.IO;

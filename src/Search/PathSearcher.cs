@@ -3,7 +3,6 @@ using DiscUtils;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Application.Search.SearchDefinitions;
 using Zaldaro.Engine.Common.Multithreading;
-using Zaldaro.Utilities.Core;
 using SearchInformation = Zaldaro.Application.Search.SearchDefinitions.SearchInformation;
 
 namespace Zaldaro.Engine.Common.Search

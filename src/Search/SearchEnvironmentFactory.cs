@@ -1,4 +1,3 @@
-using Zaldaro.Application.Search.Settings;
 
 namespace Zaldaro.Engine.Common.Search
 {

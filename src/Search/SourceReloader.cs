@@ -8,10 +8,8 @@ using Zaldaro.Application.Search.Locations;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
-using Zaldaro.Engine.Common.Job;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Model.Case;
-using Zaldaro.Utilities.Helpers;
 using DiscUtils.IosBackup;
 
 #endregion

@@ -1,5 +1,4 @@
 using Zaldaro.Logging;
-using Zaldaro.Pinvokes.SafeNative;
 
 namespace Zaldaro.Engine.Common.Search
 {

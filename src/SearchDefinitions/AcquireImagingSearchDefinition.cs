@@ -1,8 +1,6 @@
 using Zaldaro.Axiom.Platform.Api;
-using Zaldaro.Core.Resources;
 using Zaldaro.Imager.Application.Imaging;
 using Zaldaro.Imager.Devices;
-using Zaldaro.Model.Resources;
 using Newtonsoft.Json;
 using System;
 

@@ -1,5 +1,3 @@
-using Zaldaro.Core.Resources;
-using Zaldaro.Imager.Application.ActivityLogging;
 using Zaldaro.Imager.Application.Imaging;
 using Zaldaro.Imager.Devices;
 using Zaldaro.Imager.Imaging;

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
 using Zaldaro.Application.Search.Locations;
-using Zaldaro.Core.Resources;
 using Zaldaro.Engine.Common.SearchDefinitions.JsonConverters;
 using Zaldaro.Features;
 using Zaldaro.Logging;

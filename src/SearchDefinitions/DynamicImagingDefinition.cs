@@ -1,5 +1,3 @@
-using Zaldaro.Core.Resources;
-using Zaldaro.Imager.Application.ActivityLogging;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Controls.Api;
 using System;

@@ -1,16 +1,9 @@
 using Zaldaro.Application.Search.Locations;
-using Zaldaro.Core.Resources;
-using Zaldaro.Core.Resources.Locations;
-using Zaldaro.Imager.Application.ActivityLogging;
 using Zaldaro.Imager.Application.Imaging;
 using Zaldaro.Imager.Devices;
 using Zaldaro.Imager.Filesystems.Configurations.Ntfs.Collect;
-using Zaldaro.Imager.Filesystems.Skipping;
 using Zaldaro.Imager.Imaging;
-using Zaldaro.Model.Resources;
-using Zaldaro.Utilities.FileSystem;
 using System.Linq;
-using Zaldaro.Imager.Filesystems.Configurations.General;
 using Zaldaro.Utilities.Monads;
 
 namespace Zaldaro.Engine.Common.SearchDefinitions

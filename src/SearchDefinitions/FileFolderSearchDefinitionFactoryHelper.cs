@@ -2,12 +2,10 @@ using Zaldaro.Imager.Devices;
 using Zaldaro.Imager.Devices.Plugins.Drive.Components;
 using Zaldaro.Logging;
 using Zaldaro.Threading.Tasks;
-using Zaldaro.Utilities.FileSystem;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Zaldaro.Core.Resources;
 
 namespace Zaldaro.Engine.Common.SearchDefinitions
 {

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Zaldaro.Artifacts.Api;
-using Zaldaro.Ief.Data.DataTypes;
 using Zaldaro.Application.Ief.Case;
 using Zaldaro.Axiom.Common.Keywords;
 using Zaldaro.Engine.Artifacts.Options;
 using Zaldaro.Engine.Common.Search;
-using Zaldaro.FileHashing.Model;
 using Zaldaro.Imager.Application.Imaging;
 using Zaldaro.Model.Case;
 using Zaldaro.Axiom.Platform.Api;

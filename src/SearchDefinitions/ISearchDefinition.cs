@@ -11,7 +11,6 @@ using Zaldaro.Application.Search.Locations;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.AtlasIntegration.Api;
-using Zaldaro.Axiom.Model.Case.Arrays;
 using Zaldaro.Model.Case;
 using Zaldaro.Axiom.Platform.Api;
 using Newtonsoft.Json;

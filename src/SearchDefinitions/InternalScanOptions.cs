@@ -1,5 +1,4 @@
 using Zaldaro.Artifacts.Api.Engine.Options;
-using Zaldaro.Artifacts.Api.Options;
 
 namespace Zaldaro.Engine.Common.SearchDefinitions
 {

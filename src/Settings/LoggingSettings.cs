@@ -1,6 +1,5 @@
 using System;
 using Zaldaro.Logging;
-using Zaldaro.Application.Search.Settings;
 
 namespace Zaldaro.Engine.Common.Settings
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zaldaro.Utilities.Future;
 
 namespace Zaldaro.Engine.Common.UserConfig
 {

@@ -1,11 +1,9 @@
 using Zaldaro.Analytics;
 using Zaldaro.Engine.Common.Controller;
-using Zaldaro.Engine.Common.FileBasedEncryption;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Common.SearchStatus;
 using Zaldaro.Io.Encryption.Api;
 using Zaldaro.Io.Encryption.Api.Statistics;
-using Zaldaro.Io.Encryption.Plugins.Common;
 using Zaldaro.Logging;
 using System;
 using System.Collections.Generic;

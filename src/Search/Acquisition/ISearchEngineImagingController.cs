@@ -1,7 +1,6 @@
 using Zaldaro.Imager.Application.Imaging;
 using Zaldaro.Imager.Imaging;
 using Zaldaro.Logging;
-using Zaldaro.Utilities.CommonEvents;
 using Zaldaro.Threading.Tasks;
 using Zaldaro.Imager.Devices;
 using System;

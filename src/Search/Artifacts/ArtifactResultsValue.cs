@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Zaldaro.Artifacts.Api;
-using Zaldaro.Artifacts.Api.Artifacts;
-using Zaldaro.Artifacts.Api.Metadata.Validation;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts
 {

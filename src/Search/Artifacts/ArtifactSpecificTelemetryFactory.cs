@@ -3,8 +3,6 @@ using Zaldaro.Artifacts.Api;
 using Zaldaro.Artifacts.Api.Descriptors;
 using Zaldaro.Artifacts.Api.Hits;
 using Zaldaro.Artifacts.Api.Metadata;
-using Zaldaro.Artifacts.Api.Metadata.Enums;
-using Zaldaro.Artifacts.Api.Metadata.Validation;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Zaldaro.Analytics;
-using Zaldaro.Analytics.GoogleAnalytics.Telemetry;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts
 {

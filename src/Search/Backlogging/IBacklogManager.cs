@@ -19,7 +19,6 @@ using Zaldaro.Engine.Common.Multithreading;
 using Zaldaro.Engine.Common.Search.Hunter;
 using Zaldaro.Engine.Common.Sources;
 using Zaldaro.Matching.Api;
-using Zaldaro.Analytics.Events.Search.PerformanceMetrics;
 using Zaldaro.Artifacts.Api;
 using Zaldaro.Engine.Common.ScanState;
 using Zaldaro.Engine.Features.ExifTool;

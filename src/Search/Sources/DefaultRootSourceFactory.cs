@@ -1,12 +1,10 @@
 using Zaldaro.Axiom.Api.Translators;
-using Zaldaro.Axiom.Model.Case.Api.OptionalAttributes;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Application.Search.Locations;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
-using Zaldaro.Utilities.Helpers;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Contracts;
 

@@ -1,4 +1,3 @@
-using DiscUtils.Entries.Sources.Attributes;
 using ICategorizedSourceAttributeType = Zaldaro.Model.Case.ICategorizedSourceAttributeType;
 
 namespace Zaldaro.Engine.Common.Search.Sources

@@ -10,7 +10,6 @@ using Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Utilities.Disk;
-using Zaldaro.Utilities.Helpers;
 using System;
 using System.Linq;
 

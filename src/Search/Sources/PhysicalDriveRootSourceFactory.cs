@@ -13,7 +13,6 @@ using Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Utilities.Disk;
-using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Search.Sources
 {

@@ -6,7 +6,6 @@ using Zaldaro.Data.Hashing;
 using Zaldaro.Engine.Artifacts.Options.OptionsManager;
 using Zaldaro.Features;
 using Zaldaro.Io.Encryption.Api;
-using Zaldaro.Io.Encryption.Plugins.Common.Serialization;
 using Zaldaro.Logging;
 using Zaldaro.Model.Case.CaseTypes;
 using Newtonsoft.Json;

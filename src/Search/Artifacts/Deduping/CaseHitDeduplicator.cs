@@ -15,7 +15,6 @@ using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Contracts;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
-using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts.Deduping
 {

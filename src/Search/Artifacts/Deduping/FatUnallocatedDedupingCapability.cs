@@ -1,10 +1,8 @@
 using DiscUtils.FileSystems;
-using DiscUtils.FileSystems.Fat;
 using Zaldaro.Artifacts.Api;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Artifacts.Api.Fragments;
 using Zaldaro.Artifacts.Api.Hits;
-using Zaldaro.Axiom.Common.EngineArtifacts;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Model.Case;

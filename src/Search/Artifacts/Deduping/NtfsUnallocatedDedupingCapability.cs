@@ -4,7 +4,6 @@ using Zaldaro.Artifacts.Api;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Artifacts.Api.Fragments;
 using Zaldaro.Artifacts.Api.Hits;
-using Zaldaro.Axiom.Common.EngineArtifacts;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Model.Case;

@@ -1,5 +1,4 @@
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;
-using Zaldaro.Axiom.Model.Case.Api.Data;
 using Zaldaro.Axiom.Model.Case.Api.Hits;
 using Zaldaro.Artifacts.Api.Hits;
 using Zaldaro.Manager;

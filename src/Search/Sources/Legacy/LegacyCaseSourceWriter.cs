@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using DiscUtils;
-using DiscUtils.Entries.Sources.Attributes;
 using DiscUtils.FileSystems.Ntfs;
 using DiscUtils.Ntfs.Entries;
 using DiscUtils.Sources;
-using DiscUtils.Utilities;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Axiom.Common.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api;
@@ -19,11 +17,9 @@ using Zaldaro.Engine.Common.AccessibilityFilters;
 using Zaldaro.Engine.Common.Sources;
 using Zaldaro.Engine.Features.Hasher;
 using Zaldaro.Features;
-using Zaldaro.Io.Streams.Api;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
-using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Search.Sources.Legacy
 {

@@ -5,13 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Zaldaro.ApplicationSettings.Api.Settings;
 using Zaldaro.Artifacts.Api.Capabilities.Media;
-using Zaldaro.Artifacts.Api.Reference.Fragments;
 using Zaldaro.Axiom.Common.Api.CaseWriting.Helpers;
-using Zaldaro.Axiom.Common.Converters.Search;
-using Zaldaro.Axiom.Common.EngineArtifacts;
-using Zaldaro.Axiom.Common.Utilities;
 using Zaldaro.Axiom.Model.Case.Api.Hits;
 using Zaldaro.Contracts;
 using Zaldaro.Data;
@@ -21,8 +16,6 @@ using Zaldaro.Logging;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.Artifacts.FragmentExtractors;
-using Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media;
-using Zaldaro.Model.Case.Enums;
 using Zaldaro.Utilities.Batch;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts.HitActions.AttachmentThumbnails

@@ -1,6 +1,4 @@
-using Zaldaro.Artifacts.Api.Attachments;
 using Zaldaro.Artifacts.Api.Capabilities.Media;
-using Zaldaro.Artifacts.Api.Fragments.Media;
 using Zaldaro.Artifacts.Api.Metadata;
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;
 using Zaldaro.Axiom.Model.Case.Api.Hits;
@@ -11,7 +9,6 @@ using Zaldaro.Image.Categorization.Hits.New.HashProviders;
 using Zaldaro.Image.Categorization.Model;
 using Zaldaro.Image.Classification;
 using Zaldaro.Model.Case;
-using Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using Zaldaro.Model.Case;
 using Zaldaro.Manager;
 using Zaldaro.Artifacts.Api.Metadata;
 using System.Collections.Generic;
-using Zaldaro.Engine.Common.Search.Artifacts.HitActions.Shims.HitDescriptions;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts.HitActions.Shims.Fragments
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Zaldaro.Artifacts.Api.Fragments;
 using Zaldaro.Artifacts.Api.Hits;
 using Zaldaro.Artifacts.Api.Metadata;
-using Zaldaro.Axiom.Common.Converters.Search;
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;
 using Zaldaro.Axiom.Model.Case.Api.Hits;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;

@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Controls.Api.IEvidenceSource, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Controls.Api
+{
+    public interface IEvidenceSource { }
+}

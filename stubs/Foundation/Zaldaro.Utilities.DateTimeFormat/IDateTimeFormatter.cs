@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Utilities.DateTimeFormat.IDateTimeFormatter, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Utilities.DateTimeFormat
+{
+    public interface IDateTimeFormatter { }
+}

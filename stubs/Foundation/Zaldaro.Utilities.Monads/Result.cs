@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Utilities.Monads.Result, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Utilities.Monads
+{
+    public class Result<T1, T2> { }
+}
