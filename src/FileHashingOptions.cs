@@ -3,6 +3,7 @@ using Zaldaro.Application.Ief.Api;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Artifacts.Api.Engine.Options;
 using Zaldaro.Axiom.Platform.Api;
+using Zaldaro.Image.Categorization.Managers;
 
 namespace Zaldaro.Engine.Common
 {

@@ -1,4 +1,7 @@
 using Zaldaro.Artifacts.Api.Engine.Options;
+using Zaldaro.Artifacts.Api.Options;
+using Zaldaro.ApplicationSettings.Api;
+using Zaldaro.Image.Categorization.Managers;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -42,7 +42,7 @@ namespace Zaldaro.Engine.Common.Case
 		/// The high level results from searching. For example: number of artifact hits matched, illicit filenames matched,
 		/// filenames matched known.
 		/// </summary>
-		public ICollection<(string category, string name, string value, int countOfSourceItems)> Results { get; } = new List<(string category, string name, string value, int countOfSourceItems)>();
+		public ICollection<(string Category, string Artifact, int Count, string ParentEvidenceNumber)> Results { get; } = new List<(string Category, string Artifact, int Count, string ParentEvidenceNumber)>();
 
 		/// <summary>
 		/// Maps each platform to its list of search item names. The dictionary starts empty and can

@@ -14,7 +14,6 @@ using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Features.Hasher;
 using Zaldaro.Io;
 using DiscUtils;
-using DiscUtils.Streams;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Engine.Features.AndroidKeystore;
 using Zaldaro.Engine.Features.AppleKeychain;
@@ -34,14 +33,14 @@ namespace Zaldaro.Engine.Common.Case
     {
         Search.Artifacts.IArtifactHits ArtifactHits { get; set; }
         /// <summary>
-        /// One tuple per result. ResultsFound is a string, not a count.
+        /// One tuple per result: the artifact category and name, its hit count and the evidence number it was found in.
         /// </summary>
-        ICollection<(string SearchType, string ResultsFound, string CoreArtifact, int ItemSeq)> Results { get; }
+        ICollection<(string Category, string Artifact, int Count, string ParentEvidenceNumber)> Results { get; }
         IDictionary<Platform, List<string>> SearchItems { get; }
         IList<ISearchDefinitionSummary> Searches { get; }
         IList<IVerifiedImageSummary> VerifiedImages { get; }
         IList<IDecryptedImageSummary> DecryptedImages { get; }
-        IList<Jobs.Mem2Json.Mem2JsonResult> Mem2JsonResults { get; }
+        IList<Zaldaro.Jobs.Mem2Json.Mem2JsonResult> Mem2JsonResults { get; }
         IScanSourceInformation SourceInformation { get; set; }
         IReadOnlyList<Monitors.IResourceMonitor> ResourceMonitors { get; }
         DateTime StartTime { get; set; }

@@ -15,9 +15,11 @@ using Zaldaro.Contracts;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Features;
 using Zaldaro.Jobs.Mem2Json;
+using Zaldaro.Licensing.Features;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Utilities;
+using Zaldaro.Utilities.Helpers;
 using Zaldaro.Volatility.Models;
 
 namespace Zaldaro.Engine.Common.Case

@@ -15,7 +15,9 @@ using Zaldaro.Contracts;
 using Zaldaro.Engine.Common.Monitors;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Features;
+using Zaldaro.Licensing.Features;
 using Zaldaro.Utilities;
+using Zaldaro.Utilities.Helpers;
 using Zaldaro.Volatility.Models;
 using IScan = Zaldaro.Axiom.Model.Case.Api.Scan.IScan;
 

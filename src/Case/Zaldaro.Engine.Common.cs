@@ -655,7 +655,6 @@ namespace Zaldaro.Engine.Common.Search
     using global::Zaldaro.Engine.Common.SearchDefinitions;
     using global::Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
     using global::Zaldaro.Engine.Common.Utilities;
-    using global::Zaldaro.Engine.Daf.EngineArtifact.AppFinder;
     using global::Zaldaro.Engine.Daf.Utilities;
     using global::Zaldaro.Features;
     using global::Zaldaro.FileHashing;

@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.IO;
 using Zaldaro.Engine.Common.UserConfig;
 using Zaldaro.Utilities;
+using Zaldaro.Utilities.Future;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Controller
 {

@@ -7,6 +7,7 @@ using Zaldaro.Io.Encryption.Api;
 using Zaldaro.Io.Encryption.Api.Decryption;
 using Zaldaro.Io.Encryption.Api.Items;
 using Zaldaro.Io.Encryption.Api.Statistics;
+using Zaldaro.Io.Encryption.Plugins.Common;
 using System;
 using System.Collections.Generic;
 using System.IO;

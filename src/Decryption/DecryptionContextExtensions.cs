@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Zaldaro.Io.Encryption.Api.Attacks;
 using Zaldaro.Io.Encryption.Api.Decryption;
 
 namespace Zaldaro.Engine.Common.Decryption

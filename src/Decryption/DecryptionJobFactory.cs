@@ -2,6 +2,7 @@ using Zaldaro.Engine.Common;
 using Zaldaro.Engine.Common.Search;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Jobs;
+using Zaldaro.Jobs.Decryption;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.JobKeys;
 

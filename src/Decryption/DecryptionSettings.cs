@@ -1,6 +1,7 @@
 using System;
 using Zaldaro.Contracts;
 using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Io.Encryption.Api.Attacks;
 using Zaldaro.Io.Encryption.Api.Decryption;
 using Zaldaro.Io.Encryption.Api.Statistics;
 

@@ -1,4 +1,5 @@
 using Zaldaro.Axiom.Common.Api.Dependencies;
+using Zaldaro.Engine.Features.Media.FFmpeg;
 using Zaldaro.Localization;
 using Zaldaro.Logging;
 

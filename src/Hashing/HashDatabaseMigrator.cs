@@ -6,6 +6,7 @@ using Zaldaro.FileHashing;
 using Zaldaro.Image.Categorization.Manager;
 using Zaldaro.Localization;
 using Zaldaro.Logging;
+using Zaldaro.Utilities.Helpers;
 using System.IO;
 
 namespace Zaldaro.Engine.Common.Hashing

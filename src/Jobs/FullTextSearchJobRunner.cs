@@ -1,3 +1,4 @@
+using Zaldaro.Utilities.Future;
 using Zaldaro.Jobs;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
@@ -6,6 +7,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Zaldaro.Engine.Common.Search;
+using Zaldaro.Contracts;
 
 namespace Zaldaro.Engine.Common.Jobs
 {

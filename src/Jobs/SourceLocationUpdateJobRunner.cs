@@ -5,6 +5,8 @@ using Zaldaro.Jobs;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
 using Zaldaro.Model.JobKeys;
+using Zaldaro.Utilities.Future;
+using Zaldaro.Contracts;
 
 namespace Zaldaro.Engine.Common.Jobs
 {

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.VisualBasic.Devices;
 using Zaldaro.Logging;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Multithreading
 {

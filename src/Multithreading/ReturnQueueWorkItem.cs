@@ -1,5 +1,6 @@
 using DiscUtils;
 using Zaldaro.Application.Search.SearchDefinitions;
+using Zaldaro.Artifacts.Api.Metadata.Ids;
 using System.Collections.Generic;
 
 namespace Zaldaro.Engine.Common.Multithreading

@@ -1,3 +1,4 @@
+using Zaldaro.Artifacts.Api.Options.Common;
 using Zaldaro.Engine.Artifacts.Options;
 
 namespace Zaldaro.Engine.Common.Options

@@ -5,6 +5,7 @@ using Zaldaro.Logging;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.CaseTypes;
+using Zaldaro.Utilities.Helpers;
 using AppApiCaseInfo = Zaldaro.Application.Ief.Case.ICaseInfo;
 using SystemIoPath = System.IO.Path;
 

@@ -1,10 +1,12 @@
 using DiscUtils;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Artifacts.Api.Engine;
+using Zaldaro.Artifacts.Api.Metadata.Ids;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Common.SearchStatus;
 using Zaldaro.Logging;
+using Zaldaro.Utilities.Helpers;
 using System.Collections.Generic;
 using System.IO;
 

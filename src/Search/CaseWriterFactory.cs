@@ -1,14 +1,18 @@
 using Zaldaro.Application.Search.SearchDefinitions;
+using Zaldaro.Application.Search.Settings;
+using Zaldaro.Artifacts.Api.Loader;
 using Zaldaro.Axiom.Api.Translators;
 using Zaldaro.Axiom.Common.Api.CaseWriting;
 using Zaldaro.Axiom.Common.Api.CaseWriting.Helpers;
 using Zaldaro.Axiom.Common.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
+using Zaldaro.Axiom.Model.Case.Api.TypeId.Impl;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Interfaces;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Contracts;
 using Zaldaro.Data;
+using Zaldaro.Data.SQLite;
 using Zaldaro.Data.Sqlite.Connection;
 using Zaldaro.Engine.Common.AccessibilityFilters;
 using Zaldaro.Engine.Common.Multithreading;
@@ -29,6 +33,9 @@ using Zaldaro.Localization;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
 using Zaldaro.Manager.Attachments;
+using Zaldaro.Manager.FileSystems;
+using Zaldaro.Manager.Helpers;
+using Zaldaro.Manager.Syncing;
 using Zaldaro.Model.Case;
 using Zaldaro.Utilities;
 using Zaldaro.Utilities.Disk;
@@ -39,6 +46,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Zaldaro.Analytics;
 using IefCaseInfo = Zaldaro.Application.Ief.Case.ICaseInfo;
 
 namespace Zaldaro.Engine.Common.Search

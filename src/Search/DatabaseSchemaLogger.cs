@@ -8,6 +8,7 @@ using DiscUtils;
 using Zaldaro.Logging;
 using Zaldaro.Manager.Attachments;
 using Zaldaro.Utilities.Disk;
+using Zaldaro.Utilities.Helpers;
 using Newtonsoft.Json;
 
 namespace Zaldaro.Engine.Common.Search

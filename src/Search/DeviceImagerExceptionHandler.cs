@@ -19,7 +19,7 @@ namespace Zaldaro.Engine.Common.Search
 		/// counts as success with the mapped image paths. Every other exception is logged and
 		/// reported as an unknown failure.
 		/// </summary>
-		public IImagingResult ResultFromErrorResult(IImagingResult imagingResult)
+		public IImagingResult ResultFromErrorResult(Zaldaro.Imager.Application.Imaging.IImagingResult imagingResult)
 		{
 			//if device was read, but the ImageSegmentMapping threw
 			if (imagingResult.Exception is AggregateException &&

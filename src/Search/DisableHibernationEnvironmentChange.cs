@@ -1,5 +1,6 @@
 using System;
 using Zaldaro.Logging;
+using Zaldaro.Pinvokes.SafeNative;
 
 namespace Zaldaro.Engine.Common.Search
 {

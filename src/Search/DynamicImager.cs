@@ -2,6 +2,7 @@ using Zaldaro.Common.Interfaces;
 using Zaldaro.Controls.Api;
 using Zaldaro.Engine.Common.ScanState;
 using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Utilities.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

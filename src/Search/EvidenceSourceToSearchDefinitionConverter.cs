@@ -9,6 +9,8 @@ using Zaldaro.Controls.Api;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Application.Search.Locations;
 using Zaldaro.Engine.Common.Utilities;
+using Zaldaro.Utilities.Helpers;
+using Zaldaro.Utilities.Helpers.FileRepresentations;
 
 namespace Zaldaro.Engine.Common.Search
 {

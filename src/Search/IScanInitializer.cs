@@ -2,6 +2,7 @@ using System;
 using Zaldaro.Application.Search.Hashing.Files;
 using Zaldaro.Engine.Common.Settings;
 using Zaldaro.Analytics;
+using Zaldaro.FileHashing.Model;
 using Zaldaro.Logging;
 using Zaldaro.Utilities.Monads;
 

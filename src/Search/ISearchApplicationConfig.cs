@@ -5,6 +5,7 @@ using Zaldaro.Common.Interfaces.ImageVerifier;
 using Zaldaro.Engine.Common.SearchDefinitions.JsonConverters;
 using Zaldaro.Artifacts.Api.Engine.Options;
 using Zaldaro.Axiom.Api.Translators;
+using Zaldaro.Artifacts.Api;
 
 namespace Zaldaro.Engine.Common.Search
 {

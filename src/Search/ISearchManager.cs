@@ -6,6 +6,7 @@ using Zaldaro.Application.Search.Locations;
 using Zaldaro.Engine.Artifacts.Options;
 using Zaldaro.Artifacts.Api;
 using Zaldaro.Artifacts.Api.Analyzers;
+using Zaldaro.Artifacts.Api.Options;
 using Zaldaro.Axiom.Api.Translators;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Axiom.Platform.Api;

@@ -1,4 +1,5 @@
 using DiscUtils;
+using Zaldaro.Artifacts.Api.Metadata.Ids;
 using Zaldaro.Application.Ief.Api.Search;
 using System.Collections.Generic;
 using System.IO;

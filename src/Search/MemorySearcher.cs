@@ -3,6 +3,7 @@ using Zaldaro.ApplicationSettings;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Application.Search.SearchDefinitions;
 using Zaldaro.Artifacts.Api.Engine;
+using Zaldaro.Artifacts.Features.Api.Memory;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Contracts;
@@ -71,7 +72,7 @@ namespace Zaldaro.Engine.Common.Search
             _applicationSettings = applicationSettings;
         }
 
-        public void RegisterFeatures(ISearchDefinition searchDef, Artifacts.Searching.IEngineGatherer gatherer, System.Collections.Generic.IEnumerable<Zaldaro.Model.Case.Jobs.IPreProcessingResult> preProcessingResults)
+        public void RegisterFeatures(ISearchDefinition searchDef, IEngineGatherer gatherer, System.Collections.Generic.IEnumerable<Zaldaro.Model.Case.Jobs.IPreProcessingResult> preProcessingResults)
         {
             // Counts the selected artifacts that belong to the memory group. Zero means no feature
             // is registered.

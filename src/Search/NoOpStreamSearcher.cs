@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using DiscUtils;
 using Zaldaro.Application.Ief.Api.Search;
+using Zaldaro.Artifacts.Api.Metadata.Ids;
 
 namespace Zaldaro.Engine.Common.Search;
 

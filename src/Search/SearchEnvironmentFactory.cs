@@ -1,3 +1,4 @@
+using Zaldaro.Application.Search.Settings;
 
 namespace Zaldaro.Engine.Common.Search
 {

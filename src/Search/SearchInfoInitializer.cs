@@ -16,6 +16,7 @@ using Zaldaro.Io.Filesystems.Api;
 using Zaldaro.Utilities.Monads;
 using DiscUtils;
 using DiscUtils.Reporting;
+using DiscUtils.Utilities;
 using SearchInformation = Zaldaro.Application.Search.SearchDefinitions.SearchInformation;
 using System.Threading;
 

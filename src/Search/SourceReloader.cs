@@ -10,6 +10,7 @@ using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Model.Case;
+using Zaldaro.Utilities.Helpers;
 using DiscUtils.IosBackup;
 
 #endregion
@@ -34,7 +35,7 @@ namespace Zaldaro.Engine.Common.Search
         /// results attach to, together with its evidence. Hit hashes are reloaded for whichever
         /// source is returned.
         /// </summary>
-        public (ISource SearchSource, ISourceEvidence SourceEvidence) ReloadRootSource(ISearchInformation searchInfo,
+        public (ISource rootSource, ISourceEvidence sourceEvidence) ReloadRootSource(ISearchInformation searchInfo,
             ISearchDefinition searchDef)
         {
             var manager = _caseWriter.ManagerProvider.Source;

@@ -4,6 +4,7 @@ using System.IO;
 using DiscUtils;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Application.Search.SearchDefinitions;
+using Zaldaro.Artifacts.Api.Metadata.Ids;
 using Zaldaro.Contracts;
 using Zaldaro.Engine.Common.Multithreading;
 using Zaldaro.Engine.Common.SearchStatus;

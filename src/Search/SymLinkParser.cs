@@ -1,4 +1,5 @@
 using Zaldaro.Logging;
+using Zaldaro.Pinvokes.SafeNative;
 
 namespace Zaldaro.Engine.Common.Search
 {

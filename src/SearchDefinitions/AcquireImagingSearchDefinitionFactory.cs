@@ -1,3 +1,4 @@
+using Zaldaro.Imager.Application.ActivityLogging;
 using Zaldaro.Imager.Application.Imaging;
 using Zaldaro.Imager.Devices;
 using Zaldaro.Imager.Imaging;

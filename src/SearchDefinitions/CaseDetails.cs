@@ -41,6 +41,6 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         public IReadOnlyCollection<IScanDetails> Scans { get; }
 
         /// <inheritdoc />
-        public Case AtlasCase { get; set; }
+        public Zaldaro.AtlasIntegration.Api.Case AtlasCase { get; set; }
     }
 }

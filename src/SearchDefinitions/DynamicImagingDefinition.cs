@@ -1,3 +1,4 @@
+using Zaldaro.Imager.Application.ActivityLogging;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Controls.Api;
 using System;

@@ -1,8 +1,10 @@
 using Zaldaro.Application.Search.Locations;
+using Zaldaro.Imager.Application.ActivityLogging;
 using Zaldaro.Imager.Application.Imaging;
 using Zaldaro.Imager.Devices;
 using Zaldaro.Imager.Filesystems.Configurations.Ntfs.Collect;
 using Zaldaro.Imager.Imaging;
+using Zaldaro.Utilities.FileSystem;
 using System.Linq;
 using Zaldaro.Utilities.Monads;
 

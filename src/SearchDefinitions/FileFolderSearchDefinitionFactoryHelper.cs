@@ -2,6 +2,7 @@ using Zaldaro.Imager.Devices;
 using Zaldaro.Imager.Devices.Plugins.Drive.Components;
 using Zaldaro.Logging;
 using Zaldaro.Threading.Tasks;
+using Zaldaro.Utilities.FileSystem;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -39,6 +39,6 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         /// <summary>
         ///  Atlas Cloud support case information
         /// </summary>
-        Case AtlasCase { get; set; }
+        Zaldaro.AtlasIntegration.Api.Case AtlasCase { get; set; }
     }
 }

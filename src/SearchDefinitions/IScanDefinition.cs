@@ -5,6 +5,7 @@ using Zaldaro.Application.Ief.Case;
 using Zaldaro.Axiom.Common.Keywords;
 using Zaldaro.Engine.Artifacts.Options;
 using Zaldaro.Engine.Common.Search;
+using Zaldaro.FileHashing.Model;
 using Zaldaro.Imager.Application.Imaging;
 using Zaldaro.Model.Case;
 using Zaldaro.Axiom.Platform.Api;

@@ -6,11 +6,13 @@ using System.Threading;
 using DiscUtils;
 using DiscUtils.DotNetWrapper;
 using DiscUtils.Exceptions;
+using DiscUtils.Images.VirtualMachines.Vmdk;
 using Zaldaro.Application.Search;
 using Zaldaro.Application.Search.Locations;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Contracts;
 using Zaldaro.Logging;
+using Zaldaro.Utilities.Helpers;
 using Zaldaro.Engine.Common.Search.SearchLocationLoader;
 using Zaldaro.Engine.Common.Utilities;
 using Zaldaro.Engine.ImageFileSupport;
@@ -69,14 +71,14 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         /// inside the image.
         /// </summary>
         public IEnumerable<ISearchDefinition> CreateSearchDefinitions(string pathToImage, string tempFolderPath,
-            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Artifacts.Api.Engine.SearchType> searchLocations,
+            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Zaldaro.Artifacts.Api.Engine.SearchType> searchLocations,
             IReadOnlyCollection<string> paths, Guid sourceEvidenceId, IDecryptionContext decryptionContext)
         {
             return this.CreateSearchDefinitions(pathToImage, tempFolderPath, platform, searchLevel, searchLocations, paths, string.Empty, false, sourceEvidenceId, decryptionContext);
         }
 
         public IEnumerable<ISearchDefinition> CreateSearchDefinitions(string pathToImage, string tempFolderPath,
-            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Artifacts.Api.Engine.SearchType> searchLocations,
+            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Zaldaro.Artifacts.Api.Engine.SearchType> searchLocations,
             IReadOnlyCollection<string> paths, Guid sourceEvidenceId)
         {
             return this.CreateSearchDefinitions(pathToImage, tempFolderPath, platform, searchLevel, searchLocations, paths, string.Empty, false, sourceEvidenceId, null);
@@ -87,7 +89,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         /// "found nothing" should use TryCreateSearchDefinitions.
         /// </summary>
         public IEnumerable<ISearchDefinition> CreateSearchDefinitions(string pathToImage, string tempFolderPath,
-            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Artifacts.Api.Engine.SearchType> searchLocations,
+            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Zaldaro.Artifacts.Api.Engine.SearchType> searchLocations,
             IReadOnlyCollection<string> paths, string credentialStorePath, bool isCredentialStoreLocatedInsideTheImage,
             Guid sourceEvidenceId, IDecryptionContext decryptionContext)
         {
@@ -98,7 +100,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         }
 
         public bool TryCreateSearchDefinitions(string pathToImage, string tempFolderPath,
-            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Artifacts.Api.Engine.SearchType> searchLocations,
+            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Zaldaro.Artifacts.Api.Engine.SearchType> searchLocations,
             IReadOnlyCollection<string> paths, Guid sourceEvidenceId, out IList<ISearchDefinition> searchDefinitions)
         {
             return this.TryCreateSearchDefinitions(pathToImage, tempFolderPath, platform, searchLevel, searchLocations, paths,
@@ -106,7 +108,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         }
 
         public bool TryCreateSearchDefinitions(string pathToImage, string tempFolderPath,
-            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Artifacts.Api.Engine.SearchType> searchLocations,
+            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Zaldaro.Artifacts.Api.Engine.SearchType> searchLocations,
             IReadOnlyCollection<string> paths, string credentialStorePath, bool isCredentialStoreLocatedInsideTheImage,
             Guid sourceEvidenceId, IDecryptionContext decryptionContext,
             out IList<ISearchDefinition> searchDefinitions)
@@ -121,7 +123,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         /// them.
         /// </summary>
         public bool TryCreateSearchDefinitions(string pathToImage, string tempFolderPath,
-            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Artifacts.Api.Engine.SearchType> searchLocations,
+            Platform platform, SearchLevel searchLevel, IReadOnlyCollection<Zaldaro.Artifacts.Api.Engine.SearchType> searchLocations,
             IReadOnlyCollection<string> paths, string credentialStorePath, bool isCredentialStoreLocatedInsideTheImage,
             Guid sourceEvidenceId, IDecryptionContext decryptionContext,
             bool logicalImageOnly, out IList<ISearchDefinition> searchDefinitions)
@@ -180,7 +182,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         /// single partition has no file system, or when the requested level is unavailable.
         /// </summary>
         private bool TryCreateComputerSearchDefinitions(string pathToImage, Platform platform,
-            SearchLevel searchLevel, IReadOnlyCollection<Artifacts.Api.Engine.SearchType> searchLocations, 
+            SearchLevel searchLevel, IReadOnlyCollection<Zaldaro.Artifacts.Api.Engine.SearchType> searchLocations, 
             IReadOnlyCollection<string> paths, Guid sourceEvidenceId, 
             out IList<ISearchDefinition> searchDefinitions)
         {
@@ -331,7 +333,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                                         {
                                             LocationInfo = locInfo
                                         };
-                                        sd.SearchTypes = new System.Collections.ObjectModel.ReadOnlyCollection<Artifacts.Api.Engine.SearchType>(this._searchTypeManager
+                                        sd.SearchTypes = new System.Collections.ObjectModel.ReadOnlyCollection<Zaldaro.Artifacts.Api.Engine.SearchType>(this._searchTypeManager
                                             .GetSearchTypesForDefinition(locInfo, searchLevel, searchLocations).ToList());
                                         searchDefinitions.Add(sd);
                                     }

@@ -1,4 +1,5 @@
 using Zaldaro.Artifacts.Api.Engine.Options;
+using Zaldaro.Artifacts.Api.Options;
 
 namespace Zaldaro.Engine.Common.SearchDefinitions
 {

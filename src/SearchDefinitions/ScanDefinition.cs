@@ -75,7 +75,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         public Guid SelectedArtifactProfileId { get; set; }
 
         /// <inheritdoc cref="IScanDefinition.CaseInfo" />
-        public ICaseInfo CaseInfo { get; set; }
+        public Zaldaro.Application.Ief.Case.ICaseInfo CaseInfo { get; set; }
 
         /// <inheritdoc cref="IScanDefinition.AcquireImagingSearchDefinitions" />
         public IEnumerable<IAcquireImagingSearchDefinition> AcquireImagingSearchDefinitions { get; set; }

@@ -19,6 +19,7 @@ using Zaldaro.Io.Encryption.Api;
 using Zaldaro.Io.Encryption.Api.Decryption;
 using Zaldaro.Logging;
 using Zaldaro.Model.Case;
+using Zaldaro.Utilities.Helpers;
 using Zaldaro.Volatility.Models;
 using Newtonsoft.Json;
 

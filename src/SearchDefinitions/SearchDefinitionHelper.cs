@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
 using DiscUtils;
+using DiscUtils.Android;
 using DiscUtils.DotNetWrapper;
 using DiscUtils.DriveUtilities;
 using DiscUtils.FileSystems;
@@ -15,6 +16,7 @@ using Zaldaro.Contracts;
 using Zaldaro.Engine.Common.Decryption;
 using Zaldaro.Io.Encryption.Api.Decryption;
 using Zaldaro.Logging;
+using Zaldaro.Utilities.Helpers;
 using IFileSystem = DiscUtils.IFileSystem;
 using IFileSystemFactory = DiscUtils.FileSystems.IFileSystemFactory;
 

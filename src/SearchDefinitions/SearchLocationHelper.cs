@@ -3,6 +3,7 @@ using DiscUtils.DotNetWrapper;
 using DiscUtils.DriveUtilities;
 using DiscUtils.FileSystems;
 using DiscUtils.Lvm;
+using DiscUtils.Utilities;
 using Zaldaro.Application.Search.Locations;
 using Zaldaro.Logging;
 using Zaldaro.Utilities.Exceptions;

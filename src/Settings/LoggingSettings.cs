@@ -1,5 +1,6 @@
 using System;
 using Zaldaro.Logging;
+using Zaldaro.Application.Search.Settings;
 
 namespace Zaldaro.Engine.Common.Settings
 {

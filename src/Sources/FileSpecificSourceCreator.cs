@@ -5,6 +5,7 @@ using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Contracts;
 using Zaldaro.Engine.Common.Search.Sources;
 using Zaldaro.Manager;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Sources
 {

@@ -1,7 +1,9 @@
 using DiscUtils;
+using DiscUtils.Utilities;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Manager;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Sources
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using Zaldaro.Analytics;
 using Zaldaro.Artifacts.Api.Metadata;
 using Zaldaro.Contracts;
+using Zaldaro.Engine.Artifacts.CustomFileTypeArtifacts;
 using Zaldaro.Engine.Common.Search;
 
 namespace Zaldaro.Engine.Common.Telemetry

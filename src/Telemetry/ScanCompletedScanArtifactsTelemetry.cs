@@ -7,6 +7,7 @@ using Zaldaro.Artifacts.Api.Metadata;
 using Zaldaro.Engine.Common.Search;
 using Zaldaro.Engine.Common.Search.Artifacts;
 using Zaldaro.Features;
+using Zaldaro.Features.AppConfig;
 
 namespace Zaldaro.Engine.Common.Telemetry
 {

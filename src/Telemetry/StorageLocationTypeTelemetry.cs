@@ -1,6 +1,7 @@
 using Zaldaro.Analytics;
 using Zaldaro.Application.Search.Locations;
 using Zaldaro.Engine.Common.Search;
+using Zaldaro.Utilities.Helpers;
 using System.Linq;
 
 namespace Zaldaro.Engine.Common.Telemetry

@@ -1,5 +1,6 @@
 using Zaldaro.Analytics;
 using Zaldaro.Engine.Common.Search;
+using Zaldaro.FileHashing.Model;
 using System.Linq;
 
 namespace Zaldaro.Engine.Common.Telemetry

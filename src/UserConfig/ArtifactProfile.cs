@@ -5,6 +5,8 @@ using Zaldaro.Application.Search;
 using Zaldaro.Data.Ief.UserConfig;
 using Zaldaro.Logging;
 using Zaldaro.Utilities;
+using Zaldaro.Utilities.Future;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.UserConfig
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Zaldaro.Utilities.Future;
 
 namespace Zaldaro.Engine.Common.UserConfig
 {

@@ -7,6 +7,8 @@ using System.Security;
 using System.Text.RegularExpressions;
 using Ionic.Zip;
 using Zaldaro.Logging;
+using Zaldaro.Pinvokes.SafeNative;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Utilities
 {

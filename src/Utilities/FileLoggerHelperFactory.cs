@@ -2,6 +2,7 @@ using System;
 using Zaldaro.Contracts;
 using Zaldaro.Features;
 using Zaldaro.Logging;
+using Zaldaro.Logging.Log4net;
 using System.IO;
 
 namespace Zaldaro.Engine.Common.Utilities

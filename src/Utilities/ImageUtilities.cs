@@ -7,6 +7,7 @@ using Zaldaro.Contracts;
 using Zaldaro.Logging;
 using DiscUtils;
 using Zaldaro.Application.Search;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Utilities
 {

@@ -5,6 +5,7 @@ using Zaldaro.Contracts;
 using Zaldaro.Logging;
 using System;
 using Microsoft.VisualBasic.Devices;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Utilities
 {

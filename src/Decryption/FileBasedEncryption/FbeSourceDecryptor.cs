@@ -4,6 +4,7 @@ using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Common.SearchStatus;
 using Zaldaro.Io.Encryption.Api;
 using Zaldaro.Io.Encryption.Api.Statistics;
+using Zaldaro.Io.Encryption.Plugins.Common;
 using Zaldaro.Logging;
 using System;
 using System.Collections.Generic;
@@ -12,6 +13,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using Zaldaro.Application.Search.Locations;
 
 namespace Zaldaro.Engine.Common.Decryption.FileBasedEncryption
 {
@@ -105,9 +107,9 @@ namespace Zaldaro.Engine.Common.Decryption.FileBasedEncryption
                 if (Regex.IsMatch(evidenceName, @"\.[a-zA-Z0-9]{1,4}$"))
                     evidenceName = Path.GetFileNameWithoutExtension(evidenceName);
             }
-            var legalPath = Utilities.Helpers.PathHelper.LegalizeWindowsFileName(evidenceName) + "_decrypted";
+            var legalPath = Zaldaro.Utilities.Helpers.PathHelper.LegalizeWindowsFileName(evidenceName) + "_decrypted";
             // Leading and trailing dots are trimmed after the unique path is built.
-            return Utilities.Helpers.PathHelper.GetUniqueFilePath(caseFolderPath, legalPath, string.Empty).Trim('.');
+            return Zaldaro.Utilities.Helpers.PathHelper.GetUniqueFilePath(caseFolderPath, legalPath, string.Empty).Trim('.');
         }
 
         private Func<IReadOnlyCollection<ISearchDefinition>> ProduceSearchDef(IImageSearchDefinitionFactory searchDefinitionFactory, 

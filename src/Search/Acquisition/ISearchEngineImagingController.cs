@@ -4,6 +4,7 @@ using Zaldaro.Logging;
 using Zaldaro.Threading.Tasks;
 using Zaldaro.Imager.Devices;
 using System;
+using Zaldaro.Application.Ief.Case;
 
 namespace Zaldaro.Engine.Common.Search.Acquisition
 {

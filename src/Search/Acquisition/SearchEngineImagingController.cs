@@ -6,6 +6,7 @@ using Zaldaro.Logging;
 using Zaldaro.Threading.Tasks;
 using System;
 using System.Linq;
+using Zaldaro.Application.Ief.Case;
 
 namespace Zaldaro.Engine.Common.Search.Acquisition;
 

@@ -3,6 +3,7 @@ using Zaldaro.Artifacts.Api;
 using Zaldaro.Artifacts.Api.Descriptors;
 using Zaldaro.Artifacts.Api.Hits;
 using Zaldaro.Artifacts.Api.Metadata;
+using Zaldaro.Artifacts.Api.Metadata.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -5,6 +5,7 @@ using Zaldaro.Artifacts.Api;
 using Zaldaro.Artifacts.Api.Fragments;
 using Zaldaro.Artifacts.Api.Hits;
 using Zaldaro.Artifacts.Api.Metadata;
+using Zaldaro.Artifacts.Hits;
 using Zaldaro.Axiom.Common.Api.CaseWriting;
 using Zaldaro.Axiom.Common.Api.CaseWriting.Helpers;
 using Zaldaro.Axiom.Common.Keywords;
@@ -32,12 +33,14 @@ using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.Errors;
 using Zaldaro.Model.Case.Keywords;
 using Zaldaro.Utilities.Disk;
+using Zaldaro.Utilities.Future;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Zaldaro.Contracts;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts
 {

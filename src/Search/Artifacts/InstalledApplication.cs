@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Zaldaro.Analytics;
+using Zaldaro.Analytics.GoogleAnalytics.Telemetry;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts
 {

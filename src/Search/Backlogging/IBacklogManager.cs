@@ -22,6 +22,7 @@ using Zaldaro.Matching.Api;
 using Zaldaro.Artifacts.Api;
 using Zaldaro.Engine.Common.ScanState;
 using Zaldaro.Engine.Features.ExifTool;
+using Zaldaro.Axiom.Model.Case.Api.Sources;
 
 namespace Zaldaro.Engine.Common.Search.Backlogging
 {

@@ -2,6 +2,8 @@ using Zaldaro.Artifacts.Api;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Artifacts.Api.Hunters;
 using Zaldaro.Artifacts.Api.Metadata;
+using Zaldaro.Artifacts.Api.Metadata.Ids;
+using Zaldaro.Artifacts.Api.Search;
 using Zaldaro.Engine.Artifacts.Searching;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Axiom.Api.Translators;

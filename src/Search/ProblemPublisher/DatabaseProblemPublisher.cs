@@ -7,6 +7,8 @@ namespace Zaldaro.Engine.Common.Search.ProblemPublisher
     using Zaldaro.Artifacts.Api;
     using Zaldaro.Artifacts.Api.Engine;
     using Zaldaro.Artifacts.Api.Hunters;
+    using Zaldaro.Artifacts.Api.Metadata.Ids;
+    using Zaldaro.Axiom.Model.Case.Api.Ids;
     using Zaldaro.Axiom.Model.Case.Api.Scan;
     using Zaldaro.Axiom.Model.Case.Api.Tags;
     using Zaldaro.Axiom.Model.Case.Api.Sources;

@@ -4,6 +4,7 @@ namespace Zaldaro.Engine.Common.Search.Profiling
     using Zaldaro.Axiom.Common.Api.Sources;
     using Zaldaro.Axiom.Model.Case.Api.Sources;
     using Zaldaro.Axiom.Model.Case.Api.TypeId.Interfaces;
+    using Zaldaro.Axiom.Model.Case.Api.Ids;
     using Zaldaro.Application.Ief.Api.Search;
     using Zaldaro.Engine.Common.Search.Sources;
     using Zaldaro.Engine.Common.Search.Sources.Legacy;

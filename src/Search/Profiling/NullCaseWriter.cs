@@ -9,6 +9,7 @@ using Zaldaro.Engine.Common.Case;
 using Zaldaro.Engine.Common.Search.Sources;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Manager.Attachments;
+using Zaldaro.Axiom.Model.Case.Api.Ids;
 using Zaldaro.Axiom.Common.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api.Tags;
 using Zaldaro.Engine.Common.Search.Artifacts;

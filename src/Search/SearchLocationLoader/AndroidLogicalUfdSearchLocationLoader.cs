@@ -91,7 +91,7 @@ namespace Zaldaro.Engine.Common.Search.SearchLocationLoader
                 Path = new List<string> {"\\"},
                 ImagePath = firstImageSegmentPath,
                 RelativeImagePath =
-                    Utilities.FileSystem.PathHelper.SimpleMakeRelativePath(firstImageSegmentPath, System.IO.Path.GetDirectoryName(filePath)),
+                    Zaldaro.Utilities.FileSystem.PathHelper.SimpleMakeRelativePath(firstImageSegmentPath, System.IO.Path.GetDirectoryName(filePath)),
                 Platform = platform,
                 Type = LocationSelectItemType.File,
                 FileSystem = logicalDiskSystem,

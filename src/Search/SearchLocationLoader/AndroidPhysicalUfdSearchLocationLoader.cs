@@ -127,13 +127,13 @@ namespace Zaldaro.Engine.Common.Search.SearchLocationLoader
 
                     // The .ufd name is prefixed so dumps from different .ufd files stay distinct,
                     // e.g. "phone - Image01.bin".
-                    var uniqueLocationEvidenceNumber = Utilities.Helpers.PathHelper.GetFileNameWithoutExtension(filePath) + " - " + rawImageFileName;
+                    var uniqueLocationEvidenceNumber = Zaldaro.Utilities.Helpers.PathHelper.GetFileNameWithoutExtension(filePath) + " - " + rawImageFileName;
                     searchLocations.Add(new LocationInfo
                     {
                         EvidenceNumber = uniqueLocationEvidenceNumber,
                         Path = new List<string> {"\\"},
                         ImagePath = rawImagePath,
-                        RelativeImagePath = Utilities.Helpers.PathHelper.SimpleMakeRelativePath(rawImagePath, ufdDirectory),
+                        RelativeImagePath = Zaldaro.Utilities.Helpers.PathHelper.SimpleMakeRelativePath(rawImagePath, ufdDirectory),
                         Platform = platform,
                         Type = LocationSelectItemType.File
                     });
@@ -168,7 +168,7 @@ namespace Zaldaro.Engine.Common.Search.SearchLocationLoader
                 EvidenceNumber = System.IO.Path.GetFileName(imagePath),
                 Path = new List<string> { "\\"},
                 ImagePath = imagePath,
-                RelativeImagePath = Utilities.Helpers.PathHelper.SimpleMakeRelativePath(imagePath, ufdDirectory),
+                RelativeImagePath = Zaldaro.Utilities.Helpers.PathHelper.SimpleMakeRelativePath(imagePath, ufdDirectory),
                 Platform = platform,
                 Type = LocationSelectItemType.File
             };

@@ -72,8 +72,8 @@ namespace Zaldaro.Engine.Common.Search.SearchLocationLoader
             var compressedContainerFile= ufdData.UfdData["Dumps"]["FileDump"];
             
             // The "FileDump" value is relative to the .ufd's folder.
-            compressedContainerFile = Utilities.Helpers.PathHelper.CombinePaths(
-                Utilities.Helpers.PathHelper.GetDirectoryFromPath(filePath), compressedContainerFile);
+            compressedContainerFile = Zaldaro.Utilities.Helpers.PathHelper.CombinePaths(
+                Zaldaro.Utilities.Helpers.PathHelper.GetDirectoryFromPath(filePath), compressedContainerFile);
 
             if (!fileSystem.FileExists(compressedContainerFile))
             {
@@ -105,7 +105,7 @@ namespace Zaldaro.Engine.Common.Search.SearchLocationLoader
             var locationInfo = _locationInfoFactory.CreateForIosBackupImage(imageFileSystem, imageFileSystem.FriendlyName, compressedContainerFile, new List<string>{ "\\"});
 
             locationInfo.EvidenceNumber = System.IO.Path.GetFileName(compressedContainerFile);
-            locationInfo.RelativeImagePath = Utilities.Helpers.PathHelper.SimpleMakeRelativePath(compressedContainerFile, System.IO.Path.GetDirectoryName(filePath));
+            locationInfo.RelativeImagePath = Zaldaro.Utilities.Helpers.PathHelper.SimpleMakeRelativePath(compressedContainerFile, System.IO.Path.GetDirectoryName(filePath));
 
             return new List<ILocationInfo> { locationInfo };
         }

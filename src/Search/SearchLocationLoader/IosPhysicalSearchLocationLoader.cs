@@ -85,7 +85,7 @@ namespace Zaldaro.Engine.Common.Search.SearchLocationLoader
             var locationInfo = _locationInfoFactory.CreateForIosBackupImage(fileSystem, fileSystem.FriendlyName, imagePath, new List<string> { "\\" });
 
             locationInfo.EvidenceNumber = System.IO.Path.GetFileName(imagePath);
-            locationInfo.RelativeImagePath = Utilities.FileSystem.PathHelper.SimpleMakeRelativePath(imagePath, ufdDirectory);
+            locationInfo.RelativeImagePath = Zaldaro.Utilities.FileSystem.PathHelper.SimpleMakeRelativePath(imagePath, ufdDirectory);
             return new List<ILocationInfo> { locationInfo };
         }
     }

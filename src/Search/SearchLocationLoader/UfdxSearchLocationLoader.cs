@@ -69,7 +69,7 @@ namespace Zaldaro.Engine.Common.Search.SearchLocationLoader
                     {
                         // Relative paths are recomputed against the .ufdx folder, replacing the
                         // ones the inner loader built against each .ufd's folder.
-                        location.RelativeImagePath = Utilities.Helpers.PathHelper.SimpleMakeRelativePath(location.ImagePath, ufdxDirectory);
+                        location.RelativeImagePath = Zaldaro.Utilities.Helpers.PathHelper.SimpleMakeRelativePath(location.ImagePath, ufdxDirectory);
                     }
 
                     locationInfos.AddRange(locations);

@@ -19,6 +19,7 @@ using Zaldaro.Logging;
 using Zaldaro.Manager;
 using Zaldaro.Manager.Attachments;
 using Zaldaro.Model.Case;
+using Zaldaro.Utilities.Helpers;
 using Zaldaro.Contracts;
 using DiscUtils;
 using DiscUtils.Ntfs.Entries;

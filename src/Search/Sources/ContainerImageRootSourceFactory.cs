@@ -6,6 +6,7 @@ using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Application.Search.Locations;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
+using Zaldaro.Utilities.Helpers;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Contracts;
 using Zaldaro.Utilities.Monads;

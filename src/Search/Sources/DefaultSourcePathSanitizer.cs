@@ -4,6 +4,7 @@ using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Axiom.Common.Api.Sources;
 using Zaldaro.Contracts;
 using Zaldaro.Engine.Common.Sources;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Search.Sources
 {

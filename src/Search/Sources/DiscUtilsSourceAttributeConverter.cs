@@ -7,6 +7,7 @@ using DiscUtils.Sources.Attributes;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Contracts;
 using Zaldaro.Utilities.DateTimeFormat;
+using Zaldaro.Utilities.Helpers;
 using CategorizedSourceAttributeType = Zaldaro.Model.Case.CategorizedSourceAttributeType;
 using ICategorizedSourceAttributeType = Zaldaro.Model.Case.ICategorizedSourceAttributeType;
 using CaseSourceAttributeCategories = Zaldaro.Model.Case.SourceAttributeCategories;

@@ -1,3 +1,4 @@
+using Zaldaro.Axiom.Model.Case.Api.Sources;
 using ICategorizedSourceAttributeType = Zaldaro.Model.Case.ICategorizedSourceAttributeType;
 
 namespace Zaldaro.Engine.Common.Search.Sources

@@ -6,6 +6,7 @@ using Zaldaro.Contracts;
 using Zaldaro.Data;
 using Zaldaro.Engine.Common.Sources;
 using Zaldaro.Manager;
+using Zaldaro.Utilities.Helpers;
 using Zaldaro.Utilities.Monads;
 
 namespace Zaldaro.Engine.Common.Search.Sources

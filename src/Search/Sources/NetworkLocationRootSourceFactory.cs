@@ -10,8 +10,10 @@ using Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Utilities.Disk;
+using Zaldaro.Utilities.Helpers;
 using System;
 using System.Linq;
+using Zaldaro.Application.Search.Locations;
 
 namespace Zaldaro.Engine.Common.Search.Sources
 {

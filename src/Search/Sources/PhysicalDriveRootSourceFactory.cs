@@ -13,6 +13,7 @@ using Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Utilities.Disk;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Search.Sources
 {

@@ -1,6 +1,7 @@
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Axiom.Platform.Api;
+using Zaldaro.Utilities.Helpers;
 using System;
 using System.IO;
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using dtSearch.Engine;
 using Zaldaro.Contracts;
 using Zaldaro.Logging;
 using Zaldaro.Manager;

@@ -5,6 +5,7 @@ using DiscUtils.Zip;
 using Zaldaro.Contracts;
 using Zaldaro.Manager;
 using Zaldaro.Utilities.Disk;
+using Zaldaro.Utilities.Helpers;
 using MimeTypes;
 
 namespace Zaldaro.Engine.Common.Search.TextExtraction

@@ -3,6 +3,7 @@ using Zaldaro.Application.Search.Locations;
 using Zaldaro.Contracts;
 using Zaldaro.Features;
 using Zaldaro.FileHashing;
+using Zaldaro.Image.Categorization.Managers;
 using Zaldaro.Io.Encryption.Api;
 using Zaldaro.Logging;
 using Zaldaro.Model.Case.CaseTypes;

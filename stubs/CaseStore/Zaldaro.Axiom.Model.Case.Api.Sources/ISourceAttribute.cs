@@ -3,5 +3,7 @@ using System;
 
 namespace Zaldaro.Axiom.Model.Case.Api.Sources
 {
-    public interface ISourceAttribute<T> { }
+    public interface ISourceAttribute { }
+
+    public interface ISourceAttribute<T> : ISourceAttribute { }
 }

@@ -3,5 +3,7 @@ using System;
 
 namespace Zaldaro.Axiom.Model.Case.Api.Sources
 {
-    public interface ISourceAttributeType<T> { }
+    public interface ISourceAttributeType { }
+
+    public interface ISourceAttributeType<T> : ISourceAttributeType { }
 }

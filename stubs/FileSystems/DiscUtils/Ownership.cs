@@ -3,5 +3,5 @@ using System;
 
 namespace DiscUtils
 {
-    public enum Ownership { }
+    public enum Ownership { None, Dispose }
 }

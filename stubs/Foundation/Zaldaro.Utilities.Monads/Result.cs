@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Utilities.Monads
 {
-    public class Result<T1, T2> { }
+    public class Result<T, E> { }
+
+    public class Result<E> { }
+
+    public static class Result { }
 }

@@ -3,5 +3,10 @@ using System;
 
 namespace Zaldaro.Engine.Artifacts.Options
 {
-    public enum OptionsManager { }
+    public class OptionsManager
+    {
+        public class OptionsManagerSerializer { }
+
+        public class LegacyOptionsManagerSerializer { }
+    }
 }

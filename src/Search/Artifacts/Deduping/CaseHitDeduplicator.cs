@@ -15,6 +15,7 @@ using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Contracts;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts.Deduping
 {
@@ -52,7 +53,7 @@ namespace Zaldaro.Engine.Common.Search.Artifacts.Deduping
             _managerProvider = managerProvider;
         }
 
-        public (bool IsUnique, string Hash) IsUniqueHit(IArtifact artifact, IFoundHit hit, string evidenceName)
+        public (bool isUniqueHit, string uniqueHitName) IsUniqueHit(IArtifact artifact, IFoundHit hit, string evidenceName)
         {
             // If any engine capability reports the hit as a duplicate, the hit is rejected before
             // the artifact's settings are looked at.

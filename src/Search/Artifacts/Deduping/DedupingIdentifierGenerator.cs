@@ -9,6 +9,7 @@ using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Artifacts.Api.Fragments;
 using Zaldaro.Artifacts.Api.Hits;
 using Zaldaro.Artifacts.Api.Metadata;
+using Zaldaro.Artifacts.Api.Metadata.Enums;
 using Zaldaro.Engine.Artifacts.Searching;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts.Deduping

@@ -1,4 +1,5 @@
 using DiscUtils.FileSystems;
+using DiscUtils.FileSystems.Fat;
 using Zaldaro.Artifacts.Api;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Artifacts.Api.Fragments;

@@ -12,7 +12,7 @@ namespace Zaldaro.Engine.Common.Search.Artifacts.Deduping
         /// <summary>
         /// Always reports the hit as unique with an empty reason.
         /// </summary>
-        public (bool IsUnique, string Reason) IsUniqueHit(
+        public (bool isUniqueHit, string uniqueHitName) IsUniqueHit(
             IArtifact artifact,
             IFoundHit hit,
             string evidenceName)

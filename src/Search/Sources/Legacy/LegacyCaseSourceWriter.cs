@@ -6,6 +6,7 @@ using DiscUtils;
 using DiscUtils.FileSystems.Ntfs;
 using DiscUtils.Ntfs.Entries;
 using DiscUtils.Sources;
+using DiscUtils.Utilities;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Axiom.Common.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api;
@@ -20,6 +21,7 @@ using Zaldaro.Features;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
+using Zaldaro.Utilities.Helpers;
 
 namespace Zaldaro.Engine.Common.Search.Sources.Legacy
 {

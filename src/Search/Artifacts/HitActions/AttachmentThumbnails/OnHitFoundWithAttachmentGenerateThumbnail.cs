@@ -7,6 +7,7 @@ using Zaldaro.Image.Categorization.Hits.New;
 using Zaldaro.Manager.Attachments;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.Artifacts.FragmentExtractors;
+using Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media;
 using Zaldaro.Utilities.Batch;
 using System;
 using System.Collections.Generic;

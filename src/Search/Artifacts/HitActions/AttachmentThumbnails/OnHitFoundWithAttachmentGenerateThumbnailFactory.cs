@@ -7,6 +7,7 @@ using Zaldaro.Engine.Features.Media.Picture;
 using Zaldaro.Logging;
 using Zaldaro.Manager.Attachments;
 using Zaldaro.Model.Case.Artifacts.FragmentExtractors;
+using Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media;
 using Zaldaro.Utilities.Batch;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts.HitActions.AttachmentThumbnails

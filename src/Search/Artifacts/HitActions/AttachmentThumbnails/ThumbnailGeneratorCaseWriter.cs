@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Zaldaro.ApplicationSettings.Api.Settings;
 using Zaldaro.Artifacts.Api.Capabilities.Media;
 using Zaldaro.Axiom.Common.Api.CaseWriting.Helpers;
 using Zaldaro.Axiom.Model.Case.Api.Hits;
@@ -16,6 +17,7 @@ using Zaldaro.Logging;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.Artifacts.FragmentExtractors;
+using Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media;
 using Zaldaro.Utilities.Batch;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts.HitActions.AttachmentThumbnails

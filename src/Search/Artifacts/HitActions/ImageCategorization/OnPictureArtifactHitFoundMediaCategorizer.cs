@@ -9,6 +9,7 @@ using Zaldaro.Image.Categorization.Hits.New.HashProviders;
 using Zaldaro.Image.Categorization.Model;
 using Zaldaro.Image.Classification;
 using Zaldaro.Model.Case;
+using Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

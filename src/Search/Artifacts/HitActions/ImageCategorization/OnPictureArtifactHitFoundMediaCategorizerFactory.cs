@@ -14,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts.HitActions.ImageCategorization
 {

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Common.Utilities;
+
+namespace Zaldaro.Engine.Host
+{
+    /// <summary>
+    /// The host's commands, one per job of Zaldaro.Engine.Common or group of jobs.
+    /// </summary>
+    public sealed class Commands
+    {
+        private readonly ISourceNameSanitizer _sourceNameSanitizer;
+
+        public Commands(ISourceNameSanitizer sourceNameSanitizer)
+        {
+            _sourceNameSanitizer = sourceNameSanitizer;
+            Table = new Dictionary<string, Command>
+            {
+                ["sanitize"] = new Command("<name>", 1, Sanitize),
+                ["stack"] = new Command("<milliseconds the other thread waits>", 1, Stack),
+            };
+        }
+
+        public IDictionary<string, Command> Table { get; }
+
+        /// <summary>A18: hex-escapes a source name made only of whitespace.</summary>
+        private int Sanitize(string[] args, TextWriter output)
+        {
+            output.WriteLine(_sourceNameSanitizer.Sanitize(args[0]));
+            return 0;
+        }
+
+        /// <summary>A6: reads the stack trace of another thread while it waits.</summary>
+        private int Stack(string[] args, TextWriter output)
+        {
+            int milliseconds = int.Parse(args[0]);
+            var started = new ManualResetEvent(false);
+            var thread = new Thread(() => WaitingThread(started, milliseconds)) { Name = "waiting thread", IsBackground = true };
+            thread.Start();
+            started.WaitOne();
+            Thread.Sleep(50);
+            StackTrace trace;
+            try
+            {
+                trace = ThreadUtilities.GetStackTrace(thread);
+            }
+            catch (Exception e)
+            {
+                output.WriteLine($"error: {e.GetType().Name}: {e.Message}");
+                return 1;
+            }
+            thread.Join();
+            if (trace == null)
+            {
+                output.WriteLine("no stack trace");
+                return 1;
+            }
+            foreach (StackFrame frame in trace.GetFrames() ?? new StackFrame[0])
+            {
+                output.WriteLine($"at {frame.GetMethod()?.DeclaringType?.Name}.{frame.GetMethod()?.Name}");
+            }
+            return 0;
+        }
+
+        private static void WaitingThread(ManualResetEvent started, int milliseconds)
+        {
+            started.Set();
+            Thread.Sleep(milliseconds);
+        }
+    }
+}

@@ -1,7 +1,0 @@
-// Stand-in for Zaldaro.Artifacts.Api.Engine.Options.FileHashType, from an assembly that cannot be had here.
-using System;
-
-namespace Zaldaro.Artifacts.Api.Engine.Options
-{
-    public enum FileHashType { }
-}

@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Artifacts.Api.Metadata.Enums.FieldType, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Artifacts.Api.Metadata.Enums
+{
+    public enum FieldType { }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Artifacts.Features.Api.Memory.IVolatilityFeature, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Artifacts.Features.Api.Memory
+{
+    public interface IVolatilityFeature { }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.AtlasIntegration.Api.HardwareAsset, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.AtlasIntegration.Api
+{
+    public class HardwareAsset { }
+}

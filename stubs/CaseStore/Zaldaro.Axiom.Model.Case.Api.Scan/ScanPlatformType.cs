@@ -1,7 +1,0 @@
-// Stand-in for Zaldaro.Axiom.Model.Case.Api.Scan.ScanPlatformType, from an assembly that cannot be had here.
-using System;
-
-namespace Zaldaro.Axiom.Model.Case.Api.Scan
-{
-    public class ScanPlatformType { }
-}

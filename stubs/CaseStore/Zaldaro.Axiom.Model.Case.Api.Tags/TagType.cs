@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Axiom.Model.Case.Api.Tags.TagType, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Axiom.Model.Case.Api.Tags
+{
+    public enum TagType { }
+}

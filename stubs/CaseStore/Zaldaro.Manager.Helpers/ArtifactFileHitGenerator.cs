@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Manager.Helpers.ArtifactFileHitGenerator, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Manager.Helpers
+{
+    public class ArtifactFileHitGenerator { }
+}

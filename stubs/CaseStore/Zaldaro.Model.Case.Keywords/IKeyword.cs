@@ -1,7 +1,0 @@
-// Stand-in for Zaldaro.Model.Case.Keywords.IKeyword, from an assembly that cannot be had here.
-using System;
-
-namespace Zaldaro.Model.Case.Keywords
-{
-    public interface IKeyword { }
-}

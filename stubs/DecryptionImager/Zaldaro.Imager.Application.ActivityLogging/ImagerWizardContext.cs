@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Imager.Application.ActivityLogging.ImagerWizardContext, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Imager.Application.ActivityLogging
+{
+    public class ImagerWizardContext { }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Io.Encryption.Api.Attacks.IPasswordAttack, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Io.Encryption.Api.Attacks
+{
+    public interface IPasswordAttack { }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Io.Encryption.Plugins.Common.Serialization.CaseTypeJsonConverter, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Io.Encryption.Plugins.Common.Serialization
+{
+    public class CaseTypeJsonConverter { }
+}

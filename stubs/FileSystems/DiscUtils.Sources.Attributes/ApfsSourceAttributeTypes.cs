@@ -1,0 +1,7 @@
+// Stand-in for DiscUtils.Sources.Attributes.ApfsSourceAttributeTypes, from an assembly that cannot be had here.
+using System;
+
+namespace DiscUtils.Sources.Attributes
+{
+    public enum ApfsSourceAttributeTypes { }
+}

@@ -1,7 +1,0 @@
-// Stand-in for DiscUtils.HuntStatusId, from an assembly that cannot be had here.
-using System;
-
-namespace DiscUtils
-{
-    public class HuntStatusId { }
-}

@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Application.Search.Locations.LocationInfo, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Application.Search.Locations
+{
+    public class LocationInfo { }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Model.Case.Errors.ErrorGroupRegistry, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Model.Case.Errors
+{
+    public enum ErrorGroupRegistry { }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Image.Categorization.Managers.HashDatabaseLocationManager, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Image.Categorization.Managers
+{
+    public class HashDatabaseLocationManager { }
+}

@@ -1,7 +1,0 @@
-// Stand-in for Zaldaro.Model.Case.Jobs.ISerializedJobArgs, from an assembly that cannot be had here.
-using System;
-
-namespace Zaldaro.Model.Case.Jobs
-{
-    public interface ISerializedJobArgs { }
-}

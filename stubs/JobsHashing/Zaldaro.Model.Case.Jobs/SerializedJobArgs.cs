@@ -1,0 +1,7 @@
+// Stand-in for Zaldaro.Model.Case.Jobs.SerializedJobArgs, from an assembly that cannot be had here.
+using System;
+
+namespace Zaldaro.Model.Case.Jobs
+{
+    public class SerializedJobArgs { }
+}
