@@ -3,5 +3,13 @@ using System;
 
 namespace Zaldaro.Analytics.GoogleAnalytics.Telemetry
 {
-    public enum ArtifactDimensions { }
+    /// <summary>The dimensions of an artifact telemetry record.</summary>
+    public enum ArtifactDimensions
+    {
+        Platform,
+        Artifact,
+        AppName,
+        AppVersion,
+        AppPackage
+    }
 }

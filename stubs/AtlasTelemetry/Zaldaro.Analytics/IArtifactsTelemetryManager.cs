@@ -3,5 +3,14 @@ using System;
 
 namespace Zaldaro.Analytics
 {
-    public interface IArtifactsTelemetryManager { }
+    /// <summary>Telemetry about artifacts and their hits.</summary>
+    public interface IArtifactsTelemetryManager
+    {
+        void NotifyInstalledApplications(IArtifactSpecificTelemetry installedApplication);
+
+        void NotifyArtifactHits(string platform, string applicationName, string artifactName, string groupDescription,
+            string customArtifactType, uint total, uint parsed, uint carved);
+
+        void NotifyException(Exception exception, string action);
+    }
 }

@@ -3,5 +3,8 @@ using System;
 
 namespace Zaldaro.Analytics
 {
-    public interface IGraykeyVerakeyTelemetryManager { }
+    public interface IGraykeyVerakeyTelemetryManager
+    {
+        void NotifyScanComplete();
+    }
 }

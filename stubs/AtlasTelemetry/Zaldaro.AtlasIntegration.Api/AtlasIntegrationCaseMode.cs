@@ -3,5 +3,11 @@ using System;
 
 namespace Zaldaro.AtlasIntegration.Api
 {
-    public enum AtlasIntegrationCaseMode { }
+    /// <summary>How a scan relates to a server case: none, a new case, or an existing one.</summary>
+    public enum AtlasIntegrationCaseMode
+    {
+        None,
+        Create,
+        Existing
+    }
 }

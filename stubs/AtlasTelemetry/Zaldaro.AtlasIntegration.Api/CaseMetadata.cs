@@ -3,5 +3,10 @@ using System;
 
 namespace Zaldaro.AtlasIntegration.Api
 {
-    public class CaseMetadata { }
+    public class CaseMetadata
+    {
+        public string Type { get; set; }
+
+        public string Description { get; set; }
+    }
 }

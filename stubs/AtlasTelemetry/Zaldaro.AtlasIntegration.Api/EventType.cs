@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.AtlasIntegration.Api
 {
-    public enum EventType { }
+    public enum EventType
+    {
+        ProcessingEvent,
+        ErrorEvent
+    }
 }

@@ -3,5 +3,12 @@ using System;
 
 namespace Zaldaro.AtlasIntegration.Api
 {
-    public class ExamNote { }
+    public class ExamNote
+    {
+        public string Action { get; set; }
+
+        public string Result { get; set; }
+
+        public string User { get; set; }
+    }
 }

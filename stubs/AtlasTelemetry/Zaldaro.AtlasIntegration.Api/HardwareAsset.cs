@@ -3,5 +3,18 @@ using System;
 
 namespace Zaldaro.AtlasIntegration.Api
 {
-    public class HardwareAsset { }
+    /// <summary>The machine that talks to the server.</summary>
+    public class HardwareAsset
+    {
+        public HardwareAsset(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public string IdentifyingNumber { get; set; }
+
+        public string IdentifyingNumberType { get; set; }
+    }
 }

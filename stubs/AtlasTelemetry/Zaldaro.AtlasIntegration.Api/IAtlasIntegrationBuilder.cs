@@ -3,5 +3,8 @@ using System;
 
 namespace Zaldaro.AtlasIntegration.Api
 {
-    public interface IAtlasIntegrationBuilder { }
+    public interface IAtlasIntegrationBuilder
+    {
+        IAtlasIntegration BuildAtlasIntegration(string serverUrl, string apiKey, SoftwareAsset softwareAsset, HardwareAsset hardwareAsset);
+    }
 }

@@ -3,5 +3,16 @@ using System;
 
 namespace Zaldaro.AtlasIntegration.Api
 {
-    public class ItemMetadata { }
+    public class ItemMetadata
+    {
+        // The member names keep the spelling the callers use.
+        public string IdentifiyingNumber { get; set; }
+
+        public string IdentifiyingNumberType { get; set; }
+
+        /// <summary>Size in GB, as text.</summary>
+        public string Size { get; set; }
+
+        public string[] DeviceType { get; set; }
+    }
 }

@@ -3,5 +3,16 @@ using System;
 
 namespace Zaldaro.AtlasIntegration.Api
 {
-    public class SoftwareAsset { }
+    /// <summary>The program that talks to the server.</summary>
+    public class SoftwareAsset
+    {
+        public SoftwareAsset(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public string Manufacturer { get; set; }
+    }
 }

@@ -3,5 +3,17 @@ using System;
 
 namespace Zaldaro.AtlasIntegration.Api
 {
-    public class User { }
+    /// <summary>A server user.</summary>
+    public struct User
+    {
+        public User(int id, string displayName)
+        {
+            Id = id;
+            DisplayName = displayName;
+        }
+
+        public int Id { get; }
+
+        public string DisplayName { get; }
+    }
 }
