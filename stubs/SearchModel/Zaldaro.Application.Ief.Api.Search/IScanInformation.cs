@@ -3,5 +3,13 @@ using System;
 
 namespace Zaldaro.Application.Ief.Api.Search
 {
-    public interface IScanInformation<T> { }
+    /// <summary>What one scan has explored so far: sources, evidence records and completed sources.</summary>
+    public interface IScanInformation<T>
+    {
+        IExploredSourceCollection<T> ExploredSources { get; }
+
+        ExploredSourceEvidenceCollection ExploredSourceEvidences { get; }
+
+        CompletedSourceCollection<T> CompletedSourceCollection { get; }
+    }
 }

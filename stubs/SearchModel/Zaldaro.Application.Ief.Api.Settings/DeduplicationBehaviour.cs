@@ -3,5 +3,11 @@ using System;
 
 namespace Zaldaro.Application.Ief.Api.Settings
 {
-    public enum DeduplicationBehaviour { }
+    /// <summary>How an artifact's hits are deduplicated.</summary>
+    public enum DeduplicationBehaviour
+    {
+        AllArtifacts,
+        PerArtifact,
+        SpecialDedupingBehaviour
+    }
 }

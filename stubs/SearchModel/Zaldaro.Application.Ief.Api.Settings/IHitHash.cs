@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Application.Ief.Api.Settings
 {
-    public interface IHitHash { }
+    /// <summary>A stored hit's deduplication hash.</summary>
+    public interface IHitHash
+    {
+        string Hash { get; }
+    }
 }

@@ -3,5 +3,10 @@ using System;
 
 namespace Zaldaro.Application.Ief.Api
 {
-    public enum FileHashType { }
+    /// <summary>Which hashing implementation computes file hashes.</summary>
+    public enum FileHashType
+    {
+        Native,
+        Managed
+    }
 }

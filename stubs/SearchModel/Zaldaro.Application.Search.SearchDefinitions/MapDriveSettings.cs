@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Application.Search.SearchDefinitions
 {
-    public class MapDriveSettings { }
+    /// <summary>Whether the files of mobile searches are mapped (their names and database schemas logged).</summary>
+    public class MapDriveSettings
+    {
+        public bool FileMapping { get; set; }
+    }
 }

@@ -3,5 +3,13 @@ using System;
 
 namespace Zaldaro.Axiom.Common.Keywords
 {
-    public interface ITaggableKeyword { }
+    /// <summary>A keyword whose matches are tagged with TagName.</summary>
+    public interface ITaggableKeyword
+    {
+        string Value { get; }
+
+        bool Regex { get; }
+
+        string TagName { get; }
+    }
 }

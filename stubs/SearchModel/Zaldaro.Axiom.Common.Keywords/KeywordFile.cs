@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Axiom.Common.Keywords
 {
-    public class KeywordFile { }
+    /// <summary>A file of keywords, one a line.</summary>
+    public class KeywordFile
+    {
+        public string Path { get; set; }
+    }
 }

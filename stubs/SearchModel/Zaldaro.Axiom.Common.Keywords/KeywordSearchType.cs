@@ -3,5 +3,11 @@ using System;
 
 namespace Zaldaro.Axiom.Common.Keywords
 {
-    public class KeywordSearchType { }
+    /// <summary>How keywords are searched: not at all, during the scan, or through an index built by it.</summary>
+    public enum KeywordSearchType
+    {
+        None,
+        Search,
+        Index
+    }
 }

@@ -1,7 +1,13 @@
 // Stand-in for Zaldaro.Engine.Artifacts.Options.IosBackupsOptions, from an assembly that cannot be had here.
 using System;
+using Zaldaro.Artifacts.Api.Engine.Options;
 
 namespace Zaldaro.Engine.Artifacts.Options
 {
-    public enum IosBackupsOptions { }
+    /// <summary>The options of iOS backup searches.</summary>
+    public static class IosBackupsOptions
+    {
+        /// <summary>Passwords to try on encrypted iOS backups.</summary>
+        public static readonly IOption<string[]> Passwords = new BackupPasswordsOption("IosBackupPasswords", "Ios");
+    }
 }

@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Engine.ImageFileSupport
 {
-    public interface IImageFileExtensionManager { }
+    public interface IImageFileExtensionManager
+    {
+        /// <summary>True when the file is a logical image (a container of files, not of a disk) this build can open.</summary>
+        bool IsSupportedLogicalImage(string path);
+    }
 }
