@@ -8,10 +8,18 @@ namespace Zaldaro.Application.Ief.Api.Settings
     public class IEFSetting
     {
         public IEFSetting(string name, string defaultValue)
+            : this(name, defaultValue, false)
+        {
+        }
+
+        /// <param name="isEncrypted">True for a setting whose value is kept in encrypted form (a password); the
+        /// caller encrypts and decrypts it, the setting stores the text as given.</param>
+        public IEFSetting(string name, string defaultValue, bool isEncrypted)
         {
             Name = name ?? throw new ArgumentNullException(nameof(name));
             DefaultValue = defaultValue;
             Value = defaultValue;
+            IsEncrypted = isEncrypted;
         }
 
         public string Name { get; }
@@ -19,6 +27,8 @@ namespace Zaldaro.Application.Ief.Api.Settings
         public string DefaultValue { get; }
 
         public string Value { get; set; }
+
+        public bool IsEncrypted { get; }
 
         /// <summary>Reads the stored value; a setting never stored keeps its default.</summary>
         public void LoadFromDb()
