@@ -1,7 +1,13 @@
 // Stand-in for Zaldaro.ApplicationSettings.Api.Settings.EngineFieldCategories, from an assembly that cannot be had here.
+// The field categories the engine itself assigns to fragments.
 using System;
+using Zaldaro.Artifacts.Api.Metadata;
 
 namespace Zaldaro.ApplicationSettings.Api.Settings
 {
-    public enum EngineFieldCategories { }
+    public static class EngineFieldCategories
+    {
+        /// <summary>The category of picture fragments (thumbnails).</summary>
+        public static FieldCategoryId Image { get; } = new FieldCategoryId();
+    }
 }

@@ -3,5 +3,11 @@ using System;
 
 namespace Zaldaro.Logging
 {
-    public enum LogLevel { }
+    /// <summary>How much the search logs: nothing, errors only, or the standard amount.</summary>
+    public enum LogLevel
+    {
+        Off = 0,
+        Error = 1,
+        Standard = 2
+    }
 }
