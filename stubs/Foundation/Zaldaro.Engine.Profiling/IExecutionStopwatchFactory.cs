@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Engine.Profiling
 {
-    public interface IExecutionStopwatchFactory { }
+    public interface IExecutionStopwatchFactory
+    {
+        /// <summary>A new stopwatch, not started.</summary>
+        IExecutionStopwatch Create();
+    }
 }

@@ -3,5 +3,16 @@ using System;
 
 namespace Zaldaro.Engine.Profiling
 {
-    public class ProcessorInformation { }
+    public class ProcessorInformation : IProcessorInformation
+    {
+        public string Name { get; set; }
+
+        public string DataWidth { get; set; }
+
+        public string AddressWidth { get; set; }
+
+        public string NumberOfCores { get; set; }
+
+        public string NumberOfLogicalProcessors { get; set; }
+    }
 }
