@@ -3,14 +3,17 @@
 // the Culture (the current UI culture when null).
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Resources;
 
 namespace Zaldaro.Localization
 {
     public class EngineStrings
     {
-        /// <summary>The manifest name under which the build embeds EngineStrings.resx.</summary>
+        /// <summary>The manifest name under which the build embeds EngineStrings.resx (RootNamespace plus folder).</summary>
         private const string ResourceName = "Zaldaro.Foundation.Zaldaro.Localization.EngineStrings";
+
+        private const string ResourceSuffix = ".resources";
 
         private static ResourceManager _resourceManager;
 
@@ -24,7 +27,7 @@ namespace Zaldaro.Localization
             {
                 if (_resourceManager == null)
                 {
-                    _resourceManager = new ResourceManager(ResourceName, typeof(EngineStrings).Assembly);
+                    _resourceManager = new ResourceManager(FindBaseName(), typeof(EngineStrings).Assembly);
                 }
                 return _resourceManager;
             }
@@ -127,5 +130,13 @@ namespace Zaldaro.Localization
         public static string Volatility_MemoryScanning_ThreadDescription => GetString(nameof(Volatility_MemoryScanning_ThreadDescription));
 
         private static string GetString(string key) => ResourceManager.GetString(key, Culture);
+
+        /// <summary>The embedded name, looked up in case the build names the resource otherwise.</summary>
+        private static string FindBaseName()
+        {
+            var embedded = typeof(EngineStrings).Assembly.GetManifestResourceNames()
+                .FirstOrDefault(n => n.EndsWith(".EngineStrings" + ResourceSuffix, StringComparison.Ordinal));
+            return embedded == null ? ResourceName : embedded.Substring(0, embedded.Length - ResourceSuffix.Length);
+        }
     }
 }
