@@ -1,7 +1,16 @@
 // Stand-in for Zaldaro.Common.Interfaces.IVerifiedImageResults, from an assembly that cannot be had here.
 using System;
+using System.Collections.Generic;
 
 namespace Zaldaro.Common.Interfaces
 {
-    public interface IVerifiedImageResults { }
+    /// <summary>
+    /// The hash results of one file of an image.
+    /// </summary>
+    public interface IVerifiedImageResults
+    {
+        string FileName { get; }
+
+        IReadOnlyCollection<IVerifiedImageHashResult> HashResults { get; }
+    }
 }

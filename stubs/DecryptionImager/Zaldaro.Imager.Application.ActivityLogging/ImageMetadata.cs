@@ -3,5 +3,15 @@ using System;
 
 namespace Zaldaro.Imager.Application.ActivityLogging
 {
-    public class ImageMetadata { }
+    /// <summary>
+    /// What the examiner records about an image.
+    /// </summary>
+    public class ImageMetadata
+    {
+        public string Description { get; set; }
+
+        public string ExaminerName { get; set; }
+
+        public string EvidenceNumber { get; set; }
+    }
 }

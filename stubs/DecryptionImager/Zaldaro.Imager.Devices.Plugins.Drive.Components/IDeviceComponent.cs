@@ -3,5 +3,10 @@ using System;
 
 namespace Zaldaro.Imager.Devices.Plugins.Drive.Components
 {
-    public interface IDeviceComponent { }
+    /// <summary>
+    /// A part of a device chosen for imaging.
+    /// </summary>
+    public interface IDeviceComponent
+    {
+    }
 }

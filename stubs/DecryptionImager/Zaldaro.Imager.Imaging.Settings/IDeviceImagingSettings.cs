@@ -3,5 +3,24 @@ using System;
 
 namespace Zaldaro.Imager.Imaging.Settings
 {
-    public interface IDeviceImagingSettings { }
+    /// <summary>
+    /// How a device is imaged.
+    /// </summary>
+    public interface IDeviceImagingSettings
+    {
+        bool CleanupDeviceAfterImaging { get; }
+
+        bool ImageHashingEnabled { get; }
+
+        bool ImageSegmentationEnabled { get; }
+
+        long ImageSegmentationSize { get; }
+
+        /// <summary>
+        /// The compression name; raw images are not compressed ("None").
+        /// </summary>
+        string Compression { get; }
+
+        string BackupPassword { get; }
+    }
 }

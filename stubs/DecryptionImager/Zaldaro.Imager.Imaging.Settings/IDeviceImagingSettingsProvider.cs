@@ -1,7 +1,16 @@
 // Stand-in for Zaldaro.Imager.Imaging.Settings.IDeviceImagingSettingsProvider, from an assembly that cannot be had here.
 using System;
+using Zaldaro.Imager.Devices;
 
 namespace Zaldaro.Imager.Imaging.Settings
 {
-    public interface IDeviceImagingSettingsProvider { }
+    /// <summary>
+    /// Gives the default imaging settings and those of one device.
+    /// </summary>
+    public interface IDeviceImagingSettingsProvider
+    {
+        IDeviceImagingSettings DefaultSettings { get; }
+
+        IDeviceImagingSettings GetSettings(IDevice device);
+    }
 }

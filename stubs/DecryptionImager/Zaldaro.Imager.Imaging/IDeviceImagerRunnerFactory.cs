@@ -3,5 +3,11 @@ using System;
 
 namespace Zaldaro.Imager.Imaging
 {
-    public interface IDeviceImagerRunnerFactory { }
+    /// <summary>
+    /// Makes the runner that does the imaging of an imager.
+    /// </summary>
+    public interface IDeviceImagerRunnerFactory
+    {
+        IImagingRunner Create(IDeviceImager deviceImager);
+    }
 }

@@ -3,5 +3,13 @@ using System;
 
 namespace Zaldaro.Imager.Imaging
 {
-    public interface IImagingOption { }
+    /// <summary>
+    /// An imaging choice offered for a device: which imager to use.
+    /// </summary>
+    public interface IImagingOption
+    {
+        IDeviceImager DeviceImager { get; }
+
+        IDeviceImagerInfo DeviceImagerInfo { get; }
+    }
 }

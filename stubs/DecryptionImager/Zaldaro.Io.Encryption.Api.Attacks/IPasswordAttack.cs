@@ -3,5 +3,11 @@ using System;
 
 namespace Zaldaro.Io.Encryption.Api.Attacks
 {
-    public interface IPasswordAttack { }
+    /// <summary>
+    /// An attack with one known password.
+    /// </summary>
+    public interface IPasswordAttack : IAttack
+    {
+        string Password { get; }
+    }
 }

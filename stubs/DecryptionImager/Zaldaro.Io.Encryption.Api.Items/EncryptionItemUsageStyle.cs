@@ -3,5 +3,15 @@ using System;
 
 namespace Zaldaro.Io.Encryption.Api.Items
 {
-    public enum EncryptionItemUsageStyle { }
+    /// <summary>
+    /// What kind of item an encryption type applies to.
+    /// </summary>
+    [Flags]
+    public enum EncryptionItemUsageStyle
+    {
+        None = 0,
+        PhysicalDevice = 1,
+        LogicalVolume = 2,
+        File = 4
+    }
 }

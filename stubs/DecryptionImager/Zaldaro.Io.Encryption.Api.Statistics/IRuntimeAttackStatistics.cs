@@ -3,5 +3,14 @@ using System;
 
 namespace Zaldaro.Io.Encryption.Api.Statistics
 {
-    public interface IRuntimeAttackStatistics { }
+    /// <summary>
+    /// Progress of a running attack.
+    /// </summary>
+    public interface IRuntimeAttackStatistics
+    {
+        /// <summary>
+        /// From 0 to 1.
+        /// </summary>
+        double CompletionRatio { get; }
+    }
 }
