@@ -3,5 +3,12 @@ using System;
 
 namespace Zaldaro.Threading.Tasks
 {
-    public interface ICancellationToken { }
+    /// <summary>A cancellation token behind an interface.</summary>
+    public interface ICancellationToken
+    {
+        bool IsCancellationRequested { get; }
+
+        /// <summary>Throws OperationCanceledException when cancellation was requested.</summary>
+        void ThrowIfCancellationRequested();
+    }
 }

@@ -3,5 +3,11 @@ using System;
 
 namespace Zaldaro.Threading.Tasks
 {
-    public interface ICancellationTokenSource { }
+    public interface ICancellationTokenSource
+    {
+        /// <summary>Requests cancellation of the source's token.</summary>
+        void Cancel();
+
+        ICancellationToken Token { get; }
+    }
 }

@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Utilities.DateTimeFormat
 {
-    public interface IDateTimeFormatter { }
+    public interface IDateTimeFormatter
+    {
+        /// <summary>The date and time as the text the case stores.</summary>
+        string ConvertDateTimeToString(DateTime dateTime);
+    }
 }

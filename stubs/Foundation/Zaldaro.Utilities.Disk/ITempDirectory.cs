@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Utilities.Disk
 {
-    public interface ITempDirectory { }
+    /// <summary>A temporary folder, deleted with its content on Dispose.</summary>
+    public interface ITempDirectory : IDisposable
+    {
+        string DirectoryPath { get; }
+    }
 }

@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Utilities.Disk
 {
-    public enum NestedContainerType { }
+    /// <summary>The kind of container a file was detected to be.</summary>
+    public enum NestedContainerType
+    {
+        NonContainer
+    }
 }

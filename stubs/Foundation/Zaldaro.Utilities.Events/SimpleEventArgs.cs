@@ -3,5 +3,14 @@ using System;
 
 namespace Zaldaro.Utilities.Events
 {
-    public class SimpleEventArgs : EventArgs { }
+    /// <summary>Event data that is one value.</summary>
+    public class SimpleEventArgs<T> : EventArgs
+    {
+        public SimpleEventArgs(T value)
+        {
+            Value = value;
+        }
+
+        public T Value { get; }
+    }
 }

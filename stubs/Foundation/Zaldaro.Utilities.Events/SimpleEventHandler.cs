@@ -3,5 +3,5 @@ using System;
 
 namespace Zaldaro.Utilities.Events
 {
-    public delegate void SimpleEventHandler<T>(object sender, T e);
+    public delegate void SimpleEventHandler<T>(object sender, SimpleEventArgs<T> e);
 }

@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Utilities.Exceptions
 {
-    public interface IExceptionStringFormatter { }
+    public interface IExceptionStringFormatter
+    {
+        /// <summary>The exception (and its inner ones) as text, with at most maxStackFrames stack lines each.</summary>
+        string FormatExceptionString(Exception exception, int maxStackFrames);
+    }
 }

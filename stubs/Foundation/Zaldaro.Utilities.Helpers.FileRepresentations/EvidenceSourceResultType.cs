@@ -3,5 +3,12 @@ using System;
 
 namespace Zaldaro.Utilities.Helpers.FileRepresentations
 {
-    public enum EvidenceSourceResultType { }
+    /// <summary>What an evidence source turned out to be.</summary>
+    public enum EvidenceSourceResultType
+    {
+        Image,
+        EncryptedImage,
+        Folder,
+        VMImageFile
+    }
 }

@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Utilities.Helpers
 {
-    public enum EnvironmentHelper { }
+    public static class EnvironmentHelper
+    {
+        /// <summary>The number of logical processors of this machine.</summary>
+        public static int NumberOfLogicalProcessors => Environment.ProcessorCount;
+    }
 }
