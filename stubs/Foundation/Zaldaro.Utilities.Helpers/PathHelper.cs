@@ -88,7 +88,7 @@ namespace Zaldaro.Utilities.Helpers
             return dot < 0 ? string.Empty : name.Substring(dot);
         }
 
-        public static string GetFileNameWithoutExtension(string path)
+        public static string GetFileNameWithoutExtension(this string path)
         {
             var name = GetFileFromPath(path);
             var dot = name.LastIndexOf('.');
