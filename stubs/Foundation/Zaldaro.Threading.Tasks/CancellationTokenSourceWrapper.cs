@@ -20,6 +20,7 @@ namespace Zaldaro.Threading.Tasks
             Token = new TokenView(_source.Token);
         }
 
+        /// <summary>The source's token, for the code that watches for cancellation.</summary>
         public ICancellationToken Token { get; }
 
         public void Cancel()

@@ -7,7 +7,5 @@ namespace Zaldaro.Threading.Tasks
     {
         /// <summary>Requests cancellation of the source's token.</summary>
         void Cancel();
-
-        ICancellationToken Token { get; }
     }
 }

@@ -4,7 +4,8 @@ using System;
 
 namespace Zaldaro.Utilities.Monads
 {
-    public interface IOptional<T>
+    /// <remarks>Covariant, so an optional of a derived type is one of its base type; Else is an extension (Optional.Else).</remarks>
+    public interface IOptional<out T>
     {
         bool HasValue { get; }
 
@@ -16,8 +17,5 @@ namespace Zaldaro.Utilities.Monads
 
         /// <summary>Bind: the function's optional for a value, None for None.</summary>
         IOptional<TResult> Select<TResult>(Func<T, IOptional<TResult>> selector);
-
-        /// <summary>The value, or the fallback when there is none.</summary>
-        T Else(T fallback);
     }
 }

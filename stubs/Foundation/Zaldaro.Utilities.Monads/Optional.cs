@@ -29,6 +29,17 @@ namespace Zaldaro.Utilities.Monads
             return EqualityComparer<T>.Default.Equals(value, default(T)) ? None<T>() : new OptionalValue<T>(true, value);
         }
 
+        /// <summary>The optional's value, or the fallback when there is none.</summary>
+        public static T Else<T>(this IOptional<T> optional, T fallback)
+        {
+            if (optional == null)
+            {
+                throw new ArgumentNullException(nameof(optional));
+            }
+
+            return optional.HasValue ? optional.Value : fallback;
+        }
+
         /// <summary>The first element that matches, or None.</summary>
         public static IOptional<T> FirstOrNone<T>(this IEnumerable<T> source, Func<T, bool> predicate)
         {

@@ -52,11 +52,6 @@ namespace Zaldaro.Utilities.Monads
             return HasValue ? selector(_value) ?? Optional.None<TResult>() : Optional.None<TResult>();
         }
 
-        public T Else(T fallback)
-        {
-            return HasValue ? _value : fallback;
-        }
-
         public override string ToString()
         {
             return HasValue ? "Some(" + _value + ")" : "None";
