@@ -1,7 +1,29 @@
 // Stand-in for Zaldaro.Jobs.PreProcessingKeychain.KeychainJobFactory, from an assembly that cannot be had here.
-using System;
+// Makes the iOS keychain job from (keychain path[, file system of the image holding it]): it copies the
+// keychain into the case folder's "Keychain" folder.
+using System.Linq;
+using Zaldaro.Model.Case;
+using Zaldaro.Model.JobKeys;
 
 namespace Zaldaro.Jobs.PreProcessingKeychain
 {
-    public class KeychainJobFactory { }
+    public class KeychainJobFactory : IJobFactory
+    {
+        public IJobTypeKey JobTypeKey { get; } = new KeychainJobKey();
+
+        public bool TryCreate(IUserInfo user, IJobId jobId, out IJob job, IJobParameters args)
+        {
+            job = null;
+            var values = args?.Values;
+            var path = values?.OfType<string>().FirstOrDefault();
+            if (string.IsNullOrEmpty(path))
+            {
+                return false;
+            }
+
+            var insideImage = values.OfType<DiscUtils.IFileSystem>().Any();
+            job = new FileCopyJob(jobId, path, insideImage, "Keychain");
+            return true;
+        }
+    }
 }

@@ -3,5 +3,8 @@ using System;
 
 namespace Zaldaro.Jobs
 {
-    public interface IJobId { }
+    public interface IJobId
+    {
+        Guid Id { get; }
+    }
 }

@@ -1,7 +1,10 @@
 // Stand-in for Zaldaro.Jobs.ISerializedJobArgs, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Jobs
 {
-    public interface ISerializedJobArgs { }
+    public interface ISerializedJobArgs
+    {
+        int JobVersion { get; }
+
+        string SerializedArgs { get; }
+    }
 }

@@ -1,7 +1,13 @@
 // Stand-in for Zaldaro.Model.Case.Jobs.JobActionStatus, from an assembly that cannot be had here.
-using System;
-
+// The outcome of a job's last run; NotRun when it has not run (or its status was cleared).
 namespace Zaldaro.Model.Case.Jobs
 {
-    public class JobActionStatus { }
+    public enum JobActionStatus
+    {
+        NotRun = 0,
+        Running,
+        Completed,
+        Failed,
+        Cancelled
+    }
 }
