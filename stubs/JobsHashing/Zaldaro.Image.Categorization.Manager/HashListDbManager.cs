@@ -171,6 +171,56 @@ namespace Zaldaro.Image.Categorization.Manager
             return added;
         }
 
+        /// <summary>The hashes of a hash set.</summary>
+        public IReadOnlyList<string> GetHashes(Guid hashsetId)
+        {
+            var result = new List<string>();
+            lock (_lock)
+            {
+                RequireCurrent();
+                using (var command = new SQLiteCommand("SELECT Hash FROM Hashes WHERE HashSetId = @set", Connection))
+                {
+                    command.Parameters.AddWithValue("@set", hashsetId.ToString());
+                    using (var reader = command.ExecuteReader())
+                    {
+                        while (reader.Read())
+                        {
+                            result.Add(reader.GetString(0));
+                        }
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>Removes a hash set and its hashes; returns whether it existed.</summary>
+        public bool RemoveHashSet(Guid hashsetId)
+        {
+            lock (_lock)
+            {
+                RequireCurrent();
+                using (var transaction = Connection.BeginTransaction())
+                {
+                    int removed;
+                    using (var command = new SQLiteCommand("DELETE FROM Hashes WHERE HashSetId = @set", Connection, transaction))
+                    {
+                        command.Parameters.AddWithValue("@set", hashsetId.ToString());
+                        command.ExecuteNonQuery();
+                    }
+
+                    using (var command = new SQLiteCommand("DELETE FROM HashSets WHERE Id = @set", Connection, transaction))
+                    {
+                        command.Parameters.AddWithValue("@set", hashsetId.ToString());
+                        removed = command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                    return removed > 0;
+                }
+            }
+        }
+
         public void Dispose()
         {
             lock (_lock)
