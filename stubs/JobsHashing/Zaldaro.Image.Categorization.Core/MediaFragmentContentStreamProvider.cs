@@ -1,20 +1,20 @@
 // Stand-in for Zaldaro.Image.Categorization.Core.MediaFragmentContentStreamProvider, from an assembly that cannot be had here.
 // Opens the content of a hit's media fragments. Reading a fragment's content needs the fragment API of the case
-// store (ICategorizedHitFragment, IMediaFragmentsExtractor), which has no members here yet, so opening throws.
+// store (ICategorizedHitFragment, MediaFragmentsExtractor), which has no members here yet, so opening throws.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using Zaldaro.Artifacts.Api.Capabilities.Media;
 using Zaldaro.Model.Case;
-using Zaldaro.Model.Case.Artifacts.FragmentExtractors;
+using Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media;
 
 namespace Zaldaro.Image.Categorization.Core
 {
     public class MediaFragmentContentStreamProvider
     {
-        private readonly IMediaFragmentsExtractor _mediaFragmentsExtractor;
+        private readonly MediaFragmentsExtractor _mediaFragmentsExtractor;
 
-        public MediaFragmentContentStreamProvider(IMediaFragmentsExtractor mediaFragmentsExtractor)
+        public MediaFragmentContentStreamProvider(MediaFragmentsExtractor mediaFragmentsExtractor)
         {
             _mediaFragmentsExtractor = mediaFragmentsExtractor ?? throw new ArgumentNullException(nameof(mediaFragmentsExtractor));
         }
