@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.IO;
 using System.Linq;
 using Zaldaro.FileHashing.Model;
 using Zaldaro.Image.Categorization.Manager;
@@ -119,6 +120,92 @@ namespace Zaldaro.FileHashing
                     return Convert.ToInt64(command.ExecuteScalar());
                 }
             }
+        }
+
+        /// <summary>
+        /// Imports a hash file: one hash per line (the first comma-, tab- or space-separated field; lines that are not
+        /// hex are skipped). Returns the id of the recorded file.
+        /// </summary>
+        public long ImportFile(string path, string category, bool enabled)
+        {
+            var hashes = File.ReadLines(path)
+                .Select(line => line.Split(new[] { ',', '\t', ' ', ';' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault())
+                .Select(HashListDatabase.NormalizeHash)
+                .Where(IsHex)
+                .Distinct(StringComparer.Ordinal)
+                .ToList();
+            var id = AddFile(path, category, enabled);
+            var connection = Connection;
+            lock (Lock)
+            {
+                using (var transaction = connection.BeginTransaction())
+                using (var command = new SQLiteCommand("INSERT INTO Hashes (HashSetId, Hash) VALUES (@set, @hash)", connection, transaction))
+                {
+                    command.Parameters.AddWithValue("@set", FileKey(id));
+                    var hashParameter = command.Parameters.AddWithValue("@hash", string.Empty);
+                    foreach (var hash in hashes)
+                    {
+                        hashParameter.Value = hash;
+                        command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                }
+            }
+
+            return id;
+        }
+
+        /// <summary>The categories of the enabled hash files of this type that hold <paramref name="hash"/>.</summary>
+        public IReadOnlyList<string> FindCategories(string hash)
+        {
+            var categories = new List<string>();
+            var connection = Connection;
+            if (connection == null || string.IsNullOrWhiteSpace(hash))
+            {
+                return categories;
+            }
+
+            lock (Lock)
+            {
+                if (!HashListDatabase.HasTable(connection, "HashFiles"))
+                {
+                    return categories;
+                }
+
+                using (var command = new SQLiteCommand(
+                    "SELECT DISTINCT f.Category FROM HashFiles f JOIN Hashes h ON h.HashSetId = 'file:' || f.Id " +
+                    "WHERE f.Type = @type AND f.Enabled <> 0 AND h.Hash = @hash", connection))
+                {
+                    command.Parameters.AddWithValue("@type", (int)Type);
+                    command.Parameters.AddWithValue("@hash", HashListDatabase.NormalizeHash(hash));
+                    using (var reader = command.ExecuteReader())
+                    {
+                        while (reader.Read())
+                        {
+                            categories.Add(reader.IsDBNull(0) ? string.Empty : reader.GetString(0));
+                        }
+                    }
+                }
+            }
+
+            return categories;
+        }
+
+        /// <summary>Whether an enabled hash file of this type holds <paramref name="hash"/>.</summary>
+        public bool Contains(string hash)
+        {
+            return FindCategories(hash).Count > 0;
+        }
+
+        private static string FileKey(long id)
+        {
+            return "file:" + id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        private static bool IsHex(string value)
+        {
+            return !string.IsNullOrEmpty(value) && value.Length % 2 == 0 && value.All(c => (c >= '0' && c <= '9') || (c >= 'a' && c <= 'f'));
         }
 
         private void Execute(string sql)

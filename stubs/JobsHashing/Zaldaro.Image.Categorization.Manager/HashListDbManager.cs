@@ -103,7 +103,11 @@ namespace Zaldaro.Image.Categorization.Manager
                     {
                         while (reader.Read())
                         {
-                            result.Add(Guid.Parse(reader.GetString(0)));
+                            // Hashes of imported hash files are kept under "file:<id>", not a hash set id.
+                            if (Guid.TryParse(reader.GetString(0), out var id))
+                            {
+                                result.Add(id);
+                            }
                         }
                     }
                 }
