@@ -1,9 +1,10 @@
 // Stand-in for Zaldaro.Engine.Features.Media.Picture.ThumbnailFeature, from an assembly that cannot be had here.
-// Makes picture thumbnails with ThumbnailScaler. The result type ThumbnailPicture (Zaldaro.ApplicationSettings.Api.Settings)
-// belongs to another family and has no way to carry the picture yet (it needs a constructor taking the MIME type and the
-// stream), so GenerateThumbnail scales the picture and then reports that it cannot hand it back.
+// Makes picture thumbnails with ThumbnailScaler and hands them back as a ThumbnailPicture (MIME type and stream).
+// ThumbnailPicture belongs to the Foundation family, whose constructor (string mimeType, Stream thumbnailStream) is not
+// in this branch yet, so it is called through reflection; once the families are merged this can be a plain `new`.
 using System;
 using System.IO;
+using System.Reflection;
 using Zaldaro.ApplicationSettings.Api.Settings;
 
 namespace Zaldaro.Engine.Features.Media.Picture
@@ -24,10 +25,16 @@ namespace Zaldaro.Engine.Features.Media.Picture
 
         public ThumbnailPicture GenerateThumbnail(Stream pictureStream, string mimeType)
         {
-            using (_scaler.Scale(pictureStream, out _))
+            var thumbnail = _scaler.Scale(pictureStream, out var thumbnailMimeType);
+            try
             {
+                return (ThumbnailPicture)Activator.CreateInstance(typeof(ThumbnailPicture), thumbnailMimeType, (Stream)thumbnail);
+            }
+            catch (Exception ex) when (ex is MissingMethodException || ex is TargetInvocationException)
+            {
+                thumbnail.Dispose();
                 throw new NotSupportedException(
-                    "ThumbnailPicture cannot carry a thumbnail yet: it needs a constructor (string mimeType, Stream thumbnailStream).");
+                    "ThumbnailPicture cannot carry a thumbnail: it needs a constructor (string mimeType, Stream thumbnailStream).", ex);
             }
         }
     }
