@@ -1,10 +1,11 @@
 // Stand-in for Zaldaro.Image.Categorization.Core.MediaFragmentContentStreamProvider, from an assembly that cannot be had here.
-// Opens the content of a hit's media fragments. Reading a fragment's content needs the fragment API of the case
-// store (ICategorizedHitFragment, MediaFragmentsExtractor), which has no members here yet, so opening throws.
+// Opens the content of a hit's media fragments: every fragment that holds binary content (a picture's data); the
+// fragments with plain values (names, dates, text) are passed over.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using Zaldaro.Artifacts.Api.Capabilities.Media;
+using Zaldaro.Engine.Features.Media.Picture;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media;
 
@@ -21,8 +22,24 @@ namespace Zaldaro.Image.Categorization.Core
 
         public IEnumerable<Stream> GetContentStreams(IMediaCapability mediaCapability, IEnumerable<ICategorizedHitFragment> hitFragments)
         {
-            throw new NotSupportedException(
-                "Reading the content of a hit's media fragments needs the case store's fragment API (ICategorizedHitFragment), which is not available here.");
+            if (hitFragments == null)
+            {
+                yield break;
+            }
+
+            foreach (var fragment in hitFragments)
+            {
+                if (fragment == null)
+                {
+                    continue;
+                }
+
+                var stream = FragmentContent.TryOpen(fragment);
+                if (stream != null)
+                {
+                    yield return stream;
+                }
+            }
         }
     }
 }
