@@ -21,7 +21,8 @@ namespace Zaldaro.Jobs.PreProcessingKeychain
                 return false;
             }
 
-            var insideImage = values.OfType<DiscUtils.IFileSystem>().Any();
+            // A second value is the file system of the image that holds the keychain.
+            var insideImage = values.Count > 1 && values[1] != null;
             job = new FileCopyJob(jobId, path, insideImage, "Keychain");
             return true;
         }
