@@ -3,5 +3,9 @@ using System;
 
 namespace Zaldaro.Artifacts.Api.Engine.Options
 {
-    public interface IReadOnlyOptionsManager { }
+    public interface IReadOnlyOptionsManager
+    {
+        /// <summary>The option's value, or its default when it was never set.</summary>
+        T Get<T>(IOption<T> option);
+    }
 }
