@@ -24,5 +24,8 @@ namespace Zaldaro.Artifacts.Api.Metadata.Ids
         public static bool operator ==(ArtifactId left, ArtifactId right) => left is null ? right is null : left.Equals(right);
 
         public static bool operator !=(ArtifactId left, ArtifactId right) => !(left == right);
+
+        /// <summary>The Guid, for stores that keep the plain id (Guid.Empty for null).</summary>
+        public static implicit operator Guid(ArtifactId id) => id?.Id ?? Guid.Empty;
     }
 }

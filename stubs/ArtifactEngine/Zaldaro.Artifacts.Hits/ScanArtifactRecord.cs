@@ -16,5 +16,8 @@ namespace Zaldaro.Artifacts.Hits
         public ScanArtifactHitTypeId HitId { get; }
 
         public int ArtifactVersionRecordId { get; }
+
+        /// <summary>The hit id, which is what a hit tag is stored against.</summary>
+        public override string ToString() => HitId.ToString();
     }
 }
