@@ -10,11 +10,14 @@ namespace Zaldaro.Engine.Artifacts.Searching
         {
             Id = id;
             Name = name;
+            Description = new ArtifactGroupDescription(name);
         }
 
         public Guid Id { get; }
 
         public string Name { get; }
+
+        public ArtifactGroupDescription Description { get; }
 
         public override string ToString() => Name;
     }
