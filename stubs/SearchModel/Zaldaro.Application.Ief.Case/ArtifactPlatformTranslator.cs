@@ -11,79 +11,62 @@ namespace Zaldaro.Application.Ief.Case
 {
     public class ArtifactPlatformTranslator : IPlatformTranslator
     {
-        /// <summary>Engine platform names and the API platform name each one belongs to.</summary>
-        private static readonly IReadOnlyDictionary<string, string> EngineToApiNames = new Dictionary<string, string>
+        /// <summary>Each single engine platform and the API platform it belongs to; the first of each API platform is its way back.</summary>
+        private static readonly IReadOnlyList<(Platform Engine, PlatformIds Api)> Pairs = new List<(Platform, PlatformIds)>
         {
-            { "Windows", "Windows" },
-            { "DirectFileWindows", "Windows" },
-            { "WindowsZaldaroIef", "Windows" },
-            { "zOSImage", "Windows" },
-            { "MAC", "Mac" },
-            { "MacIef", "Mac" },
-            { "Linux", "Linux" },
-            { "LinuxZaldaroIef", "Linux" },
-            { "LiveSystem", "LiveSystem" },
-            { "iOS", "Ios" },
-            { "IosBackup", "Ios" },
-            { "AppleFileSystem", "Ios" },
-            { "AndroidPhone", "Android" },
-            { "AndroidBackup", "Android" },
-            { "AndroidFileSystem", "Android" },
-            { "AndroidLogicalImage", "Android" },
-            { "WindowsPhone", "WindowsPhone" },
-            { "WindowsPhoneSource", "WindowsPhone" },
-            { "WindowsMobileFileSystem", "WindowsPhone" },
-            { "BlackBerry", "BlackBerry" },
-            { "Bada", "Bada" },
-            { "CloudBackup", "Cloud" },
-            { "Mem2Json", "Memory" },
-            { "Mem", "Memory" }
+            (Platform.Windows, PlatformIds.Windows),
+            (Platform.DirectFileWindows, PlatformIds.Windows),
+            (Platform.WindowsZaldaroIef, PlatformIds.Windows),
+            (Platform.zOSImage, PlatformIds.Windows),
+            (Platform.MAC, PlatformIds.Mac),
+            (Platform.MacIef, PlatformIds.Mac),
+            (Platform.Linux, PlatformIds.Linux),
+            (Platform.LinuxZaldaroIef, PlatformIds.Linux),
+            (Platform.LiveSystem, PlatformIds.LiveSystem),
+            (Platform.iOS, PlatformIds.Ios),
+            (Platform.IosBackup, PlatformIds.Ios),
+            (Platform.AppleFileSystem, PlatformIds.Ios),
+            (Platform.AndroidPhone, PlatformIds.Android),
+            (Platform.AndroidBackup, PlatformIds.Android),
+            (Platform.AndroidFileSystem, PlatformIds.Android),
+            (Platform.AndroidLogicalImage, PlatformIds.Android),
+            (Platform.WindowsPhone, PlatformIds.WindowsPhone),
+            (Platform.WindowsPhoneSource, PlatformIds.WindowsPhone),
+            (Platform.WindowsMobileFileSystem, PlatformIds.WindowsPhone),
+            (Platform.BlackBerry, PlatformIds.BlackBerry),
+            (Platform.Bada, PlatformIds.Bada),
+            (Platform.CloudBackup, PlatformIds.Cloud),
+            (Platform.Mem2Json, PlatformIds.Memory)
         };
 
-        /// <summary>Each engine platform flag set in the value becomes its API platform flag.</summary>
+        /// <summary>Each engine platform flag set in the value becomes its API platform flag; Unknown and None give None.</summary>
         public PlatformIds ToApiType(Platform value)
         {
-            long result = 0;
-            var bits = Convert.ToInt64((object)value);
-            foreach (var name in Enum.GetNames(typeof(Platform)))
+            var result = PlatformIds.None;
+            foreach (var (engine, api) in Pairs)
             {
-                var flag = Convert.ToInt64(Enum.Parse(typeof(Platform), name));
-                if (flag == 0 || (flag & (flag - 1)) != 0 || (bits & flag) != flag)
+                if ((value & engine) == engine)
                 {
-                    continue;
-                }
-
-                if (EngineToApiNames.TryGetValue(name, out var apiName) && Enum.GetNames(typeof(PlatformIds)).Contains(apiName))
-                {
-                    result |= Convert.ToInt64(Enum.Parse(typeof(PlatformIds), apiName));
+                    result |= api;
                 }
             }
 
-            return (PlatformIds)Enum.ToObject(typeof(PlatformIds), result);
+            return result;
         }
 
-        /// <summary>Each API platform flag becomes the first engine platform mapped to it.</summary>
+        /// <summary>Each API platform flag becomes the first engine platform paired with it.</summary>
         public Platform ToEngineType(PlatformIds value)
         {
-            long result = 0;
-            var bits = Convert.ToInt64((object)value);
-            var engineNames = Enum.GetNames(typeof(Platform));
-            foreach (var apiName in Enum.GetNames(typeof(PlatformIds)))
+            var result = Platform.None;
+            foreach (var api in Pairs.Select(p => p.Api).Distinct())
             {
-                var flag = Convert.ToInt64(Enum.Parse(typeof(PlatformIds), apiName));
-                if (flag == 0 || (bits & flag) != flag)
+                if ((value & api) == api)
                 {
-                    continue;
-                }
-
-                var engineName = EngineToApiNames.Where(kv => kv.Value == apiName).Select(kv => kv.Key).FirstOrDefault(engineNames.Contains);
-                if (engineName != null)
-                {
-                    result |= Convert.ToInt64(Enum.Parse(typeof(Platform), engineName));
+                    result |= Pairs.First(p => p.Api == api).Engine;
                 }
             }
 
-            return (Platform)Enum.ToObject(typeof(Platform), result);
+            return result;
         }
     }
 }

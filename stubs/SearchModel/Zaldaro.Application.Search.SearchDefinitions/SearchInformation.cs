@@ -102,7 +102,7 @@ namespace Zaldaro.Application.Search.SearchDefinitions
 
         public Platform Platform { get; set; }
 
-        public bool IsMobile => PlatformHelper.PlatformIsWithin(Platform, PlatformHelper.Named("AllMobile"));
+        public bool IsMobile => PlatformHelper.PlatformIsWithin(Platform, Platform.AllMobile);
 
         /// <summary>True unless the location is searched as raw data (a disk, image or memory).</summary>
         public bool IsLogical => !PhysicalSourceTypes.Contains(SourceType.ToString());

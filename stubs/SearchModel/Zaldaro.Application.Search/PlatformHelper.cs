@@ -1,5 +1,5 @@
 // Stand-in for Zaldaro.Application.Search.PlatformHelper, from an assembly that cannot be had here.
-// Flag arithmetic over Zaldaro.Axiom.Platform.Api.Platform, and its display names.
+// Flag tests over Zaldaro.Axiom.Platform.Api.Platform, and its display names.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,23 +15,13 @@ namespace Zaldaro.Application.Search
         /// <summary>True when the platform is set and all its bits lie inside the mask.</summary>
         public static bool PlatformIsWithin(Platform platform, Platform mask)
         {
-            var value = Bits(platform);
-            return value != 0 && (value & Bits(mask)) == value;
+            return platform.PlatformIsWithin(mask);
         }
 
         /// <summary>The single platforms (one bit each) inside the mask; the mask itself and other masks are left out.</summary>
         public static IEnumerable<Platform> PlatformsWithin(Platform mask)
         {
-            var maskBits = Bits(mask);
-            var seen = new HashSet<long>();
-            foreach (var platform in AllValues())
-            {
-                var bits = Bits(platform);
-                if (bits != 0 && (bits & (bits - 1)) == 0 && (bits & maskBits) == bits && seen.Add(bits))
-                {
-                    yield return platform;
-                }
-            }
+            return mask.ContainedPlatforms();
         }
 
         /// <summary>The display name: the Description attribute when there is one, else the name with spaces between words.</summary>
@@ -53,7 +43,7 @@ namespace Zaldaro.Application.Search
             if (!string.IsNullOrWhiteSpace(prettyName))
             {
                 var wanted = prettyName.Trim();
-                foreach (var platform in AllValues())
+                foreach (var platform in Enum.GetValues(typeof(Platform)).Cast<Platform>())
                 {
                     if (string.Equals(GetPrettyName(platform), wanted, StringComparison.OrdinalIgnoreCase)
                         || string.Equals(platform.ToString(), wanted, StringComparison.OrdinalIgnoreCase))
@@ -64,22 +54,6 @@ namespace Zaldaro.Application.Search
             }
 
             throw new ArgumentException($"Unknown platform name '{prettyName}'.", nameof(prettyName));
-        }
-
-        /// <summary>The platform of an enum member name, for example "Mobile".</summary>
-        internal static Platform Named(string name)
-        {
-            return (Platform)Enum.Parse(typeof(Platform), name);
-        }
-
-        private static IEnumerable<Platform> AllValues()
-        {
-            return Enum.GetNames(typeof(Platform)).Select(Named);
-        }
-
-        private static long Bits(Platform platform)
-        {
-            return Convert.ToInt64((object)platform);
         }
 
         private static string SpaceWords(string name)

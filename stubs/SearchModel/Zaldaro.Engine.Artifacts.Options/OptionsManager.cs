@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Zaldaro.Artifacts.Api.Engine.Options;
@@ -18,21 +17,31 @@ namespace Zaldaro.Engine.Artifacts.Options
 
         public T Get<T>(IOption<T> option)
         {
-            var (key, _, _) = Describe(option);
+            if (option == null)
+            {
+                throw new ArgumentNullException(nameof(option));
+            }
+
+            var (key, _, _) = Describe(option.Name, option.Platform);
             lock (_lock)
             {
                 if (_entries.TryGetValue(key, out var entry))
                 {
-                    return (T)entry.Value;
+                    return entry.Value is T value ? value : (T)Convert.ChangeType(entry.Value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
 
-            return (T)ReadOptionProperty(option, "Default");
+            return option.Default;
         }
 
         public void Set<T>(IOption<T> option, T value)
         {
-            var (key, name, platform) = Describe(option);
+            if (option == null)
+            {
+                throw new ArgumentNullException(nameof(option));
+            }
+
+            var (key, name, platform) = Describe(option.Name, option.Platform);
             lock (_lock)
             {
                 _entries[key] = new Entry(name, platform, typeof(T), value);
@@ -76,33 +85,18 @@ namespace Zaldaro.Engine.Artifacts.Options
             }
         }
 
-        private static (string Key, string Name, string Platform) Describe(object option)
+        private static (string Key, string Name, string Platform) Describe(string name, object platform)
         {
-            if (option == null)
-            {
-                throw new ArgumentNullException(nameof(option));
-            }
-
-            var name = ReadOptionProperty(option, "Name") as string;
             if (string.IsNullOrEmpty(name))
             {
-                throw new ArgumentException("The option has no name.", nameof(option));
+                throw new ArgumentException("An option needs a name.", nameof(name));
             }
 
-            var platform = ReadOptionProperty(option, "Platform")?.ToString() ?? string.Empty;
-            return (Key(name, platform), name, platform);
+            var platformText = platform?.ToString() ?? string.Empty;
+            return (Key(name, platformText), name, platformText);
         }
 
         private static string Key(string name, string platform) => name + "|" + platform;
-
-        /// <summary>Reads a property of the option's IOption&lt;T&gt; contract (or, failing that, of its own type).</summary>
-        private static object ReadOptionProperty(object option, string propertyName)
-        {
-            var type = option.GetType();
-            var contract = type.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IOption<>));
-            var property = contract?.GetProperty(propertyName) ?? type.GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
-            return property?.GetValue(option);
-        }
 
         /// <summary>The name under which a value type is written: full name, plus the assembly outside mscorlib.</summary>
         private static string TypeName(Type type)
