@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Artifacts.Api.Engine.Options;
 
 namespace Zaldaro.Engine.Artifacts.Options
@@ -85,14 +86,15 @@ namespace Zaldaro.Engine.Artifacts.Options
             }
         }
 
-        private static (string Key, string Name, string Platform) Describe(string name, object platform)
+        /// <summary>The key of an option: its name and its platforms (written as the number of the PlatformIds flags).</summary>
+        private static (string Key, string Name, string Platform) Describe(string name, PlatformIds platform)
         {
             if (string.IsNullOrEmpty(name))
             {
                 throw new ArgumentException("An option needs a name.", nameof(name));
             }
 
-            var platformText = platform?.ToString() ?? string.Empty;
+            var platformText = ((long)platform).ToString(System.Globalization.CultureInfo.InvariantCulture);
             return (Key(name, platformText), name, platformText);
         }
 
