@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using DiscUtils;
+using Zaldaro.Application.Search.Hashing.Files;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
@@ -37,7 +38,8 @@ namespace Zaldaro.Application.Ief.Api.Search
         /// <summary>For snapshot searches: the path of each snapshot to its service name.</summary>
         IDictionary<string, string> PathToSnapshotMapping { get; }
 
-        IFileHashListOptions FileHashListOptions { get; }
+        /// <summary>The search's file hashing settings (an IFileHashListOptions).</summary>
+        FileHashListOptions FileHashListOptions { get; }
 
         SearchType Type { get; set; }
 

@@ -7,6 +7,7 @@ using System.Linq;
 using DiscUtils;
 using Zaldaro.Application.Ief.Api.Search;
 using Zaldaro.Application.Search;
+using Zaldaro.Application.Search.Hashing.Files;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
@@ -122,7 +123,7 @@ namespace Zaldaro.Application.Search.SearchDefinitions
 
         public IDictionary<string, string> PathToSnapshotMapping { get; set; }
 
-        public IFileHashListOptions FileHashListOptions { get; set; }
+        public FileHashListOptions FileHashListOptions { get; set; }
 
         /// <summary>Bytes per sector of the disk searched.</summary>
         public int SectorSize { get; set; }
