@@ -1,7 +1,52 @@
 // Stand-in for Zaldaro.Axiom.Model.Case.Api.Sources.SourceType, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Axiom.Model.Case.Api.Sources
 {
-    public class SourceType { }
+    public enum SourceType
+    {
+        Unknown,
+        UnInitialized,
+        File,
+        Folder,
+        ChildFolder,
+        Directory,
+        Image,
+        Physical,
+        PhysicalDisk,
+        PhysicalDrive,
+        LogicalDrive,
+        LogicalVolume,
+        Volume,
+        VolumeFilesystemFolder,
+        FileSystem,
+        FilesystemFolder,
+        DeletedFilesystemFolder,
+        DeleteFileRecordsFolder,
+        DeletedFile,
+        Device,
+        Clone,
+        DigitalClone,
+        RemoteImage,
+        RootContainer,
+        Memory,
+        RawMemory,
+        Hiberfil,
+        Network,
+        NetworkLocation,
+        NetworkShare,
+        OrphanedFiles,
+        FileSlack,
+        FileSlackSpace,
+        UninitializedFileArea,
+        UninitializedFileAreaSpace,
+        UnallocatedClusters,
+        UnpartitionedSpace,
+        FreeQueue,
+        SnapshotVolumeCopy,
+        VolumeShadowCopy,
+        VolumeShadowSlackSpace,
+        BlockRun,
+        BlockTextFile,
+        ChunkOfData,
+        SourceContainerOnDisk,
+    }
 }

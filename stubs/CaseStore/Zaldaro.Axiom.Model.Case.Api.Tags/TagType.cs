@@ -1,7 +1,10 @@
 // Stand-in for Zaldaro.Axiom.Model.Case.Api.Tags.TagType, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Axiom.Model.Case.Api.Tags
 {
-    public enum TagType { }
+    public enum TagType
+    {
+        Custom,
+        CustomMulti,
+        ErrorPresent,
+    }
 }

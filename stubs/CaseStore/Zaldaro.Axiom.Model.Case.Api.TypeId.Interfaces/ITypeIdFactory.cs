@@ -3,5 +3,12 @@ using System;
 
 namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Interfaces
 {
-    public interface ITypeIdFactory { }
+    /// <summary>Makes typed ids (ScanTypeId, SourceTypeId, ScanArtifactHitTypeId) from GUIDs.</summary>
+    public interface ITypeIdFactory
+    {
+        T Create<T>(Guid value) where T : class;
+
+        /// <summary>A new unique id for a record that is not stored in a case.</summary>
+        T CreateLegacyId<T>() where T : class;
+    }
 }

@@ -1,7 +1,11 @@
 // Stand-in for Zaldaro.Data.IGlobalDataStore, from an assembly that cannot be had here.
-using System;
-
+// The store of data shared by the cases of a machine; here a second connection to the case database.
 namespace Zaldaro.Data
 {
-    public interface IGlobalDataStore { }
+    public interface IGlobalDataStore
+    {
+        void Flush();
+
+        void Close();
+    }
 }

@@ -3,5 +3,13 @@ using System;
 
 namespace Zaldaro.Manager
 {
-    public interface IFragmentDefinition { }
+    /// <summary>A named fragment (field) of an artifact version, as recorded in the case.</summary>
+    public interface IFragmentDefinition
+    {
+        Guid FragmentDefinitionId { get; }
+
+        Guid ArtifactDefinitionVersionId { get; }
+
+        string Name { get; }
+    }
 }

@@ -1,7 +1,9 @@
 // Stand-in for Zaldaro.Manager.INcfRevisionManager, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Manager
 {
-    public interface INcfRevisionManager { }
+    /// <summary>The schema revisions of the case file a product writes.</summary>
+    public interface INcfRevisionManager
+    {
+        int CurrentRevision { get; }
+    }
 }

@@ -1,7 +1,12 @@
 // Stand-in for Zaldaro.Manager.IScanProblemManager, from an assembly that cannot be had here.
-using System;
+using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
+using Zaldaro.Model.Case.Errors;
 
 namespace Zaldaro.Manager
 {
-    public interface IScanProblemManager { }
+    /// <summary>Records the problems of a scan's search locations.</summary>
+    public interface IScanProblemManager
+    {
+        void Add(ScanTypeId scanId, string location, ErrorReason reason, string formatParameters);
+    }
 }

@@ -1,7 +1,9 @@
 // Stand-in for Zaldaro.Manager.IScannedAttachmentFactory, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Manager
 {
-    public interface IScannedAttachmentFactory { }
+    public interface IScannedAttachmentFactory
+    {
+        /// <summary>An attachment over these bytes.</summary>
+        IScannedAttachment Create(byte[] content, string mimeType);
+    }
 }

@@ -1,7 +1,12 @@
 // Stand-in for Zaldaro.Manager.IScannedHitFactories, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Manager
 {
-    public interface IScannedHitFactories { }
+    public interface IScannedHitFactories
+    {
+        IScannedHitFactory HitFactory { get; }
+
+        IScannedHitFragmentFactory FragmentFactory { get; }
+
+        IScannedAttachmentFactory AttachmentFactory { get; }
+    }
 }

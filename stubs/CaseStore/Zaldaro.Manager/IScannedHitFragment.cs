@@ -1,7 +1,14 @@
 // Stand-in for Zaldaro.Manager.IScannedHitFragment, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Manager
 {
-    public interface IScannedHitFragment { }
+    /// <summary>One named value of a hit as it is about to be written.</summary>
+    public interface IScannedHitFragment
+    {
+        string CategoryName { get; }
+
+        object Value { get; }
+
+        /// <summary>The fragment's content, or null.</summary>
+        IScannedAttachment CaseAttachment { get; }
+    }
 }

@@ -1,7 +1,8 @@
 // Stand-in for Zaldaro.Manager.IScannedHitFragmentFactory, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Manager
 {
-    public interface IScannedHitFragmentFactory { }
+    public interface IScannedHitFragmentFactory
+    {
+        IScannedHitFragment Create(string categoryName, object value, IScannedAttachment attachment);
+    }
 }

@@ -1,7 +1,8 @@
 // Stand-in for Zaldaro.Manager.IScannedMediaCategory, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Manager
 {
-    public interface IScannedMediaCategory { }
+    public interface IScannedMediaCategory
+    {
+        string Category { get; }
+    }
 }

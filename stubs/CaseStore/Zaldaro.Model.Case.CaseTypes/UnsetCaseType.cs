@@ -3,5 +3,11 @@ using System;
 
 namespace Zaldaro.Model.Case.CaseTypes
 {
-    public class UnsetCaseType { }
+    /// <summary>No case type chosen.</summary>
+    public class UnsetCaseType : ICaseType
+    {
+        public Guid Id => Guid.Empty;
+
+        public string FriendlyName => string.Empty;
+    }
 }

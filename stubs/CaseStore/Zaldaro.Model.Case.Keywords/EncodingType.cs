@@ -1,7 +1,11 @@
 // Stand-in for Zaldaro.Model.Case.Keywords.EncodingType, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Model.Case.Keywords
 {
-    public class EncodingType { }
+    public enum EncodingType
+    {
+        Ascii,
+        Utf8,
+        Utf16LittleEndian,
+        Utf16BigEndian,
+    }
 }

@@ -3,5 +3,12 @@ using System;
 
 namespace Zaldaro.Model.Case.Keywords
 {
-    public class KeywordSearchTermFactory { }
+    public class KeywordSearchTermFactory
+    {
+        /// <summary>A term that is not stored in a case, with a new id and no encodings.</summary>
+        public IKeywordSearchTerm Create(string term, KeywordSearchAlertTermType termType, string list)
+        {
+            return new KeywordSearchTerm(Guid.NewGuid(), termType, term, list, Array.Empty<EncodingType>());
+        }
+    }
 }

@@ -1,7 +1,9 @@
 // Stand-in for Zaldaro.Model.Case.HitType, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Model.Case
 {
-    public enum HitType { }
+    public enum HitType
+    {
+        Parsed,
+        Carved,
+    }
 }

@@ -1,7 +1,13 @@
 // Stand-in for Zaldaro.Model.Case.PrivilegedContentMode, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Model.Case
 {
-    public enum PrivilegedContentMode { }
+    public enum PrivilegedContentMode
+    {
+        NoPrivilegedContentSearch,
+        Tag,
+        Exclude,
+        ExcludeTagsFromSearch,
+        Categorize,
+        Markup,
+    }
 }

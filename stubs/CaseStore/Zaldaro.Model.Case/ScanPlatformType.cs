@@ -1,7 +1,17 @@
 // Stand-in for Zaldaro.Model.Case.ScanPlatformType, from an assembly that cannot be had here.
-using System;
-
+// The platform recorded for a root source (stored as its number).
 namespace Zaldaro.Model.Case
 {
-    public class ScanPlatformType { }
+    public enum ScanPlatformType
+    {
+        Unknown = 0,
+        Computer = 1,
+        Windows = 2,
+        MacOS = 3,
+        Linux = 4,
+        IOS = 5,
+        Android = 6,
+        Cloud = 7,
+        Vehicle = 8,
+    }
 }

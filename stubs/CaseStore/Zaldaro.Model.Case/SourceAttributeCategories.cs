@@ -1,7 +1,10 @@
 // Stand-in for Zaldaro.Model.Case.SourceAttributeCategories, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Model.Case
 {
-    public enum SourceAttributeCategories { }
+    public enum SourceAttributeCategories
+    {
+        None,
+        ExtendedAttribute,
+        HiddenFromDisplay,
+    }
 }

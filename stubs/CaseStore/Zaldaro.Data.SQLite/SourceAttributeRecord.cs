@@ -1,0 +1,29 @@
+// Part of the case-store stand-in (Zaldaro.Data.SQLite): a source attribute row.
+using System;
+using Zaldaro.Axiom.Model.Case.Api.Artifacts;
+using Zaldaro.Axiom.Model.Case.Api.Hits;
+using Zaldaro.Axiom.Model.Case.Api.Scan;
+using Zaldaro.Axiom.Model.Case.Api.Sources;
+using Zaldaro.Axiom.Model.Case.Api.Tags;
+using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
+using Zaldaro.Manager;
+using Zaldaro.Model.Case;
+
+namespace Zaldaro.Data.SQLite
+{
+    internal sealed class SourceAttributeRecord : ISourceAttribute
+    {
+        public SourceAttributeRecord(SourceTypeId sourceId, string name, string value)
+        {
+            SourceId = sourceId;
+            Name = name;
+            Value = value;
+        }
+
+        public SourceTypeId SourceId { get; }
+
+        public string Name { get; }
+
+        public string Value { get; }
+    }
+}
