@@ -30,7 +30,7 @@ namespace Zaldaro.Data.SQLite
             "CREATE TABLE IF NOT EXISTS user_info (user_info_id TEXT PRIMARY KEY, user_id TEXT, name TEXT, created_on TEXT)",
             "CREATE TABLE IF NOT EXISTS product_config (product_config_id TEXT PRIMARY KEY, name TEXT, version TEXT)",
             "CREATE TABLE IF NOT EXISTS product_artifact_version (product_config_id TEXT, artifact_version_id TEXT, artifact_id TEXT, group_id TEXT, version INTEGER, name TEXT, PRIMARY KEY (product_config_id, artifact_version_id))",
-            "CREATE TABLE IF NOT EXISTS scan (scan_id TEXT PRIMARY KEY, case_info_id TEXT, product_config_id TEXT, start TEXT, end TEXT, status INTEGER, name TEXT, scanned_by TEXT)",
+            "CREATE TABLE IF NOT EXISTS scan (scan_id TEXT PRIMARY KEY, case_info_id TEXT, product_config_id TEXT, start_time TEXT, end_time TEXT, status INTEGER, name TEXT, scanned_by TEXT)",
             "CREATE TABLE IF NOT EXISTS scan_attribute (scan_id TEXT, name TEXT, value TEXT, PRIMARY KEY (scan_id, name))",
             "CREATE TABLE IF NOT EXISTS source (source_id TEXT PRIMARY KEY, parent_source_id TEXT, root_source_id TEXT, source_type INTEGER, value TEXT, friendly_value TEXT, location TEXT, md5 TEXT, sha1 TEXT, sha256 TEXT)",
             "CREATE INDEX IF NOT EXISTS source_parent ON source (parent_source_id)",

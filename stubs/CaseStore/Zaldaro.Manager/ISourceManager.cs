@@ -1,6 +1,7 @@
 // Stand-in for Zaldaro.Manager.ISourceManager, from an assembly that cannot be had here.
 using System;
 using System.Collections.Generic;
+using DiscUtils.Sources;
 using Zaldaro.Application.Ief.Api.Settings;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
@@ -16,6 +17,9 @@ namespace Zaldaro.Manager
         ISource AddChildSource(ISource parent, SourceType sourceType, string value, string friendlyValue, string location);
 
         ISource AddChildSource(ISource parent, SourceType sourceType, string value, string friendlyValue, string location, string md5Hash, string sha1Hash, string sha256Hash);
+
+        /// <summary>Adds the child with the hashes the callback works out.</summary>
+        ISource AddChildSource(ISource parent, SourceType sourceType, string value, string friendlyValue, string location, SourceHashes hashes);
 
         void AddSourceAttribute(ISource source, SourceAttributeType type, string value);
 
