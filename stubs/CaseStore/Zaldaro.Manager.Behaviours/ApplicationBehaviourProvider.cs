@@ -1,7 +1,9 @@
 // Stand-in for Zaldaro.Manager.Behaviours.ApplicationBehaviourProvider, from an assembly that cannot be had here.
-using System;
-
+// The application behaviours the managers follow; the empty provider asks for none.
 namespace Zaldaro.Manager.Behaviours
 {
-    public class ApplicationBehaviourProvider { }
+    public class ApplicationBehaviourProvider
+    {
+        public static ApplicationBehaviourProvider Empty { get; } = new ApplicationBehaviourProvider();
+    }
 }

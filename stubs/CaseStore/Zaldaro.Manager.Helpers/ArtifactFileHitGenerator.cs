@@ -1,7 +1,8 @@
 // Stand-in for Zaldaro.Manager.Helpers.ArtifactFileHitGenerator, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Manager.Helpers
 {
-    public class ArtifactFileHitGenerator { }
+    /// <summary>Makes file hits for tag syncing (which does not run here).</summary>
+    public class ArtifactFileHitGenerator
+    {
+    }
 }

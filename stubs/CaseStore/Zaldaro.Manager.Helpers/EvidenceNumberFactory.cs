@@ -1,7 +1,8 @@
 // Stand-in for Zaldaro.Manager.Helpers.EvidenceNumberFactory, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Manager.Helpers
 {
-    public class EvidenceNumberFactory { }
+    /// <summary>Makes evidence numbers (used by tag syncing, which does not run here).</summary>
+    public class EvidenceNumberFactory
+    {
+    }
 }

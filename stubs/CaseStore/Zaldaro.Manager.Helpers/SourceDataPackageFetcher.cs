@@ -3,5 +3,14 @@ using System;
 
 namespace Zaldaro.Manager.Helpers
 {
-    public class SourceDataPackageFetcher { }
+    /// <summary>Gathers the data of a source for tag syncing (which does not run here).</summary>
+    public class SourceDataPackageFetcher
+    {
+        public SourceDataPackageFetcher(EvidenceNumberFactory evidenceNumberFactory)
+        {
+            EvidenceNumberFactory = evidenceNumberFactory ?? throw new ArgumentNullException(nameof(evidenceNumberFactory));
+        }
+
+        public EvidenceNumberFactory EvidenceNumberFactory { get; }
+    }
 }

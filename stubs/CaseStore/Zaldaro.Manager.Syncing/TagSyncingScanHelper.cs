@@ -1,7 +1,8 @@
 // Stand-in for Zaldaro.Manager.Syncing.TagSyncingScanHelper, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Manager.Syncing
 {
-    public class TagSyncingScanHelper { }
+    /// <summary>The per-scan part of tag syncing (which does not run here).</summary>
+    public class TagSyncingScanHelper
+    {
+    }
 }
