@@ -31,6 +31,12 @@ namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
             return Value.GetHashCode();
         }
 
+        /// <summary>The id as it is written in the case database.</summary>
+        public string ToDbString()
+        {
+            return Value.ToString("D");
+        }
+
         public override string ToString()
         {
             return Value.ToString();
