@@ -23,7 +23,7 @@ namespace Zaldaro.Manager
 
         void AddSourceAttribute(ISource source, SourceAttributeType type, string value);
 
-        void AddSourceAttribute(ISource source, SourceAttributeType type, object value, SourceAttributeCategories category);
+        void AddSourceAttribute(ISource source, SourceAttributeType type, object value, SourceAttributeCategories category = SourceAttributeCategories.None);
 
         void UpdateSourceAttribute(ISource source, string name, string value);
 

@@ -66,7 +66,7 @@ namespace Zaldaro.Manager
             AddSourceAttribute(source, type, value, SourceAttributeCategories.None);
         }
 
-        public void AddSourceAttribute(ISource source, SourceAttributeType type, object value, SourceAttributeCategories category)
+        public void AddSourceAttribute(ISource source, SourceAttributeType type, object value, SourceAttributeCategories category = SourceAttributeCategories.None)
         {
             if (source == null)
             {
