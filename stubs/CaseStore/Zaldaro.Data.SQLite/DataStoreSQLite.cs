@@ -118,6 +118,8 @@ namespace Zaldaro.Data.SQLite
             else
             {
                 builder.DataSource = databasePath;
+                // Write-ahead logging lets the connections of several threads read while one writes.
+                builder.JournalMode = SQLiteJournalModeEnum.Wal;
             }
             builder.DefaultTimeout = 60;
             builder.BusyTimeout = 60000;
