@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Data.SQLite): a stored hit hash.
+// Stand-in for Zaldaro.Data.SQLite.HitHashRecord, from an assembly that cannot be had here.
+// A stored hit hash.
 using Zaldaro.Application.Ief.Api.Settings;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Data.SQLite): a product row.
+// Stand-in for Zaldaro.Data.SQLite.ProductConfigRecord, from an assembly that cannot be had here.
+// A product row.
 using System;
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;
 using Zaldaro.Axiom.Model.Case.Api.Hits;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Data.SQLite): reads the rows of the case tables into records.
+// Stand-in for Zaldaro.Data.SQLite.RecordReader, from an assembly that cannot be had here.
+// Reads the rows of the case tables into records.
 using System;
 using System.Data.SQLite;
 using Zaldaro.Axiom.Model.Case.Api.Scan;

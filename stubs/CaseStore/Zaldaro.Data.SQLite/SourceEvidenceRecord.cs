@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Data.SQLite): an evidence row.
+// Stand-in for Zaldaro.Data.SQLite.SourceEvidenceRecord, from an assembly that cannot be had here.
+// An evidence row.
 using System;
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;
 using Zaldaro.Axiom.Model.Case.Api.Hits;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Data.SQLite): a source row.
+// Stand-in for Zaldaro.Data.SQLite.SourceRecord, from an assembly that cannot be had here.
+// A source row.
 using System;
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;
 using Zaldaro.Axiom.Model.Case.Api.Hits;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Data.SQLite): the sources under one root, loaded at once.
+// Stand-in for Zaldaro.Data.SQLite.SourceTree, from an assembly that cannot be had here.
+// The sources under one root, loaded at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager.Attachments): records the text of attachments
+// Stand-in for Zaldaro.Manager.Attachments.CaseAttachmentContentManager, from an assembly that cannot be had here.
+// Records the text of attachments
 // whose MIME type has a text extractor; nothing when it has no store.
 using System;
 using System.IO;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager.Attachments): stores attachments in the case
+// Stand-in for Zaldaro.Manager.Attachments.CaseAttachmentManager, from an assembly that cannot be had here.
+// Stores attachments in the case
 // database, or as files of a folder (recorded in the database), or nowhere when it has no store.
 using System;
 using System.IO;

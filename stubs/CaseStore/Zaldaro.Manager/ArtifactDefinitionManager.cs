@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): fragment definitions of artifact versions and their content types, in SQLite.
+// Stand-in for Zaldaro.Manager.ArtifactDefinitionManager, from an assembly that cannot be had here.
+// Fragment definitions of artifact versions and their content types, in SQLite.
 using System;
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;
 using Zaldaro.Data.SQLite;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): cases, their users, attributes, notes, logo and type, in SQLite.
+// Stand-in for Zaldaro.Manager.CaseManager, from an assembly that cannot be had here.
+// Cases, their users, attributes, notes, logo and type, in SQLite.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): runs queries on one case store, one at a time.
+// Stand-in for Zaldaro.Manager.CaseQuerier, from an assembly that cannot be had here.
+// Runs queries on one case store, one at a time.
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): hits, where they were found, their fragments and
+// Stand-in for Zaldaro.Manager.HitManager, from an assembly that cannot be had here.
+// Hits, where they were found, their fragments and
 // attachments, and their dedupe hashes, in SQLite.
 using System;
 using System.Collections.Generic;

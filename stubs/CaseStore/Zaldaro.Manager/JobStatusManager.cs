@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): case jobs are run and recorded by the job queue
+// Stand-in for Zaldaro.Manager.JobStatusManager, from an assembly that cannot be had here.
+// Case jobs are run and recorded by the job queue
 // of the jobs stand-in, not in this store, so the case holds no job records here.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): the keyword search terms of the case, in SQLite.
+// Stand-in for Zaldaro.Manager.KeywordSearchTermManager, from an assembly that cannot be had here.
+// The keyword search terms of the case, in SQLite.
 using System;
 using System.Collections.Generic;
 using System.Linq;

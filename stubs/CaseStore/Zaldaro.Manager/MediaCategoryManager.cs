@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): the media category manager; holds no categories of its own here.
+// Stand-in for Zaldaro.Manager.MediaCategoryManager, from an assembly that cannot be had here.
+// The media category manager; holds no categories of its own here.
 using Zaldaro.Data.SQLite;
 
 namespace Zaldaro.Manager

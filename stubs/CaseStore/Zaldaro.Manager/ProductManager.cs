@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): product records and the artifact versions they ran, in SQLite.
+// Stand-in for Zaldaro.Manager.ProductManager, from an assembly that cannot be had here.
+// Product records and the artifact versions they ran, in SQLite.
 using System;
 using System.Linq;
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;

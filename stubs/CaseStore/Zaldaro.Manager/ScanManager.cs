@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): scans and their attributes, in SQLite.
+// Stand-in for Zaldaro.Manager.ScanManager, from an assembly that cannot be had here.
+// Scans and their attributes, in SQLite.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): the problems of a scan's search locations, in SQLite.
+// Stand-in for Zaldaro.Manager.ScanProblemManager, from an assembly that cannot be had here.
+// The problems of a scan's search locations, in SQLite.
 using System;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Data;

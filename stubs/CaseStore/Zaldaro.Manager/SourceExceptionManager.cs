@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): problems met on sources, in SQLite.
+// Stand-in for Zaldaro.Manager.SourceExceptionManager, from an assembly that cannot be had here.
+// Problems met on sources, in SQLite.
 using System;
 using System.Drawing;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;

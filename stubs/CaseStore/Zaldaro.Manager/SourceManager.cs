@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): sources, their attributes and evidence records, in SQLite.
+// Stand-in for Zaldaro.Manager.SourceManager, from an assembly that cannot be had here.
+// Sources, their attributes and evidence records, in SQLite.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): tags of the case and the sources and hits they are put on, in SQLite.
+// Stand-in for Zaldaro.Manager.TagManager, from an assembly that cannot be had here.
+// Tags of the case and the sources and hits they are put on, in SQLite.
 using System;
 using System.Drawing;
 using System.Linq;

@@ -1,4 +1,5 @@
-// Part of the case-store stand-in (Zaldaro.Manager): users and their names, in SQLite.
+// Stand-in for Zaldaro.Manager.UserManager, from an assembly that cannot be had here.
+// Users and their names, in SQLite.
 using System;
 using System.Collections.Generic;
 using System.Linq;
