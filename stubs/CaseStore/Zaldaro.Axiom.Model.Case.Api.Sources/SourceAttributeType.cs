@@ -1,10 +1,12 @@
 // Stand-in for Zaldaro.Axiom.Model.Case.Api.Sources.SourceAttributeType, from an assembly that cannot be had here.
 // The type of a source attribute: a name (stored as the attribute's name) and an id.
 using System;
+using System.Collections.Generic;
+using DiscUtils.Sources.Attributes;
 
 namespace Zaldaro.Axiom.Model.Case.Api.Sources
 {
-    public sealed class SourceAttributeType : IEquatable<SourceAttributeType>
+    public sealed class SourceAttributeType : ISourceAttributeType, IEquatable<SourceAttributeType>
     {
         public static readonly SourceAttributeType ApfsDateAddedTimestamp = Known(nameof(ApfsDateAddedTimestamp));
 
@@ -92,6 +94,9 @@ namespace Zaldaro.Axiom.Model.Case.Api.Sources
         public string Name { get; }
 
         public Guid Id { get; }
+
+        /// <summary>Case attribute types carry no display categories.</summary>
+        public IReadOnlyCollection<SourceAttributeCategories> Categories { get; } = new SourceAttributeCategories[0];
 
         public bool Equals(SourceAttributeType other)
         {

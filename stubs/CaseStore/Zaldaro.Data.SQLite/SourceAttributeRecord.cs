@@ -14,11 +14,12 @@ namespace Zaldaro.Data.SQLite
 {
     internal sealed class SourceAttributeRecord : ISourceAttribute
     {
-        public SourceAttributeRecord(SourceTypeId sourceId, string name, string value)
+        public SourceAttributeRecord(SourceTypeId sourceId, string name, string value, Guid typeId)
         {
             SourceId = sourceId;
             Name = name;
             Value = value;
+            Type = new SourceAttributeType(name ?? string.Empty, typeId);
         }
 
         public SourceTypeId SourceId { get; }
@@ -26,5 +27,7 @@ namespace Zaldaro.Data.SQLite
         public string Name { get; }
 
         public string Value { get; }
+
+        public ISourceAttributeType Type { get; }
     }
 }

@@ -120,11 +120,12 @@ namespace Zaldaro.Manager
             foreach (var sourceId in sourceIds.Distinct())
             {
                 result.AddRange(_store.Query(
-                    "SELECT source_id, name, value, value_blob FROM source_attribute WHERE source_id = @source ORDER BY rowid",
+                    "SELECT source_id, name, value, value_blob, type_id FROM source_attribute WHERE source_id = @source ORDER BY rowid",
                     r => (ISourceAttribute)new SourceAttributeRecord(
                         RecordReader.SourceId(r, 0),
                         RecordReader.String(r, 1),
-                        r.IsDBNull(2) ? (r.IsDBNull(3) ? null : Convert.ToBase64String((byte[])r.GetValue(3))) : RecordReader.String(r, 2)),
+                        r.IsDBNull(2) ? (r.IsDBNull(3) ? null : Convert.ToBase64String((byte[])r.GetValue(3))) : RecordReader.String(r, 2),
+                        RecordReader.ReadGuid(r, 4)),
                     ("@source", Text(sourceId))));
             }
             return result;
