@@ -96,7 +96,11 @@ namespace Zaldaro.Data.SQLite
 
         public string DatabasePath { get; }
 
-        /// <summary>How many statements run between automatic commits inside an update (0: commit only at EndUpdate).</summary>
+        /// <summary>
+        /// The commit frequency asked for. It is kept only: statements outside an update commit at once,
+        /// and an update commits at its outermost EndUpdate, so that no connection holds the write lock
+        /// that the connections of other threads wait for.
+        /// </summary>
         public int Frequency => _frequency;
 
         public IDateTimeFormatter DateTimeFormatter { get; }
