@@ -1,7 +1,12 @@
 // Stand-in for Zaldaro.Model.Case.IArtifactSchema, from an assembly that cannot be had here.
-using System;
+// The fragment columns of an artifact.
+using System.Collections.Generic;
+using Zaldaro.Artifacts.Api.Metadata;
 
 namespace Zaldaro.Model.Case
 {
-    public interface IArtifactSchema { }
+    public interface IArtifactSchema
+    {
+        IReadOnlyCollection<IFragmentDescriptor> Fragments { get; }
+    }
 }
