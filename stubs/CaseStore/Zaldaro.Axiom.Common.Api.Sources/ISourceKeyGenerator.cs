@@ -11,6 +11,9 @@ namespace Zaldaro.Axiom.Common.Api.Sources
 
         string GetSourceKeyForPath(string path, string prefix, char? separator);
 
+        /// <summary>The key of a path under a root-level source (a device or volume).</summary>
+        string GetSourceKeyForPath(string path, ISource parentSource, char? separator);
+
         string GetFileSlackSourceKey(string parentSourceKey);
 
         string GetUninitializedFileAreaSourceKey(string parentSourceKey);

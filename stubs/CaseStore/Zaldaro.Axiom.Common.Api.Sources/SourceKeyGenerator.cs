@@ -34,6 +34,11 @@ namespace Zaldaro.Axiom.Common.Api.Sources
             return trimmedPath.Length == 0 ? trimmedPrefix : trimmedPrefix + separatorText + trimmedPath;
         }
 
+        public string GetSourceKeyForPath(string path, ISource parentSource, char? separator)
+        {
+            return GetSourceKeyForPath(path, GetRootSourceKey(parentSource), separator);
+        }
+
         public string GetFileSlackSourceKey(string parentSourceKey)
         {
             return parentSourceKey + FileSlackMarker;

@@ -22,7 +22,7 @@ namespace Zaldaro.Data.SQLite
     {
         private static readonly string[] Schema =
         {
-            "CREATE TABLE IF NOT EXISTS case_info (case_info_id TEXT PRIMARY KEY, number TEXT, name TEXT, created_on TEXT, created_by TEXT, deleted_on TEXT, deleted_by TEXT, is_deleted INTEGER NOT NULL DEFAULT 0, logo TEXT, case_type_id TEXT)",
+            "CREATE TABLE IF NOT EXISTS case_info (case_info_id TEXT PRIMARY KEY, number TEXT, name TEXT, created_on TEXT, created_by TEXT, deleted_on TEXT, deleted_by TEXT, is_deleted INTEGER NOT NULL DEFAULT 0, logo TEXT, case_type_value INTEGER, case_type_name TEXT)",
             "CREATE TABLE IF NOT EXISTS case_note (case_info_id TEXT, created_on TEXT, created_by TEXT, note TEXT)",
             "CREATE TABLE IF NOT EXISTS case_attribute (case_info_id TEXT, name TEXT, value TEXT, PRIMARY KEY (case_info_id, name))",
             "CREATE TABLE IF NOT EXISTS case_user (case_info_id TEXT, user_info_id TEXT, PRIMARY KEY (case_info_id, user_info_id))",

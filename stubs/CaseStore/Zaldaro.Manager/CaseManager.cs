@@ -85,19 +85,25 @@ namespace Zaldaro.Manager
 
         public ICaseType GetCaseType(Guid caseInfoId, ICaseTypes caseTypes)
         {
-            var id = _store.Scalar("SELECT case_type_id FROM case_info WHERE case_info_id = @case", ("@case", Text(caseInfoId))) as string;
-            if (id == null || caseTypes == null)
+            var stored = _store.Query(
+                "SELECT case_type_value, case_type_name FROM case_info WHERE case_info_id = @case AND case_type_value IS NOT NULL",
+                r => new { Value = r.GetInt32(0), Name = RecordReader.String(r, 1) },
+                ("@case", Text(caseInfoId))).FirstOrDefault();
+            if (stored == null || stored.Value == 0)
             {
                 return new UnsetCaseType();
             }
-            var caseTypeId = Guid.Parse(id);
-            return caseTypes.FirstOrDefault(t => t != null && t.Id == caseTypeId) ?? new UnsetCaseType();
+            // A type the product does not list any more is still the case's type, under its stored name.
+            return caseTypes?.FirstOrDefault(t => t != null && t.Value == stored.Value)
+                ?? new CustomCaseType(stored.Name ?? string.Empty, stored.Value);
         }
 
         public void SetCaseType(Guid caseInfoId, ICaseType caseType)
         {
-            var id = caseType.IsSet() ? Text(caseType.Id) : null;
-            _store.Execute("UPDATE case_info SET case_type_id = @type WHERE case_info_id = @case", ("@case", Text(caseInfoId)), ("@type", id));
+            var isSet = caseType.IsSet();
+            _store.Execute(
+                "UPDATE case_info SET case_type_value = @value, case_type_name = @name WHERE case_info_id = @case",
+                ("@case", Text(caseInfoId)), ("@value", isSet ? (object)caseType.Value : null), ("@name", isSet ? caseType.FriendlyName : null));
         }
 
         private static string Prefixed(string alias, string columns)

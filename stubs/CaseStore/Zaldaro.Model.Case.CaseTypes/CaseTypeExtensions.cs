@@ -1,6 +1,4 @@
 // Stand-in for Zaldaro.Model.Case.CaseTypes.CaseTypeExtensions, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Model.Case.CaseTypes
 {
     public static class CaseTypeExtensions
@@ -8,7 +6,7 @@ namespace Zaldaro.Model.Case.CaseTypes
         /// <summary>True for a real case type; false for null or the unset type.</summary>
         public static bool IsSet(this ICaseType caseType)
         {
-            return caseType != null && !(caseType is UnsetCaseType) && caseType.Id != Guid.Empty;
+            return caseType != null && !(caseType is UnsetCaseType) && caseType.Value != 0;
         }
     }
 }

@@ -1,12 +1,10 @@
 // Stand-in for Zaldaro.Model.Case.CaseTypes.ICaseType, from an assembly that cannot be had here.
-// A case type (for example "Fraud"); the unset type has an empty id.
-using System;
-
+// A case type (for example "Fraud"): its number (0 for unset, 18 and up for custom types) and name.
 namespace Zaldaro.Model.Case.CaseTypes
 {
     public interface ICaseType
     {
-        Guid Id { get; }
+        int Value { get; }
 
         string FriendlyName { get; }
     }
