@@ -1,7 +1,9 @@
 // Stand-in for Zaldaro.Manager.ArtifactDefinitionManager, from an assembly that cannot be had here.
 // Fragment definitions of artifact versions and their content types, in SQLite.
 using System;
+using Zaldaro.Artifacts.Api.Fragments;
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;
+using Zaldaro.Model.Case;
 using Zaldaro.Data.SQLite;
 using static Zaldaro.Data.SQLite.DataStoreSQLite;
 
@@ -16,7 +18,7 @@ namespace Zaldaro.Manager
             _store = store;
         }
 
-        public IFragmentDefinition AddFragmentDefinition(Guid fragmentDefinitionId, IArtifactDefinitionVersion artifactVersion, string name, int sortOrder, int precedence, object priority, object dataType)
+        public IFragmentDefinition AddFragmentDefinition(Guid fragmentDefinitionId, IArtifactDefinitionVersion artifactVersion, string name, int sortOrder, int precedence, FragmentPriority priority, DataType dataType)
         {
             if (artifactVersion == null)
             {
@@ -29,8 +31,8 @@ namespace Zaldaro.Manager
                 ("@name", name),
                 ("@sort", sortOrder),
                 ("@precedence", precedence),
-                ("@priority", priority?.ToString()),
-                ("@type", dataType?.ToString()));
+                ("@priority", priority.ToString()),
+                ("@type", Convert.ToString(dataType)));
             return new FragmentDefinitionRecord(fragmentDefinitionId, artifactVersion.ArtifactDefinitionVersionId, name);
         }
 
