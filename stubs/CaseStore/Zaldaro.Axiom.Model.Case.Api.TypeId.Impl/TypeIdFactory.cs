@@ -12,7 +12,7 @@ namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Impl
             return new TypeIdFactory();
         }
 
-        public T Create<T>(Guid value) where T : class
+        public T Create<T>(Guid value)
         {
             var constructor = typeof(T).GetConstructor(new[] { typeof(Guid) });
             if (constructor == null)
@@ -22,7 +22,7 @@ namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Impl
             return (T)constructor.Invoke(new object[] { value });
         }
 
-        public T CreateLegacyId<T>() where T : class
+        public T CreateLegacyId<T>()
         {
             return Create<T>(Guid.NewGuid());
         }

@@ -1,13 +1,13 @@
 // Stand-in for Zaldaro.Axiom.Model.Case.Api.TypeId.Types.ScanArtifactHitTypeId, from an assembly that cannot be had here.
-// A typed id: a GUID, compared by value.
+// A typed id: a GUID, compared by value; the default is the empty id.
 using System;
 
 namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
 {
-    public sealed class ScanArtifactHitTypeId : IEquatable<ScanArtifactHitTypeId>
+    public readonly struct ScanArtifactHitTypeId : IEquatable<ScanArtifactHitTypeId>
     {
         /// <summary>The id that no record has.</summary>
-        public static readonly ScanArtifactHitTypeId Empty = new ScanArtifactHitTypeId(Guid.Empty);
+        public static readonly ScanArtifactHitTypeId Empty = default(ScanArtifactHitTypeId);
 
         public ScanArtifactHitTypeId(Guid value)
         {
@@ -16,25 +16,25 @@ namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
 
         public Guid Value { get; }
 
+        /// <summary>The id as it is written in the case database.</summary>
+        public string ToDbString()
+        {
+            return Value.ToString("D");
+        }
+
         public bool Equals(ScanArtifactHitTypeId other)
         {
-            return !ReferenceEquals(other, null) && Value == other.Value;
+            return Value == other.Value;
         }
 
         public override bool Equals(object obj)
         {
-            return Equals(obj as ScanArtifactHitTypeId);
+            return obj is ScanArtifactHitTypeId other && Equals(other);
         }
 
         public override int GetHashCode()
         {
             return Value.GetHashCode();
-        }
-
-        /// <summary>The id as it is written in the case database.</summary>
-        public string ToDbString()
-        {
-            return Value.ToString("D");
         }
 
         public override string ToString()
@@ -44,12 +44,12 @@ namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
 
         public static bool operator ==(ScanArtifactHitTypeId left, ScanArtifactHitTypeId right)
         {
-            return ReferenceEquals(left, null) ? ReferenceEquals(right, null) : left.Equals(right);
+            return left.Equals(right);
         }
 
         public static bool operator !=(ScanArtifactHitTypeId left, ScanArtifactHitTypeId right)
         {
-            return !(left == right);
+            return !left.Equals(right);
         }
     }
 }

@@ -1,13 +1,13 @@
 // Stand-in for Zaldaro.Axiom.Model.Case.Api.TypeId.Types.ScanTypeId, from an assembly that cannot be had here.
-// A typed id: a GUID, compared by value.
+// A typed id: a GUID, compared by value; the default is the empty id.
 using System;
 
 namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
 {
-    public sealed class ScanTypeId : IEquatable<ScanTypeId>
+    public readonly struct ScanTypeId : IEquatable<ScanTypeId>
     {
         /// <summary>The id that no record has.</summary>
-        public static readonly ScanTypeId Empty = new ScanTypeId(Guid.Empty);
+        public static readonly ScanTypeId Empty = default(ScanTypeId);
 
         public ScanTypeId(Guid value)
         {
@@ -18,12 +18,12 @@ namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
 
         public bool Equals(ScanTypeId other)
         {
-            return !ReferenceEquals(other, null) && Value == other.Value;
+            return Value == other.Value;
         }
 
         public override bool Equals(object obj)
         {
-            return Equals(obj as ScanTypeId);
+            return obj is ScanTypeId other && Equals(other);
         }
 
         public override int GetHashCode()
@@ -38,12 +38,12 @@ namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
 
         public static bool operator ==(ScanTypeId left, ScanTypeId right)
         {
-            return ReferenceEquals(left, null) ? ReferenceEquals(right, null) : left.Equals(right);
+            return left.Equals(right);
         }
 
         public static bool operator !=(ScanTypeId left, ScanTypeId right)
         {
-            return !(left == right);
+            return !left.Equals(right);
         }
     }
 }

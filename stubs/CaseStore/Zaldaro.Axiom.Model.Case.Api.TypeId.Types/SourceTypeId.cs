@@ -1,16 +1,16 @@
 // Stand-in for Zaldaro.Axiom.Model.Case.Api.TypeId.Types.SourceTypeId, from an assembly that cannot be had here.
-// A typed id: a GUID, compared by value.
+// A typed id: a GUID, compared by value; the default is the empty id.
 using System;
 
 namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
 {
-    public sealed class SourceTypeId : IEquatable<SourceTypeId>
+    public readonly struct SourceTypeId : IEquatable<SourceTypeId>
     {
         /// <summary>The id that no record has.</summary>
-        public static readonly SourceTypeId Empty = new SourceTypeId(Guid.Empty);
+        public static readonly SourceTypeId Empty = default(SourceTypeId);
 
-        /// <summary>No id at all; the same value as Empty.</summary>
-        public static readonly SourceTypeId Null = Empty;
+        /// <summary>No id at all; the same value as Empty (and as default).</summary>
+        public static readonly SourceTypeId Null = default(SourceTypeId);
 
         public SourceTypeId(Guid value)
         {
@@ -21,12 +21,12 @@ namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
 
         public bool Equals(SourceTypeId other)
         {
-            return !ReferenceEquals(other, null) && Value == other.Value;
+            return Value == other.Value;
         }
 
         public override bool Equals(object obj)
         {
-            return Equals(obj as SourceTypeId);
+            return obj is SourceTypeId other && Equals(other);
         }
 
         public override int GetHashCode()
@@ -41,12 +41,12 @@ namespace Zaldaro.Axiom.Model.Case.Api.TypeId.Types
 
         public static bool operator ==(SourceTypeId left, SourceTypeId right)
         {
-            return ReferenceEquals(left, null) ? ReferenceEquals(right, null) : left.Equals(right);
+            return left.Equals(right);
         }
 
         public static bool operator !=(SourceTypeId left, SourceTypeId right)
         {
-            return !(left == right);
+            return !left.Equals(right);
         }
     }
 }

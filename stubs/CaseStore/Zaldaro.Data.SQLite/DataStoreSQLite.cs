@@ -270,11 +270,11 @@ namespace Zaldaro.Data.SQLite
 
         internal static string Text(Guid value) => value.ToString("D");
 
-        internal static string Text(ScanTypeId value) => value == null ? null : Text(value.Value);
+        internal static string Text(ScanTypeId value) => Text(value.Value);
 
-        internal static string Text(SourceTypeId value) => value == null ? null : Text(value.Value);
+        internal static string Text(SourceTypeId value) => Text(value.Value);
 
-        internal static string Text(ScanArtifactHitTypeId value) => value == null ? null : Text(value.Value);
+        internal static string Text(ScanArtifactHitTypeId value) => Text(value.Value);
 
         internal static string Text(DateTime value) => value.ToUniversalTime().ToString("o");
 

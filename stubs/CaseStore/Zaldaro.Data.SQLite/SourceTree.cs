@@ -55,7 +55,7 @@ namespace Zaldaro.Data.SQLite
             while (current != null && seen.Add(current.SourceId))
             {
                 names.Add(current.FriendlyValue);
-                _byId.TryGetValue(current.ParentSourceId ?? SourceTypeId.Empty, out current);
+                _byId.TryGetValue(current.ParentSourceId, out current);
             }
             names.Reverse();
             return string.Join(separator ?? "\\", names);

@@ -37,7 +37,7 @@ namespace Zaldaro.Manager
             }
 
             var hitId = _store.TypeIdFactory.Create<ScanArtifactHitTypeId>(Guid.NewGuid());
-            var scanId = scannedHit.Scan?.ScanId;
+            var scanId = scannedHit.Scan?.ScanId ?? ScanTypeId.Empty;
             _store.BeginUpdate();
             try
             {
@@ -55,7 +55,7 @@ namespace Zaldaro.Manager
                     foreach (var pair in scannedHit.Sources)
                     {
                         var source = pair.Key;
-                        var rootId = source.RootSourceId == null || source.RootSourceId == SourceTypeId.Empty ? source.SourceId : source.RootSourceId;
+                        var rootId = source.RootSourceId == SourceTypeId.Empty ? source.SourceId : source.RootSourceId;
                         _store.Execute(
                             "INSERT INTO hit_location (hit_id, source_id, root_source_id, location, is_deleted) VALUES (@hit, @source, @root, @location, @deleted)",
                             ("@hit", Text(hitId)), ("@source", Text(source.SourceId)), ("@root", Text(rootId)), ("@location", pair.Value), ("@deleted", scannedHit.HasDeletedSourceFile ? 1 : 0));

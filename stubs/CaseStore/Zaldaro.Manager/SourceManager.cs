@@ -133,10 +133,6 @@ namespace Zaldaro.Manager
 
         public ISource GetBySourceId(SourceTypeId sourceId)
         {
-            if (sourceId == null)
-            {
-                return null;
-            }
             return _store.Query("SELECT " + RecordReader.SourceColumns + " FROM source WHERE source_id = @id", RecordReader.Source, ("@id", Text(sourceId))).FirstOrDefault();
         }
 
@@ -255,9 +251,10 @@ namespace Zaldaro.Manager
         {
             var sourceId = _store.TypeIdFactory.Create<SourceTypeId>(Guid.NewGuid());
             var parentId = parent?.SourceId ?? SourceTypeId.Empty;
+            // A root source is its own root.
             var rootId = parent == null
-                ? SourceTypeId.Empty
-                : (parent.RootSourceId == null || parent.RootSourceId == SourceTypeId.Empty ? parent.SourceId : parent.RootSourceId);
+                ? sourceId
+                : (parent.RootSourceId == SourceTypeId.Empty ? parent.SourceId : parent.RootSourceId);
             _store.Execute(
                 "INSERT INTO source (source_id, parent_source_id, root_source_id, source_type, value, friendly_value, location, md5, sha1, sha256) " +
                 "VALUES (@id, @parent, @root, @type, @value, @friendly, @location, @md5, @sha1, @sha256)",
