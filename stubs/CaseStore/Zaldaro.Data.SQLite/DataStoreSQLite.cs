@@ -58,7 +58,8 @@ namespace Zaldaro.Data.SQLite
             "CREATE TABLE IF NOT EXISTS scan_problem (scan_id TEXT, location TEXT, reason TEXT, format_parameters TEXT)",
         };
 
-        private readonly object _lock = new object();
+        private readonly object _lock;
+        private readonly bool _inMemory;
         private readonly IMissingConnectionErrorHandler _missingConnectionErrorHandler;
         private SQLiteConnection _connection;
         private SQLiteTransaction _transaction;
@@ -78,7 +79,9 @@ namespace Zaldaro.Data.SQLite
             _missingConnectionErrorHandler = missingConnectionErrorHandler;
             DateTimeFormatter = new DateTimeFormatter(millisecondsProcessingEnabled);
 
-            _connection = OpenConnection(databasePath);
+            _inMemory = databasePath == InMemoryCaseDatabase.Path;
+            _lock = _inMemory ? InMemoryCaseDatabase.Lock : new object();
+            _connection = _inMemory ? InMemoryCaseDatabase.Acquire() : OpenConnection(databasePath);
             lock (_lock)
             {
                 foreach (var statement in Schema)
@@ -111,20 +114,13 @@ namespace Zaldaro.Data.SQLite
 
         public IFragmentDefinitionStore FragmentDefinition => this;
 
-        /// <summary>Opens a connection to a case database; ":memory:" is one in-memory database shared by the connections of this process.</summary>
+        /// <summary>Opens a connection to a case database file.</summary>
         internal static SQLiteConnection OpenConnection(string databasePath)
         {
             var builder = new SQLiteConnectionStringBuilder();
-            if (databasePath == ":memory:")
-            {
-                builder.FullUri = "file::memory:?cache=shared";
-            }
-            else
-            {
-                builder.DataSource = databasePath;
-                // Write-ahead logging lets the connections of several threads read while one writes.
-                builder.JournalMode = SQLiteJournalModeEnum.Wal;
-            }
+            builder.DataSource = databasePath;
+            // Write-ahead logging lets the connections of several threads read while one writes.
+            builder.JournalMode = SQLiteJournalModeEnum.Wal;
             builder.DefaultTimeout = 60;
             builder.BusyTimeout = 60000;
             var connection = new SQLiteConnection(builder.ConnectionString);
@@ -228,8 +224,15 @@ namespace Zaldaro.Data.SQLite
                     _transaction = null;
                     _updateDepth = 0;
                 }
-                _connection.Close();
-                _connection.Dispose();
+                if (_inMemory)
+                {
+                    InMemoryCaseDatabase.Release();
+                }
+                else
+                {
+                    _connection.Close();
+                    _connection.Dispose();
+                }
                 _connection = null;
             }
         }

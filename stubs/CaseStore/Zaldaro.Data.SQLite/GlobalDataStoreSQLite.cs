@@ -7,13 +7,16 @@ namespace Zaldaro.Data.SQLite
 {
     public class GlobalDataStoreSQLite : IGlobalDataStore, IDisposable
     {
-        private readonly object _lock = new object();
+        private readonly object _lock;
+        private readonly bool _inMemory;
         private SQLiteConnection _connection;
 
         public GlobalDataStoreSQLite(string databasePath)
         {
             DatabasePath = databasePath ?? throw new ArgumentNullException(nameof(databasePath));
-            _connection = DataStoreSQLite.OpenConnection(databasePath);
+            _inMemory = databasePath == InMemoryCaseDatabase.Path;
+            _lock = _inMemory ? InMemoryCaseDatabase.Lock : new object();
+            _connection = _inMemory ? InMemoryCaseDatabase.Acquire() : DataStoreSQLite.OpenConnection(databasePath);
         }
 
         public string DatabasePath { get; }
@@ -37,8 +40,19 @@ namespace Zaldaro.Data.SQLite
         {
             lock (_lock)
             {
-                _connection?.Close();
-                _connection?.Dispose();
+                if (_connection == null)
+                {
+                    return;
+                }
+                if (_inMemory)
+                {
+                    InMemoryCaseDatabase.Release();
+                }
+                else
+                {
+                    _connection.Close();
+                    _connection.Dispose();
+                }
                 _connection = null;
             }
         }
