@@ -1,7 +1,11 @@
 // Stand-in for Zaldaro.Model.Case.CaseTypes.UnsetCaseType, from an assembly that cannot be had here.
-using System;
-
 namespace Zaldaro.Model.Case.CaseTypes
 {
-    public class UnsetCaseType { }
+    /// <summary>No case type chosen.</summary>
+    public class UnsetCaseType : ICaseType
+    {
+        public int Value => 0;
+
+        public string FriendlyName => string.Empty;
+    }
 }
