@@ -1,7 +1,5 @@
 // Stand-in for Zaldaro.Axiom.Common.Api.CaseWriting.Helpers.ArtifactVersionCache, from an assembly that cannot be had here.
 // Makes each engine artifact's case version record once and adds it to the product's artifact versions.
-// Compiled once the case store (CaseStore family) is merged: define CASE_WRITING_HELPERS or remove the #if.
-#if CASE_WRITING_HELPERS
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -57,4 +55,3 @@ namespace Zaldaro.Axiom.Common.Api.CaseWriting.Helpers
         }
     }
 }
-#endif

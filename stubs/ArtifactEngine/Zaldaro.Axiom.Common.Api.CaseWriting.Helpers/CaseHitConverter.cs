@@ -2,8 +2,6 @@
 // Turns an engine hit into a scanned hit: the case sources of its fragment locations, its artifact version,
 // and one scanned fragment per fragment (values as text, byte arrays as attachments). A hit whose sources are
 // not yet in the case goes back to the shared queue (when requeue is asked) and HitConverter.RequeuedHit is returned.
-// Compiled once the case store (CaseStore) and search model (SearchModel) are merged: define CASE_WRITING_HELPERS or remove the #if.
-#if CASE_WRITING_HELPERS
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -117,4 +115,3 @@ namespace Zaldaro.Axiom.Common.Api.CaseWriting.Helpers
         }
     }
 }
-#endif

@@ -1,7 +1,5 @@
 // Stand-in for Zaldaro.Axiom.Common.Api.CaseWriting.Helpers.CaseHitConverterFactory, from an assembly that cannot be had here.
 // Makes hit converters that requeue hits with missing sources into one shared collection.
-// Compiled once the case store (CaseStore) and search model (SearchModel) are merged: define CASE_WRITING_HELPERS or remove the #if.
-#if CASE_WRITING_HELPERS
 using System;
 using Zaldaro.Engine.ArtifactProcessing;
 using Zaldaro.Utilities.DateTimeFormat;
@@ -24,4 +22,3 @@ namespace Zaldaro.Axiom.Common.Api.CaseWriting.Helpers
         }
     }
 }
-#endif

@@ -1,8 +1,6 @@
 // Stand-in for Zaldaro.Axiom.Common.Api.CaseWriting.Helpers.FragmentSourceHelper, from an assembly that cannot be had here.
 // Finds the case source of a searchable source among the sources the scan explored (by its key with and
 // without the search's source prefix); a root or memory-image searchable maps to the search's original source.
-// Compiled once the case store (CaseStore) and search model (SearchModel) are merged: define CASE_WRITING_HELPERS or remove the #if.
-#if CASE_WRITING_HELPERS
 using System;
 using System.Collections.Generic;
 using Zaldaro.Application.Ief.Api.Search;
@@ -74,9 +72,8 @@ namespace Zaldaro.Axiom.Common.Api.CaseWriting.Helpers
             foreach (var separator in new[] { '\\', '/' })
             {
                 yield return _sourceKeyGenerator.GetSourceKeyForPath(value, prefix, separator);
-                yield return _sourceKeyGenerator.GetSourceKeyForPath(value, null, separator);
+                yield return _sourceKeyGenerator.GetSourceKeyForPath(value, (string)null, separator);
             }
         }
     }
 }
-#endif

@@ -1,7 +1,5 @@
 // Stand-in for Zaldaro.Axiom.Common.Api.CaseWriting.Helpers.SourceHelper, from an assembly that cannot be had here.
 // Case sources by id through the case store's source manager.
-// Compiled once the case store (CaseStore family) is merged: define CASE_WRITING_HELPERS or remove the #if.
-#if CASE_WRITING_HELPERS
 using System;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
@@ -22,4 +20,3 @@ namespace Zaldaro.Axiom.Common.Api.CaseWriting.Helpers
         public ISource GetBySourceId(SourceTypeId sourceId) => _managerProvider.Source.GetBySourceId(sourceId);
     }
 }
-#endif

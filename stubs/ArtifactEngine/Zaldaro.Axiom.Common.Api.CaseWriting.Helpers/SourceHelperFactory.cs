@@ -1,6 +1,4 @@
 // Stand-in for Zaldaro.Axiom.Common.Api.CaseWriting.Helpers.SourceHelperFactory, from an assembly that cannot be had here.
-// Compiled once the case store (CaseStore family) is merged: define CASE_WRITING_HELPERS or remove the #if.
-#if CASE_WRITING_HELPERS
 using System;
 using Zaldaro.Manager;
 
@@ -14,4 +12,3 @@ namespace Zaldaro.Axiom.Common.Api.CaseWriting.Helpers
         }
     }
 }
-#endif

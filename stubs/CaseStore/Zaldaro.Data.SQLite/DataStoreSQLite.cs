@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
-using System.Reflection;
 using System.Threading;
 using Zaldaro.Axiom.Model.Case.Api.Artifacts;
 using Zaldaro.Axiom.Model.Case.Api.Ids;
@@ -354,20 +353,7 @@ namespace Zaldaro.Data.SQLite
             {
                 return false;
             }
-            // Called by name: the handler contract (TryHandleMissingConnection) is declared by its own family.
-            var method = _missingConnectionErrorHandler.GetType().GetMethod("TryHandleMissingConnection", new[] { typeof(SQLiteException) });
-            if (method == null)
-            {
-                return false;
-            }
-            try
-            {
-                return (bool)method.Invoke(_missingConnectionErrorHandler, new object[] { ex });
-            }
-            catch (TargetInvocationException)
-            {
-                return false;
-            }
+            return _missingConnectionErrorHandler.TryHandleMissingConnection(ex);
         }
     }
 }
