@@ -1,7 +1,12 @@
 // Stand-in for DiscUtils.DriveUtilities.ILogicalDrive, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.DriveUtilities
 {
-    public interface ILogicalDrive { }
+    public interface ILogicalDrive
+    {
+        string DriveLetter { get; }
+
+        string PrettyName { get; }
+
+        long Size { get; }
+    }
 }

@@ -1,7 +1,10 @@
 // Stand-in for DiscUtils.DriveUtilities.ILvmLogicalVolumeInfo, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.DriveUtilities
 {
-    public interface ILvmLogicalVolumeInfo { }
+    public interface ILvmLogicalVolumeInfo : ILogicalVolumeInfo
+    {
+        string VolumeGroupName { get; }
+
+        string LogicalVolumeName { get; }
+    }
 }

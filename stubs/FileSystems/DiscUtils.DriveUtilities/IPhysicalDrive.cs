@@ -1,7 +1,10 @@
 // Stand-in for DiscUtils.DriveUtilities.IPhysicalDrive, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.DriveUtilities
 {
-    public interface IPhysicalDrive { }
+    public interface IPhysicalDrive
+    {
+        int DeviceId { get; }
+
+        string Name { get; }
+    }
 }

@@ -1,7 +1,7 @@
 // Stand-in for DiscUtils.IDeletedDirectory, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils
 {
-    public interface IDeletedDirectory { }
+    public interface IDeletedDirectory : IDeletedFileSystemEntry, IDirectory
+    {
+    }
 }

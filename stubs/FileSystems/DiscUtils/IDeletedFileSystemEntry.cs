@@ -1,7 +1,11 @@
 // Stand-in for DiscUtils.IDeletedFileSystemEntry, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils
 {
-    public interface IDeletedFileSystemEntry { }
+    public interface IDeletedFileSystemEntry : IFileSystemEntry
+    {
+        /// <summary>Unique id of the deleted entry within its file system.</summary>
+        long Id { get; }
+
+        DeletedProperties DeletedProperties { get; }
+    }
 }

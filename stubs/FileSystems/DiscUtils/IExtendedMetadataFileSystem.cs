@@ -1,7 +1,9 @@
 // Stand-in for DiscUtils.IExtendedMetadataFileSystem, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils
 {
-    public interface IExtendedMetadataFileSystem { }
+    public interface IExtendedMetadataFileSystem : IFileSystem
+    {
+        /// <summary>Reads extra metadata (a file) that describes the file system's entries.</summary>
+        void AddMetadata(IFile metadataFile);
+    }
 }

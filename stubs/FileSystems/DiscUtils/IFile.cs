@@ -1,7 +1,11 @@
 // Stand-in for DiscUtils.IFile, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils
 {
-    public interface IFile { }
+    public interface IFile : IFileSystemEntry
+    {
+        /// <summary>The logical size; null where it cannot be known.</summary>
+        long? Size { get; }
+
+        IContentProvider Content { get; }
+    }
 }

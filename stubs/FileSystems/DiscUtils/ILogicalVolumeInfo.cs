@@ -1,7 +1,9 @@
 // Stand-in for DiscUtils.ILogicalVolumeInfo, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils
 {
-    public interface ILogicalVolumeInfo { }
+    public interface ILogicalVolumeInfo : IVolumeInfo
+    {
+        /// <summary>The drive letter it is mounted at on this machine, or empty.</summary>
+        string DriveLetter { get; }
+    }
 }

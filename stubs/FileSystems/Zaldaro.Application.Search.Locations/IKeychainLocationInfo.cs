@@ -1,7 +1,11 @@
 // Stand-in for Zaldaro.Application.Search.Locations.IKeychainLocationInfo, from an assembly that cannot be had here.
-using System;
-
+// Where the keychain of an iOS backup is: a path, inside the image or on this machine.
 namespace Zaldaro.Application.Search.Locations
 {
-    public interface IKeychainLocationInfo { }
+    public interface IKeychainLocationInfo
+    {
+        string KeychainPath { get; set; }
+
+        bool IsKeychainLocatedInsideTheImage { get; set; }
+    }
 }

@@ -1,7 +1,11 @@
 // Stand-in for Zaldaro.Application.Search.Locations.IKeystoreLocationInfo, from an assembly that cannot be had here.
-using System;
-
+// Where the keystore of an Android backup is: a path, inside the image or on this machine.
 namespace Zaldaro.Application.Search.Locations
 {
-    public interface IKeystoreLocationInfo { }
+    public interface IKeystoreLocationInfo
+    {
+        string KeystorePath { get; set; }
+
+        bool IsKeystoreFileLocatedInsideTheImage { get; set; }
+    }
 }
