@@ -1,7 +1,8 @@
 // Stand-in for DiscUtils.Zip.CarverMimeTypes, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.Zip
 {
-    public enum CarverMimeTypes { }
+    public static class CarverMimeTypes
+    {
+        public const string ZipMime = "application/zip";
+    }
 }

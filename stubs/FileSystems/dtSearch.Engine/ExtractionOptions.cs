@@ -1,7 +1,8 @@
 // Stand-in for dtSearch.Engine.ExtractionOptions, from an assembly that cannot be had here.
-using System;
-
 namespace dtSearch.Engine
 {
-    public class ExtractionOptions { }
+    public class ExtractionOptions
+    {
+        public ExtractionOptionsFlags Flags { get; set; }
+    }
 }

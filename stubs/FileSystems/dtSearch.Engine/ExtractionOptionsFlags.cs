@@ -3,5 +3,10 @@ using System;
 
 namespace dtSearch.Engine
 {
-    public enum ExtractionOptionsFlags { }
+    [Flags]
+    public enum ExtractionOptionsFlags
+    {
+        None = 0,
+        REALLY_EXTRACT_SUBDOCS = 0x0001,
+    }
 }

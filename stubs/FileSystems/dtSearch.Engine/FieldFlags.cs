@@ -3,5 +3,11 @@ using System;
 
 namespace dtSearch.Engine
 {
-    public class FieldFlags { }
+    [Flags]
+    public enum FieldFlags
+    {
+        dtsoFfDefault = 0,
+        dtsFldIntVirtual = 0x0001,
+        dtsFldIntCurrencyAsNumber = 0x0002,
+    }
 }

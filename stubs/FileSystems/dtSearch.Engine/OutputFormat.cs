@@ -3,5 +3,11 @@ using System;
 
 namespace dtSearch.Engine
 {
-    public enum OutputFormat { }
+    [Flags]
+    public enum OutputFormat
+    {
+        TEXT = 0x0001,
+        REMOVE_METADATA = 0x0100,
+        RECOVER_ATTACHMENTS = 0x0200,
+    }
 }
