@@ -1,7 +1,23 @@
 // Stand-in for DiscUtils.Exceptions.FileSystemExceptions.FilesystemOpenException, from an assembly that cannot be had here.
+// A file system of a volume could not be opened.
 using System;
 
 namespace DiscUtils.Exceptions.FileSystemExceptions
 {
-    public class FilesystemOpenException : Exception { }
+    public class FilesystemOpenException : FilesystemIOException
+    {
+        public FilesystemOpenException(int fileSystemId, string volumeId, string volumeName, Exception innerException = null)
+            : base("File system " + fileSystemId + " of volume " + volumeName + " (" + volumeId + ") could not be opened.", innerException)
+        {
+            FileSystemId = fileSystemId;
+            VolumeId = volumeId;
+            VolumeName = volumeName;
+        }
+
+        public int FileSystemId { get; }
+
+        public string VolumeId { get; }
+
+        public string VolumeName { get; }
+    }
 }

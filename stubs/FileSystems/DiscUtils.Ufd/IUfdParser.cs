@@ -1,7 +1,9 @@
 // Stand-in for DiscUtils.Ufd.IUfdParser, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.Ufd
 {
-    public interface IUfdParser { }
+    public interface IUfdParser
+    {
+        /// <summary>Parses a UFD file (INI text) of this machine; none when it is missing or has no [Dumps] section.</summary>
+        UfdParseResult ParseUfdFile(string filePath);
+    }
 }
