@@ -1,7 +1,17 @@
 // Stand-in for DiscUtils.IosBackup.IosBackupEncryptionType, from an assembly that cannot be had here.
-using System;
-
+// The encryption of an iTunes (iOS) backup, as a single value.
 namespace DiscUtils.IosBackup
 {
-    public enum IosBackupEncryptionType { }
+    public sealed class IosBackupEncryptionType
+    {
+        private IosBackupEncryptionType()
+        {
+        }
+
+        public static IosBackupEncryptionType Instance { get; } = new IosBackupEncryptionType();
+
+        public string FriendlyName => "iOS backup encryption";
+
+        public override string ToString() => FriendlyName;
+    }
 }

@@ -1,7 +1,14 @@
 // Stand-in for DiscUtils.Reporting.ActionStartedReport, from an assembly that cannot be had here.
-using System;
-
+// An action (reading a file system, a table...) has started; Report is its title.
 namespace DiscUtils.Reporting
 {
-    public class ActionStartedReport { }
+    public class ActionStartedReport : IDiscUtilsReport
+    {
+        public ActionStartedReport(string report)
+        {
+            Report = report;
+        }
+
+        public string Report { get; }
+    }
 }

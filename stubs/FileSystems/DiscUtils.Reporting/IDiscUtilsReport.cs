@@ -1,7 +1,9 @@
 // Stand-in for DiscUtils.Reporting.IDiscUtilsReport, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.Reporting
 {
-    public interface IDiscUtilsReport { }
+    public interface IDiscUtilsReport
+    {
+        /// <summary>The text reported.</summary>
+        string Report { get; }
+    }
 }

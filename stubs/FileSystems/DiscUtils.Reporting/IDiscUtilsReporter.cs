@@ -1,7 +1,12 @@
 // Stand-in for DiscUtils.Reporting.IDiscUtilsReporter, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.Reporting
 {
-    public interface IDiscUtilsReporter { }
+    public interface IDiscUtilsReporter
+    {
+        void ActionStarted(string title);
+
+        void ActionProgress(string value);
+
+        void ActionDetail(string detail);
+    }
 }

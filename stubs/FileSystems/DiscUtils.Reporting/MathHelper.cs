@@ -1,7 +1,11 @@
 // Stand-in for DiscUtils.Reporting.MathHelper, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.Reporting
 {
-    public static class MathHelper { }
+    public static class MathHelper
+    {
+        public static bool IsPowerOfTwo(uint value)
+        {
+            return value != 0 && (value & (value - 1)) == 0;
+        }
+    }
 }

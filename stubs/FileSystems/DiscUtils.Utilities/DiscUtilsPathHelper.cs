@@ -1,7 +1,10 @@
 // Stand-in for DiscUtils.Utilities.DiscUtilsPathHelper, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.Utilities
 {
-    public enum DiscUtilsPathHelper { }
+    public static class DiscUtilsPathHelper
+    {
+        public const char DefaultPathSeparator = '\\';
+
+        public const string UncPrefix = "\\\\";
+    }
 }

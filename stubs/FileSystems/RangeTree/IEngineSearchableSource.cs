@@ -1,7 +1,11 @@
 // Stand-in for RangeTree.IEngineSearchableSource, from an assembly that cannot be had here.
-using System;
+using DiscUtils;
 
 namespace RangeTree
 {
-    public interface IEngineSearchableSource { }
+    public interface IEngineSearchableSource
+    {
+        /// <summary>The file system entry the source was made from.</summary>
+        IFileSystemEntry File { get; }
+    }
 }
