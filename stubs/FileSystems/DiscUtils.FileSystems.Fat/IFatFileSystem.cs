@@ -1,7 +1,15 @@
 // Stand-in for DiscUtils.FileSystems.Fat.IFatFileSystem, from an assembly that cannot be had here.
-using System;
+using System.Collections.Generic;
 
 namespace DiscUtils.FileSystems.Fat
 {
-    public interface IFatFileSystem { }
+    public interface IFatFileSystem : IFileSystem
+    {
+        /// <summary>Byte offset, within the volume, of a cluster.</summary>
+        long ClusterToOffset(long cluster);
+
+        IEnumerable<IDeletedFile> GetAllDeletedFiles();
+
+        IDeletedFile GetDeletedFile(long id);
+    }
 }

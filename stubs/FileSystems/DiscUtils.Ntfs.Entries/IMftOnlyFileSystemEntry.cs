@@ -1,7 +1,8 @@
 // Stand-in for DiscUtils.Ntfs.Entries.IMftOnlyFileSystemEntry, from an assembly that cannot be had here.
-using System;
-
+// An NTFS entry known from its MFT record only.
 namespace DiscUtils.Ntfs.Entries
 {
-    public interface IMftOnlyFileSystemEntry { }
+    public interface IMftOnlyFileSystemEntry : IFileSystemEntry
+    {
+    }
 }

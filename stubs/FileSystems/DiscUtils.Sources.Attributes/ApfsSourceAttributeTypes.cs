@@ -1,7 +1,13 @@
 // Stand-in for DiscUtils.Sources.Attributes.ApfsSourceAttributeTypes, from an assembly that cannot be had here.
-using System;
+// The attribute types of APFS entries.
+using Zaldaro.Axiom.Model.Case.Api.Sources;
 
 namespace DiscUtils.Sources.Attributes
 {
-    public enum ApfsSourceAttributeTypes { }
+    public static class ApfsSourceAttributeTypes
+    {
+        public static readonly ISourceAttributeType DateAddedTimestamp = DiscUtilsSourceAttributeType.Create("ApfsDateAddedTimestamp");
+
+        public static readonly ISourceAttributeType ExtendedAttribute = DiscUtilsSourceAttributeType.Create("ApfsExtendedAttribute", SourceAttributeCategories.ExtendedAttribute);
+    }
 }

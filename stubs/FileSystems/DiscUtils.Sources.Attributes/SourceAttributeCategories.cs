@@ -1,7 +1,10 @@
 // Stand-in for DiscUtils.Sources.Attributes.SourceAttributeCategories, from an assembly that cannot be had here.
-using System;
-
 namespace DiscUtils.Sources.Attributes
 {
-    public enum SourceAttributeCategories { }
+    public enum SourceAttributeCategories
+    {
+        None,
+        HiddenFromDisplay,
+        ExtendedAttribute,
+    }
 }

@@ -1,7 +1,11 @@
 // Stand-in for DiscUtils.Sources.Attributes.UnixSourceAttributeTypes, from an assembly that cannot be had here.
-using System;
+// The attribute types of Unix file systems' entries.
+using Zaldaro.Axiom.Model.Case.Api.Sources;
 
 namespace DiscUtils.Sources.Attributes
 {
-    public enum UnixSourceAttributeTypes { }
+    public static class UnixSourceAttributeTypes
+    {
+        public static readonly ISourceAttributeType InodeId = DiscUtilsSourceAttributeType.Create("UnixInodeId");
+    }
 }
