@@ -37,11 +37,6 @@ namespace DiscUtils.DotNetWrapper
 
         public override string VolumeLabel => string.Empty;
 
-        public override string GetSourcePathForFile(string path)
-        {
-            return ToOsPath(Normalize(path));
-        }
-
         public override string Normalize(string path)
         {
             if (string.IsNullOrEmpty(path))

@@ -44,8 +44,14 @@ namespace DiscUtils
         /// <summary>Byte offset, within the volume, of a cluster number.</summary>
         long GetClusterByteOffset(long cluster);
 
+        /// <summary>True when the file system keeps source paths of its own for its files (then GetSourcePathForFile maps to them).</summary>
+        bool HasSourcePaths { get; }
+
         /// <summary>Where a file of this file system comes from, as a path to show; the path itself if nothing better.</summary>
         string GetSourcePathForFile(string path);
+
+        /// <summary>The file or directory at a path, or null.</summary>
+        IFileSystemEntry GetEntry(string path);
 
         /// <summary>A path made fit to show: one separator style, no doubled separators.</summary>
         string Beautify(string path);

@@ -101,6 +101,13 @@ namespace DiscUtils
             return cluster * ClusterSize;
         }
 
+        public virtual bool HasSourcePaths => false;
+
+        public IFileSystemEntry GetEntry(string path)
+        {
+            return (IFileSystemEntry)GetFile(path) ?? GetDirectory(path);
+        }
+
         public virtual string GetSourcePathForFile(string path)
         {
             return path;
