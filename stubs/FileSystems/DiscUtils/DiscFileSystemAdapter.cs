@@ -32,7 +32,7 @@ namespace DiscUtils
                 {
                     try
                     {
-                        return _fileSystem.VolumeLabel ?? string.Empty;
+                        return (_fileSystem.VolumeLabel ?? string.Empty).Trim();
                     }
                     catch (NotSupportedException)
                     {
