@@ -77,6 +77,15 @@ namespace DiscUtils.DotNetWrapper
             return Directory.EnumerateFiles(ToOsPath(path)).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal).ToList();
         }
 
+        protected internal override bool TryGetTimesCore(string path, out DateTime created, out DateTime accessed, out DateTime modified)
+        {
+            var os = ToOsPath(path);
+            created = File.GetCreationTimeUtc(os);
+            accessed = File.GetLastAccessTimeUtc(os);
+            modified = File.GetLastWriteTimeUtc(os);
+            return true;
+        }
+
         protected internal override long GetFileLengthCore(string path) => new FileInfo(ToOsPath(path)).Length;
 
         protected internal override Stream OpenFileCore(string path)

@@ -98,6 +98,19 @@ namespace DiscUtils.Zip
 
         protected internal override long GetFileLengthCore(string path) => _files[path].Length;
 
+        protected internal override bool TryGetTimesCore(string path, out DateTime created, out DateTime accessed, out DateTime modified)
+        {
+            created = accessed = modified = default(DateTime);
+            if (!_files.TryGetValue(path, out var entry) || entry.LastWriteTime == DateTime.MinValue)
+            {
+                return false;
+            }
+
+            // A zip keeps only the last write time (local time, no zone).
+            created = accessed = modified = entry.LastWriteTime.ToUniversalTime();
+            return true;
+        }
+
         protected internal override Stream OpenFileCore(string path)
         {
             if (!_files.TryGetValue(path, out var entry))

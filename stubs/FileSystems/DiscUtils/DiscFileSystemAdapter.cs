@@ -93,6 +93,24 @@ namespace DiscUtils
             }
         }
 
+        protected internal override bool TryGetTimesCore(string path, out DateTime created, out DateTime accessed, out DateTime modified)
+        {
+            created = accessed = modified = default(DateTime);
+            if (path.Length == 0)
+            {
+                return false;
+            }
+
+            lock (Gate)
+            {
+                created = _fileSystem.GetCreationTimeUtc(path);
+                accessed = _fileSystem.GetLastAccessTimeUtc(path);
+                modified = _fileSystem.GetLastWriteTimeUtc(path);
+            }
+
+            return true;
+        }
+
         protected internal override long GetFileLengthCore(string path)
         {
             lock (Gate)

@@ -10,6 +10,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using DiscUtils.Reporting;
+using DiscUtils.Sources.Attributes;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Utilities.Monads;
 
@@ -157,10 +158,44 @@ namespace DiscUtils
             return i < 0 ? path : path.Substring(i + 1);
         }
 
+        /// <summary>The attributes of an entry: its file system, logical size, file attributes and times (where known).</summary>
         internal virtual IEnumerable<ISourceAttribute> GetSourceAttributesCore(string path)
         {
-            // The attribute classes of the case store are not filled here; an entry reports none.
-            return Enumerable.Empty<ISourceAttribute>();
+            var attributes = new List<ISourceAttribute>
+            {
+                new DiscUtilsSourceAttribute(SourceAttributeTypes.FileSystem, FriendlyName),
+            };
+            bool isFile = FileExistsCore(path);
+            if (!isFile && !DirectoryExistsCore(path))
+            {
+                return attributes;
+            }
+
+            if (isFile)
+            {
+                attributes.Add(DiscUtilsSourceAttribute.Of(SourceAttributeTypes.LogicalFileSize, GetFileLengthCore(path)));
+            }
+            else
+            {
+                attributes.Add(DiscUtilsSourceAttribute.Of(SourceAttributeTypes.ChildCount, ListDirectoriesCore(path).Count() + ListFilesCore(path).Count()));
+            }
+
+            attributes.Add(new DiscUtilsSourceAttribute(SourceAttributeTypes.FileAttribute, GetAttributesCore(path).ToString()));
+            if (TryGetTimesCore(path, out var created, out var accessed, out var modified))
+            {
+                attributes.Add(DiscUtilsSourceAttribute.Of(SourceAttributeTypes.CreationTimestamp, created));
+                attributes.Add(DiscUtilsSourceAttribute.Of(SourceAttributeTypes.LastAccessTimestamp, accessed));
+                attributes.Add(DiscUtilsSourceAttribute.Of(SourceAttributeTypes.LastModifiedTimestamp, modified));
+            }
+
+            return attributes;
+        }
+
+        /// <summary>The creation, last access and last write times (UTC) of an entry; false where the file system keeps none.</summary>
+        protected internal virtual bool TryGetTimesCore(string path, out DateTime created, out DateTime accessed, out DateTime modified)
+        {
+            created = accessed = modified = default(DateTime);
+            return false;
         }
 
         protected internal abstract bool FileExistsCore(string path);
