@@ -5,7 +5,7 @@ namespace RangeTree
 {
     public interface IEngineSearchableSource
     {
-        /// <summary>The file system entry the source was made from.</summary>
-        IFileSystemEntry File { get; }
+        /// <summary>The file the source was made from.</summary>
+        IFile File { get; }
     }
 }
