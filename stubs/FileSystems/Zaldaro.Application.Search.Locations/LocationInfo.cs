@@ -13,6 +13,9 @@ namespace Zaldaro.Application.Search.Locations
 {
     public class LocationInfo : ILocationInfo
     {
+        private SourceType _sourceType;
+        private bool _sourceTypeSet;
+
         public LocationInfo()
         {
             Path = new List<string>();
@@ -63,7 +66,17 @@ namespace Zaldaro.Application.Search.Locations
 
         public string CaseSourcePath { get; set; }
 
-        public SourceType SourceType { get; set; }
+        /// <summary>The kind of case source the location becomes; derived from Type unless set.</summary>
+        [JsonIgnore]
+        public SourceType SourceType
+        {
+            get => _sourceTypeSet ? _sourceType : SourceTypeNamed(DefaultSourceTypeName());
+            set
+            {
+                _sourceType = value;
+                _sourceTypeSet = true;
+            }
+        }
 
         public IDecryptionContext DecryptionContext { get; set; }
 
@@ -100,6 +113,55 @@ namespace Zaldaro.Application.Search.Locations
             return HierarchicalFriendlyname ?? base.ToString();
         }
 
+        private string DefaultSourceTypeName()
+        {
+            switch (Type)
+            {
+                case LocationSelectItemType.Drive:
+                    return "LogicalDrive";
+                case LocationSelectItemType.Partition:
+                    return IsMountedPartition ? "LogicalDrive" : "LogicalVolume";
+                case LocationSelectItemType.PhysicalDrive:
+                case LocationSelectItemType.EntropyOfPhysicalDrive:
+                    return string.IsNullOrEmpty(ImagePath) ? "PhysicalDrive" : "Image";
+                case LocationSelectItemType.MemoryImage:
+                    return "Memory";
+                case LocationSelectItemType.Folder:
+                case LocationSelectItemType.Directory:
+                    return "Folder";
+                case LocationSelectItemType.File:
+                    return string.IsNullOrEmpty(ImagePath) ? "File" : "Image";
+                case LocationSelectItemType.Unpartitioned:
+                case LocationSelectItemType.UnpartitionedFile:
+                case LocationSelectItemType.UnpartitionedSpace:
+                    return "UnpartitionedSpace";
+                case LocationSelectItemType.VolumeShadowCopy:
+                    return "VolumeShadowCopy";
+                default:
+                    return "Image";
+            }
+        }
+
+        /// <summary>The source type of that name (read by name: the source type is another family's stand-in).</summary>
+        private static SourceType SourceTypeNamed(string name)
+        {
+            var type = typeof(SourceType);
+            if (type.IsEnum)
+            {
+                try
+                {
+                    return (SourceType)Enum.Parse(type, name, true);
+                }
+                catch (ArgumentException)
+                {
+                    return default(SourceType);
+                }
+            }
+
+            var member = type.GetField(name);
+            return member != null ? (SourceType)member.GetValue(null) : default(SourceType);
+        }
+
         protected void CopyFrom(ILocationInfo other)
         {
             Path = other.Path?.ToList() ?? new List<string>();
@@ -117,7 +179,14 @@ namespace Zaldaro.Application.Search.Locations
             RelativeImagePath = other.RelativeImagePath;
             EvidenceNumber = other.EvidenceNumber;
             CaseSourcePath = other.CaseSourcePath;
-            SourceType = other.SourceType;
+            if (other is LocationInfo location && !location._sourceTypeSet)
+            {
+                _sourceTypeSet = false;
+            }
+            else
+            {
+                SourceType = other.SourceType;
+            }
             DecryptionContext = other.DecryptionContext;
             Size = other.Size;
             IsMountedPartition = other.IsMountedPartition;
