@@ -30,6 +30,7 @@ namespace Zaldaro.Application.Search.Locations
 
         public bool IsKeystoreFileLocatedInsideTheImage { get; set; }
 
+        [JsonConverter(typeof(ConcreteTypeJsonConverter<AndroidBackupLocationInfo>))]
         public IAndroidBackupLocationInfo KeystoreLocationInfoProxy { get; set; }
 
         [JsonIgnore]

@@ -30,6 +30,7 @@ namespace Zaldaro.Application.Search.Locations
 
         public bool IsKeychainLocatedInsideTheImage { get; set; }
 
+        [JsonConverter(typeof(ConcreteTypeJsonConverter<IosBackupLocationInfo>))]
         public IIosBackupLocationInfo KeychainLocationInfoProxy { get; set; }
 
         [JsonIgnore]
