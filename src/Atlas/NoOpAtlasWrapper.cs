@@ -29,59 +29,59 @@ namespace Zaldaro.Engine.Common.Atlas
             IScanDefinition scanDefinition)
         {
             // Succeeds with true even though nothing is written.
-            return Task.FromResult(Result.Ok(true));
+            return Task.FromResult<Result<bool, AtlasError>>(Result.Ok(true));
         }
 
         public Task<Result<AtlasError>> TryUpdateCase(Case atlasCase, IScanDefinition scanDefinition)
         {
-            return Task.FromResult(Result.Ok());
+            return Task.FromResult<Result<AtlasError>>(Result.Ok());
         }
 
         public Task<Result<bool, AtlasError>> TryWriteItemDetails(ISearchDefinition searchDefinition, Case atlasCase)
         {
-            return Task.FromResult(Result.Ok(true));
+            return Task.FromResult<Result<bool, AtlasError>>(Result.Ok(true));
         }
 
         public Task<Result<bool, AtlasError>> TryWriteExamDetails(ICaseSummary caseSummary, ISearchDefinition searchDefinition, Case atlasCase,
             Item atlasItem)
         {
-            return Task.FromResult(Result.Ok(true));
+            return Task.FromResult<Result<bool, AtlasError>>(Result.Ok(true));
         }
 
         public Task<Result<bool, AtlasError>> TrySendNotification(string title, string description, bool isError, Case atlasCase,
             Item atlasItem)
         {
-            return Task.FromResult(Result.Ok(true));
+            return Task.FromResult<Result<bool, AtlasError>>(Result.Ok(true));
         }
 
         public Task<Result<IEnumerable<Case>, AtlasError>> GetCasesSummaries()
         {
             // An empty sequence, not an error, so enumerating callers just see no cases.
-            return Task.FromResult(Result.Ok<IEnumerable<Case>>(Array.Empty<Case>()));
+            return Task.FromResult<Result<IEnumerable<Case>, AtlasError>>(Result.Ok<IEnumerable<Case>>(Array.Empty<Case>()));
         }
 
         public Task<Result<Case, AtlasError>> GetCase(Case atlasCaseSummary)
         {
             // Unlike the other queries, this fails. It uses its own message rather than
             // AtlasError.IntegrationDisabled, so callers must handle the error branch.
-            return Task.FromResult(Result.Error(new AtlasError("Could not retrieve case")));
+            return Task.FromResult<Result<Case, AtlasError>>(Result.Error(new AtlasError("Could not retrieve case")));
         }
 
         public Task<Result<IEnumerable<ICaseType>, AtlasError>> GetCaseTypes()
         {
-            return Task.FromResult(Result.Ok<IEnumerable<ICaseType>>(Array.Empty<ICaseType>()));
+            return Task.FromResult<Result<IEnumerable<ICaseType>, AtlasError>>(Result.Ok<IEnumerable<ICaseType>>(Array.Empty<ICaseType>()));
         }
 
         public Task<Result<IEnumerable<User>, AtlasError>> GetUsers()
         {
-            return Task.FromResult(Result.Ok<IEnumerable<User>>(Array.Empty<User>()));
+            return Task.FromResult<Result<IEnumerable<User>, AtlasError>>(Result.Ok<IEnumerable<User>>(Array.Empty<User>()));
         }
 
         public Task<Result<ICollection<Item>, AtlasError>> GetCaseEvidence(Case atlasCase, AtlasIntegrationCaseMode caseMode)
         {
             // Array.Empty satisfies ICollection but is read-only: calling Add or Remove on the
             // result throws NotSupportedException.
-            return Task.FromResult(Result.Ok<ICollection<Item>>(Array.Empty<Item>()));
+            return Task.FromResult<Result<ICollection<Item>, AtlasError>>(Result.Ok<ICollection<Item>>(Array.Empty<Item>()));
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ using Zaldaro.Licensing.Features;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Utilities;
+using Zaldaro.Utilities.Dictionaries;
 using Zaldaro.Utilities.Helpers;
 using Zaldaro.Volatility.Models;
 
@@ -191,7 +192,7 @@ namespace Zaldaro.Engine.Common.Case
             // Results may hold several entries per platform. They are merged into one line per
             // platform, with counts summed, and ordered by platform name.
             foreach (var resultGroup in
-                summary.Results.GroupBy(r => r.platform).Select(rs => (category: rs.First().platform, count: rs.Sum(r => r.count)))
+                summary.Results.GroupBy(r => r.Category).Select(rs => (category: rs.First().Category, count: rs.Sum(r => r.Count)))
                     .OrderBy(r => r.category))
             {
                 string category = resultGroup.category;

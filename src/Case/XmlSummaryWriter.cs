@@ -17,6 +17,7 @@ using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Features;
 using Zaldaro.Licensing.Features;
 using Zaldaro.Utilities;
+using Zaldaro.Utilities.Dictionaries;
 using Zaldaro.Utilities.Helpers;
 using Zaldaro.Volatility.Models;
 using IScan = Zaldaro.Axiom.Model.Case.Api.Scan.IScan;
@@ -651,8 +652,8 @@ namespace Zaldaro.Engine.Common.Case
             // then ordered by name. For example, two "Chats" entries of 3 and 4 give one Result
             // with hitCount 7.
             foreach ((String Name, Int32 Count) result in summary.Results
-                .GroupBy(r => r.Name)
-                .Select(rs => (Name: rs.First().Name, Count: rs.Sum(r => r.Count)))
+                .GroupBy(r => r.Category)
+                .Select(rs => (Name: rs.First().Category, Count: rs.Sum(r => r.Count)))
                 .OrderBy(r => r.Name))
             {
                 String name = result.Name;

@@ -228,9 +228,9 @@ namespace Zaldaro.Engine.Common.Search
 			{
 				var caseModelInfo = new LegacyCaseModelInfo(_legacyCaseInfo);
 				var scan = new LegacyScan(_typeIdFactory.CreateLegacyId<ScanTypeId>(), caseModelInfo, _legacyCaseInfo, _startTime, ScanStatus.ExitCodeSucceeded);
-				var scanDetails = new ReadOnlyScanDetails(scan, new LegacyUser(_legacyCaseInfo.ExaminerName), null, _legacyCaseInfo.Notes);
+				var scanDetails = new ReadOnlyScanDetails(scan, new LegacyUser(_legacyCaseInfo.ExaminerName), null, _legacyCaseInfo.Notes, 0, 0);
 
-				caseDetails = new CaseDetails(caseModelInfo, _legacyCaseInfo.FullCasePath, _legacyCaseInfo.CrestPath, _legacyCaseInfo.CaseType, scanDetails);
+				caseDetails = new CaseDetails(caseModelInfo, _legacyCaseInfo.FullCasePath, _legacyCaseInfo.CrestPath, _legacyCaseInfo.CaseType, new[] { scanDetails });
 			}
 			else
 			{

@@ -26,7 +26,7 @@ namespace Zaldaro.Engine.Common.Search
 					imagingResult.Exception.InnerException is FormatException)
 			{
 				var imagePaths = imagingResult.ImageSegmentMapping.ImagePaths.ToArray();
-				return new ImagingResult(AcquireSuccessMessage.Success, imagePaths);
+				return new ImagingResult(AcquireSuccessMessage.Success, imagePaths, null);
 			}
 
 			_logger.Error("An exception was caught while imaging device.",

@@ -32,6 +32,7 @@ using Zaldaro.Matching;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.Errors;
 using Zaldaro.Model.Case.Keywords;
+using Zaldaro.Utilities.Dictionaries;
 using Zaldaro.Utilities.Disk;
 using Zaldaro.Utilities.Future;
 using System;

@@ -8,6 +8,7 @@ using Zaldaro.Engine.ArtifactProcessing;
 using Zaldaro.Engine.Common.Search.TextExtraction;
 using Zaldaro.Manager;
 using Zaldaro.Utilities.Disk;
+using Zaldaro.Utilities.Dictionaries;
 
 namespace Zaldaro.Engine.Common.Search.Artifacts
 {

@@ -6,6 +6,7 @@ using DiscUtils;
 using DiscUtils.Sources.Attributes;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Contracts;
+using Zaldaro.Utilities.Dictionaries;
 using Zaldaro.Utilities.DateTimeFormat;
 using Zaldaro.Utilities.Helpers;
 using CategorizedSourceAttributeType = Zaldaro.Model.Case.CategorizedSourceAttributeType;

@@ -32,7 +32,7 @@ namespace Zaldaro.Engine.Common.Search.TextExtraction
                 // Options.Save applies these settings across the dtSearch engine. It points the
                 // engine's temp files at this call's folder, which is removed at the end of the
                 // using block.
-                new Options
+                new dtSearch.Engine.Options
                 {
                     FieldFlags = FieldFlags.dtsFldIntVirtual | FieldFlags.dtsFldIntCurrencyAsNumber,
                     TempFileDir = path,

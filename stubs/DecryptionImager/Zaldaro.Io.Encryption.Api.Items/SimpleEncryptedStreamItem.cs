@@ -24,6 +24,14 @@ namespace Zaldaro.Io.Encryption.Api.Items
             Attributes = new Dictionary<EncryptedItemAttribute, object>();
         }
 
+        /// <summary>
+        /// An item over content that opens a fresh stream on each read (a volume or a disk of an image).
+        /// </summary>
+        public SimpleEncryptedStreamItem(string name, DiscUtils.IContentProvider content)
+            : this(name, new ContentStreamProvider(content ?? throw new ArgumentNullException(nameof(content))), null)
+        {
+        }
+
         public SimpleEncryptedStreamItem(string name, IStreamProvider provider, IDictionary<EncryptedItemAttribute, object> attributes)
         {
             Name = name;
@@ -44,6 +52,15 @@ namespace Zaldaro.Io.Encryption.Api.Items
 
             _content.Position = 0;
             return new NonClosingStream(_content);
+        }
+
+        private sealed class ContentStreamProvider : IStreamProvider
+        {
+            private readonly DiscUtils.IContentProvider _content;
+
+            public ContentStreamProvider(DiscUtils.IContentProvider content) { _content = content; }
+
+            public Stream OpenStream() => _content.GetStream();
         }
 
         /// <summary>

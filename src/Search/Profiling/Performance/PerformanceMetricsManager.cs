@@ -13,6 +13,7 @@ namespace Zaldaro.Engine.Common.Search.Profiling.Performance
     using Zaldaro.Engine.Profiling;
     using Zaldaro.Application.Ief.Api.Search;
     using Zaldaro.Application.Search.Locations;
+    using Zaldaro.Utilities.Dictionaries;
     using Newtonsoft.Json;
     using System.Diagnostics.CodeAnalysis;
 
