@@ -6,22 +6,19 @@ using Autofac;
 namespace Zaldaro.Engine.Host
 {
     /// <summary>
-    /// Builds the container from the host's modules and runs the command named first on the command line.
+    /// Builds the container and runs the command named first on the command line.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            var builder = new ContainerBuilder();
-            builder.RegisterModule<EngineCommonModule>();
-            builder.RegisterType<Commands>().AsSelf();
-            using (IContainer container = builder.Build())
+            using (IContainer container = HostContainer.Build())
             {
-                var commands = container.Resolve<Commands>();
-                if (args.Length == 0 || !commands.Table.TryGetValue(args[0], out Command command))
+                IDictionary<string, Command> commands = container.Resolve<CommandTable>().Commands;
+                if (args.Length == 0 || !commands.TryGetValue(args[0], out Command command))
                 {
                     Console.Error.WriteLine("usage: Zaldaro.Engine.Host <command> [arguments]");
-                    foreach (KeyValuePair<string, Command> entry in commands.Table.OrderBy(e => e.Key))
+                    foreach (KeyValuePair<string, Command> entry in commands)
                     {
                         Console.Error.WriteLine($"  {entry.Key} {entry.Value.Usage}");
                     }

@@ -12,13 +12,10 @@ namespace Zaldaro.Engine.Common.Tests
     {
         public static (int ExitCode, string Output) Run(params string[] args)
         {
-            var builder = new ContainerBuilder();
-            builder.RegisterModule<EngineCommonModule>();
-            builder.RegisterType<Commands>().AsSelf();
-            using (IContainer container = builder.Build())
+            using (IContainer container = HostContainer.Build())
             {
                 var writer = new StringWriter();
-                Command command = container.Resolve<Commands>().Table[args[0]];
+                Command command = container.Resolve<CommandTable>().Commands[args[0]];
                 int exitCode = command.Run(args.Skip(1).ToArray(), writer);
                 return (exitCode, writer.ToString());
             }

@@ -6,26 +6,25 @@ using System.Threading;
 using Zaldaro.Engine.Common.Search;
 using Zaldaro.Engine.Common.Utilities;
 
-namespace Zaldaro.Engine.Host
+namespace Zaldaro.Engine.Host.Foundation
 {
     /// <summary>
-    /// The host's commands, one per job of Zaldaro.Engine.Common or group of jobs.
+    /// Commands of the foundation jobs (A1-A19).
     /// </summary>
-    public sealed class Commands
+    public sealed class FoundationCommands : ICommandGroup
     {
         private readonly ISourceNameSanitizer _sourceNameSanitizer;
 
-        public Commands(ISourceNameSanitizer sourceNameSanitizer)
+        public FoundationCommands(ISourceNameSanitizer sourceNameSanitizer)
         {
             _sourceNameSanitizer = sourceNameSanitizer;
-            Table = new Dictionary<string, Command>
-            {
-                ["sanitize"] = new Command("<name>", 1, Sanitize),
-                ["stack"] = new Command("<milliseconds the other thread waits>", 1, Stack),
-            };
         }
 
-        public IDictionary<string, Command> Table { get; }
+        public void AddCommands(IDictionary<string, Command> table)
+        {
+            table["sanitize"] = new Command("<name>", 1, Sanitize);
+            table["stack"] = new Command("<milliseconds the other thread waits>", 1, Stack);
+        }
 
         /// <summary>A18: hex-escapes a source name made only of whitespace.</summary>
         private int Sanitize(string[] args, TextWriter output)

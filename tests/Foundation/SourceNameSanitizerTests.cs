@@ -1,6 +1,6 @@
 using Xunit;
 
-namespace Zaldaro.Engine.Common.Tests
+namespace Zaldaro.Engine.Common.Tests.Foundation
 {
     public class SourceNameSanitizerTests
     {

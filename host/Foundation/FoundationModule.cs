@@ -1,12 +1,12 @@
 using Autofac;
 using Zaldaro.Engine.Common.Search;
 
-namespace Zaldaro.Engine.Host
+namespace Zaldaro.Engine.Host.Foundation
 {
     /// <summary>
-    /// Registers the classes of Zaldaro.Engine.Common and the stand-ins the way the calling engine joins them.
+    /// Registers the classes and stand-ins of the foundation jobs (A1-A19).
     /// </summary>
-    public sealed class EngineCommonModule : Module
+    public sealed class FoundationModule : Module
     {
         protected override void Load(ContainerBuilder builder)
         {
