@@ -1,5 +1,14 @@
 using Autofac;
+using DiscUtils;
+using Zaldaro.Analytics;
+using Zaldaro.Application.Search.Locations;
+using Zaldaro.Engine.Common.Dependencies;
+using Zaldaro.Engine.Common.Plugins;
 using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Engine.Common.Utilities;
+using Zaldaro.Io.Files;
+using Zaldaro.Utilities;
 
 namespace Zaldaro.Engine.Host.Foundation
 {
@@ -10,7 +19,18 @@ namespace Zaldaro.Engine.Host.Foundation
     {
         protected override void Load(ContainerBuilder builder)
         {
+            builder.RegisterModule<DependencyCheckerModule>();
             builder.RegisterType<WhitespaceToHexSanitizer>().As<ISourceNameSanitizer>().SingleInstance();
+            builder.RegisterType<ExceptionToErrorReasonConverter>().As<IExceptionToErrorReasonConverter>().SingleInstance();
+            builder.RegisterType<TelemetryLogManager>().As<IEngineTelemetryManager>().SingleInstance().UsingConstructor();
+            builder.RegisterType<VersionHelper>().As<IVersionHelper>().SingleInstance();
+            builder.RegisterType<DiskModelFactory>().As<IDiskModelFactory>().SingleInstance();
+            builder.RegisterType<LocationInfoFactory>().As<ILocationInfoFactory>().SingleInstance();
+            builder.RegisterType<ImageUtilities>().As<IImageUtilities>().SingleInstance();
+            builder.RegisterType<SearchTypePresetManager>().As<ISearchTypePresetManager>().SingleInstance();
+            builder.RegisterType<SupportedSearchPresetManager>().As<ISupportedSearchPresetManager>().SingleInstance();
+            builder.RegisterType<DirectoryEnumerator>().As<IDirectoryEnumerator>().SingleInstance();
+            builder.RegisterType<PluginDirectoryEnumerator>().As<Zaldaro.Plugins.IPluginDirectoryEnumerator>().SingleInstance();
         }
     }
 }
