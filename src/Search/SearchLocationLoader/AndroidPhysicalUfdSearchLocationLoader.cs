@@ -74,7 +74,7 @@ namespace Zaldaro.Engine.Common.Search.SearchLocationLoader
                 if (searchLocations.Count < 1)
                 {
                     throw new MissingSegmentException(
-                        string.Format("No image segments were found for {0}", fileSystem));
+                        string.Format("No image segments were found for {0}", filePath));
                 }
 
                 return searchLocations;

@@ -2,12 +2,17 @@
 // File extensions to MIME types.
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace MimeTypes
 {
     public static class MimeTypeMap
     {
         public const string DefaultMimeType = "application/octet-stream";
+
+        /// <summary>"type/subtype" of a top-level media type; the subtype may hold dots (vnd.openxmlformats-...).</summary>
+        private static readonly Regex MimeTypePattern = new Regex(@"^(application|audio|font|image|message|model|multipart|text|video)/[^/\\\s]+$",
+            RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
         private static readonly Dictionary<string, string> Map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
@@ -58,7 +63,7 @@ namespace MimeTypes
             }
 
             var value = extensionOrName.Trim();
-            if (value.IndexOf('/') > 0 && value.IndexOf('.') < 0 && value.IndexOf('\\') < 0)
+            if (MimeTypePattern.IsMatch(value))
             {
                 return value.ToLowerInvariant();
             }
