@@ -7,6 +7,7 @@ using Zaldaro.Engine.Common.SearchDefinitions;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Zaldaro.Engine.Common.Decryption.IosBackup;
 
 namespace Zaldaro.Engine.Common.Decryption
 {

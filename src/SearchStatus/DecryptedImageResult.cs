@@ -7,13 +7,14 @@ namespace Zaldaro.Engine.Common.SearchStatus
     public class DecryptedImageResult : IDecryptedImageSummary
     {
         /// <summary>
-        /// Input may be null or empty; only outputPath, details and type are checked.
+        /// Input may be null or empty, and outputPath empty after a failed decryption; only outputPath,
+        /// details and type are checked.
         /// </summary>
         public DecryptedImageResult(string input, string outputPath, IReadOnlyCollection<string> details, string type)
         {
             // Contract checks run before any assignment, so a rejected argument leaves no partly
             // built instance.
-            Contract.RequireNotNullOrEmpty(outputPath, nameof(outputPath));
+            Contract.RequireNotNull(outputPath, nameof(outputPath));
             Contract.RequireNotNull(details, nameof(details));
             Contract.RequireNotNullOrEmpty(type, nameof(type));
             

@@ -27,9 +27,8 @@ namespace Zaldaro.Engine.Common.Search.Acquisition
                     newSearchDefinitionForImage.LocationInfo.EvidenceNumber =
                         $"{acquireDefinition.Context.ImageMetadata.EvidenceNumber} ({imageNumber})";
 
-                // The password is appended once for every image, so the same password can appear
-                // in the lists more than once.
-                if (deviceImagingSettings.ImagePassword != null)
+                // The password is appended once, with the first image.
+                if (imageNumber == 1 && deviceImagingSettings.ImagePassword != null)
                 {
                     string[] passwords = platformSearchOptionsManagers.Get<string[]>(IosBackupsOptions.Passwords);
                     passwords = passwords.Append(deviceImagingSettings.ImagePassword).ToArray();
