@@ -326,12 +326,12 @@ namespace Zaldaro.Engine.Common.Atlas
                            SearchingModeToString(_caseSummary.SearchingMode))
             };
 
-            // A null or unrecognised mode adds no privileged-content rows. Markup adds two totals.
-            // Categorize adds three rows per tag name, in the order the tags first appear.
+            // A null or unrecognised mode adds no privileged-content rows. Exclude adds two totals.
+            // Tag adds three rows per tag name, in the order the tags first appear.
             dataTuples.AddRange(_caseSummary.PrivilegedContentMode switch
             {
                 null => Enumerable.Empty<KeyValuePair<string, object>>(),
-                PrivilegedContentMode.Markup =>
+                PrivilegedContentMode.Exclude =>
                     new[]
                     {
                         CreatePair(PropertyKeys.PrivilegedContentKeywordsEntered,
@@ -339,7 +339,7 @@ namespace Zaldaro.Engine.Common.Atlas
                         CreatePair(PropertyKeys.PrivilegedContentKeywordRegexCount,
                                    _caseSummary.PrivilegedContentKeywords.Count(x => x.Regex))
                     },
-                PrivilegedContentMode.Categorize =>
+                PrivilegedContentMode.Tag =>
                     _caseSummary.PrivilegedContentKeywords
                         .GroupBy(x => x.TagName)
                         .SelectMany(x =>

@@ -250,6 +250,11 @@ namespace Zaldaro.Engine.Common.Atlas
 
         public async Task<Result<bool, AtlasError>> TrySendNotification(string title, string description, bool isError, Case atlasCase, Item atlasItem)
         {
+            if (_atlasIntegration == null)
+            {
+                return Result.Ok(true);
+            }
+
             var createResult = await _atlasIntegration.SendEvent(isError ? EventType.ErrorEvent : EventType.ProcessingEvent, title, description, atlasCase, atlasItem)
                 .ConfigureAwait(false);
 

@@ -259,7 +259,7 @@ namespace Zaldaro.Engine.Common.Case
                 summaryBuilder.AppendLine(string.Empty.PadLeft(60, '='));
             }
 
-            summaryBuilder.Append(summary.ProductName + " " + _versionHelper.GetPrintableCurrentVersion());
+            summaryBuilder.AppendLine(summary.ProductName + " " + _versionHelper.GetPrintableCurrentVersion());
             summaryBuilder.AppendLine("Copyright 2009-" + (DateTime.Today).Year + " Zaldaro Forensics® Inc.");
             summaryBuilder.AppendLine("Build " + _versionHelper.GetPrintableCurrentVersion());
             summaryBuilder.AppendLine("Case Number: " + summary.CaseNumber);

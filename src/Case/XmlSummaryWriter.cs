@@ -122,7 +122,7 @@ namespace Zaldaro.Engine.Common.Case
             searchInfo.AppendChild(caseNumber);
 
             XmlElement caseType = summaryDoc.CreateElement("CaseType");
-            caseType.InnerText = summary.CaseType.FriendlyName;
+            caseType.InnerText = summary.CaseType?.FriendlyName;
             searchInfo.AppendChild(caseType);
 
             XmlElement examiner = summaryDoc.CreateElement("Examiner");
@@ -193,9 +193,9 @@ namespace Zaldaro.Engine.Common.Case
             privilegedContent.InnerText = summary.PrivilegedContentMode?.ToString() ?? "Off";
             searchInfo.AppendChild(privilegedContent);
 
-            // Only NoPrivilegedContentSearch writes flat totals and, later, per-keyword exclusion
-            // counts. ExcludeTagsFromSearch writes totals per tag instead.
-            if (summary.PrivilegedContentMode == Zaldaro.Model.Case.PrivilegedContentMode.NoPrivilegedContentSearch)
+            // Only Exclude writes flat totals and, later, per-keyword exclusion counts. Tag writes
+            // totals per tag instead.
+            if (summary.PrivilegedContentMode == Zaldaro.Model.Case.PrivilegedContentMode.Exclude)
             {
                 XmlElement privilegedContentKeywordCount = summaryDoc.CreateElement("PrivilegedContentKeywordCount");
                 privilegedContentKeywordCount.InnerText = summary.PrivilegedContentKeywords.Count().ToString();
@@ -205,7 +205,7 @@ namespace Zaldaro.Engine.Common.Case
                 privilegedContentRegexKeywordCount.InnerText = summary.PrivilegedContentKeywords.Count(x => x.Regex).ToString();
                 searchInfo.AppendChild(privilegedContentRegexKeywordCount);
             }
-            else if (summary.PrivilegedContentMode == Zaldaro.Model.Case.PrivilegedContentMode.ExcludeTagsFromSearch)
+            else if (summary.PrivilegedContentMode == Zaldaro.Model.Case.PrivilegedContentMode.Tag)
             {
                 // One PrivilegedContentTag is written per distinct TagName, in first-seen order;
                 // keywords that share a tag are counted together.
@@ -768,9 +768,9 @@ namespace Zaldaro.Engine.Common.Case
 
         private void AddPrivilegedContentExclusionCounts(ICaseSummary summary, XmlDocument summaryDoc, XmlNode scanElement)
         {
-            // Per-keyword exclusion counts only apply to the NoPrivilegedContentSearch mode, the
-            // same mode that writes the flat totals above.
-            if (summary == null || summary.PrivilegedContentMode != Zaldaro.Model.Case.PrivilegedContentMode.NoPrivilegedContentSearch)
+            // Per-keyword exclusion counts only apply to the Exclude mode, the same mode that writes
+            // the flat totals above.
+            if (summary == null || summary.PrivilegedContentMode != Zaldaro.Model.Case.PrivilegedContentMode.Exclude)
             {
                 return;
             }

@@ -119,7 +119,7 @@ namespace Zaldaro.Engine.Common.Utilities
                 foreach (var sigStatus in sigStatusCodes)
                 {
                     uint statusDec;
-                    if (uint.TryParse(sigStatus.Key, out statusDec))
+                    if (uint.TryParse(sigStatus.Value, out statusDec))
                     {
                         //take bit 12 of the product state
                         var sigOverAllSituations = (statusDec & 4096) >> 12;
@@ -127,7 +127,7 @@ namespace Zaldaro.Engine.Common.Utilities
                         //1 - the product is enabled, 0 - it is not
                         if (sigOverAllSituations == 1)
                         {
-                            products.Add(sigStatus.Value);
+                            products.Add(sigStatus.Key);
                         }
                     }
                 }
@@ -141,8 +141,7 @@ namespace Zaldaro.Engine.Common.Utilities
         }
 
         /// <summary>
-        /// The dictionary is keyed by productState, so a second product with the same state makes
-        /// Add throw and the outer catch drops the rest.
+        /// The dictionary is keyed by display name and holds each product's state.
         /// </summary>
         private IReadOnlyDictionary<string, string> GetWmiAntivirus()
         {
@@ -179,7 +178,7 @@ namespace Zaldaro.Engine.Common.Utilities
                     }
                     if ((productState != null) && (signatureStatus != null))
                     {
-                        sigStatusCodes.Add(productState, signatureStatus);
+                        sigStatusCodes[signatureStatus] = productState;
                     }
                 }
             }

@@ -191,7 +191,7 @@ namespace System.Management
                 return Enumerable.Empty<ManagementObject>();
             }
 
-            return Directory.GetDirectories(folder)
+            var partitions = Directory.GetDirectories(folder)
                 .Where(d => File.Exists(Path.Combine(d, "partition")))
                 .Select(d => new
                 {
@@ -199,6 +199,15 @@ namespace System.Management
                     Number = int.TryParse(ReadText(Path.Combine(d, "partition")), out var n) ? n : 0,
                     Folder = d
                 })
+                .ToList();
+            // A disk with a file system written to the whole disk and no partition table is, as WMI shows it, one
+            // partition spanning the disk.
+            if (partitions.Count == 0)
+            {
+                partitions.Add(new { Name = disk, Number = 1, Folder = folder });
+            }
+
+            return partitions
                 .OrderBy(p => p.Number)
                 .Select(p => new ManagementObject("Win32_DiskPartition", "DeviceID", new Dictionary<string, object>
                 {

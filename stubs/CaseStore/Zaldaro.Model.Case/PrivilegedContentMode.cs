@@ -3,11 +3,7 @@ namespace Zaldaro.Model.Case
 {
     public enum PrivilegedContentMode
     {
-        NoPrivilegedContentSearch,
         Tag,
         Exclude,
-        ExcludeTagsFromSearch,
-        Categorize,
-        Markup,
     }
 }
