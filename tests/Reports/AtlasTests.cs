@@ -43,12 +43,12 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         }
 
         [Fact]
-        public void F8_ExamHtmlCountsTheHitsOfItsEvidence()
+        public void F8_ExamHtmlCountsTheHitsOfItsEvidenceAndKeepsEncodedPaths()
         {
             using (var folder = new ReportFolder())
             {
                 var html = Path.Combine(folder.Path, "exam.html");
-                var (exitCode, output) = HostRunner.Run("atlas-exam", NewServerUrl(), "key", folder.Sub("ev1"), html,
+                var (exitCode, output) = HostRunner.Run("atlas-exam", NewServerUrl(), "key", folder.Sub("ev\\1"), html,
                     "Chat/Skype/3", "Chat/WhatsApp/1234", "Email/Outlook/2/other evidence", "--privileged=Tag", "--keyword=Legal/attorney");
                 Assert.Equal(0, exitCode);
                 Assert.Contains("tags AX-", output);
@@ -57,6 +57,8 @@ namespace Zaldaro.Engine.Common.Tests.Reports
                 Assert.Contains("<tr><td>WHATSAPP</td><td>1,234</td></tr>", text);
                 Assert.DoesNotContain("OUTLOOK", text);
                 Assert.Contains("<tr><td>Privileged content keywords tag</td><td>Legal</td></tr>", text);
+                // The output folder's backslash comes encoded as &#92; and must reach the HTML as it is.
+                Assert.Contains("ev&#92;1</td></tr>", text);
             }
         }
     }
