@@ -84,9 +84,8 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                     index = filePath.IndexOf(@"\", index + 1, System.StringComparison.Ordinal);
                     if (index < 0)
                     {
-                        // When nothing follows the share, the cut stops one short of the end, so
-                        // "\\srv\share" gives "\\srv\shar".
-                        index = filePath.Length - 1;
+                        // When nothing follows the share, the whole path is the root.
+                        index = filePath.Length;
                     }
                 }
                 return filePath.Substring(0, index);

@@ -285,7 +285,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                             // call fails.
                             if (availableSearchLevels.Contains(searchLevel))
                             {
-                                SearchDefType searchMethod = UseFilesAndFoldersSearchType(part) ? SearchDefType.FilesAndFolders : SearchDefType.FileSystem;
+                                SearchDefType searchMethod = UseFilesAndFoldersSearchType(part) ? SearchDefType.FilesAndFolders : SearchDefType.Image;
                                 var searchDefinition = new SearchDefinition(searchMethod)
                                 {
                                     LocationInfo = part
@@ -433,11 +433,11 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
             driveLocationInfo.Path = paths.ToList();
             if (platform == Platform.IOS_BACKUP)
             {
-                // For iOS backups the drive location keeps its own file system and takes only the
-                // file-system info and id.
+                // For iOS backups the drive location becomes an iOS-backup location over the first
+                // mobile file system, with that file system's info and id.
                 if (first != null)
                 {
-                    this._locationInfoFactory.CreateForIosBackupImage(first.FileSystem, PathHelper.GetFileFromPath(pathToImage), pathToImage,
+                    driveLocationInfo = this._locationInfoFactory.CreateForIosBackupImage(first.FileSystem, PathHelper.GetFileFromPath(pathToImage), pathToImage,
                         paths.ToList(), credentialStorePath, isCredentialStoreLocatedInsideTheImage);
                     driveLocationInfo.FileSystemInfo = first.FileSystemInfo;
                     driveLocationInfo.FileSystemId = first.FileSystemId;
@@ -464,7 +464,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                 SearchLevel = searchLevel,
                 SourceEvidenceId = sourceEvidenceId
             };
-            searchDefinition.AddSearchTypes(this._searchTypeManager.GetSearchTypes(driveLocationInfo, searchLevel));
+            ((SearchDefinition)searchDefinition).AddSearchTypes(this._searchTypeManager.GetSearchTypes(driveLocationInfo, searchLevel));
             return true;
         }
 

@@ -3,6 +3,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
     using Zaldaro.Analytics;
     using System.Collections.Generic;
     using System.IO;
+    using Newtonsoft.Json;
 
     /// <summary>
     /// Represents a search alert.
@@ -19,6 +20,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         /// The constructor is internal, so code outside this assembly gets alerts only through the
         /// parsers below.
         /// </summary>
+        [JsonConstructor]
         internal SearchAlert(string keyword, bool regex, bool caseSensitive, bool audibleAlert, bool emailAlert)
         {
             this._keyword = keyword;
@@ -28,14 +30,19 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
             this._emailAlert = emailAlert;
         }
 
+        [JsonProperty]
         internal string Keyword => _keyword;
 
+        [JsonProperty]
         internal bool Regex => _regex;
 
+        [JsonProperty]
         internal bool AudibleAlert => _audibleAlert;
 
+        [JsonProperty]
         internal bool EmailAlert => _emailAlert;
 
+        [JsonProperty]
         internal bool CaseSensitive => _caseSensitive;
 
         /// <summary>

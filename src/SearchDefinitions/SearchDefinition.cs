@@ -606,6 +606,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         internal SearchDefinition(ISearchDefinition searchDef)
         {
             Preset = searchDef.Preset;
+            SearchLevel = searchDef.SearchLevel;
             AddSearchTypes(searchDef.SearchTypes);
             // searchDef.LocationInfo must be non-null, because it is dereferenced to clone it.
             LocationInfo = searchDef.LocationInfo.Clone();
@@ -775,7 +776,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                                                 // Make a sector search def
                                                 CreateMobileSearchDefinition(processedSearchDefs, searchDef, volumeInfo, new[] { SearchType.SectorLevelOnly });
                                             }
-                                            else if (searchDef.LocationInfo.FileSystemInfo == null || imageUtilities.IsFullySupportedMobileFilesystem(searchDef.Platform, searchDef.LocationInfo.FileSystemInfo.Name))
+                                            else if (volumeInfo.FileSystemInfo == null || imageUtilities.IsFullySupportedMobileFilesystem(searchDef.Platform, volumeInfo.FileSystemInfo.Name))
                                             {
                                                 // We can support a file search :)
                                                 CreateMobileSearchDefinition(processedSearchDefs, searchDef, volumeInfo, new SearchType[] { });
@@ -1012,10 +1013,13 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                     case SearchType.FreeQueue:
                         FreeQueue = true;
                         break;
-                    default:
-                        // Types handled before the unsupported one stay added when this throws.
-                        // None and FileSystemWriting are among the values that reach here.
+                    case SearchType.None:
+                        // Types handled before None stay added when this throws.
                         throw new NotImplementedException("The specified search type '" + searchType + "' is not implemented.");
+                    default:
+                        // The level table's types (Search, Index, Entropy, ...) have no flag: they are kept as given.
+                        if (!_searchTypes.Contains(searchType)) _searchTypes.Add(searchType);
+                        break;
                 }
             }
         }

@@ -69,7 +69,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
 
                 // The volume and device ids found here overwrite the stored ones, so later lookups
                 // use what was actually found.
-                var locationInfo = SearchLocationHelper.GetVolumeLocationInfo(diskModel, searchDefinition.LocationInfo.PhysicalDeviceId, searchDefinition.LocationInfo.VolumeId, goOnAlreadyFound: true);
+                var locationInfo = SearchLocationHelper.GetVolumeLocationInfo(diskModel, searchDefinition.LocationInfo.PhysicalDeviceId, searchDefinition.LocationInfo.VolumeId, searchAllDrives: true);
 
                 if (locationInfo != null)
                 {
@@ -215,7 +215,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
             else if (searchDefinition.SearchDefinitionType == SearchDefType.FilesAndFolders)
             {
                 var locationInfo = SearchLocationHelper.GetVolumeLocationInfo(_diskModelFactory.GetRunningSystem(),
-                    searchDefinition.LocationInfo.PhysicalDeviceId, searchDefinition.LocationInfo.VolumeId, goOnAlreadyFound: true);
+                    searchDefinition.LocationInfo.PhysicalDeviceId, searchDefinition.LocationInfo.VolumeId, searchAllDrives: true);
 
                 if (locationInfo != null)
                 {

@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DiscUtils;
+using Newtonsoft.Json;
+using Zaldaro.Application.Ief.Case;
+using Zaldaro.Application.Search.Locations;
+using Zaldaro.Artifacts.Api.Engine;
+using Zaldaro.Axiom.Model.Case.Api.Scan;
+using Zaldaro.Axiom.Model.Case.Api.TypeId.Impl;
+using Zaldaro.Axiom.Platform.Api;
+using Zaldaro.Data;
+using Zaldaro.Data.SQLite;
+using Zaldaro.Engine.Common.PostProcessing;
+using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Engine.Common.SearchDefinitions.JsonConverters;
+using Zaldaro.Engine.Common.Utilities;
+using Zaldaro.Logging;
+using Zaldaro.Manager;
+
+namespace Zaldaro.Engine.Host.Definitions
+{
+    /// <summary>
+    /// Commands of the search and scan definition jobs (D1-D10).
+    /// </summary>
+    public sealed class DefinitionsCommands : ICommandGroup
+    {
+        private readonly Func<Action<string, Exception>, Action<ILocationInfo, string>, ImageSearchDefinitionFactory> _imageFactory;
+        private readonly IMobileSearchDefinitionFactory _mobileFactory;
+        private readonly IFileFolderSearchDefinitionFactory _fileFolderFactory;
+        private readonly ISearchDefinitionHelper _searchDefinitionHelper;
+        private readonly IScanDefinitionJsonSerializerSettingsFactory _settingsFactory;
+        private readonly IDiskModelFactory _diskModelFactory;
+        private readonly IImageUtilities _imageUtilities;
+        private readonly ILogicalImageFileSystemFactory _logicalImageFileSystemFactory;
+        private readonly ICaseQuerierFactory _caseQuerierFactory;
+        private readonly Func<ISearchDefinitionStatusUpdater> _statusUpdater;
+
+        public DefinitionsCommands(
+            Func<Action<string, Exception>, Action<ILocationInfo, string>, ImageSearchDefinitionFactory> imageFactory,
+            IMobileSearchDefinitionFactory mobileFactory,
+            IFileFolderSearchDefinitionFactory fileFolderFactory,
+            ISearchDefinitionHelper searchDefinitionHelper,
+            IScanDefinitionJsonSerializerSettingsFactory settingsFactory,
+            IDiskModelFactory diskModelFactory,
+            IImageUtilities imageUtilities,
+            ILogicalImageFileSystemFactory logicalImageFileSystemFactory,
+            ICaseQuerierFactory caseQuerierFactory,
+            Func<ISearchDefinitionStatusUpdater> statusUpdater)
+        {
+            _imageFactory = imageFactory;
+            _mobileFactory = mobileFactory;
+            _fileFolderFactory = fileFolderFactory;
+            _searchDefinitionHelper = searchDefinitionHelper;
+            _settingsFactory = settingsFactory;
+            _diskModelFactory = diskModelFactory;
+            _imageUtilities = imageUtilities;
+            _logicalImageFileSystemFactory = logicalImageFileSystemFactory;
+            _caseQuerierFactory = caseQuerierFactory;
+            _statusUpdater = statusUpdater;
+        }
+
+        public void AddCommands(IDictionary<string, Command> table)
+        {
+            table["image-definitions"] = new Command("<image> <platform: Windows, Android, ...> <level: Full, Quick, Sector, Triage, ...> [temp folder]", 3, ImageDefinitions);
+            table["mobile-definition"] = new Command("<ios|android> <backup folder or archive> <level> [temp folder]", 3, MobileDefinition);
+            table["folder-definition"] = new Command("<acquire image folder> <path>...", 2, FolderDefinition);
+            table["reopen-definition"] = new Command("<image> <platform> <level> [temp folder]", 3, ReopenDefinition);
+            table["scan-json"] = new Command("<image or folder> <output json> [search alerts .txt]", 2, ScanJson);
+            table["case-definitions"] = new Command("<case folder> <image or folder>", 2, CaseDefinitions);
+            table["definition-status"] = new Command("<image or folder>...", 1, DefinitionStatus);
+        }
+
+        /// <summary>D1, D4, D5, D7: the definitions of a disk image, expanded per volume, grouped by source.</summary>
+        private int ImageDefinitions(string[] args, TextWriter output)
+        {
+            if (!TryCreateImageDefinitions(args, output, out var definitions))
+            {
+                return 1;
+            }
+
+            var platform = (Platform)Enum.Parse(typeof(Platform), args[1], true);
+            if ((platform & Platform.AllMobile) != 0)
+            {
+                // The whole mobile image as the engine's location picker hands it on: an image location and a preset.
+                definitions.Add(new SearchDefinition(SearchDefType.Image)
+                {
+                    LocationInfo = new LocationInfo { Type = LocationSelectItemType.Image, ImagePath = Path.GetFullPath(args[0]), Platform = platform, FriendlyName = Path.GetFileName(args[0]), Path = new List<string> { @"\" } },
+                    Preset = args[2].ToLowerInvariant(),
+                    SearchLevel = ParseLevel(args[2]),
+                });
+            }
+
+            var processed = SearchDefinition.PreprocessMobileSearchDefinitions(definitions, _diskModelFactory, _imageUtilities);
+            SearchDefinition.AddWriteFileSystemSourcesTasks(processed);
+            output.WriteLine($"after per-volume expansion and the file-system-writing step: {processed.Count}");
+            PrintDefinitions(processed, output);
+            var mapping = new Dictionary<string, IList<ISearchDefinition>>();
+            var defaultEvidence = new Dictionary<string, string>();
+            SearchDefinition.PopulateSourceDefinitionMapping(processed, mapping, defaultEvidence);
+            foreach (var source in mapping)
+            {
+                defaultEvidence.TryGetValue(source.Key, out var evidence);
+                output.WriteLine($"source '{source.Key}' evidence '{evidence}': {source.Value.Count} definition(s)");
+            }
+            return 0;
+        }
+
+        /// <summary>D2: the definition of an iOS or Android backup.</summary>
+        private int MobileDefinition(string[] args, TextWriter output)
+        {
+            var level = ParseLevel(args[2]);
+            var temp = TempFolder(args, 3);
+            var paths = new[] { @"\" };
+            ISearchDefinition definition = args[0].Equals("ios", StringComparison.OrdinalIgnoreCase)
+                ? _mobileFactory.CreateForIosImage(args[1], temp, paths, level, null, null)
+                : _mobileFactory.CreateForAndroidImage(args[1], temp, paths, level, null, null);
+            if (definition == null)
+            {
+                output.WriteLine("no definition: the backup cannot be opened");
+                return 1;
+            }
+            PrintDefinitions(new[] { definition }, output);
+            output.WriteLine($"location: {definition.LocationInfo.GetType().Name}, platform {definition.LocationInfo.Platform}, source type {definition.LocationInfo.SourceType}");
+            output.WriteLine($"root entries: {RootEntries(definition.LocationInfo.FileSystem).Count()}");
+            return 0;
+        }
+
+        /// <summary>D3: a files-and-folders selection as a search definition and as an acquisition definition.</summary>
+        private int FolderDefinition(string[] args, TextWriter output)
+        {
+            var selected = args.Skip(1).Select(Path.GetFullPath).ToList();
+            var root = Path.GetPathRoot(selected[0]);
+            var location = new LocationInfo
+            {
+                Platform = Platform.Windows,
+                Type = LocationSelectItemType.Directory,
+                Path = selected.Select(p => p.Substring(root.Length)).ToList(),
+                DriveLabel = root.TrimEnd('/', '\\').Length > 1 ? root : "root",
+                CaseSourcePath = root,
+                FriendlyName = string.Join(", ", selected),
+                FileSystem = _logicalImageFileSystemFactory.Create(root, Path.GetTempPath()),
+                EvidenceNumber = "EV-1",
+            };
+            var definition = _fileFolderFactory.Create(location, Guid.NewGuid());
+            PrintDefinitions(new[] { definition }, output);
+
+            var caseInfo = new CaseInfo { AcquireImagePath = args[0], AcquireImageFolder = "Acquired", Notes = "folder selection", ExaminerName = "host" };
+            IAcquireImagingSearchDefinition acquire;
+            try
+            {
+                acquire = _fileFolderFactory.GetAcquireSearchDefinition(location, caseInfo);
+            }
+            catch (Exception e)
+            {
+                output.WriteLine($"acquisition: error {e.GetType().Name}: {e.Message}");
+                return 1;
+            }
+            var context = acquire.Context;
+            output.WriteLine($"acquisition: device {context.Device?.Name}, option {context.ImagingOption?.DeviceImagerInfo.ShortName}, output {context.OutputFolderPath}, image {context.ImageName}, level {acquire.SearchLevel}");
+            return 0;
+        }
+
+        /// <summary>D6: stores the definitions of an image as JSON, reads them back and re-opens their file systems.</summary>
+        private int ReopenDefinition(string[] args, TextWriter output)
+        {
+            if (!TryCreateImageDefinitions(args, output, out var definitions))
+            {
+                return 1;
+            }
+
+            var settings = _settingsFactory.Create(Path.Combine(TempFolder(args, 3), "hashlist.db"));
+            var stored = JsonConvert.SerializeObject(definitions, settings);
+            var reloaded = JsonConvert.DeserializeObject<List<SearchDefinition>>(stored, settings);
+            var temp = TempFolder(args, 3);
+            foreach (var definition in reloaded)
+            {
+                output.Write($"stored {definition.LocationInfo.FriendlyName}: file system {(definition.LocationInfo.FileSystem == null ? "not stored" : "stored")}");
+                _searchDefinitionHelper.LoadFileSystem(definition, temp, temp);
+                var fileSystem = definition.LocationInfo.FileSystem;
+                if (fileSystem == null)
+                {
+                    output.WriteLine(", re-opened: none");
+                    continue;
+                }
+                var entries = RootEntries(fileSystem);
+                output.WriteLine($", re-opened: {fileSystem.GetType().Name}, root: {string.Join(" ", entries)}");
+            }
+            _searchDefinitionHelper.UpdateFileSystemForKeychainProxyLocations(reloaded.Cast<ISearchDefinition>().ToList());
+            return 0;
+        }
+
+        /// <summary>D8: writes a scan definition as JSON and reads it back.</summary>
+        private int ScanJson(string[] args, TextWriter output)
+        {
+            var scanDefinition = BuildScanDefinition(args[0], args.Length > 2 ? args[2] : null);
+            var serializer = new ScanDefinitionSerializer(_settingsFactory.Create(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(args[1])), "hashlist.db")));
+            var json = serializer.Serialize(scanDefinition);
+            File.WriteAllText(args[1], json);
+            output.WriteLine($"written {args[1]} ({json.Length} characters)");
+            var back = (ScanDefinition)serializer.Deserialize(File.ReadAllText(args[1]));
+            output.WriteLine($"read back: {back.SearchDefinitions.Count()} search definition(s), {back.SearchAlerts.Count()} search alert(s), {back.Keywords.Count()} keyword(s), max nested depth {back.MaxNestedContainerDepth}");
+            PrintDefinitions(back.SearchDefinitions, output);
+            return 0;
+        }
+
+        /// <summary>D9: writes a scan of a definition into a case, then reads the earlier definitions and settings back.</summary>
+        private int CaseDefinitions(string[] args, TextWriter output)
+        {
+            Directory.CreateDirectory(args[0]);
+            var scanDefinition = BuildScanDefinition(args[1], null);
+            var definition = scanDefinition.SearchDefinitions.First();
+            var settings = _settingsFactory.Create(Path.Combine(args[0], "hashlist.db"));
+            WriteCase(args[0], new ScanDefinitionSerializer(settings).Serialize(scanDefinition));
+            output.WriteLine($"case written: {Path.Combine(args[0], CaseQuerierFactory.CaseDatabaseName)}, scan of evidence {definition.SourceEvidenceId}");
+
+            var helper = new PostProcessingHelper(_caseQuerierFactory, _searchDefinitionHelper, args[0], Path.GetTempPath(), settings, CliLogger.Instance);
+            if (!helper.TryGetPreviousSearchDefinitionsForEvidence(definition.SourceEvidenceId, out var previous))
+            {
+                output.WriteLine("no earlier definitions");
+                return 1;
+            }
+            output.WriteLine($"earlier definitions: {previous.Count}");
+            PrintDefinitions(previous, output);
+
+            var again = new ScanDefinition();
+            helper.ImbueScanDefWithPreviousSettings(again, definition.SourceEvidenceId, null).GetAwaiter().GetResult();
+            output.WriteLine($"earlier settings: {again.Keywords?.Count() ?? 0} keyword(s), max nested depth {again.MaxNestedContainerDepth}");
+            var jobArgs = helper.GetClassifiersByJobType(Guid.NewGuid(), definition.Guid).GetAwaiter().GetResult();
+            output.WriteLine($"earlier job parameters: {jobArgs.Count()}");
+            return 0;
+        }
+
+        /// <summary>D10: status events while the definitions of the given locations start, progress and finish.</summary>
+        private int DefinitionStatus(string[] args, TextWriter output)
+        {
+            var updater = _statusUpdater();
+            updater.Started += (s, e) => output.WriteLine($"started {e.SearchDefinition.LocationInfo.FriendlyName}");
+            updater.Updated += (s, e) => output.WriteLine($"update {e.SearchDefinition.LocationInfo.FriendlyName}: {e.Status}");
+            updater.Done += (s, e) => output.WriteLine($"done {e.SearchDefinition.LocationInfo.FriendlyName}");
+            foreach (var path in args)
+            {
+                var definition = BuildScanDefinition(path, null).SearchDefinitions.First();
+                updater.RaiseStarted(definition);
+                var fileSystem = definition.LocationInfo.FileSystem;
+                updater.RaiseUpdate(definition, $"{RootEntries(fileSystem).Count()} root entries");
+                updater.RaiseDone(definition);
+            }
+            return 0;
+        }
+
+        private bool TryCreateImageDefinitions(string[] args, TextWriter output, out IList<ISearchDefinition> definitions)
+        {
+            var platform = (Platform)Enum.Parse(typeof(Platform), args[1], true);
+            var level = ParseLevel(args[2]);
+            var factory = _imageFactory(
+                (message, error) => output.WriteLine($"error: {message}{(error == null ? string.Empty : ": " + error.Message)}"),
+                (location, requested) => output.WriteLine($"warning: {location.FriendlyName} falls back to sector level instead of {requested}"));
+            var ok = factory.TryCreateSearchDefinitions(args[0], TempFolder(args, 3), platform, level, new SearchType[0], new[] { @"\" },
+                Guid.NewGuid(), out definitions);
+            output.WriteLine($"definitions: {(ok ? definitions.Count.ToString() : "failed")}");
+            if (ok)
+            {
+                PrintDefinitions(definitions, output);
+            }
+            return ok;
+        }
+
+        /// <summary>A scan definition over one files-and-folders location (a folder, or a logical image).</summary>
+        private ScanDefinition BuildScanDefinition(string path, string alertsFile)
+        {
+            var location = new LocationInfo
+            {
+                Platform = Platform.Windows,
+                Type = LocationSelectItemType.Directory,
+                Path = new List<string> { @"\" },
+                FriendlyName = Path.GetFileName(Path.GetFullPath(path).TrimEnd('/')),
+                ImagePath = Path.GetFullPath(path),
+                FileSystem = _logicalImageFileSystemFactory.Create(Path.GetFullPath(path), Path.GetTempPath()),
+            };
+            var definition = _fileFolderFactory.Create(location, Guid.NewGuid());
+            ((SearchDefinition)definition).SearchLevel = SearchLevel.Full;
+            var scanDefinition = new ScanDefinition
+            {
+                SearchDefinitions = new[] { definition },
+                MaxNestedContainerDepth = 3,
+                SearchAlerts = alertsFile == null ? new List<SearchAlert>() : SearchAlert.FromTxtFile(alertsFile, true, false).ToList(),
+            };
+            return scanDefinition;
+        }
+
+        /// <summary>A case with one user, product and scan that holds the scan definition, in the case store stand-in.</summary>
+        private static void WriteCase(string caseFolder, string scanDefinitionJson)
+        {
+            var typeIdFactory = TypeIdFactory.CreateDefaultInstance();
+            using (var store = new DataStoreSQLite(typeIdFactory, new NcfRevisionManager(NcfRevisions.Ief3NcfRevisionArray),
+                Path.Combine(caseFolder, CaseQuerierFactory.CaseDatabaseName), null, false))
+            {
+                var manager = new ManagerProvider(typeIdFactory, store, null, DataStoreUsageHint.Review,
+                    new ManagerFactory(Zaldaro.Manager.Behaviours.ApplicationBehaviourProvider.Empty));
+                var user = manager.User.CreateUserInfo(Guid.NewGuid(), manager.User.CreateUser(Guid.NewGuid()), "host");
+                var caseInfo = manager.Case.CreateCase(Guid.NewGuid(), "case", "1", DateTime.UtcNow, user);
+                var product = manager.Product.CreateProduct("Zaldaro.Engine.Host", "1.0");
+                var scan = manager.Scan.CreateScan(caseInfo, product, "scan", DateTime.UtcNow, ScanStatus.ExitCodeSucceeded, user);
+                manager.Scan.AddScanAttribute(scan, "ScanDef", scanDefinitionJson);
+            }
+        }
+
+        private static void PrintDefinitions(IEnumerable<ISearchDefinition> definitions, TextWriter output)
+        {
+            foreach (var definition in definitions)
+            {
+                var location = definition.LocationInfo;
+                output.WriteLine($"  {definition.SearchDefinitionType} {location?.FriendlyName}: level {definition.SearchLevel}, file system {location?.FileSystemInfo?.Name ?? location?.FileSystem?.GetType().Name ?? "none"}, types [{string.Join(", ", definition.SearchTypes)}]");
+            }
+        }
+
+        /// <summary>The names of the folders and files at the root of a file system, sorted.</summary>
+        private static IEnumerable<string> RootEntries(IFileSystem fileSystem)
+        {
+            var root = fileSystem.FilePathSeparator.ToString();
+            return fileSystem.GetDirectories(root).Concat(fileSystem.GetFiles(root, "*"))
+                .Select(p => p.TrimEnd(fileSystem.FilePathSeparator).Split(fileSystem.FilePathSeparator).Last()).OrderBy(n => n, StringComparer.Ordinal);
+        }
+
+        private static SearchLevel ParseLevel(string text) => (SearchLevel)Enum.Parse(typeof(SearchLevel), text, true);
+
+        private static string TempFolder(string[] args, int index)
+        {
+            var folder = args.Length > index ? args[index] : Path.Combine(Path.GetTempPath(), "zaldaro-definitions");
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Autofac;
+using DiscUtils;
+using DiscUtils.DotNetWrapper;
+using DiscUtils.FileSystems.Ntfs;
+using DiscUtils.IosBackup;
+using DiscUtils.Ufd;
+using Zaldaro.Application.Search.Locations;
+using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Common.Search.SearchLocationLoader;
+using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Engine.Common.SearchDefinitions.JsonConverters;
+using Zaldaro.Engine.Common.Utilities;
+using Zaldaro.Engine.ImageFileSupport;
+using Zaldaro.Features;
+using Zaldaro.Features.AppConfig;
+using Zaldaro.Imager.Devices;
+using Zaldaro.Imager.Devices.Plugins.Drive.Components;
+using Zaldaro.Imager.Filesystems.Configurations.Ntfs.Collect;
+using Zaldaro.Io.Encryption.Api;
+using Zaldaro.Io.Encryption.Api.Items;
+using Zaldaro.Io.Encryption.Plugins.Common;
+using Zaldaro.Logging;
+using Zaldaro.Manager;
+using Zaldaro.Model.Case.CaseTypes;
+
+namespace Zaldaro.Engine.Host.Definitions
+{
+    /// <summary>
+    /// Registers the classes and stand-ins of the search and scan definition jobs (D1-D10).
+    /// </summary>
+    public sealed class DefinitionsModule : Module
+    {
+        protected override void Load(ContainerBuilder builder)
+        {
+            // Stand-ins: disk images, locations, logical images, backups, UFD descriptors, devices.
+            builder.RegisterType<DiskModelFactory>().As<IDiskModelFactory>().SingleInstance();
+            builder.RegisterType<LocationInfoFactory>().As<ILocationInfoFactory>().SingleInstance();
+            builder.RegisterType<LogicalImageFileSystemFactory>().As<ILogicalImageFileSystemFactory>().SingleInstance();
+            builder.Register(_ => new ImageFileExtensionManager()).As<IImageFileExtensionManager>().SingleInstance();
+            builder.RegisterType<UfdParser>().As<IUfdParser>().SingleInstance();
+            builder.RegisterType<NtfsFileSystemFactory>().As<INtfsFileSystemFactory>().SingleInstance();
+            builder.RegisterType<IosBackupChecker>().As<IIosBackupChecker>().SingleInstance();
+            builder.RegisterType<AndroidFileSystemFactory>().As<IAndroidFileSystemFactory>().SingleInstance();
+            builder.RegisterType<IosBackupFileSystemFactory>().As<IIosBackupFileSystemFactory>().SingleInstance();
+            builder.Register(_ => new LocalDeviceQuerier()).As<IQueryDevices>().SingleInstance();
+            builder.RegisterType<DeviceComponentMutator>().As<IDeviceComponentMutator>().SingleInstance();
+            builder.Register(_ => new ImageTypeFilter()).As<IImageTypeFilter>().SingleInstance();
+            builder.Register(_ => new CaseTypes(new ICaseType[0])).As<ICaseTypes>().SingleInstance();
+            builder.Register(_ => new FileFeatureManager(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "features.conf")))
+                .As<IFeatureManager>().SingleInstance();
+            builder.Register(_ => new IEncryptionPlugin[] { new NonePlugin(), new PasswordContainerPlugin() })
+                .As<IEnumerable<IEncryptionPlugin>>().SingleInstance();
+            builder.RegisterType<CaseQuerierFactory>().As<ICaseQuerierFactory>().SingleInstance();
+
+            // Zaldaro.Engine.Common, joined the way the engine joins them.
+            builder.RegisterType<ImageUtilities>().As<IImageUtilities>().SingleInstance();
+            builder.RegisterType<SearchTypeManager>().As<ISearchTypeManager>().SingleInstance();
+            builder.RegisterType<SectorLevelSearchDefinitionFactory>().As<ISectorLevelSearchDefinitionFactory>().SingleInstance();
+            builder.RegisterType<MobileSearchDefinitionFactory>().As<IMobileSearchDefinitionFactory>().SingleInstance();
+            builder.RegisterType<FileFolderSearchDefinitionFactoryHelper>().As<IFileFolderSearchDefinitionFactoryHelper>().SingleInstance();
+            builder.RegisterType<AcquireImagingSearchDefinitionFactory>().As<IAcquireImagingSearchDefinitionFactory>().SingleInstance();
+            builder.RegisterType<FileFolderSearchDefinitionFactory>().As<IFileFolderSearchDefinitionFactory>().SingleInstance();
+            builder.RegisterType<SearchDefinitionHelper>().As<ISearchDefinitionHelper>().SingleInstance();
+            builder.RegisterType<SearchDefinitionStatusUpdater>().As<ISearchDefinitionStatusUpdater>();
+
+            // The loaders of UFD and UFDX descriptors; the UFDX loader hands each image on to the UFD loaders.
+            Func<string> temporaryPath = () => Path.Combine(Path.GetTempPath(), "zaldaro-ufd");
+            builder.Register(c => new IosLogicalUfdSearchLocationLoader(c.Resolve<IUfdParser>(), c.Resolve<ILogicalImageFileSystemFactory>(), temporaryPath, c.Resolve<ILocationInfoFactory>())).AsSelf();
+            builder.Register(c => new AndroidLogicalUfdSearchLocationLoader(c.Resolve<IUfdParser>(), c.Resolve<ILogicalImageFileSystemFactory>(), temporaryPath)).AsSelf();
+            builder.RegisterType<IosPhysicalSearchLocationLoader>().AsSelf();
+            builder.RegisterType<AndroidPhysicalUfdSearchLocationLoader>().AsSelf();
+            builder.Register(c =>
+            {
+                var ufdLoaders = new List<ISearchLocationLoader>
+                {
+                    c.Resolve<IosLogicalUfdSearchLocationLoader>(), c.Resolve<AndroidLogicalUfdSearchLocationLoader>(),
+                    c.Resolve<IosPhysicalSearchLocationLoader>(), c.Resolve<AndroidPhysicalUfdSearchLocationLoader>(),
+                };
+                return (IEnumerable<ISearchLocationLoader>)new List<ISearchLocationLoader>(ufdLoaders) { new UfdxSearchLocationLoader(ufdLoaders) };
+            }).As<IEnumerable<ISearchLocationLoader>>();
+
+            // The image factory takes the engine's two callbacks (error log, sector fallback warning) from its caller.
+            builder.RegisterType<ImageSearchDefinitionFactory>().AsSelf();
+            builder.Register(c => new ScanDefinitionJsonSerializerSettingsFactory(CliLogger.Instance, c.Resolve<IEnumerable<IEncryptionPlugin>>(),
+                c.Resolve<ICaseTypes>(), c.Resolve<ILocationInfoFactory>(), c.Resolve<IFeatureManager>())).As<IScanDefinitionJsonSerializerSettingsFactory>();
+        }
+    }
+}
