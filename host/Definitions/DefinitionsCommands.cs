@@ -11,13 +11,16 @@ using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Impl;
 using Zaldaro.Axiom.Platform.Api;
+using Zaldaro.Axiom.Common.Keywords;
 using Zaldaro.Data;
+using Zaldaro.Engine.Artifacts.Options;
 using Zaldaro.Data.SQLite;
 using Zaldaro.Engine.Common.PostProcessing;
 using Zaldaro.Engine.Common.Search;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Common.SearchDefinitions.JsonConverters;
 using Zaldaro.Engine.Common.Utilities;
+using Zaldaro.Imager.Devices;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
 
@@ -31,6 +34,8 @@ namespace Zaldaro.Engine.Host.Definitions
         private readonly Func<Action<string, Exception>, Action<ILocationInfo, string>, ImageSearchDefinitionFactory> _imageFactory;
         private readonly IMobileSearchDefinitionFactory _mobileFactory;
         private readonly IFileFolderSearchDefinitionFactory _fileFolderFactory;
+        private readonly Func<IQueryDevices, IFileFolderSearchDefinitionFactoryHelper> _fileFolderHelper;
+        private readonly Func<IFileFolderSearchDefinitionFactoryHelper, IFileFolderSearchDefinitionFactory> _fileFolderFactoryWithHelper;
         private readonly ISearchDefinitionHelper _searchDefinitionHelper;
         private readonly IScanDefinitionJsonSerializerSettingsFactory _settingsFactory;
         private readonly IDiskModelFactory _diskModelFactory;
@@ -43,6 +48,8 @@ namespace Zaldaro.Engine.Host.Definitions
             Func<Action<string, Exception>, Action<ILocationInfo, string>, ImageSearchDefinitionFactory> imageFactory,
             IMobileSearchDefinitionFactory mobileFactory,
             IFileFolderSearchDefinitionFactory fileFolderFactory,
+            Func<IQueryDevices, IFileFolderSearchDefinitionFactoryHelper> fileFolderHelper,
+            Func<IFileFolderSearchDefinitionFactoryHelper, IFileFolderSearchDefinitionFactory> fileFolderFactoryWithHelper,
             ISearchDefinitionHelper searchDefinitionHelper,
             IScanDefinitionJsonSerializerSettingsFactory settingsFactory,
             IDiskModelFactory diskModelFactory,
@@ -54,6 +61,8 @@ namespace Zaldaro.Engine.Host.Definitions
             _imageFactory = imageFactory;
             _mobileFactory = mobileFactory;
             _fileFolderFactory = fileFolderFactory;
+            _fileFolderHelper = fileFolderHelper;
+            _fileFolderFactoryWithHelper = fileFolderFactoryWithHelper;
             _searchDefinitionHelper = searchDefinitionHelper;
             _settingsFactory = settingsFactory;
             _diskModelFactory = diskModelFactory;
@@ -148,11 +157,15 @@ namespace Zaldaro.Engine.Host.Definitions
             var definition = _fileFolderFactory.Create(location, Guid.NewGuid());
             PrintDefinitions(new[] { definition }, output);
 
+            // The devices of this machine, as the imager would list them: the top folder of the first selected path.
+            var top = root + selected[0].Substring(root.Length).Split('/', '\\')[0];
+            var factory = _fileFolderFactoryWithHelper(_fileFolderHelper(new LocalDeviceQuerier(new[] { top })));
+
             var caseInfo = new CaseInfo { AcquireImagePath = args[0], AcquireImageFolder = "Acquired", Notes = "folder selection", ExaminerName = "host" };
             IAcquireImagingSearchDefinition acquire;
             try
             {
-                acquire = _fileFolderFactory.GetAcquireSearchDefinition(location, caseInfo);
+                acquire = factory.GetAcquireSearchDefinition(location, caseInfo);
             }
             catch (Exception e)
             {
@@ -197,12 +210,18 @@ namespace Zaldaro.Engine.Host.Definitions
         private int ScanJson(string[] args, TextWriter output)
         {
             var scanDefinition = BuildScanDefinition(args[0], args.Length > 2 ? args[2] : null);
-            var serializer = new ScanDefinitionSerializer(_settingsFactory.Create(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(args[1])), "hashlist.db")));
+            var serializer = new ScanDefinitionSerializer(_settingsFactory.Create(Path.Combine(Path.GetTempPath(), "hashlist.db")));
             var json = serializer.Serialize(scanDefinition);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(args[1])));
             File.WriteAllText(args[1], json);
             output.WriteLine($"written {args[1]} ({json.Length} characters)");
             var back = (ScanDefinition)serializer.Deserialize(File.ReadAllText(args[1]));
-            output.WriteLine($"read back: {back.SearchDefinitions.Count()} search definition(s), {back.SearchAlerts.Count()} search alert(s), {back.Keywords.Count()} keyword(s), max nested depth {back.MaxNestedContainerDepth}");
+            if (back == null)
+            {
+                output.WriteLine("read back: the scan definition cannot be read");
+                return 1;
+            }
+            output.WriteLine($"read back: {back.SearchDefinitions.Count()} search definition(s), {back.SearchAlerts.Count()} search alert(s), {back.Keywords?.Count() ?? 0} keyword(s), max nested depth {back.MaxNestedContainerDepth}");
             PrintDefinitions(back.SearchDefinitions, output);
             return 0;
         }
@@ -212,6 +231,8 @@ namespace Zaldaro.Engine.Host.Definitions
         {
             Directory.CreateDirectory(args[0]);
             var scanDefinition = BuildScanDefinition(args[1], null);
+            scanDefinition.Keywords = new[] { new Keyword("alice@example.com", false), new Keyword("secre[t]", true) };
+            scanDefinition.KeywordSearchType = KeywordSearchType.Search;
             var definition = scanDefinition.SearchDefinitions.First();
             var settings = _settingsFactory.Create(Path.Combine(args[0], "hashlist.db"));
             WriteCase(args[0], new ScanDefinitionSerializer(settings).Serialize(scanDefinition));
@@ -227,8 +248,8 @@ namespace Zaldaro.Engine.Host.Definitions
             PrintDefinitions(previous, output);
 
             var again = new ScanDefinition();
-            helper.ImbueScanDefWithPreviousSettings(again, definition.SourceEvidenceId, null).GetAwaiter().GetResult();
-            output.WriteLine($"earlier settings: {again.Keywords?.Count() ?? 0} keyword(s), max nested depth {again.MaxNestedContainerDepth}");
+            helper.ImbueScanDefWithPreviousSettings(again, definition.SourceEvidenceId, new OptionsManager()).GetAwaiter().GetResult();
+            output.WriteLine($"earlier settings: keywords [{string.Join(", ", again.Keywords ?? new Keyword[0])}] ({again.KeywordSearchType}), max nested depth {again.MaxNestedContainerDepth}");
             var jobArgs = helper.GetClassifiersByJobType(Guid.NewGuid(), definition.Guid).GetAwaiter().GetResult();
             output.WriteLine($"earlier job parameters: {jobArgs.Count()}");
             return 0;

@@ -48,7 +48,7 @@ namespace Zaldaro.Engine.Host.Definitions
             builder.Register(_ => new LocalDeviceQuerier()).As<IQueryDevices>().SingleInstance();
             builder.RegisterType<DeviceComponentMutator>().As<IDeviceComponentMutator>().SingleInstance();
             builder.Register(_ => new ImageTypeFilter()).As<IImageTypeFilter>().SingleInstance();
-            builder.Register(_ => new CaseTypes(new ICaseType[0])).As<ICaseTypes>().SingleInstance();
+            builder.Register(_ => new CaseTypes(new ICaseType[] { new UnsetCaseType(), new CustomCaseType("Fraud", 1) })).As<ICaseTypes>().SingleInstance();
             builder.Register(_ => new FileFeatureManager(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "features.conf")))
                 .As<IFeatureManager>().SingleInstance();
             builder.Register(_ => new IEncryptionPlugin[] { new NonePlugin(), new PasswordContainerPlugin() })
@@ -60,9 +60,9 @@ namespace Zaldaro.Engine.Host.Definitions
             builder.RegisterType<SearchTypeManager>().As<ISearchTypeManager>().SingleInstance();
             builder.RegisterType<SectorLevelSearchDefinitionFactory>().As<ISectorLevelSearchDefinitionFactory>().SingleInstance();
             builder.RegisterType<MobileSearchDefinitionFactory>().As<IMobileSearchDefinitionFactory>().SingleInstance();
-            builder.RegisterType<FileFolderSearchDefinitionFactoryHelper>().As<IFileFolderSearchDefinitionFactoryHelper>().SingleInstance();
+            builder.RegisterType<FileFolderSearchDefinitionFactoryHelper>().As<IFileFolderSearchDefinitionFactoryHelper>();
             builder.RegisterType<AcquireImagingSearchDefinitionFactory>().As<IAcquireImagingSearchDefinitionFactory>().SingleInstance();
-            builder.RegisterType<FileFolderSearchDefinitionFactory>().As<IFileFolderSearchDefinitionFactory>().SingleInstance();
+            builder.RegisterType<FileFolderSearchDefinitionFactory>().As<IFileFolderSearchDefinitionFactory>();
             builder.RegisterType<SearchDefinitionHelper>().As<ISearchDefinitionHelper>().SingleInstance();
             builder.RegisterType<SearchDefinitionStatusUpdater>().As<ISearchDefinitionStatusUpdater>();
 

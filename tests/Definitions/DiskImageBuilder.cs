@@ -7,8 +7,8 @@ using Ltr = LtrDiscUtils::DiscUtils;
 namespace Zaldaro.Engine.Common.Tests.Definitions
 {
     /// <summary>
-    /// Makes a raw disk image: an MBR with a FAT partition holding a folder and a file, a second partition with no
-    /// file system, and unpartitioned space after them.
+    /// Makes a raw disk image: an MBR with a FAT partition holding a folder and a file, an empty NTFS partition, a
+    /// partition with no file system, and unpartitioned space after them.
     /// </summary>
     internal static class DiskImageBuilder
     {
@@ -17,11 +17,13 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
             Directory.CreateDirectory(folder);
             var path = Path.Combine(folder, "disk.img");
             using (var stream = File.Create(path))
-            using (var disk = Ltr.Raw.Disk.Initialize(stream, Ltr.Streams.Ownership.None, 24 * 1024 * 1024))
+            using (var disk = Ltr.Raw.Disk.Initialize(stream, Ltr.Streams.Ownership.None, 40 * 1024 * 1024))
             {
                 var table = Ltr.Partitions.BiosPartitionTable.Initialize(disk);
                 table.CreatePrimaryBySector(2048, 2048 + 16 * 2048 - 1, Ltr.Partitions.BiosPartitionTypes.Fat16, true);
-                table.CreatePrimaryBySector(2048 + 16 * 2048, 2048 + 20 * 2048 - 1, Ltr.Partitions.BiosPartitionTypes.LinuxNative, false);
+                table.CreatePrimaryBySector(2048 + 16 * 2048, 2048 + 28 * 2048 - 1, Ltr.Partitions.BiosPartitionTypes.Ntfs, false);
+                table.CreatePrimaryBySector(2048 + 28 * 2048, 2048 + 32 * 2048 - 1, Ltr.Partitions.BiosPartitionTypes.LinuxNative, false);
+                Ltr.Ntfs.NtfsFileSystem.Format(new Ltr.VolumeManager(disk).GetLogicalVolumes()[1], "DATA").Dispose();
                 using (var fat = Ltr.Fat.FatFileSystem.FormatPartition(disk, 0, "EVIDENCE"))
                 {
                     fat.CreateDirectory(@"Users\alice");
