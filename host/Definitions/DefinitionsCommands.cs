@@ -280,8 +280,18 @@ namespace Zaldaro.Engine.Host.Definitions
             var factory = _imageFactory(
                 (message, error) => output.WriteLine($"error: {message}{(error == null ? string.Empty : ": " + error.Message)}"),
                 (location, requested) => output.WriteLine($"warning: {location.FriendlyName} falls back to sector level instead of {requested}"));
-            var ok = factory.TryCreateSearchDefinitions(args[0], TempFolder(args, 3), platform, level, new SearchType[0], new[] { @"\" },
-                Guid.NewGuid(), out definitions);
+            bool ok;
+            try
+            {
+                ok = factory.TryCreateSearchDefinitions(args[0], TempFolder(args, 3), platform, level, new SearchType[0], new[] { @"\" },
+                    Guid.NewGuid(), out definitions);
+            }
+            catch (Exception e)
+            {
+                output.WriteLine($"error: {e.GetType().Name}: {e.Message}");
+                definitions = null;
+                return false;
+            }
             output.WriteLine($"definitions: {(ok ? definitions.Count.ToString() : "failed")}");
             if (ok)
             {

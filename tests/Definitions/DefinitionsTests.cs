@@ -68,6 +68,21 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
+        public void D1_UfdLoaderHandsItsLogicalDumpToTheLogicalImagePath()
+        {
+            var zip = Path.Combine(_input.Folder, "dump.zip");
+            using (var archive = new Ionic.Zip.ZipFile())
+            {
+                archive.AddEntry("docs/a.txt", "a");
+                archive.Save(zip);
+            }
+            var ufd = Path.Combine(_input.Folder, "logical.ufd");
+            File.WriteAllText(ufd, "[General]\nVendor=Test\n[Dumps]\nFileDump=dump.zip\n");
+            var output = Run("image-definitions", ufd, "Android", "Quick", _input.Folder);
+            Assert.Contains($"FilesAndFolders {zip}: level Quick, file system ZipFileSystem, types [UserSelected]", output);
+        }
+
+        [Fact]
         public void D4_PartitionWithoutFileSystemFallsBackToSectorLevelWithAWarning()
         {
             var output = Run("image-definitions", _input.Image, "Windows", "Quick", _input.Folder);
