@@ -18,6 +18,7 @@ using Zaldaro.Data.SQLite;
 using Zaldaro.Engine.Common.PostProcessing;
 using Zaldaro.Engine.Common.Search;
 using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
 using Zaldaro.Engine.Common.SearchDefinitions.JsonConverters;
 using Zaldaro.Engine.Common.Utilities;
 using Zaldaro.Imager.Devices;
@@ -103,6 +104,12 @@ namespace Zaldaro.Engine.Host.Definitions
                 });
             }
 
+            foreach (var definition in definitions)
+            {
+                definition.SearchDefinitionReplaced += (s, e) => output.WriteLine($"replaced: {((ISearchDefinition)s).LocationInfo.FriendlyName}");
+                definition.ChildSearchDefinitionAdded += (s, e) => output.WriteLine($"child of {((ISearchDefinition)s).LocationInfo.FriendlyName}: {e.SearchDefinition.LocationInfo.FriendlyName}");
+            }
+
             var processed = SearchDefinition.PreprocessMobileSearchDefinitions(definitions, _diskModelFactory, _imageUtilities);
             SearchDefinition.AddWriteFileSystemSourcesTasks(processed);
             output.WriteLine($"after per-volume expansion and the file-system-writing step: {processed.Count}");
@@ -114,6 +121,27 @@ namespace Zaldaro.Engine.Host.Definitions
             {
                 defaultEvidence.TryGetValue(source.Key, out var evidence);
                 output.WriteLine($"source '{source.Key}' evidence '{evidence}': {source.Value.Count} definition(s)");
+            }
+
+            // Nested containers: the archives at the root of each file system become backlog children when the
+            // platform's backlog items include zip archives.
+            var backlogItems = BacklogItemHelper.GetPlatformMapping(true, true);
+            foreach (var parent in processed.Where(d => d.LocationInfo?.FileSystem != null))
+            {
+                backlogItems.TryGetValue(parent.Platform, out var items);
+                if (!items.HasFlag(BacklogItem.Zip))
+                {
+                    continue;
+                }
+                var fileSystem = parent.LocationInfo.FileSystem;
+                foreach (var archive in fileSystem.GetFiles(fileSystem.FilePathSeparator.ToString(), "*.zip"))
+                {
+                    var location = new LocationInfo { Type = LocationSelectItemType.ImageFile, Platform = parent.Platform, FriendlyName = archive, Path = new List<string> { @"\" } };
+                    var child = SearchDefinition.ForRootBacklogItem(location, new[] { SearchType.AllFilesAndFolders }, SearchDefType.FilesAndFolders,
+                        parent.LocationInfo.FriendlyName + archive, parent, BacklogItem.Zip, null);
+                    parent.RegisterChildSearchDefinition(child);
+                    output.WriteLine($"  backlog depth {child.BacklogDepth} {child.BacklogItem} from {child.ParentPlatform}: types [{string.Join(", ", child.SearchTypes)}]");
+                }
             }
             return 0;
         }

@@ -68,6 +68,15 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
+        public void D7_ArchiveInAWindowsFileSystemBecomesABacklogChild()
+        {
+            var output = Run("image-definitions", _input.Image, "Windows", "Full", _input.Folder);
+            Assert.Contains("EVIDENCE: level Full, file system FAT, types [FileSystemWriting, Search, Index, Thumbnail]", output);
+            Assert.Contains("child of Partition 1 (Microsoft FAT16, 16 MB) EVIDENCE: archive.zip", output);
+            Assert.Contains("backlog depth 1 Zip from Windows: types [AllFilesAndFolders]", output);
+        }
+
+        [Fact]
         public void D1_UfdLoaderHandsItsLogicalDumpToTheLogicalImagePath()
         {
             var zip = Path.Combine(_input.Folder, "dump.zip");
@@ -106,6 +115,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
             Assert.Contains("DATA: level Full, file system NTFS, types [FileSystemWriting, AllFilesAndFolders]", output);
             Assert.Contains("DATA: level Full, file system NTFS, types [SectorLevelOnly]", output);
             Assert.Contains("EVIDENCE: level Full, file system FAT, types []", output);
+            Assert.Contains("replaced: disk.img", output);
             Assert.Contains("Image Partition 3 (4 MB): level Full, file system none, types [SectorLevelOnly]", output);
             Assert.Contains($"source 'Partition 2 (Microsoft NTFS, 12 MB) DATA - {_input.Image}' evidence 'disk': 2 definition(s)", output);
         }
@@ -140,7 +150,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         public void D6_StoredDefinitionReopensItsFileSystem()
         {
             var output = Run("reopen-definition", _input.Image, "Windows", "Full", _input.Folder);
-            Assert.Contains("EVIDENCE: file system not stored, re-opened: FatFileSystem, root: Users", output);
+            Assert.Contains("EVIDENCE: file system not stored, re-opened: FatFileSystem, root: Users archive.zip", output);
             Assert.Contains("Partition 3 (4 MB): file system not stored, re-opened: none", output);
         }
 

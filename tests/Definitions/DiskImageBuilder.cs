@@ -7,7 +7,7 @@ using Ltr = LtrDiscUtils::DiscUtils;
 namespace Zaldaro.Engine.Common.Tests.Definitions
 {
     /// <summary>
-    /// Makes a raw disk image: an MBR with a FAT partition holding a folder and a file, an empty NTFS partition, a
+    /// Makes a raw disk image: an MBR with a FAT partition holding a folder, a file and a zip archive, an empty NTFS partition, a
     /// partition with no file system, and unpartitioned space after them.
     /// </summary>
     internal static class DiskImageBuilder
@@ -31,6 +31,12 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
                     {
                         var text = Encoding.ASCII.GetBytes("write to alice@example.com\r\n");
                         file.Write(text, 0, text.Length);
+                    }
+                    using (var file = fat.OpenFile("archive.zip", FileMode.Create))
+                    using (var archive = new Ionic.Zip.ZipFile())
+                    {
+                        archive.AddEntry("inner.txt", "bob@example.com");
+                        archive.Save(file);
                     }
                 }
             }
