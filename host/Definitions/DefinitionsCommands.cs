@@ -79,6 +79,7 @@ namespace Zaldaro.Engine.Host.Definitions
             table["mobile-definition"] = new Command("<ios|android> <backup folder or archive> <level> [temp folder]", 3, MobileDefinition);
             table["folder-definition"] = new Command("<acquire image folder> <path>...", 2, FolderDefinition);
             table["reopen-definition"] = new Command("<image> <platform> <level> [temp folder]", 3, ReopenDefinition);
+            table["reopen-backups"] = new Command("<iOS backup holding the keychain> <iOS backup that uses it> [temp folder]", 2, ReopenBackups);
             table["scan-json"] = new Command("<image or folder> <output json> [search alerts .txt]", 2, ScanJson);
             table["case-definitions"] = new Command("<case folder> <image or folder>", 2, CaseDefinitions);
             table["definition-status"] = new Command("<image or folder>...", 1, DefinitionStatus);
@@ -231,6 +232,28 @@ namespace Zaldaro.Engine.Host.Definitions
                 output.WriteLine($", re-opened: {fileSystem.GetType().Name}, root: {string.Join(" ", entries)}");
             }
             _searchDefinitionHelper.UpdateFileSystemForKeychainProxyLocations(reloaded.Cast<ISearchDefinition>().ToList());
+            return 0;
+        }
+
+        /// <summary>D6: stores two iOS backup definitions, the second using the first's keychain, and re-opens them and the proxy.</summary>
+        private int ReopenBackups(string[] args, TextWriter output)
+        {
+            var temp = TempFolder(args, 2);
+            var paths = new[] { @"\" };
+            var keychain = _mobileFactory.CreateForIosImage(args[0], temp, paths, SearchLevel.Full, null, null);
+            var user = _mobileFactory.CreateForIosImage(args[1], temp, paths, SearchLevel.Full, null, (IIosBackupLocationInfo)keychain.LocationInfo);
+            var settings = _settingsFactory.Create(Path.Combine(temp, "hashlist.db"));
+            var reloaded = JsonConvert.DeserializeObject<List<SearchDefinition>>(JsonConvert.SerializeObject(new[] { keychain, user }, settings), settings)
+                .Cast<ISearchDefinition>().ToList();
+            foreach (var definition in reloaded)
+            {
+                _searchDefinitionHelper.LoadFileSystem(definition, temp, temp);
+                output.WriteLine($"re-opened {definition.LocationInfo.FriendlyName}: {definition.LocationInfo.FileSystem?.GetType().Name ?? "none"}");
+            }
+            var proxy = ((IIosBackupLocationInfo)reloaded[1].LocationInfo).KeychainLocationInfoProxy;
+            output.WriteLine($"keychain proxy {proxy?.ImagePath}: file system {(proxy?.FileSystem == null ? "none" : "set")}");
+            _searchDefinitionHelper.UpdateFileSystemForKeychainProxyLocations(reloaded);
+            output.WriteLine($"keychain proxy after following: file system {(proxy?.FileSystem == null ? "none" : "of " + reloaded.First(d => d.LocationInfo.FileSystem == proxy.FileSystem).LocationInfo.FriendlyName)}");
             return 0;
         }
 

@@ -155,6 +155,17 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
+        public void D6_KeychainProxyOfAStoredBackupTakesTheFileSystemOfItsBackup()
+        {
+            var second = Path.Combine(_input.Folder, "ios2");
+            Directory.CreateDirectory(second);
+            File.Copy(Path.Combine(_input.IosBackup, "Manifest.plist"), Path.Combine(second, "Manifest.plist"));
+            var output = Run("reopen-backups", _input.IosBackup, second, _input.Folder);
+            Assert.Contains($"keychain proxy {_input.IosBackup}: file system none", output);
+            Assert.Contains($"keychain proxy after following: file system of {_input.IosBackup}", output);
+        }
+
+        [Fact]
         public void D8_ScanDefinitionWithSearchAlertsRoundTripsThroughJson()
         {
             var alerts = Path.Combine(_input.Folder, "alerts.txt");
