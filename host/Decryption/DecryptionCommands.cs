@@ -99,7 +99,8 @@ namespace Zaldaro.Engine.Host.Decryption
                 FileSystem = new NativeFileSystem(folder),
                 FriendlyName = folder,
                 Path = new List<string> { folder },
-                Type = LocationSelectItemType.Folder
+                Type = LocationSelectItemType.Folder,
+                Platform = Zaldaro.Axiom.Platform.Api.Platform.Windows
             };
             var context = new DellDataProtectionDecryptionContext(PasswordContainerEncryptionType.FileBased,
                 Attack(args.Skip(3)), Path.GetFullPath(args[1]));

@@ -84,6 +84,11 @@ namespace Zaldaro.Engine.Host.Definitions
 
             // The image factory takes the engine's two callbacks (error log, sector fallback warning) from its caller.
             builder.RegisterType<ImageSearchDefinitionFactory>().AsSelf();
+            // The engine's own factory logs errors and warns when a volume falls back to sector level.
+            builder.Register(c => c.Resolve<Func<Action<string, Exception>, Action<ILocationInfo, string>, ImageSearchDefinitionFactory>>()(
+                    (message, exception) => Logger.Error(message, exception),
+                    (location, message) => Logger.Warn($"{location.FriendlyName}: {message}")))
+                .As<IImageSearchDefinitionFactory>();
             builder.Register(c => new ScanDefinitionJsonSerializerSettingsFactory(CliLogger.Instance, c.Resolve<IEnumerable<IEncryptionPlugin>>(),
                 c.Resolve<ICaseTypes>(), c.Resolve<ILocationInfoFactory>(), c.Resolve<IFeatureManager>())).As<IScanDefinitionJsonSerializerSettingsFactory>();
         }
