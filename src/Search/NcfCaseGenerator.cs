@@ -109,8 +109,7 @@ namespace Zaldaro.Engine.Common.Search
 
             if (caseRecord == null)
             {
-                // A new case takes the scan description as its name, not the entered case name.
-                caseRecord = managerProvider.Case.CreateCase(enteredCaseInfo.CaseInfoId, scanDetails.Description, enteredCaseInfo.Number, startTime, userInfo);
+                caseRecord = managerProvider.Case.CreateCase(enteredCaseInfo.CaseInfoId, enteredCaseInfo.Name, enteredCaseInfo.Number, startTime, userInfo);
             }
             else
             {

@@ -170,10 +170,10 @@ namespace Zaldaro.Engine.Common.Search
 
         private static bool IsUnpartitionedSearch(ISearchDefinition searchDef)
         {
-            // && binds tighter than ||, so the first-type check applies only to Unspecified. First
-            // throws when SearchTypes is empty and the level is Unspecified.
+            // && binds tighter than ||, so the first-type check applies only to Custom. First
+            // throws when SearchTypes is empty and the level is Custom.
             return searchDef.SearchLevel == SearchLevel.Unpartitioned ||
-                   searchDef.SearchLevel == SearchLevel.Unspecified &&
+                   searchDef.SearchLevel == SearchLevel.Custom &&
                    searchDef.SearchTypes.First().Equals(SearchType.MetadataAndText);
         }
 

@@ -172,14 +172,14 @@ namespace Zaldaro.Engine.Common.Search.Sources
         }
 
         /// <summary>
-        /// Directories become Folder sources and everything else becomes File sources. The entry
+        /// Directories become ChildFolder sources and everything else becomes File sources. The entry
         /// must exist, otherwise the contract fails.
         /// </summary>
         public ISource CreateSourceForEntry(ISearchInformation searchInfo, IFileSystemEntry entry)
         {
             Contract.Require(entry.Exists(), $"Can not create source for non-existing entry {entry}.");
 
-            var sourceType = entry is IDirectory ? SourceType.Folder : SourceType.File;
+            var sourceType = entry is IDirectory ? SourceType.ChildFolder : SourceType.File;
             var source = CreateSourceForEntry(searchInfo, entry, sourceType);
 
             return source;

@@ -69,8 +69,8 @@ namespace Zaldaro.Engine.Common.Search.Sources
             {
                 using (var tempDir = _tempFileManager.CreateDirectory())
                 {
-                    NestedContainerType detectResult = _nestedContainerManager.Detect(file, searchDef, searchInfo, tempDir.DirectoryPath);
-                    if (detectResult != NestedContainerType.NonContainer)
+                    BacklogItem detectResult = _nestedContainerManager.Detect(file, searchDef, searchInfo, tempDir.DirectoryPath);
+                    if (detectResult != BacklogItem.None)
                     {
                         sourceType = SourceType.FileSystem;
                     }

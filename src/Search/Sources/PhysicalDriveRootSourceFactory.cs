@@ -76,7 +76,7 @@ namespace Zaldaro.Engine.Common.Search.Sources
                     // scratch files do not outlive this check.
                     using (var tempDir = _tempFileManager.CreateDirectory())
                     {
-                        if (_nestedContainerManager.Detect(file, searchDef, searchInfo, tempDir.DirectoryPath) != NestedContainerDetectionType.None)
+                        if (_nestedContainerManager.Detect(file, searchDef, searchInfo, tempDir.DirectoryPath) != BacklogItem.None)
 
                         {
                             locationSourceType = SourceType.Image;

@@ -52,6 +52,12 @@ namespace Zaldaro.Utilities.Helpers
             return GetFileFromPath(path, Separators);
         }
 
+        /// <summary>The last element of the path, ignoring trailing separators ("" for an empty path).</summary>
+        public static string GetPossibleFilename(this string path)
+        {
+            return GetFileFromPath((path ?? string.Empty).TrimEnd(Separators), Separators);
+        }
+
         /// <summary>The last element of the path (after the last given separator).</summary>
         public static string GetFileFromPath(this string path, char separator)
         {

@@ -82,7 +82,7 @@ namespace Zaldaro.Engine.Common.Search.Sources.Legacy
                     if ((parentDeleted as IDeletedFileSystemEntry)?.Id != deletedEntry.Id)
                     {
                         return _deletedSourceProvider.CreateSourceForDeleted(
-                            searchInfo, parentDeleted, SourceType.VolumeShadowSlackSpace);
+                            searchInfo, parentDeleted, SourceType.Directory);
                     }
                     
                     // since this is a deleted file that has a parent that was deleted
@@ -94,11 +94,11 @@ namespace Zaldaro.Engine.Common.Search.Sources.Legacy
 
                 // The parent exists but is not deleted, so a source is built from the path alone
                 // with no deleted entry.
-                return _createSourceForSanitizedPath(searchInfo, parentPath, SourceType.VolumeShadowSlackSpace, null);
+                return _createSourceForSanitizedPath(searchInfo, parentPath, SourceType.Directory, null);
             }
 
             // Create a virtual source.
-            return _createSourceForSanitizedPath(searchInfo, parentPath, SourceType.VolumeShadowSlackSpace, null);
+            return _createSourceForSanitizedPath(searchInfo, parentPath, SourceType.Directory, null);
         }
 
         /// <summary>

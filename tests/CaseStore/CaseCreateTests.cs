@@ -1,0 +1,39 @@
+using Xunit;
+
+namespace Zaldaro.Engine.Common.Tests.CaseStore
+{
+    public class CaseCreateTests
+    {
+        [Fact]
+        public void C1_C10_C16_CaseHoldsRootEntriesHashesMimeAndEvidence()
+        {
+            using (var folder = new CaseFolder())
+            {
+                var (exitCode, output) = HostRunner.Run("case-create", folder.Case, folder.Evidence);
+                Assert.Equal(0, exitCode);
+                Assert.Contains("case: case | CASE-1", output);
+                Assert.Contains("evidence: EV-1 | ev | 3", output);
+                Assert.Contains("source: Unknown | ev |  | ", output);
+                // The missing parents of a file are created as child folders.
+                Assert.Contains("source: ChildFolder | inner |  | docs", output);
+                Assert.Contains("source: File | a.txt | b556abf21b9dee528b02562d315222a4 | docs", output);
+                Assert.Contains("source: FileSlackSpace | FileSlackSpace |  | c.txt", output);
+                Assert.Contains("attribute: ev | ScanPlatformType | 2", output);
+                Assert.Contains("attribute: b.pdf | MimeType | application/pdf", output);
+                Assert.Contains("attribute: a.txt | IsUserAccessible | 0", output);
+            }
+        }
+
+        [Fact]
+        public void C7_LegacyWriterCreatesParentsAsDirectories()
+        {
+            using (var folder = new CaseFolder())
+            {
+                var (exitCode, output) = HostRunner.Run("case-create", folder.Case, folder.Evidence, "legacy");
+                Assert.Equal(0, exitCode);
+                Assert.Contains("source: Directory | docs |  | ev", output);
+                Assert.Contains("source: File | c.txt | 0c96fb71bddc1ced569da8dafcac92cb | inner", output);
+            }
+        }
+    }
+}
