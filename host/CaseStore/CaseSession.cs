@@ -21,6 +21,7 @@ using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
 using Zaldaro.Engine.Common.SearchStatus;
 using Zaldaro.Engine.Common.Sources;
+using Zaldaro.Features;
 using Zaldaro.Features.AppConfig;
 using Zaldaro.Licensing.Interfaces;
 using Zaldaro.Logging;
@@ -63,7 +64,7 @@ namespace Zaldaro.Engine.Host.CaseStore
         public string TempFolder { get; private set; }
 
         /// <summary>Opens (or creates) the case in caseFolder and makes its case writer factory.</summary>
-        public ICaseWriterFactory Open(string caseFolder, string caseName, string examiner, IApplicationSettings settings = null)
+        public ICaseWriterFactory Open(string caseFolder, string caseName, string examiner, bool noCaseWriting = false)
         {
             Directory.CreateDirectory(caseFolder);
             TempFolder = Path.Combine(Path.GetTempPath(), "zaldaro-case-" + Guid.NewGuid().ToString("N"));
@@ -83,8 +84,8 @@ namespace Zaldaro.Engine.Host.CaseStore
             var sharedHits = new SharedEngineHitsCollection(new ConcurrentQueue<Zaldaro.Engine.ArtifactProcessing.IEngineHit>());
             Configuration = new ApplicationConfiguration(
                 new SearchApplicationConfig("host", TempFolder, null, null, null, null, null),
-                null, null, Logger, settings ?? new InMemoryApplicationSettings(), new RefusingLicenseManager(), null, null,
-                new SourceKeyGenerator(), new FeatureManagerFactory().Create(), new VersionHelper(), null, null, null, null, null,
+                null, null, Logger, new InMemoryApplicationSettings(), new RefusingLicenseManager(), null, null,
+                new SourceKeyGenerator(), Features(noCaseWriting), new VersionHelper(), null, null, null, null, null,
                 null, new SpecialSourceRepository(), Logger, Logger, Logger, Logger, Logger, null, null, null,
                 new List<Zaldaro.Engine.Common.Case.ICaseSummaryWriter>(), null, null, null, null, Zaldaro.Utilities.Monads.Optional.None<string>(),
                 new ArtifactVersionCacheFactory(), new SourceHelperFactory(), new FragmentSourceHelperFactory(),
@@ -94,6 +95,23 @@ namespace Zaldaro.Engine.Host.CaseStore
                 ScanPlatformTranslator, null, new IOnArtifactHitFoundActionFactory[0], NestedContainerManager, 1,
                 ScanStateManager, CancellationToken.None);
             return Factory;
+        }
+
+        /// <summary>
+        /// The host's feature settings; with noCaseWriting, a copy in the temporary folder that turns on the
+        /// profiling feature under which the case writer factory writes no case.
+        /// </summary>
+        private IFeatureManager Features(bool noCaseWriting)
+        {
+            var features = new FeatureManagerFactory().Create();
+            if (!noCaseWriting)
+            {
+                return features;
+            }
+
+            var path = Path.Combine(TempFolder, FeatureManagerFactory.SettingsFileName);
+            File.WriteAllText(path, "B2F95514-C194-41BD-B010-3E0F684C970C = on\n");
+            return new FileFeatureManager(path);
         }
 
         /// <summary>The search information of a folder of this machine, searched as a whole.</summary>

@@ -11,6 +11,19 @@ using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.CaseTypes;
+using Zaldaro.Application.Search.Locations;
+using Zaldaro.Application.Search.SearchDefinitions;
+using Zaldaro.Axiom.Common.Api.CaseWriting.Helpers;
+using Zaldaro.Axiom.Common.Features;
+using Zaldaro.Engine.Artifacts.Searching;
+using Zaldaro.Engine.Common.Case;
+using Zaldaro.Engine.Common.ScanState;
+using Zaldaro.Engine.Common.Search.ProblemPublisher;
+using Zaldaro.Engine.Common.Sources;
+using Zaldaro.Manager;
+using Zaldaro.Model.Case.Errors;
+using Zaldaro.Utilities;
+using Zaldaro.Artifacts.Api.Engine;
 
 namespace Zaldaro.Engine.Host.CaseStore
 {
@@ -21,6 +34,7 @@ namespace Zaldaro.Engine.Host.CaseStore
     {
         private readonly Func<CaseSession> _sessions;
         private readonly IMimeTypeRetriever _mimeTypeRetriever;
+        private readonly List<ISource> _written = new List<ISource>();
 
         public CaseStoreCommands(Func<CaseSession> sessions, IMimeTypeRetriever mimeTypeRetriever)
         {
@@ -31,6 +45,11 @@ namespace Zaldaro.Engine.Host.CaseStore
         public void AddCommands(IDictionary<string, Command> table)
         {
             table["case-create"] = new Command("<case folder> <evidence folder> [legacy]", 2, CreateCase);
+            table["case-scan-attributes"] = new Command("<case folder> <evidence folder> <searching mode>", 3, ScanAttributes);
+            table["case-problem"] = new Command("<case folder> <evidence folder>", 2, Problem);
+            table["case-derived"] = new Command("<case folder> <evidence folder>", 2, Derived);
+            table["case-reload"] = new Command("<case folder> <evidence folder>", 2, Reload);
+            table["case-null"] = new Command("<case folder> <evidence folder>", 2, NullCase);
         }
 
         /// <summary>
@@ -40,9 +59,129 @@ namespace Zaldaro.Engine.Host.CaseStore
         /// </summary>
         private int CreateCase(string[] args, TextWriter output)
         {
+            bool legacy = args.Length > 2 && args[2] == "legacy";
+            return Run(args, output, legacy, null);
+        }
+
+        /// <summary>C11: records the scan's settings and timings as scan attributes, read back by their names.</summary>
+        private int ScanAttributes(string[] args, TextWriter output)
+        {
+            var mode = (SearchingMode)Enum.Parse(typeof(SearchingMode), args[2]);
+            return Run(args, output, false, (session, writer, searchInfo, searchDef) =>
+            {
+                var summary = new CaseSummary { SearchingMode = mode, SearchDuration = TimeSpan.FromSeconds(90.5), KeywordCount = 2 };
+                summary.Notes.Add("a note");
+                var summaryWriter = new DatabaseCaseSummaryWriter(new AxiomModeProvider(false), new VersionHelper(), args[0],
+                    session.Configuration.FeatureManager);
+                summaryWriter.WritePreScanSummary(summary, writer.ManagerProvider.Scan, writer.Scan, args[0]);
+                summaryWriter.WriteSummary(summary, writer.ManagerProvider.Scan, writer.Scan, args[0]);
+                // The name the re-scan reads the searching mode under (PostProcessingHelper).
+                var read = writer.ManagerProvider.Scan.GetScanAttribute(writer.Scan, ScanProcessingDetails.SearchingMode.ToString());
+                output.WriteLine($"searching mode read back: {read?.Value ?? "(none)"}");
+            }, "SELECT name, value FROM scan_attribute ORDER BY rowid", "scan attribute");
+        }
+
+        /// <summary>C12: records an artifact's problem on a file source and a failed search location.</summary>
+        private int Problem(string[] args, TextWriter output)
+        {
+            return Run(args, output, false, (session, writer, searchInfo, searchDef) =>
+            {
+                var file = searchInfo.CurrentSource;
+                searchDef.ParentSource = file;
+                var publisher = new DatabaseProblemPublisher(writer.Scan, searchInfo, writer.ManagerProvider.SourceException,
+                    new FragmentSourceHelper(new SourceHelper(writer.ManagerProvider), session.Configuration.SourceKeyGenerator), null,
+                    writer.CaseInfo, writer.ManagerProvider,
+                    session.Configuration.ArtifactVersionCacheFactory.Create(writer.CaseDataStore, writer.ManagerProvider), session.Logger);
+                publisher.PublishProblem(new EmailAddressArtifact(), new RootSearchableSource(SearchType.AllFilesAndFolders, PlatformIds.Windows, searchDef),
+                    ErrorGroupRegistry.MissingData, ErrorReasonRegistry.GenericFailure, new IOException("unreadable"), "details");
+
+                var reporter = new ScanProblemReporter(new ScanProblemManager(writer.CaseDataStore), new ExceptionToErrorReasonConverter(), writer.Scan.ScanId);
+                var location = CaseSession.FolderLocation(searchInfo.FileSystem, args[1]);
+                location.FriendlyName = "missing";
+                reporter.HandleSearchLocationFailed(this, new SearchLocationFailedEventArgs(new DirectoryNotFoundException("no such folder"), location));
+            }, "SELECT s.value, e.reason, t.name FROM source_exception e JOIN source s ON s.source_id = e.source_id JOIN source_tag st ON st.source_id = s.source_id JOIN tag t ON t.tag_id = st.tag_id", "source exception",
+               "SELECT location, reason, format_parameters FROM scan_problem", "scan problem");
+        }
+
+        /// <summary>C13: stores two derived search definitions of the scan, then one more, and reads them back.</summary>
+        private int Derived(string[] args, TextWriter output)
+        {
+            return Run(args, output, false, (session, writer, searchInfo, searchDef) =>
+            {
+                var manager = new DerivedSearchDefinitionManager(writer.ManagerProvider, new LocationInfoFactory(), session.Configuration.FeatureManager, session.Logger);
+                var first = new SearchDefinition(SearchDefType.FilesAndFolders, Guid.NewGuid(), 1) { LocationInfo = CaseSession.FolderLocation(searchInfo.FileSystem, args[1]) };
+                var second = new SearchDefinition(SearchDefType.FilesAndFolders, Guid.NewGuid(), 2) { LocationInfo = CaseSession.FolderLocation(searchInfo.FileSystem, args[1]) };
+                manager.AddSearchDefinitions(writer.Scan, new ISearchDefinition[] { first });
+                manager.AddSearchDefinitions(writer.Scan, new ISearchDefinition[] { second });
+                foreach (var definition in manager.GetSearchDefinitions(writer.Scan))
+                {
+                    output.WriteLine($"derived definition: depth {definition.BacklogDepth} location {definition.LocationInfo?.FriendlyName} same id {(definition.Guid == first.Guid || definition.Guid == second.Guid)}");
+                }
+            }, "SELECT name, length(value) FROM scan_attribute WHERE name = 'DerivedSearchDefinitions'", "scan attribute (characters)");
+        }
+
+        /// <summary>C14: writes the case, then opens it again and reloads the sources of its evidence for a re-scan.</summary>
+        private int Reload(string[] args, TextWriter output)
+        {
+            SearchDefinition written = null;
+            int code = Run(args, output, false, (session, writer, searchInfo, searchDef) =>
+            {
+                written = searchDef;
+                foreach (var source in _written.Where(w => w.SourceType == SourceType.ChildFolder))
+                {
+                    output.WriteLine($"written: {source.SourceType} {source.Value} as {searchInfo.ScanInformation.ExploredSources.GetPathBySource(source)}");
+                }
+            },
+                "SELECT evidence_number, search_mode FROM source_evidence", "written evidence");
+            if (code != 0)
+            {
+                return code;
+            }
+
+            using (var session = _sessions())
+            {
+                var factory = session.Open(args[0], "CASE-1", "examiner");
+                using (var writer = factory.Create())
+                {
+                    var searchInfo = CaseSession.FolderSearch(args[1], "EV-1", out var fileSystem);
+                    written.SearchingMode = SearchingMode.ParseOnly;
+                    var reloader = new SourceReloader(writer);
+                    var (root, evidence) = reloader.ReloadRootSource(searchInfo, written);
+                    reloader.ReloadSources(searchInfo, written, evidence);
+                    output.WriteLine($"reloaded root: {root.Value} evidence {evidence.EvidenceNumber}");
+                    foreach (var source in _written)
+                    {
+                        var reloaded = searchInfo.ScanInformation.ExploredSources.GetBySourceId(source.SourceId);
+                        output.WriteLine(reloaded == null ? $"not reloaded: {source.SourceType} {source.Value}"
+                            : $"reloaded: {source.SourceType} {source.Value} as {searchInfo.ScanInformation.ExploredSources.GetPathBySource(reloaded)}");
+                    }
+                }
+
+                factory.Finish();
+            }
+
+            PrintRows(Path.Combine(args[0], "Case.mfdb"), output, "SELECT evidence_number, search_mode FROM source_evidence", "evidence");
+            return 0;
+        }
+
+        /// <summary>C15: the same search with case writing off (the profiling feature): nothing reaches the case file.</summary>
+        private int NullCase(string[] args, TextWriter output)
+        {
+            return Run(args, output, false, (session, writer, searchInfo, searchDef) =>
+                output.WriteLine($"writer: {writer.GetType().Name}, root {searchInfo.OriginalSource?.Value}"), true, null);
+        }
+
+        private int Run(string[] args, TextWriter output, bool legacy, Action<CaseSession, ICaseWriter, SearchInformation, SearchDefinition> more,
+            params string[] queries)
+        {
+            return Run(args, output, legacy, more, false, queries);
+        }
+
+        private int Run(string[] args, TextWriter output, bool legacy, Action<CaseSession, ICaseWriter, SearchInformation, SearchDefinition> more,
+            bool noCaseWriting, params string[] queries)
+        {
             string caseFolder = args[0];
             string evidenceFolder = args[1];
-            bool legacy = args.Length > 2 && args[2] == "legacy";
             if (!Directory.Exists(evidenceFolder))
             {
                 output.WriteLine($"error: no evidence folder {evidenceFolder}");
@@ -51,7 +190,7 @@ namespace Zaldaro.Engine.Host.CaseStore
 
             using (var session = _sessions())
             {
-                var factory = session.Open(caseFolder, "CASE-1", "examiner");
+                var factory = session.Open(caseFolder, "CASE-1", "examiner", noCaseWriting);
                 using (var writer = factory.Create())
                 {
                     writer.StartScan(DateTime.Now);
@@ -59,14 +198,15 @@ namespace Zaldaro.Engine.Host.CaseStore
                         writer.ManagerProvider, new CaseTypes(new ICaseType[0]));
 
                     var searchInfo = CaseSession.FolderSearch(evidenceFolder, "EV-1", out var fileSystem);
-                    var searchDef = new SearchDefinition();
-                    var root = writer.SourceWriter.CreateRootSource(searchInfo, searchDef,
-                        CaseSession.FolderLocation(fileSystem, evidenceFolder));
+                    var searchDef = new SearchDefinition { LocationInfo = CaseSession.FolderLocation(fileSystem, evidenceFolder) };
+                    var root = writer.SourceWriter.CreateRootSource(searchInfo, searchDef, searchDef.LocationInfo);
                     // The engine's part (SearchInfoInitializer): entries hang from the root's explored key.
                     searchInfo.OriginalSource = root;
                     searchInfo.FileFolderSourcePrefix = searchInfo.ScanInformation.ExploredSources.GetPathBySource(root);
 
                     ISource firstFile = null;
+                    _written.Clear();
+                    _written.Add(root);
                     foreach (var path in Walk(fileSystem, string.Empty))
                     {
                         var entry = fileSystem.GetEntry(path);
@@ -79,6 +219,7 @@ namespace Zaldaro.Engine.Host.CaseStore
                         // C7: the legacy writer creates sources by string path.
                         var source = legacy ? writer.SourceWriter.CreateSourceForFile(searchInfo, path)
                             : writer.SourceWriter.CreateSourceForEntry(searchInfo, entry);
+                        _written.Add(source);
                         if (entry is IFile file)
                         {
                             firstFile = firstFile ?? source;
@@ -91,16 +232,47 @@ namespace Zaldaro.Engine.Host.CaseStore
 
                     if (firstFile != null)
                     {
-                        writer.SourceWriter.CreateFileSlackSource(searchInfo, firstFile);
+                        _written.Add(writer.SourceWriter.CreateFileSlackSource(searchInfo, firstFile));
                     }
 
+                    // The folders written as the files' parents.
+                    foreach (var source in _written.Where(w => w != null).ToList())
+                    {
+                        for (var parent = writer.ManagerProvider.Source.GetBySourceId(source.ParentSourceId);
+                             parent != null && parent.SourceId != root.SourceId && !_written.Any(w => w.SourceId == parent.SourceId);
+                             parent = writer.ManagerProvider.Source.GetBySourceId(parent.ParentSourceId))
+                        {
+                            _written.Add(parent);
+                        }
+                    }
+
+                    searchInfo.CurrentSource = firstFile;
+                    more?.Invoke(session, writer, searchInfo, searchDef);
                     writer.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out _);
                 }
 
                 factory.Finish();
             }
 
-            PrintCase(Path.Combine(caseFolder, "Case.mfdb"), output);
+            var databasePath = Path.Combine(caseFolder, "Case.mfdb");
+            if (!File.Exists(databasePath))
+            {
+                output.WriteLine("case file: none");
+                return 0;
+            }
+
+            if (queries == null || queries.Length == 0)
+            {
+                PrintCase(databasePath, output);
+            }
+            else
+            {
+                for (int i = 0; i + 1 < queries.Length; i += 2)
+                {
+                    PrintRows(databasePath, output, queries[i], queries[i + 1]);
+                }
+            }
+
             return 0;
         }
 
@@ -135,6 +307,15 @@ namespace Zaldaro.Engine.Host.CaseStore
                     "SELECT s.source_type, s.value, coalesce(s.md5, ''), coalesce(p.value, '') FROM source s LEFT JOIN source p ON p.source_id = s.parent_source_id ORDER BY s.rowid");
                 Query(connection, output, "attribute",
                     "SELECT s.value, a.name, a.value FROM source_attribute a JOIN source s ON s.source_id = a.source_id WHERE a.name IN ('ScanPlatformType', 'MimeType', 'SHA256Hash', 'IsUserAccessible', 'LogicalFileSize') ORDER BY a.rowid");
+            }
+        }
+
+        private static void PrintRows(string databasePath, TextWriter output, string sql, string label)
+        {
+            using (var connection = new SQLiteConnection($"Data Source={databasePath}"))
+            {
+                connection.Open();
+                Query(connection, output, label, sql);
             }
         }
 

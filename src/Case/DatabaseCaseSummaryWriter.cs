@@ -127,7 +127,7 @@ namespace Zaldaro.Engine.Common.Case
 			scanManager.AddScanAttribute(scan, nameof(ScanProcessingDetails.Instruction_OcrEnabled), summary.OcrStatusDescription);
 
 			scanManager.AddScanAttribute(scan, nameof(ScanProcessingDetails.Instruction_PhotoDNADistanceThreshold), summary.PhotoDNADistanceThreshold.ToString());
-			scanManager.AddScanAttribute(scan, nameof(ScanProcessingDetails.Instruction_SearchingMode), summary.SearchingMode.ToString());
+			scanManager.AddScanAttribute(scan, nameof(ScanProcessingDetails.SearchingMode), summary.SearchingMode.ToString());
 
 			// The time-window bounds use DateTime.ToString in the current culture, unlike the
 			// durations, so how they are formatted depends on the machine.

@@ -228,9 +228,8 @@ namespace Zaldaro.Engine.Common.Search
             var parentSourcePath = PathHelper.CombinePaths(parentSourcePrefix, searchInfo.FileSystem.FilePathSeparator,
                 new[] { parentSource.Value });
 
-            // The deleted-file suffix is looked up with the child's id here, so the parent's key
-            // is decorated only when the child has a UniqueDeletedFileId attribute.
-            if (deletedFileIds.TryGetValue(source.SourceId, out var deletedFileId))
+            // The parent's key carries the parent's own deleted-file id, as GetSourcePrefix strips it.
+            if (deletedFileIds.TryGetValue(parentSource.SourceId, out var deletedFileId))
             {
                 parentSourcePath = _caseWriter.SourceKeyGenerator.GetDeletedSourceKey(parentSourcePath, deletedFileId);
             }

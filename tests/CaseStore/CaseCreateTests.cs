@@ -2,6 +2,7 @@ using Xunit;
 
 namespace Zaldaro.Engine.Common.Tests.CaseStore
 {
+    [Collection("case store")]
     public class CaseCreateTests
     {
         [Fact]

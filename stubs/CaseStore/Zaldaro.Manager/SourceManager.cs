@@ -165,6 +165,12 @@ namespace Zaldaro.Manager
                 throw new ArgumentNullException(nameof(rootEvidence));
             }
             var types = new HashSet<SourceType>(sourceTypes);
+            if (types.Contains(SourceType.FilesystemFolder))
+            {
+                // The engine writes file-system folders as ChildFolder (or Directory, the legacy way).
+                types.Add(SourceType.ChildFolder);
+                types.Add(SourceType.Directory);
+            }
             var root = GetBySourceId(rootEvidence.SourceId);
             if (root == null)
             {
