@@ -60,7 +60,9 @@ namespace Zaldaro.Engine.Host.CaseStore
         private int CreateCase(string[] args, TextWriter output)
         {
             bool legacy = args.Length > 2 && args[2] == "legacy";
-            return Run(args, output, legacy, null);
+            // C9: the well-known root searchable source resolves to the search's root source.
+            return Run(args, output, legacy, (session, writer, searchInfo, searchDef) => output.WriteLine(
+                $"special source: {session.Configuration.SpecialSourceRepository.ResolveSource(RootSearchableSource.RootSearchableSourceId, searchInfo)?.Value}"));
         }
 
         /// <summary>C11: records the scan's settings and timings as scan attributes, read back by their names.</summary>
@@ -304,7 +306,7 @@ namespace Zaldaro.Engine.Host.CaseStore
                 Query(connection, output, "scan", "SELECT name, status FROM scan");
                 Query(connection, output, "evidence", "SELECT evidence_number, location, search_mode FROM source_evidence");
                 Query(connection, output, "source",
-                    "SELECT s.source_type, s.value, coalesce(s.md5, ''), coalesce(p.value, '') FROM source s LEFT JOIN source p ON p.source_id = s.parent_source_id ORDER BY s.rowid");
+                    "SELECT s.source_type, s.value, s.location, coalesce(s.md5, ''), coalesce(p.value, '') FROM source s LEFT JOIN source p ON p.source_id = s.parent_source_id ORDER BY s.rowid");
                 Query(connection, output, "attribute",
                     "SELECT s.value, a.name, a.value FROM source_attribute a JOIN source s ON s.source_id = a.source_id WHERE a.name IN ('ScanPlatformType', 'MimeType', 'SHA256Hash', 'IsUserAccessible', 'LogicalFileSize') ORDER BY a.rowid");
             }

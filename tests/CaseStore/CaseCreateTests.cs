@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Zaldaro.Engine.Common.Tests.CaseStore
@@ -14,11 +15,12 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
                 Assert.Equal(0, exitCode);
                 Assert.Contains("case: case | CASE-1", output);
                 Assert.Contains("evidence: EV-1 | ev | 3", output);
-                Assert.Contains("source: Unknown | ev |  | ", output);
+                Assert.Contains("source: Unknown | ev | ev |  | ", output);
+                Assert.Contains("special source: ev", output);
                 // The missing parents of a file are created as child folders.
-                Assert.Contains("source: ChildFolder | inner |  | docs", output);
-                Assert.Contains("source: File | a.txt | b556abf21b9dee528b02562d315222a4 | docs", output);
-                Assert.Contains("source: FileSlackSpace | FileSlackSpace |  | c.txt", output);
+                Assert.Contains(@"source: ChildFolder | inner | ev\docs\inner |  | docs", output);
+                Assert.Contains(@"source: File | a.txt | ev\docs\a.txt | b556abf21b9dee528b02562d315222a4 | docs", output);
+                Assert.Contains(@"source: FileSlackSpace | FileSlackSpace | ev\docs\inner\c.txt\FileSlackSpace |  | c.txt", output);
                 Assert.Contains("attribute: ev | ScanPlatformType | 2", output);
                 Assert.Contains("attribute: b.pdf | MimeType | application/pdf", output);
                 Assert.Contains("attribute: a.txt | IsUserAccessible | 0", output);
@@ -32,8 +34,21 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
             {
                 var (exitCode, output) = HostRunner.Run("case-create", folder.Case, folder.Evidence, "legacy");
                 Assert.Equal(0, exitCode);
-                Assert.Contains("source: Directory | docs |  | ev", output);
-                Assert.Contains("source: File | c.txt | 0c96fb71bddc1ced569da8dafcac92cb | inner", output);
+                Assert.Contains(@"source: Directory | docs | ev\docs |  | ev", output);
+                Assert.Contains(@"source: File | c.txt | ev\docs\inner\c.txt | 0c96fb71bddc1ced569da8dafcac92cb | inner", output);
+            }
+        }
+
+        [Fact]
+        public void C2_SecondScanReusesTheCaseByName()
+        {
+            using (var folder = new CaseFolder())
+            {
+                HostRunner.Run("case-create", folder.Case, folder.Evidence);
+                var (exitCode, output) = HostRunner.Run("case-create", folder.Case, folder.Evidence);
+                Assert.Equal(0, exitCode);
+                Assert.Single(Regex.Matches(output, "^case: ", RegexOptions.Multiline));
+                Assert.Equal(2, Regex.Matches(output, "^scan: ", RegexOptions.Multiline).Count);
             }
         }
     }
