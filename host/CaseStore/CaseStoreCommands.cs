@@ -55,7 +55,8 @@ namespace Zaldaro.Engine.Host.CaseStore
         /// <summary>
         /// C1-C10, C16: opens the case in a folder, writes the case, scan, notes and type, the root source of the
         /// evidence folder with its evidence record, a source for each entry (parents, hashes, attributes, MIME
-        /// type, accessibility), a slack child, a legacy source by path, and prints what the case file holds.
+        /// type, accessibility) and a slack child, and prints what the case file holds; with legacy, the files are
+        /// written by string path, the legacy way (C7).
         /// </summary>
         private int CreateCase(string[] args, TextWriter output)
         {

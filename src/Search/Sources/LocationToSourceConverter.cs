@@ -92,7 +92,7 @@ namespace Zaldaro.Engine.Common.Search.Sources
                         sourceKey = PathHelper.CombinePaths(exploredSources.GetPathBySource(parent), locationInfo.VolumeId ?? locationInfo.FriendlyName);
                         break;
                     }
-                case LocationSelectItemType.UnpartitionedSpace:
+                case LocationSelectItemType.Unpartitioned:
                     {
                         sourceKey = PathHelper.CombinePaths(exploredSources.GetPathBySource(parent), UNPARTITIONED_SPACE);
                         break;
@@ -152,7 +152,7 @@ namespace Zaldaro.Engine.Common.Search.Sources
                         WriteAttributesForPartition(source, locationInfo, _managerProvider);
                         break;
                     }
-                case LocationSelectItemType.UnpartitionedSpace:
+                case LocationSelectItemType.Unpartitioned:
                     {
                         source = _managerProvider.Source.AddChildSource(parent, SourceType.UnpartitionedSpace, UNPARTITIONED_SPACE, UNPARTITIONED_SPACE, _sourcePathProvider.FormatChildSourcePath(parentPath, UNPARTITIONED_SPACE, SourceType.UnpartitionedSpace));
                         exploredSources.AddSource(sourceKey, source);
