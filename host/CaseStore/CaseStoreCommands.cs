@@ -44,7 +44,7 @@ namespace Zaldaro.Engine.Host.CaseStore
 
         public void AddCommands(IDictionary<string, Command> table)
         {
-            table["case-create"] = new Command("<case folder> <evidence folder> [legacy]", 2, CreateCase);
+            table["case-create"] = new Command("<case folder> <evidence folder> [legacy] [type=<case type>] [logo=<image>]", 2, CreateCase);
             table["case-scan-attributes"] = new Command("<case folder> <evidence folder> <searching mode>", 3, ScanAttributes);
             table["case-problem"] = new Command("<case folder> <evidence folder>", 2, Problem);
             table["case-derived"] = new Command("<case folder> <evidence folder>", 2, Derived);
@@ -60,7 +60,7 @@ namespace Zaldaro.Engine.Host.CaseStore
         /// </summary>
         private int CreateCase(string[] args, TextWriter output)
         {
-            bool legacy = args.Length > 2 && args[2] == "legacy";
+            bool legacy = args.Skip(2).Contains("legacy");
             // C9: the well-known root searchable source resolves to the search's root source.
             return Run(args, output, legacy, (session, writer, searchInfo, searchDef) => output.WriteLine(
                 $"special source: {session.Configuration.SpecialSourceRepository.ResolveSource(RootSearchableSource.RootSearchableSourceId, searchInfo)?.Value}"));
@@ -194,6 +194,20 @@ namespace Zaldaro.Engine.Host.CaseStore
             using (var session = _sessions())
             {
                 var factory = session.Open(caseFolder, "CASE-1", "examiner", noCaseWriting);
+                // C4: the case type and logo the user chose.
+                var caseInfo = (Zaldaro.Application.Ief.Case.CaseInfo)session.ScanDefinition.CaseInfo;
+                foreach (var option in args.Skip(2))
+                {
+                    if (option.StartsWith("type="))
+                    {
+                        caseInfo.CaseType = new CustomCaseType(option.Substring(5), 7);
+                    }
+                    else if (option.StartsWith("logo="))
+                    {
+                        caseInfo.CrestPath = Path.GetFullPath(option.Substring(5));
+                    }
+                }
+
                 using (var writer = factory.Create())
                 {
                     writer.StartScan(DateTime.Now);
@@ -236,6 +250,7 @@ namespace Zaldaro.Engine.Host.CaseStore
                     if (firstFile != null)
                     {
                         _written.Add(writer.SourceWriter.CreateFileSlackSource(searchInfo, firstFile));
+                        _written.Add(writer.SourceWriter.CreateUninitializedFileAreaSource(searchInfo, firstFile));
                     }
 
                     // The folders written as the files' parents.
@@ -302,7 +317,7 @@ namespace Zaldaro.Engine.Host.CaseStore
             using (var connection = new SQLiteConnection($"Data Source={databasePath}"))
             {
                 connection.Open();
-                Query(connection, output, "case", "SELECT name, number FROM case_info");
+                Query(connection, output, "case", "SELECT name, number, coalesce(logo, ''), coalesce(case_type_name, '') FROM case_info");
                 Query(connection, output, "note", "SELECT note FROM case_note");
                 Query(connection, output, "scan", "SELECT name, status FROM scan");
                 Query(connection, output, "evidence", "SELECT evidence_number, location, search_mode FROM source_evidence");

@@ -11,9 +11,10 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         {
             using (var folder = new CaseFolder())
             {
-                var (exitCode, output) = HostRunner.Run("case-create", folder.Case, folder.Evidence);
+                var (exitCode, output) = HostRunner.Run("case-create", folder.Case, folder.Evidence, "type=Fraud");
                 Assert.Equal(0, exitCode);
-                Assert.Contains("case: case | CASE-1", output);
+                Assert.Contains("case: case | CASE-1 |  | Fraud", output);
+                Assert.Contains("note: case notes of CASE-1", output);
                 Assert.Contains("evidence: EV-1 | ev | 3", output);
                 Assert.Contains("source: Unknown | ev | ev |  | ", output);
                 Assert.Contains("special source: ev", output);
@@ -21,6 +22,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
                 Assert.Contains(@"source: ChildFolder | inner | ev\docs\inner |  | docs", output);
                 Assert.Contains(@"source: File | a.txt | ev\docs\a.txt | b556abf21b9dee528b02562d315222a4 | docs", output);
                 Assert.Contains(@"source: FileSlackSpace | FileSlackSpace | ev\docs\inner\c.txt\FileSlackSpace |  | c.txt", output);
+                Assert.Contains("source: UninitializedFileAreaSpace | ", output);
                 Assert.Contains("attribute: ev | ScanPlatformType | 2", output);
                 Assert.Contains("attribute: b.pdf | MimeType | application/pdf", output);
                 Assert.Contains("attribute: a.txt | IsUserAccessible | 0", output);
