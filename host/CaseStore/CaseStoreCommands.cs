@@ -44,7 +44,7 @@ namespace Zaldaro.Engine.Host.CaseStore
 
         public void AddCommands(IDictionary<string, Command> table)
         {
-            table["case-create"] = new Command("<case folder> <evidence folder> [legacy] [type=<case type>] [logo=<image>]", 2, CreateCase);
+            table["case-create"] = new Command("<case folder> <evidence folder> [legacy] [cancel] [type=<case type>] [logo=<image>]", 2, CreateCase);
             table["case-scan-attributes"] = new Command("<case folder> <evidence folder> <searching mode>", 3, ScanAttributes);
             table["case-problem"] = new Command("<case folder> <evidence folder>", 2, Problem);
             table["case-derived"] = new Command("<case folder> <evidence folder>", 2, Derived);
@@ -266,7 +266,15 @@ namespace Zaldaro.Engine.Host.CaseStore
 
                     searchInfo.CurrentSource = firstFile;
                     more?.Invoke(session, writer, searchInfo, searchDef);
-                    writer.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out _);
+                    // C3: the scan completes, or is cancelled when asked.
+                    if (args.Skip(2).Contains("cancel"))
+                    {
+                        writer.CancelScan(DateTime.Now);
+                    }
+                    else
+                    {
+                        writer.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out _);
+                    }
                 }
 
                 factory.Finish();
@@ -319,6 +327,9 @@ namespace Zaldaro.Engine.Host.CaseStore
                 connection.Open();
                 Query(connection, output, "case", "SELECT name, number, coalesce(logo, ''), coalesce(case_type_name, '') FROM case_info");
                 Query(connection, output, "note", "SELECT note FROM case_note");
+                Query(connection, output, "case attribute", "SELECT name, value FROM case_attribute WHERE name <> 'CaseFolder' ORDER BY rowid");
+                Query(connection, output, "user", "SELECT name FROM user_info");
+                Query(connection, output, "product", "SELECT coalesce(name, ''), version FROM product_config");
                 Query(connection, output, "scan", "SELECT name, status FROM scan");
                 Query(connection, output, "evidence", "SELECT evidence_number, location, search_mode FROM source_evidence");
                 Query(connection, output, "source",
@@ -346,6 +357,7 @@ namespace Zaldaro.Engine.Host.CaseStore
                 {
                     var values = Enumerable.Range(0, reader.FieldCount).Select(i => reader.IsDBNull(i) ? ""
                         : reader.GetName(i) == "source_type" ? ((SourceType)reader.GetInt32(i)).ToString()
+                        : reader.GetName(i) == "status" ? ((ScanStatus)reader.GetInt32(i)).ToString()
                         : Convert.ToString(reader.GetValue(i)));
                     output.WriteLine($"{label}: {string.Join(" | ", values)}");
                 }

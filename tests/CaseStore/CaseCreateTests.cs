@@ -15,6 +15,8 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
                 Assert.Equal(0, exitCode);
                 Assert.Contains("case: case | CASE-1 |  | Fraud", output);
                 Assert.Contains("note: case notes of CASE-1", output);
+                Assert.Contains("case attribute: AttachmentManager | db", output);
+                Assert.Contains("scan: case notes of CASE-1 | ExitCodeSucceeded", output);
                 Assert.Contains("evidence: EV-1 | ev | 3", output);
                 Assert.Contains("source: Unknown | ev | ev |  | ", output);
                 Assert.Contains("special source: ev", output);
@@ -30,12 +32,13 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         }
 
         [Fact]
-        public void C7_LegacyWriterCreatesParentsAsDirectories()
+        public void C3_C7_LegacyWriterCreatesParentsAsDirectoriesAndTheScanIsCancelled()
         {
             using (var folder = new CaseFolder())
             {
-                var (exitCode, output) = HostRunner.Run("case-create", folder.Case, folder.Evidence, "legacy");
+                var (exitCode, output) = HostRunner.Run("case-create", folder.Case, folder.Evidence, "legacy", "cancel");
                 Assert.Equal(0, exitCode);
+                Assert.Contains("scan: case notes of CASE-1 | Canceled", output);
                 Assert.Contains(@"source: Directory | docs | ev\docs |  | ev", output);
                 Assert.Contains(@"source: File | c.txt | ev\docs\inner\c.txt | 0c96fb71bddc1ced569da8dafcac92cb | inner", output);
             }
