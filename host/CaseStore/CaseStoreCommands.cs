@@ -44,7 +44,7 @@ namespace Zaldaro.Engine.Host.CaseStore
 
         public void AddCommands(IDictionary<string, Command> table)
         {
-            table["case-create"] = new Command("<case folder> <evidence folder> [legacy] [cancel] [type=<case type>] [logo=<image>]", 2, CreateCase);
+            table["case-create"] = new Command("<case folder> <evidence folder> [legacy] [cancel] [type=<case type>] [logo=<image>] [network=<file of the evidence>]", 2, CreateCase);
             table["case-scan-attributes"] = new Command("<case folder> <evidence folder> <searching mode>", 3, ScanAttributes);
             table["case-problem"] = new Command("<case folder> <evidence folder>", 2, Problem);
             table["case-derived"] = new Command("<case folder> <evidence folder>", 2, Derived);
@@ -221,6 +221,23 @@ namespace Zaldaro.Engine.Host.CaseStore
                     searchInfo.OriginalSource = root;
                     searchInfo.FileFolderSourcePrefix = searchInfo.ScanInformation.ExploredSources.GetPathBySource(root);
 
+                    foreach (var option in args.Skip(2).Where(o => o.StartsWith("network=")))
+                    {
+                        // C5: a file of the evidence searched on its own as a network location; a container the
+                        // definition searches becomes a file-system root.
+                        var networkInfo = new SearchInformation(SourceType.NetworkLocation, new IFileSystem[] { fileSystem }, searchInfo.ScanInformation)
+                        {
+                            EvidenceNumber = "EV-2",
+                            InitialSource = searchInfo.InitialSource,
+                            Platform = searchInfo.Platform,
+                        };
+                        var networkLocation = CaseSession.FolderLocation(fileSystem, evidenceFolder);
+                        networkLocation.Path = new List<string> { option.Substring(8) };
+                        var networkDef = new SearchDefinition { LocationInfo = networkLocation, BacklogItems = BacklogItem.EmbeddedContainers };
+                        var networkRoot = writer.SourceWriter.CreateRootSource(networkInfo, networkDef, networkLocation);
+                        output.WriteLine($"network root: {networkRoot.SourceType} {networkRoot.Value}");
+                    }
+
                     ISource firstFile = null;
                     _written.Clear();
                     _written.Add(root);
@@ -335,7 +352,7 @@ namespace Zaldaro.Engine.Host.CaseStore
                 Query(connection, output, "source",
                     "SELECT s.source_type, s.value, s.location, coalesce(s.md5, ''), coalesce(p.value, '') FROM source s LEFT JOIN source p ON p.source_id = s.parent_source_id ORDER BY s.rowid");
                 Query(connection, output, "attribute",
-                    "SELECT s.value, a.name, a.value FROM source_attribute a JOIN source s ON s.source_id = a.source_id WHERE a.name IN ('ScanPlatformType', 'MimeType', 'SHA256Hash', 'IsUserAccessible', 'LogicalFileSize') ORDER BY a.rowid");
+                    "SELECT s.value, a.name, a.value FROM source_attribute a JOIN source s ON s.source_id = a.source_id WHERE a.name IN ('ScanPlatformType', 'OriginalLocation', 'MimeType', 'SHA256Hash', 'IsUserAccessible', 'LogicalFileSize') ORDER BY a.rowid");
             }
         }
 

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -54,6 +55,20 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
                 Assert.Equal(0, exitCode);
                 Assert.Single(Regex.Matches(output, "^case: ", RegexOptions.Multiline));
                 Assert.Equal(2, Regex.Matches(output, "^scan: ", RegexOptions.Multiline).Count);
+            }
+        }
+
+        [Fact]
+        public void C5_NetworkFileLocationBecomesAFileSystemRootWhenItIsAContainer()
+        {
+            using (var folder = new CaseFolder())
+            {
+                File.WriteAllBytes(Path.Combine(folder.Evidence, "x.zip"), new byte[] { 0x50, 0x4B, 0x03, 0x04, 0, 0 });
+                var (exitCode, output) = HostRunner.Run("case-create", folder.Case, folder.Evidence, "network=x.zip", "network=b.pdf");
+                Assert.Equal(0, exitCode);
+                Assert.Contains("network root: FileSystem x.zip", output);
+                Assert.Contains("network root: File b.pdf", output);
+                Assert.Contains("evidence: EV-2 | x.zip | 3", output);
             }
         }
     }
