@@ -76,14 +76,14 @@ namespace Zaldaro.Engine.Common.Jobs
             {
                 List<RunnableJob> queuedJobs;
 
-                if (!_jobs.TryGetValue(jobTypeKey, out queuedJobs))
+                if (!_jobs.TryRemove(jobTypeKey, out queuedJobs))
                 {
                     // An unknown key returns at once; the finally still clears the running flag.
                     return;
                 }
 
-                // Jobs run one at a time in the order they were queued, and stay queued after
-                // running, so a later call runs them again.
+                // Jobs run one at a time in the order they were queued; they leave the queue when
+                // started, so a later call runs only jobs queued after this one.
                 foreach (var job in queuedJobs)
                 {
                     await _jobManager.StartJob(job.JobTypeKey, job.CasePath, job.User, job.Args);

@@ -12,5 +12,13 @@ namespace Zaldaro.Manager
         IJobAttribute GetJobAttribute(Guid jobId, string name);
 
         IEnumerable<ICaseJob> GetAllJobsWithJobTypeKey(Guid jobTypeKey);
+
+        /// <summary>Records a job of a type (for a scan, or the empty scan id) with its status.</summary>
+        void SetJobStatus(Guid jobId, Guid jobTypeKey, Axiom.Model.Case.Api.TypeId.Types.ScanTypeId scanId, JobActionStatus status);
+
+        /// <summary>The recorded status of the job, or null when it is not recorded.</summary>
+        JobActionStatus? GetJobStatus(Guid jobId);
+
+        void SetJobAttribute(Guid jobId, string name, string value);
     }
 }

@@ -37,6 +37,6 @@ namespace Zaldaro.Manager
 
         internal IMediaCategoryManager CreateMediaCategoryManager(DataStoreSQLite store) => new MediaCategoryManager(store);
 
-        internal IJobStatusManager CreateJobStatusManager(DataStoreSQLite store) => new JobStatusManager();
+        internal IJobStatusManager CreateJobStatusManager(DataStoreSQLite store) => new JobStatusManager(store);
     }
 }

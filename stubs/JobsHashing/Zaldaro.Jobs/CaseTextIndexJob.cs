@@ -1,12 +1,13 @@
 // Stand-in for Zaldaro.Jobs.CaseTextIndexJob, from an assembly that cannot be had here.
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Zaldaro.Model.Case.Jobs;
 
 namespace Zaldaro.Jobs
 {
-    public class CaseTextIndexJob : IJob
+    public class CaseTextIndexJob : IJob, IJobAttributes
     {
         private readonly string _indexName;
 
@@ -23,6 +24,10 @@ namespace Zaldaro.Jobs
 
         /// <summary>The number of index entries the last run wrote.</summary>
         public long Entries { get; private set; }
+
+        public IReadOnlyDictionary<string, string> Attributes => Index == null
+            ? new Dictionary<string, string>()
+            : new Dictionary<string, string> { ["IndexPath"] = Index.IndexPath, ["Entries"] = Entries.ToString(System.Globalization.CultureInfo.InvariantCulture) };
 
         public Task<JobActionStatus> Run(string casePath, CancellationToken cancellationToken)
         {

@@ -1,5 +1,6 @@
 // Stand-in for Zaldaro.Jobs.JobsManager, from an assembly that cannot be had here.
 // Runs registered jobs in process, one factory per job type, and keeps each job type's last status per case folder.
+// When the job's parameters hold the case's managers, the job, its status and its attributes are kept in the case store.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -7,6 +8,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Zaldaro.Axiom.Model.Case.Api.Scan;
+using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
+using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.Jobs;
 using Zaldaro.Model.JobKeys;
@@ -71,20 +75,26 @@ namespace Zaldaro.Jobs
                 throw new InvalidOperationException("The job factory for job type " + jobTypeKey.Id + " could not create a job from the given parameters.");
             }
 
-            SetStatus(jobTypeKey, casePath, JobActionStatus.Running);
+            var record = CaseRecord.From(jobParameters, jobTypeKey, jobId.Id);
+            SetStatus(jobTypeKey, casePath, JobActionStatus.Running, record);
             try
             {
                 var status = await job.Run(casePath, _cancellationToken).ConfigureAwait(false);
-                SetStatus(jobTypeKey, casePath, status);
+                if (job is IJobAttributes withAttributes)
+                {
+                    record?.SetAttributes(withAttributes.Attributes);
+                }
+                SetStatus(jobTypeKey, casePath, status, record);
             }
             catch (OperationCanceledException)
             {
-                SetStatus(jobTypeKey, casePath, JobActionStatus.Cancelled);
+                SetStatus(jobTypeKey, casePath, JobActionStatus.Cancelled, record);
                 throw;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                SetStatus(jobTypeKey, casePath, JobActionStatus.Failed);
+                record?.SetAttributes(new Dictionary<string, string> { ["Error"] = ex.Message });
+                SetStatus(jobTypeKey, casePath, JobActionStatus.Failed, record);
                 throw;
             }
         }
@@ -94,10 +104,54 @@ namespace Zaldaro.Jobs
             return _statuses.TryGetValue(StatusKey(jobTypeKey, casePath), out status);
         }
 
-        private void SetStatus(IJobTypeKey jobTypeKey, string casePath, JobActionStatus status)
+        private void SetStatus(IJobTypeKey jobTypeKey, string casePath, JobActionStatus status, CaseRecord record = null)
         {
+            record?.SetStatus(status);
             _statuses[StatusKey(jobTypeKey, casePath)] = status;
             StatusChanged?.Invoke(this, new JobStatusChangedEventArgs(jobTypeKey, casePath, status));
+        }
+
+        /// <summary>The job's record in the case store: its managers, type, id and scan (the first scan among the parameters).</summary>
+        private sealed class CaseRecord
+        {
+            private readonly IJobStatusManager _jobs;
+            private readonly Guid _jobTypeKey;
+            private readonly Guid _jobId;
+            private readonly ScanTypeId _scanId;
+
+            private CaseRecord(IJobStatusManager jobs, Guid jobTypeKey, Guid jobId, ScanTypeId scanId)
+            {
+                _jobs = jobs;
+                _jobTypeKey = jobTypeKey;
+                _jobId = jobId;
+                _scanId = scanId;
+            }
+
+            public static CaseRecord From(IJobParameters parameters, IJobTypeKey jobTypeKey, Guid jobId)
+            {
+                var values = parameters?.Values ?? new object[0];
+                var manager = values.OfType<IManagerProvider>().FirstOrDefault();
+                if (manager == null)
+                {
+                    return null;
+                }
+
+                var scan = values.OfType<IEnumerable<IScan>>().SelectMany(s => s).FirstOrDefault();
+                return new CaseRecord(manager.JobStatusManager, jobTypeKey.Id, jobId, scan?.ScanId ?? ScanTypeId.Empty);
+            }
+
+            public void SetStatus(JobActionStatus status)
+            {
+                _jobs.SetJobStatus(_jobId, _jobTypeKey, _scanId, status);
+            }
+
+            public void SetAttributes(IReadOnlyDictionary<string, string> attributes)
+            {
+                foreach (var attribute in attributes)
+                {
+                    _jobs.SetJobAttribute(_jobId, attribute.Key, attribute.Value);
+                }
+            }
         }
 
         private static string StatusKey(IJobTypeKey jobTypeKey, string casePath)

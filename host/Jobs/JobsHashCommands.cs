@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Zaldaro.Engine.Host.Jobs
+{
+    public sealed partial class JobsCommands
+    {
+        private void AddHashCommands(IDictionary<string, Command> table)
+        {
+        }
+    }
+}
