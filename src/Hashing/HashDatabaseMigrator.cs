@@ -93,12 +93,14 @@ namespace Zaldaro.Engine.Common.Hashing
             string tempDbPath = dbDir.CombinePaths(tempDbName);
 
             //backup the hashlist database file in a task
+            var backedUp = false;
             var backupTask = Task.Run(() =>
             {
                 // Any earlier backup is deleted first because File.Copy without overwrite throws
                 // when the target exists. File.Delete does nothing if the file is missing.
                 File.Delete(tempDbPath);
                 File.Copy(dbPath, tempDbPath);
+                backedUp = true;
                 _logger.Debug("Created temporary copy of HashList db - " + tempDbName);
 
                 //if the hashlist db doesn't have indexes we need to spit them out manually before we upgrade
@@ -130,6 +132,12 @@ namespace Zaldaro.Engine.Common.Hashing
 
                 //get the exception
                 var exception = task.Exception.InnerException;
+
+                // Without a backup the upgrade never started, so the live database stays in place.
+                if (!backedUp)
+                {
+                    throw new HashListMigrationFailedException(dbPath, exception);
+                }
 
                 //delete the old hashlist database
                 try
