@@ -34,6 +34,7 @@ namespace Zaldaro.Engine.Host.Jobs
             table["case-job"] = new Command("<case folder> full-index|full-text|source-location [new source path]", 2, CaseJob);
             AddWrapperCommands(table);
             AddHashCommands(table);
+            AddPictureCommands(table);
         }
 
         /// <summary>H1: queues one full-indexing job per case under its examiner, starts the queue twice, and prints each case's job result and recorded jobs.</summary>

@@ -61,7 +61,18 @@ namespace Zaldaro.Model.Case.Artifacts.FragmentExtractors.Media
                 return null;
             }
 
-            using (var stream = _fragmentStreamExtractor.GetFragmentStream(fragment))
+            Stream content;
+            try
+            {
+                content = _fragmentStreamExtractor.GetFragmentStream(fragment);
+            }
+            catch (InvalidOperationException)
+            {
+                // A fragment with a plain value (a name, a date) holds no content to sniff.
+                return null;
+            }
+
+            using (var stream = content)
             {
                 if (stream == null)
                 {

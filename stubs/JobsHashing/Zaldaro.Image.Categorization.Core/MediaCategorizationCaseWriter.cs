@@ -1,6 +1,6 @@
 // Stand-in for Zaldaro.Image.Categorization.Core.MediaCategorizationCaseWriter, from an assembly that cannot be had here.
-// Files a hit under the media categories of the hash sets its media matched. The case store's media category API
-// has no members here yet, so the writer keeps what it filed (hit, hashes, categories) in Categorizations.
+// Files a hit under the media categories of the hash sets its media matched: the categories go into the hit's media
+// category in the case store, and the writer keeps what it filed (hit, hashes, categories) in Categorizations.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Data;
+using Zaldaro.Data.SQLite;
 using Zaldaro.Image.Categorization.Attachments;
 using Zaldaro.Image.Categorization.Hits.New.HashProviders;
 using Zaldaro.Image.Categorization.Manager;
@@ -61,6 +62,11 @@ namespace Zaldaro.Image.Categorization.Core
                 .Select(h => _hashSetCategories.TryGetValue(h.Id, out var category) ? category : (h.Category ?? h.Name))
                 .Distinct(StringComparer.OrdinalIgnoreCase)
                 .ToList();
+            if (categories.Count > 0 && DataStore is DataStoreSQLite store)
+            {
+                store.Execute("UPDATE hit SET media_category = @category WHERE hit_id = @hit",
+                    ("@category", string.Join(";", categories)), ("@hit", DataStoreSQLite.Text(hitId)));
+            }
             _categorizations.Enqueue(new CategorizedHit(hitId, hashProvider?.Hashes.ToList() ?? new List<string>(), categories));
             return Task.CompletedTask;
         }
