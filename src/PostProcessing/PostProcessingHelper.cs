@@ -370,12 +370,10 @@ namespace Zaldaro.Engine.Common.PostProcessing
                     return Enumerable.Empty<T>();
                 }
 
-                // Only jobs of the first matching scan are read. The outer SelectMany runs once
-                // per case, while the inner query does not depend on the case, so with several
-                // cases the same jobs are returned once per case.
-                return cases.SelectMany(x => manager.JobStatusManager.GetAllJobsWithJobTypeKey(jobTypeKey)
+                // Only jobs of the first matching scan are read.
+                return manager.JobStatusManager.GetAllJobsWithJobTypeKey(jobTypeKey)
                     .Where(y => y.ScanId == scanIds.First().ScanId)
-                    .Select(y => readTable(manager, y))).ToList();
+                    .Select(y => readTable(manager, y)).ToList();
             }, CancellationToken.None);
 
             return qResult.Value;
