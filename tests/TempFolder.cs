@@ -16,6 +16,15 @@ namespace Zaldaro.Engine.Common.Tests
 
         public string Path { get; }
 
+        public string Combine(string name) => System.IO.Path.Combine(Path, name);
+
+        public string Sub(string name)
+        {
+            string folder = Combine(name);
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
         public string File(string name, string text = null)
         {
             string path = System.IO.Path.Combine(Path, name);

@@ -17,7 +17,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [Fact]
         public void F7_CaseItemEventAndQueriesAgainstTheServer()
         {
-            using (var folder = new ReportFolder())
+            using (var folder = new TempFolder())
             {
                 var (exitCode, output) = HostRunner.Run("atlas", NewServerUrl(), "key", folder.Sub("evidence"), "alice", "Fraud", "Homicide");
                 Assert.Equal(0, exitCode);
@@ -45,7 +45,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [Fact]
         public void F8_ExamHtmlCountsTheHitsOfItsEvidenceAndKeepsEncodedPaths()
         {
-            using (var folder = new ReportFolder())
+            using (var folder = new TempFolder())
             {
                 var html = Path.Combine(folder.Path, "exam.html");
                 var (exitCode, output) = HostRunner.Run("atlas-exam", NewServerUrl(), "key", folder.Sub("ev\\1"), html,

@@ -10,7 +10,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [Fact]
         public void F1_TextReportSumsResultsPerCategory()
         {
-            using (var folder = new ReportFolder())
+            using (var folder = new TempFolder())
             {
                 var (exitCode, _) = HostRunner.Run("report-text", folder.Path, "C-1", "Chat/Skype/3", "Chat/WhatsApp/4", "Web/Chrome/2");
                 Assert.Equal(0, exitCode);
@@ -23,7 +23,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [Fact]
         public void F1_CopyrightHasItsOwnLineAfterTheVersion()
         {
-            using (var folder = new ReportFolder())
+            using (var folder = new TempFolder())
             {
                 HostRunner.Run("report-text", folder.Path, "C-1");
                 var lines = File.ReadAllLines(Path.Combine(folder.Path, "Case Information.txt"));
@@ -34,7 +34,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [Fact]
         public void F1_ExcludeModeListsExclusionCountsPerKeyword()
         {
-            using (var folder = new ReportFolder())
+            using (var folder = new TempFolder())
             {
                 HostRunner.Run("report-text", folder.Path, "C-1", "--privileged=Exclude", "--keyword=Legal/attorney/5");
                 var lines = File.ReadAllLines(Path.Combine(folder.Path, "Case Information.txt"));
@@ -46,7 +46,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [Fact]
         public void F2_XmlReportAppendsOneScanPerRunWithResultsAndResourceUsage()
         {
-            using (var folder = new ReportFolder())
+            using (var folder = new TempFolder())
             {
                 HostRunner.Run("report-xml", folder.Path, "C-1", "Chat/Skype/3");
                 var (exitCode, _) = HostRunner.Run("report-xml", folder.Path, "C-1", "Chat/Skype/3", "Chat/WhatsApp/4");
@@ -62,7 +62,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [Fact]
         public void F2_CaseTypeIsWrittenWhenSetAndEmptyWhenNot()
         {
-            using (var folder = new ReportFolder())
+            using (var folder = new TempFolder())
             {
                 HostRunner.Run("report-xml", folder.Path, "C-1");
                 HostRunner.Run("report-xml", folder.Path, "C-2", "--type=Fraud");
@@ -76,7 +76,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [InlineData("Tag", "PrivilegedContentTag", null)]
         public void F2_PrivilegedModeChoosesItsElements(string mode, string expected, string exclusionCounts)
         {
-            using (var folder = new ReportFolder())
+            using (var folder = new TempFolder())
             {
                 HostRunner.Run("report-xml", folder.Path, "C-1", "--privileged=" + mode, "--keyword=Legal/attorney/5");
                 var scan = XDocument.Load(Path.Combine(folder.Path, "Case Information.xml")).Root.Element("Scan");

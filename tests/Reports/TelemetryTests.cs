@@ -19,7 +19,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [Fact]
         public void F4_ScanEventsReportSettingsMachineAndCompletion()
         {
-            using (var folder = new ReportFolder())
+            using (var folder = new TempFolder())
             {
                 var evidence = folder.Sub("evidence");
                 File.WriteAllText(Path.Combine(evidence, "a.txt"), "bob@example.com");
