@@ -16,5 +16,10 @@ namespace Zaldaro.Engine.Common.UserConfig
         internal Platform Platform { get; private set; }
 
         internal string Tag { get; private set; }
+
+        // Equal by platform and tag, so that merging two selections keeps each artifact once.
+        public override bool Equals(object obj) => obj is SelectedItem other && Platform == other.Platform && Tag == other.Tag;
+
+        public override int GetHashCode() => Platform.GetHashCode() ^ (Tag?.GetHashCode() ?? 0);
     }
 }

@@ -55,11 +55,8 @@ namespace Zaldaro.Engine.Common.Utilities
                 temps = Directory.GetFiles(path ?? string.Empty, "magick-*", SearchOption.AllDirectories);
                 CleanupFiles(temps);
 
-                // Directory.GetFiles treats this pattern as a wildcard rather than a regex, so
-                // only '?' and '*' are special in it.
-                temps = Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory) ?? string.Empty,
-                    @"magick-[0-9]+[a-zA-Z0-9]+", SearchOption.AllDirectories);
-                CleanupFiles(temps);
+                // ImageMagick's temporaries beside the program, matched by their regex.
+                CleanupImageMagickTempFiles(AppDomain.CurrentDomain.BaseDirectory);
 
                 // Every remaining pattern is removed from all subfolders of the path, so any
                 // matching file under it is deleted as well.

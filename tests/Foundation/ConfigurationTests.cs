@@ -23,8 +23,9 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
 
                 string imported = folder.File("Old.ini", "[main]\n[Windows Artifact Selection]\nFacebook Chat=True\nEdge=False\n");
                 Assert.Contains("imported", HostRunner.Run("profiles", profiles, "import", imported).Output);
-                string updated = HostRunner.Run("profiles", profiles, "update", "Old", "Windows:Chrome").Output;
-                Assert.Contains("Old\n  Windows: Facebook\n  Windows: Chrome", updated.Replace("\r", ""));
+                string updated = HostRunner.Run("profiles", profiles, "update", "Old", "Windows:Chrome", "Windows:Facebook").Output;
+                Assert.Contains("Old\n  Windows: Facebook\n  Windows: Chrome\n", updated.Replace("\r", ""));
+                Assert.DoesNotContain("Windows: Chrome\n  Windows: Facebook", updated.Replace("\r", ""));
 
                 string deleted = HostRunner.Run("profiles", profiles, "delete", "Quick").Output;
                 Assert.StartsWith("All Artifacts (Default)", deleted);

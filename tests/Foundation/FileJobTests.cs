@@ -64,7 +64,10 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
                 folder.File("IEF_dir/inner.txt", "x");
                 folder.File("sub/b.chk", "x");
                 folder.File("keep.txt", "x");
+                string besideProgram = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "magick-12ab");
+                File.WriteAllText(besideProgram, "x");
                 string output = HostRunner.Run("cleanup-temp", folder.Path).Output;
+                Assert.False(File.Exists(besideProgram));
                 Assert.Equal(new[] { "keep.txt", "sub" }, output.Split(new[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries));
                 Assert.False(File.Exists(folder.File("sub/b.chk")));
             }
