@@ -202,6 +202,7 @@ namespace Zaldaro.Engine.Common.Multithreading
         private void CleanUp()
         {
             SearchInfo.Stream.Dispose();
+            _bufferPool.Free(_buffer);
         }
     }
 }

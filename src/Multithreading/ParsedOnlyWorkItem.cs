@@ -58,6 +58,7 @@ namespace Zaldaro.Engine.Common.Multithreading
                     WorkItemParser.Parse(SearchInfo, artifactEngine, workerInformation, platformTranslator, pauseTrigger, PerformanceMetrics, (msg) =>
                     {
                         CurrentProcessingArtifact = msg;
+                        OnNewItemStarted();
                         updateDescription(Description);
                     });
                 }

@@ -41,6 +41,7 @@ namespace Zaldaro.Engine.Common.Multithreading
             artifactEngine.SearchPath(source, (msg) =>
             {
                 CurrentProcessingArtifact = msg;
+                OnNewItemStarted();
                 updateDescription(Description);
             });
         }

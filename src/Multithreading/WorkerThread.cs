@@ -336,7 +336,7 @@ namespace Zaldaro.Engine.Common.Multithreading
         {
             // Hits are raised from whichever thread wrote them; only the thread that wrote the hit
             // resets its own timer.
-            if (threadId == Thread.CurrentThread.ManagedThreadId)
+            if (threadId == _thread.ManagedThreadId)
             {
                 ResetTimer();
             }

@@ -66,13 +66,13 @@ namespace Zaldaro.Engine.Common.Search
 				_fileLoggerHelper?.LogFiles(_fileSystem.FriendlyName, new[]{parentDir}, "Enumerated",
 					CancellationToken.None);
 				
-				return (filesList, folders);
+				return (folders, filesList);
 			}
 
 			// A path that is neither a file nor a directory gives two empty lists.
 			if (!_fileSystem.DirectoryExists(parentDir))
 			{
-				return (filesList, folders);
+				return (folders, filesList);
 			}
 
 			SearchStatusController?.UpdateStatusLineTitle(EngineStrings.Files_And_Folders_Found);
@@ -81,7 +81,7 @@ namespace Zaldaro.Engine.Common.Search
             
 			EnumerateFilesAndFolders(recursive, numFiles, searchPattern, dirQueue, folders, filesList);
 
-			return (filesList, folders);
+			return (folders, filesList);
 		}
 
 		private void EnumerateFilesAndFolders(bool recursive, int numFiles, string searchPattern,

@@ -55,6 +55,7 @@ namespace Zaldaro.Engine.Common.Search
         /// </summary>
         private bool _processingReturnQueue;
         private int _numFilesSincePRQ;
+        private long _totalNumBytes;
 
         public event EventHandler<SearchProblemEventArgs> SearchProblemEncountered;
 
@@ -269,7 +270,7 @@ namespace Zaldaro.Engine.Common.Search
             }
             // Adds this file's size to the byte total for the search type, before the stream is
             // opened.
-            _searchStatus.SetTotalNumBytes(searchInfo.Type, file.Size ?? 0);
+            _searchStatus.SetTotalNumBytes(searchInfo.Type, System.Threading.Interlocked.Add(ref _totalNumBytes, file.Size ?? 0));
             var fileContentStream = file.Content.GetStream();
             if (fileContentStream == null)
             {

@@ -28,10 +28,8 @@ namespace Zaldaro.Engine.Common.Search.Artifacts
             var resultsKey = new ArtifactResultsKey(artifact);
             // Each call counts one hit, either parsed or carved.
             var hitTuple = hitType == HitType.Parsed ? new HitCounts(1, 0) : new HitCounts(0, 1);
-            // Built before the fallback below, so a new entry keeps a null hunter type while
-            // updates use the artifact's type.
-            var resultsValue = new ArtifactResultsValue(hunterType, hitTuple);
             hunterType = hunterType ?? artifact?.GetType();
+            var resultsValue = new ArtifactResultsValue(hunterType, hitTuple);
             // The add delegates may run more than once under contention, so they only build
             // values.
             Hits.AddOrUpdate(artifactsKey,

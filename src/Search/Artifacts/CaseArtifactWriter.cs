@@ -347,6 +347,7 @@ namespace Zaldaro.Engine.Common.Search.Artifacts
             _workerThreadFactory = workerThreadFactory;
 
             _tagManager = _managerProvider.Tag;
+            _searchInfo = searchInfo;
 
             BuildProblemPublishers();
         }
@@ -559,8 +560,8 @@ namespace Zaldaro.Engine.Common.Search.Artifacts
         {
             var loggingProblemPublisher = new Zaldaro.Engine.Common.Search.ProblemPublisher.LoggingProblemPublisher(_logger);
             var telemetryProblemPublisher = new Zaldaro.Engine.Common.Search.ProblemPublisher.TelemetryProblemPublisher(_engineTelemetryManager, new Zaldaro.Analytics.GoogleAnalytics.GoogleAnalyticsExceptionStringFormatter(new Zaldaro.Utilities.Exceptions.ExceptionStringFormatter()));
-            // Before UpdateSearchInformation supplies search info, problems go only to the log and
-            // telemetry. After that, they are also written into the case.
+            // Without search info (from the constructor or UpdateSearchInformation), problems go only
+            // to the log and telemetry. With it, they are also written into the case.
             _problemPublishers = _searchInfo == null ?
                 new IProblemPublisher[] { loggingProblemPublisher, telemetryProblemPublisher } :
                 new IProblemPublisher[] { loggingProblemPublisher, telemetryProblemPublisher, new Zaldaro.Engine.Common.Search.ProblemPublisher.DatabaseProblemPublisher(

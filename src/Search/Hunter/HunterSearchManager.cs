@@ -75,15 +75,15 @@ namespace Zaldaro.Engine.Common.Search.Hunter
             {
                 return SearchDefinitionRegistrationTypes.RunOnMemoryBackedImaging;
             }
-            // Backlog items other than None and the three file-system ones all map to
-            // RunOnNonMounting.
+            // Backlog items other than None map to RunOnMounting for a definition searching file slack,
+            // unallocated space or logical files, and to RunOnNonMounting otherwise.
             switch (searchDefinition.BacklogItem)
             {
                 case BacklogItem.None:
                     return SearchDefinitionRegistrationTypes.RunOnImaging;
-                case BacklogItem.FileSlack:
-                case BacklogItem.UnallocatedSpace:
-                case BacklogItem.LogicalFiles:
+                case BacklogItem _ when searchDefinition.FileSlack:
+                case BacklogItem _ when searchDefinition.Unalloc:
+                case BacklogItem _ when searchDefinition.SearchDefinitionType == SearchDefType.FilesAndFolders:
                     return SearchDefinitionRegistrationTypes.RunOnMounting;
                 default:
                     return SearchDefinitionRegistrationTypes.RunOnNonMounting;
@@ -169,7 +169,7 @@ namespace Zaldaro.Engine.Common.Search.Hunter
                 Try.InReleaseMode(() => scanHunter.Hunt(GetContext(source), CancellationToken.None));
             }
             // Reset after all scan hunters so the status lines they set are cleared together.
-            _searchStatus.ResetVars();
+            _searchStatus.ResetVars(_searchStatus.ThreadsWorkItems?.Length ?? 0);
             // Cleared only after every hunter ran; a throw that escapes Try leaves the flag set
             // and the scan reruns next time.
             _runScanHunters = false;
