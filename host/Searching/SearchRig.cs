@@ -135,6 +135,32 @@ namespace Zaldaro.Engine.Host.Searching
             return Farm;
         }
 
+        /// <summary>A step of the caller run once the search information is set up (E7 reloads hit hashes there).</summary>
+        public Action<Zaldaro.Application.Search.SearchDefinitions.SearchInformation> BeforeSearch { get; set; }
+
+        /// <summary>Reads the first column of a query on the case store.</summary>
+        public List<string> Query(string sql)
+        {
+            CaseWriter.CaseDataStore.Flush();
+            var result = new List<string>();
+            using (var connection = new System.Data.SQLite.SQLiteConnection("Data Source=" + Path.Combine(CaseFolder, "Case.mfdb")))
+            {
+                connection.Open();
+                using (var command = connection.CreateCommand())
+                {
+                    command.CommandText = sql;
+                    using (var reader = command.ExecuteReader())
+                    {
+                        while (reader.Read())
+                        {
+                            result.Add(Convert.ToString(reader.GetValue(0)));
+                        }
+                    }
+                }
+            }
+            return result;
+        }
+
         /// <summary>Counts the rows of one table of the case store (hit, hit_hash, source, ...).</summary>
         public long CountRows(string table)
         {

@@ -39,54 +39,137 @@ namespace Zaldaro.Engine.Host.Searching
         public void AddCommands(IDictionary<string, Command> table)
         {
             table["scan"] = new Command("<evidence folder> <case folder> [threads]", 2, Scan);
+            table["dedupe"] = new Command("<evidence folder> <case folder>", 2, Dedupe);
+            table["hitactions"] = new Command("<evidence folder> <case folder>", 2, HitActions);
+            table["privileged"] = new Command("<evidence folder> <case folder> <keyword> <exclude|tag>", 4, Privileged);
         }
 
-        /// <summary>E12: scans a folder end to end and writes its hits into the case.</summary>
+        /// <summary>E12 (with E6, E10, E11): scans a folder end to end and writes its hits into the case.</summary>
         private int Scan(string[] args, TextWriter output)
         {
-            string evidence = Path.GetFullPath(args[0]);
-            string caseFolder = Path.GetFullPath(args[1]);
             int threads = args.Length > 2 ? int.Parse(args[2]) : 2;
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), threads))
+            {
+                return RunScan(rig, args[0], null, output, true);
+            }
+        }
+
+        /// <summary>E7: scans a folder twice into one case; the second scan reloads the hit hashes of the first.</summary>
+        private int Dedupe(string[] args, TextWriter output)
+        {
+            string caseFolder = Path.GetFullPath(args[1]);
+            string evidenceNumber = "dedupe-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var rig = _rigs.Open(caseFolder, 2))
+            {
+                output.WriteLine("first scan");
+                if (RunScan(rig, args[0], evidenceNumber, output, false) != 0) return 1;
+            }
+            using (var rig = _rigs.Open(caseFolder, 2))
+            {
+                output.WriteLine("second scan");
+                rig.BeforeSearch = searchInfo => rig.CaseWriter.ArtifactWriter.ReloadHitHashes(searchInfo.OriginalSource, searchInfo.FileSystem);
+                return RunScan(rig, args[0], evidenceNumber, output, false);
+            }
+        }
+
+        /// <summary>E8: scans a folder with a hit-found action that counts the stored hits and their fragments.</summary>
+        private int HitActions(string[] args, TextWriter output)
+        {
+            var action = new CountingHitAction();
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2, new[] { action }))
+            {
+                int code = RunScan(rig, args[0], null, output, false);
+                output.WriteLine($"actions run: {action.Hits} hits, {action.Fragments} fragments");
+                foreach (var name in action.FragmentNames.OrderBy(n => n))
+                {
+                    output.WriteLine($"fragment: {name}");
+                }
+                return code;
+            }
+        }
+
+        /// <summary>E9: scans a folder screening (exclude) or tagging (tag) hits whose text holds the keyword.</summary>
+        private int Privileged(string[] args, TextWriter output)
+        {
+            string mode = args[3];
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
+            {
+                var tag = rig.CaseWriter.ManagerProvider.Tag.CreateTagForCase(rig.CaseWriter.CaseInfo, "Privileged", "Privileged content",
+                    System.Drawing.Color.Red, Zaldaro.Axiom.Model.Case.Api.Tags.TagType.CustomMulti);
+                var filter = new Zaldaro.Engine.ArtifactProcessing.PrivilegedContentFilter(new[] { (args[2], (Zaldaro.Axiom.Common.Keywords.ITaggableKeyword)new HostKeyword(args[2], tag.Name), tag) });
+                if (mode == "exclude")
+                {
+                    rig.CaseWriter.ArtifactWriter.SetupPrivilegedContentExclusion(filter);
+                }
+                else if (mode == "tag")
+                {
+                    rig.CaseWriter.ArtifactWriter.SetupPrivilegedContentTagging(filter);
+                }
+                else
+                {
+                    output.WriteLine("error: mode is exclude or tag");
+                    return 1;
+                }
+                int code = RunScan(rig, args[0], null, output, false);
+                output.WriteLine($"tagged hits: {rig.CountRows("hit_tag")}");
+                return code;
+            }
+        }
+
+        private int RunScan(SearchRig rig, string evidenceFolder, string evidenceNumber, TextWriter output, bool all)
+        {
+            string evidence = Path.GetFullPath(evidenceFolder);
+            string caseFolder = rig.CaseFolder;
             if (!Directory.Exists(evidence))
             {
                 output.WriteLine($"error: no folder {evidence}");
                 return 1;
             }
 
-            using (var rig = _rigs.Open(caseFolder, threads))
+            var fileSystem = new NativeFileSystem(evidence);
+            var searchDef = FolderDefinition(evidence, fileSystem, evidenceNumber);
+            rig.Status.Initialize(new[] { searchDef });
+            var farm = rig.StartFarm(new[] { searchDef });
+            if (all)
             {
-                var fileSystem = new NativeFileSystem(evidence);
-                var searchDef = FolderDefinition(evidence, fileSystem);
-                rig.Status.Initialize(new[] { searchDef });
-                var farm = rig.StartFarm(new[] { searchDef });
                 output.WriteLine($"work farm: {farm.NumberOfWorkers} workers, timeout {farm.ThreadTimeoutInterval.TotalMinutes} min");
-                rig.CaseWriter.StartScan(DateTime.Now);
-                var hunters = _hunterSearchManagerFactory.Create(new[] { rig.Artifact }, searchDef.Platform, rig.PlatformTranslator);
-                var streamSearcher = new StreamSearcher(rig.Logger, rig.Status, farm, rig.StopwatchFactory, null);
-                var fileSearcher = new FileSearcher(farm, 100, rig.CaseWriter, streamSearcher, rig.StopwatchFactory, new DatabaseSchemaLogger(),
-                    new MimeTypeRetriever(), rig.Status, new Zaldaro.Application.Search.SearchDefinitions.MapDriveSettings(), null,
-                    Zaldaro.Model.Case.SearchingMode.ParseAndCarve, rig.Logger);
-                var searcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, _searchInfoInitializer, rig.CaseWriter,
-                    (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, farm, rig.Status, null, rig.Logger);
-                Exception failure = null;
-                searcher.SearchFailed += (sender, e) => failure = e.Exception;
-                var scanInfo = new ScanInformation<ISource>(s => s.SourceId);
-                searcher.Search(scanInfo, searchDef, new IFileSystem[] { fileSystem }, hunters).Wait();
-                if (failure != null)
-                {
-                    output.WriteLine($"error: {failure.GetType().Name}: {failure.Message}");
-                    rig.Logger.Error("scan failed", failure);
-                    return 1;
-                }
+            }
+            long hitsBefore = rig.CountRows("hit");
+            rig.CaseWriter.StartScan(DateTime.Now);
+            var hunters = _hunterSearchManagerFactory.Create(new[] { rig.Artifact }, searchDef.Platform, rig.PlatformTranslator);
+            var streamSearcher = new StreamSearcher(rig.Logger, rig.Status, farm, rig.StopwatchFactory, null);
+            var fileSearcher = new FileSearcher(farm, 100, rig.CaseWriter, streamSearcher, rig.StopwatchFactory, new DatabaseSchemaLogger(),
+                new MimeTypeRetriever(), rig.Status, new Zaldaro.Application.Search.SearchDefinitions.MapDriveSettings(), null,
+                Zaldaro.Model.Case.SearchingMode.ParseAndCarve, rig.Logger);
+            var initializer = rig.BeforeSearch == null ? (ISearchInfoInitializer)_searchInfoInitializer : new HookedInitializer(_searchInfoInitializer, rig.BeforeSearch);
+            var searcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, initializer, rig.CaseWriter,
+                (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, farm, rig.Status, null, rig.Logger);
+            Exception failure = null;
+            searcher.SearchFailed += (sender, e) => failure = e.Exception;
+            var scanInfo = new ScanInformation<ISource>(s => s.SourceId);
+            searcher.Search(scanInfo, searchDef, new IFileSystem[] { fileSystem }, hunters).Wait();
+            if (failure != null)
+            {
+                output.WriteLine($"error: {failure.GetType().Name}: {failure.Message}");
+                rig.Logger.Error("scan failed", failure);
+                return 1;
+            }
 
-                rig.Status.CompleteSearch();
-                rig.CaseWriter.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out TimeSpan finalizeDuration);
+            rig.Status.CompleteSearch();
+            rig.CaseWriter.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out TimeSpan finalizeDuration);
+            farm.Stop();
+            output.WriteLine($"sources: {rig.CountRows("source")}");
+            output.WriteLine($"hits written: {rig.CountRows("hit") - hitsBefore}");
+            output.WriteLine($"hit hashes: {rig.CountRows("hit_hash")}");
+            if (all)
+            {
+                foreach (var address in rig.Query("SELECT value FROM hit_fragment WHERE name = 'E-mail Address' ORDER BY value"))
+                {
+                    output.WriteLine($"hit: {address}");
+                }
+                PrintCounts(rig, searchDef.LocationInfo.EvidenceNumber, output);
                 rig.Metrics.WriteCaseSearchTimes(caseFolder);
                 rig.Metrics.WritePerformanceMetrics(caseFolder);
-                output.WriteLine($"sources: {rig.CountRows("source")}");
-                output.WriteLine($"hits: {rig.CountRows("hit")}");
-                output.WriteLine($"hit hashes: {rig.CountRows("hit_hash")}");
-                PrintCounts(rig, searchDef.LocationInfo.EvidenceNumber, output);
                 output.WriteLine($"wrote: {Path.Combine(caseFolder, "Case.mfdb")}");
                 output.WriteLine($"wrote: {Path.Combine(caseFolder, "SearchTimes.json")}");
                 output.WriteLine($"wrote: {Path.Combine(caseFolder, "PerformanceMetrics.json")}");
@@ -108,7 +191,7 @@ namespace Zaldaro.Engine.Host.Searching
             }
         }
 
-        private static SearchDefinition FolderDefinition(string folder, IFileSystem fileSystem)
+        private static SearchDefinition FolderDefinition(string folder, IFileSystem fileSystem, string evidenceNumber)
         {
             var location = new LocationInfo
             {
@@ -117,9 +200,85 @@ namespace Zaldaro.Engine.Host.Searching
                 FriendlyName = Path.GetFileName(folder),
                 Platform = Platform.Windows,
                 Type = LocationSelectItemType.Folder,
-                EvidenceNumber = Path.GetFileName(folder) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
+                EvidenceNumber = evidenceNumber ?? Path.GetFileName(folder) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
             };
             return new SearchDefinition(location, new[] { SearchType.AllFilesAndFolders }, SearchDefType.FilesAndFolders);
+        }
+    }
+}
+
+namespace Zaldaro.Engine.Host.Searching
+{
+    using System.Threading;
+    using System.Threading.Tasks;
+    using Zaldaro.Artifacts.Api.Metadata;
+    using Zaldaro.Axiom.Model.Case.Api.Hits;
+    using Zaldaro.Axiom.Model.Case.Api.Tags;
+    using Zaldaro.Engine.Common.Search.Artifacts.HitActions;
+    using Zaldaro.Model.Case;
+
+    /// <summary>The hit-found action the caller adds for E8: counts the stored hits and their fragments.</summary>
+    internal sealed class CountingHitAction : IOnArtifactHitFoundAction
+    {
+        private int _hits;
+        private int _fragments;
+
+        public int Hits => _hits;
+        public int Fragments => _fragments;
+        public System.Collections.Concurrent.ConcurrentDictionary<string, bool> Names { get; } = new System.Collections.Concurrent.ConcurrentDictionary<string, bool>();
+        public IEnumerable<string> FragmentNames => Names.Keys;
+
+        public Task OnHitAsync(IArtifactMetadata artifact, IScanArtifactHit storedHit, IEnumerable<ICategorizedHitFragment> hitFragments, CancellationToken cancellationToken)
+        {
+            Interlocked.Increment(ref _hits);
+            foreach (var fragment in hitFragments)
+            {
+                Interlocked.Increment(ref _fragments);
+                Names[fragment.Name + " (" + fragment.DataType + ")"] = true;
+            }
+            return Task.FromResult(0);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>A privileged-content keyword the examiner enters (E9).</summary>
+    internal sealed class HostKeyword : Zaldaro.Axiom.Common.Keywords.ITaggableKeyword
+    {
+        public HostKeyword(string value, string tagName)
+        {
+            Value = value;
+            TagName = tagName;
+        }
+
+        public string Value { get; }
+        public bool Regex => false;
+        public string TagName { get; }
+    }
+
+    /// <summary>Runs the caller's step (reloading hit hashes) right after the search information is set up.</summary>
+    internal sealed class HookedInitializer : ISearchInfoInitializer
+    {
+        private readonly ISearchInfoInitializer _inner;
+        private readonly Action<Zaldaro.Application.Search.SearchDefinitions.SearchInformation> _after;
+
+        public HookedInitializer(ISearchInfoInitializer inner, Action<Zaldaro.Application.Search.SearchDefinitions.SearchInformation> after)
+        {
+            _inner = inner;
+            _after = after;
+        }
+
+        public Zaldaro.Application.Search.SearchDefinitions.SearchInformation SetupSearchInfo(ISearchDefinition searchDef, IScanInformation<ISource> scanInfo,
+            ILocationInfo locInfo, IEnumerable<IFileSystem> fileSystems, IHunterSearchManager hunterSearchManager, Zaldaro.Engine.Common.Search.ICaseWriter caseWriter,
+            Zaldaro.Io.Filesystems.Api.IThreadSafeFileSystemProvider fileSystemProvider, Zaldaro.Io.Filesystems.Api.IVirtualDisk disk, IVolumeInfo volumeInfo, int numberOfWorkers,
+            ICaseRootSourceWriter rootSourceWriter, ISourceReloader sourceReloader, Action<ISearchDefinition, IFileSystem> initArtifacts)
+        {
+            var info = _inner.SetupSearchInfo(searchDef, scanInfo, locInfo, fileSystems, hunterSearchManager, caseWriter, fileSystemProvider, disk, volumeInfo,
+                numberOfWorkers, rootSourceWriter, sourceReloader, initArtifacts);
+            _after(info);
+            return info;
         }
     }
 }
