@@ -20,7 +20,7 @@ namespace Zaldaro.Engine.Host.Searching
     /// <summary>
     /// Commands of the searching jobs (E1-E12).
     /// </summary>
-    public sealed class SearchingCommands : ICommandGroup
+    public sealed partial class SearchingCommands : ICommandGroup
     {
         private readonly SearchRigFactory _rigs;
         private readonly HunterSearchManagerFactory _hunterSearchManagerFactory;
@@ -42,6 +42,7 @@ namespace Zaldaro.Engine.Host.Searching
             table["dedupe"] = new Command("<evidence folder> <case folder>", 2, Dedupe);
             table["hitactions"] = new Command("<evidence folder> <case folder>", 2, HitActions);
             table["privileged"] = new Command("<evidence folder> <case folder> <keyword> <exclude|tag>", 4, Privileged);
+            AddJobCommands(table);
         }
 
         /// <summary>E12 (with E6, E10, E11): scans a folder end to end and writes its hits into the case.</summary>

@@ -59,7 +59,7 @@ namespace Zaldaro.Axiom.Common.Api.CaseWriting.Helpers
                     return null;
                 }
 
-                carved |= IsCarving(location.Source.SearchType);
+                carved |= IsCarving(location.Source.SearchType) || typeof(Zaldaro.Artifacts.Api.Hunters.ICarvedHunter).IsAssignableFrom(hunterType);
                 if (!sources.ContainsKey(caseSource))
                 {
                     sources.Add(caseSource, location.Offset?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
