@@ -1,0 +1,126 @@
+using System.IO;
+using Xunit;
+
+namespace Zaldaro.Engine.Common.Tests.Searching
+{
+    [Collection("Searching")]
+    public class SearchingJobTests
+    {
+        [Fact]
+        public void E1_FarmRunsEveryWorkItemAndRaisesNewItemStarted()
+        {
+            using (var evidence = new Evidence())
+            {
+                var (code, output) = HostRunner.Run("farm", evidence.Folder, evidence.Case(), "2");
+                Assert.Equal(0, code);
+                Assert.Contains("workers: 2", output);
+                Assert.Contains("work items: 4", output);
+                Assert.Contains("sub-items started: 4", output);
+                Assert.Contains("hits written: 4", output);
+            }
+        }
+
+        [Fact]
+        public void E2_CarveWorkItemsWriteCarvedHitsAndParseThenCarveCallsBack()
+        {
+            using (var evidence = new Evidence())
+            {
+                var carve = HostRunner.Run("workitem", "carve", evidence.Folder, evidence.Case("carve")).Output;
+                Assert.Contains("EmailAddressCarver parsed 0 carved 4", carve);
+                var parseCarve = HostRunner.Run("workitem", "parsecarve", evidence.Folder, evidence.Case("parsecarve")).Output;
+                Assert.Contains("carving callbacks: 4", parseCarve);
+                Assert.Contains("EmailAddressHunter parsed 4 carved 0", parseCarve);
+            }
+        }
+
+        [Fact]
+        public void E3_FileSearcherProbesParsesAndCarvesInChunks()
+        {
+            using (var evidence = new Evidence())
+            {
+                var output = HostRunner.Run("filesearch", "parsecarve", evidence.Folder, evidence.Case()).Output;
+                Assert.Contains("streams searched in chunks: 4", output);
+                Assert.Contains("mime types: application/pdf", output);
+                Assert.Contains("hits written: 4", output);
+                var parseOnly = HostRunner.Run("filesearch", "parse", evidence.Folder, evidence.Case("parse")).Output;
+                Assert.Contains("streams searched in chunks: 0", parseOnly);
+            }
+        }
+
+        [Fact]
+        public void E3_PathSearcherGivesEveryEntryASource()
+        {
+            using (var evidence = new Evidence())
+            {
+                var output = HostRunner.Run("paths", evidence.Folder, evidence.Case()).Output;
+                Assert.Contains("paths queued: 5", output);
+                Assert.Contains("sources created: 5", output);
+            }
+        }
+
+        [Fact]
+        public void E4_MemoryDefinitionRunsItsHuntersOverTheImage()
+        {
+            using (var evidence = new Evidence())
+            {
+                string image = Path.Combine(evidence.Root, "mem.raw");
+                File.WriteAllText(image, "dump root@host.local \0\0 admin@corp.example");
+                var output = HostRunner.Run("hunters", image, evidence.Case()).Output;
+                Assert.Contains("registration type: RunOnMemoryBackedImaging", output);
+                Assert.Contains("hit: admin@corp.example", output);
+                Assert.Contains("hit: root@host.local", output);
+            }
+        }
+
+        [Fact]
+        public void E6_E10_E11_E12_ScanWritesHitsCountsAndPerformanceFiles()
+        {
+            using (var evidence = new Evidence())
+            {
+                var (code, output) = HostRunner.Run("scan", evidence.Folder, evidence.Case());
+                Assert.Equal(0, code);
+                foreach (var address in new[] { "alice@example.com", "bob@example.org", "carol@test.net", "dave@pdf.example" })
+                {
+                    Assert.Contains("hit: " + address, output);
+                }
+                Assert.Contains("hits written: 4", output);
+                Assert.Contains("Windows E-mail Addresses EmailAddressHunter parsed 4 carved 0", output);
+                Assert.Contains("All Files And Folders", File.ReadAllText(Path.Combine(evidence.Case(), "SearchTimes.json")));
+                Assert.Contains("\"ev\"", File.ReadAllText(Path.Combine(evidence.Case(), "PerformanceMetrics.json")));
+            }
+        }
+
+        [Fact]
+        public void E7_SecondScanOfTheSameEvidenceWritesNoDuplicates()
+        {
+            using (var evidence = new Evidence())
+            {
+                var output = HostRunner.Run("dedupe", evidence.Folder, evidence.Case()).Output;
+                Assert.Matches("first scan\\s+sources: 6\\s+hits written: 4", output);
+                Assert.Matches("second scan\\s+sources: 12\\s+hits written: 0", output);
+            }
+        }
+
+        [Fact]
+        public void E8_HitActionsSeeEveryStoredHitWithItsFragments()
+        {
+            using (var evidence = new Evidence())
+            {
+                var output = HostRunner.Run("hitactions", evidence.Folder, evidence.Case()).Output;
+                Assert.Contains("actions run: 4 hits, 12 fragments", output);
+                Assert.Contains("fragment: E-mail Address (String)", output);
+            }
+        }
+
+        [Fact]
+        public void E9_PrivilegedKeywordTagsOnlyTheMatchingHit()
+        {
+            using (var evidence = new Evidence())
+            {
+                var output = HostRunner.Run("privileged", evidence.Folder, evidence.Case(), "alice", "tag").Output;
+                Assert.Contains("hits written: 4", output);
+                Assert.Contains("tagged hits: 1", output);
+            }
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Linq;
+using DiscUtils.DotNetWrapper;
+using Xunit;
+using Zaldaro.Application.Search.Locations;
+using Zaldaro.Artifacts.Api.Engine;
+using Zaldaro.Engine.Artifacts.Searching;
+using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Common.Search.Artifacts;
+using Zaldaro.Engine.Common.Search.Hunter;
+using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Model.Case;
+
+namespace Zaldaro.Engine.Common.Tests.Searching
+{
+    public class SearchingRuleTests
+    {
+        [Theory]
+        [InlineData(SearchDefType.Memory, BacklogItem.Zip, false, "RunOnMemoryBackedImaging")]
+        [InlineData(SearchDefType.Image, BacklogItem.None, true, "RunOnImaging")]
+        [InlineData(SearchDefType.Image, BacklogItem.Zip, true, "RunOnMounting")]
+        [InlineData(SearchDefType.Image, BacklogItem.Zip, false, "RunOnNonMounting")]
+        public void HunterRegistrationTypeFollowsDefinitionKindBacklogItemAndFileSlack(SearchDefType kind, BacklogItem backlogItem, bool fileSlack, string expected)
+        {
+            var parent = new SearchDefinition(new LocationInfo(), new SearchType[0], SearchDefType.Image);
+            var definition = SearchDefinition.ForRootBacklogItem(new LocationInfo(), new SearchType[0], kind, "parent", parent, backlogItem, null);
+            definition.FileSlack = fileSlack;
+            Assert.Equal(expected, HunterSearchManager.GetRegistrationType(definition).ToString());
+        }
+
+        [Fact]
+        public void HitsOfOneArtifactWithoutHunterTypeShareOneCount()
+        {
+            var hits = new ArtifactHits();
+            var artifact = new EmailAddressArtifact();
+            hits.AddOrUpdate(null, HitType.Parsed, null, "rule-evidence", "Windows", artifact);
+            hits.AddOrUpdate(null, HitType.Carved, null, "rule-evidence", "Windows", artifact);
+            var results = hits.Hits.Single().Value.Single().Value.ArtifactResults;
+            var counts = Assert.Single(results);
+            Assert.Equal(typeof(EmailAddressArtifact), counts.Key);
+            Assert.Equal(1u, counts.Value.Parsed);
+            Assert.Equal(1u, counts.Value.Carved);
+        }
+
+        [Fact]
+        public void FileEnumeratorReturnsDirectoriesThenFiles()
+        {
+            using (var evidence = new Evidence())
+            {
+                var enumerator = new FileEnumeratorFactory(new SymLinkParser()).Create(new NativeFileSystem(evidence.Folder), null, Zaldaro.Logging.Logger.Null);
+                var (directories, files) = enumerator.EnumerateFiles(string.Empty, true, int.MaxValue);
+                Assert.Contains(directories, d => d.EndsWith("sub", StringComparison.Ordinal));
+                Assert.Equal(4, files.Count);
+                Assert.DoesNotContain(files, f => f.EndsWith("sub", StringComparison.Ordinal));
+            }
+        }
+    }
+}
