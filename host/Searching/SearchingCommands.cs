@@ -38,7 +38,7 @@ namespace Zaldaro.Engine.Host.Searching
 
         public void AddCommands(IDictionary<string, Command> table)
         {
-            table["scan"] = new Command("<evidence folder> <case folder> [threads]", 2, Scan);
+            table["scan"] = new Command("<evidence folder or raw image> <case folder> [threads]", 2, Scan);
             table["dedupe"] = new Command("<evidence folder> <case folder>", 2, Dedupe);
             table["hitactions"] = new Command("<evidence folder> <case folder>", 2, HitActions);
             table["privileged"] = new Command("<evidence folder> <case folder> <keyword> <exclude|tag>", 4, Privileged);
@@ -117,43 +117,58 @@ namespace Zaldaro.Engine.Host.Searching
             }
         }
 
-        private int RunScan(SearchRig rig, string evidenceFolder, string evidenceNumber, TextWriter output, bool all)
+        private int RunScan(SearchRig rig, string evidencePath, string evidenceNumber, TextWriter output, bool all)
         {
-            string evidence = Path.GetFullPath(evidenceFolder);
+            string evidence = Path.GetFullPath(evidencePath);
             string caseFolder = rig.CaseFolder;
-            if (!Directory.Exists(evidence))
+            var definitions = new List<SearchDefinition>();
+            if (Directory.Exists(evidence))
             {
-                output.WriteLine($"error: no folder {evidence}");
+                definitions.Add(FolderDefinition(evidence, new NativeFileSystem(evidence), evidenceNumber));
+            }
+            else if (File.Exists(evidence))
+            {
+                definitions.AddRange(ImageDefinitions(evidence, evidenceNumber));
+                if (all)
+                {
+                    output.WriteLine($"file systems in the image: {definitions.Count}");
+                }
+            }
+            else
+            {
+                output.WriteLine($"error: no folder or image {evidence}");
                 return 1;
             }
 
-            var fileSystem = new NativeFileSystem(evidence);
-            var searchDef = FolderDefinition(evidence, fileSystem, evidenceNumber);
-            rig.Status.Initialize(new[] { searchDef });
-            var farm = rig.StartFarm(new[] { searchDef });
+            rig.Status.Initialize(definitions);
+            var farm = rig.StartFarm(definitions);
             if (all)
             {
                 output.WriteLine($"work farm: {farm.NumberOfWorkers} workers, timeout {farm.ThreadTimeoutInterval.TotalMinutes} min");
             }
             long hitsBefore = rig.CountRows("hit");
             rig.CaseWriter.StartScan(DateTime.Now);
-            var hunters = _hunterSearchManagerFactory.Create(new[] { rig.Artifact }, searchDef.Platform, rig.PlatformTranslator);
-            var streamSearcher = new StreamSearcher(rig.Logger, rig.Status, farm, rig.StopwatchFactory, null);
-            var fileSearcher = new FileSearcher(farm, 100, rig.CaseWriter, streamSearcher, rig.StopwatchFactory, new DatabaseSchemaLogger(),
-                new MimeTypeRetriever(), rig.Status, new Zaldaro.Application.Search.SearchDefinitions.MapDriveSettings(), null,
-                Zaldaro.Model.Case.SearchingMode.ParseAndCarve, rig.Logger);
-            var initializer = rig.BeforeSearch == null ? (ISearchInfoInitializer)_searchInfoInitializer : new HookedInitializer(_searchInfoInitializer, rig.BeforeSearch);
-            var searcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, initializer, rig.CaseWriter,
-                (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, farm, rig.Status, null, rig.Logger);
-            Exception failure = null;
-            searcher.SearchFailed += (sender, e) => failure = e.Exception;
-            var scanInfo = new ScanInformation<ISource>(s => s.SourceId);
-            searcher.Search(scanInfo, searchDef, new IFileSystem[] { fileSystem }, hunters).Wait();
-            if (failure != null)
+            foreach (var searchDef in definitions)
             {
-                output.WriteLine($"error: {failure.GetType().Name}: {failure.Message}");
-                rig.Logger.Error("scan failed", failure);
-                return 1;
+                var fileSystem = searchDef.LocationInfo.FileSystem;
+                var hunters = _hunterSearchManagerFactory.Create(new[] { rig.Artifact }, searchDef.Platform, rig.PlatformTranslator);
+                var streamSearcher = new StreamSearcher(rig.Logger, rig.Status, farm, rig.StopwatchFactory, null);
+                var fileSearcher = new FileSearcher(farm, 100, rig.CaseWriter, streamSearcher, rig.StopwatchFactory, new DatabaseSchemaLogger(),
+                    new MimeTypeRetriever(), rig.Status, new Zaldaro.Application.Search.SearchDefinitions.MapDriveSettings(), null,
+                    Zaldaro.Model.Case.SearchingMode.ParseAndCarve, rig.Logger);
+                var initializer = rig.BeforeSearch == null ? (ISearchInfoInitializer)_searchInfoInitializer : new HookedInitializer(_searchInfoInitializer, rig.BeforeSearch);
+                var searcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, initializer, rig.CaseWriter,
+                    (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, farm, rig.Status, null, rig.Logger);
+                Exception failure = null;
+                searcher.SearchFailed += (sender, e) => failure = e.Exception;
+                var scanInfo = new ScanInformation<ISource>(s => s.SourceId);
+                searcher.Search(scanInfo, searchDef, new IFileSystem[] { fileSystem }, hunters).Wait();
+                if (failure != null)
+                {
+                    output.WriteLine($"error: {failure.GetType().Name}: {failure.Message}");
+                    rig.Logger.Error("scan failed", failure);
+                    return 1;
+                }
             }
 
             rig.Status.CompleteSearch();
@@ -168,7 +183,10 @@ namespace Zaldaro.Engine.Host.Searching
                 {
                     output.WriteLine($"hit: {address}");
                 }
-                PrintCounts(rig, searchDef.LocationInfo.EvidenceNumber, output);
+                foreach (var searchDef in definitions)
+                {
+                    PrintCounts(rig, searchDef.LocationInfo.EvidenceNumber, output);
+                }
                 rig.Metrics.WriteCaseSearchTimes(caseFolder);
                 rig.Metrics.WritePerformanceMetrics(caseFolder);
                 output.WriteLine($"wrote: {Path.Combine(caseFolder, "Case.mfdb")}");
@@ -176,6 +194,39 @@ namespace Zaldaro.Engine.Host.Searching
                 output.WriteLine($"wrote: {Path.Combine(caseFolder, "PerformanceMetrics.json")}");
             }
             return 0;
+        }
+
+        /// <summary>One search definition for every volume of a raw disk image whose file system opens.</summary>
+        internal static IEnumerable<SearchDefinition> ImageDefinitions(string image, string evidenceNumber)
+        {
+            var model = DiskModel.FromImage(image);
+            int volumeNumber = 0;
+            foreach (var volume in model.PhysicalDiskToLogicalVolumeMap.Values.SelectMany(v => v))
+            {
+                volumeNumber++;
+                foreach (var fileSystemInfo in model.GetFileSystems(volume.Identity))
+                {
+                    var fileSystem = fileSystemInfo.Open(volume);
+                    if (fileSystem == null)
+                    {
+                        continue;
+                    }
+                    var location = new LocationInfo
+                    {
+                        Path = new List<string>(),
+                        ImagePath = image,
+                        FileSystem = fileSystem,
+                        FileSystemInfo = fileSystemInfo,
+                        FriendlyName = $"{Path.GetFileName(image)} volume {volumeNumber} ({fileSystem.FriendlyName})",
+                        VolumeId = volume.Identity,
+                        Type = LocationSelectItemType.Partition,
+                        Platform = Platform.Windows,
+                        EvidenceNumber = (evidenceNumber ?? Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8)) + "-" + volumeNumber,
+                    };
+                    yield return new SearchDefinition(location, new[] { SearchType.AllFilesAndFolders }, SearchDefType.Image);
+                    break;
+                }
+            }
         }
 
         private static void PrintCounts(SearchRig rig, string evidenceNumber, TextWriter output)

@@ -32,6 +32,7 @@ namespace Zaldaro.Engine.Host.Searching
             table["filesearch"] = new Command("<parse|carve|parsecarve> <evidence folder> <case folder>", 3, FileSearch);
             table["paths"] = new Command("<evidence folder> <case folder>", 2, Paths);
             table["hunters"] = new Command("<memory image file> <case folder>", 2, Hunters);
+            table["blockruns"] = new Command("<raw image> <case folder> <first cluster:count|all>...", 3, BlockRuns);
         }
 
         /// <summary>E1: runs one parse work item a file on the work farm and waits for the workers.</summary>
@@ -213,6 +214,66 @@ namespace Zaldaro.Engine.Host.Searching
                 {
                     output.WriteLine($"hit: {address}");
                 }
+            }
+            return 0;
+        }
+
+        /// <summary>E3: searches cluster runs of the first volume of a raw image as one unallocated-clusters source.</summary>
+        private int BlockRuns(string[] args, TextWriter output)
+        {
+            string image = Path.GetFullPath(args[0]);
+            var model = DiskModel.FromImage(image);
+            var volume = model.PhysicalDiskToLogicalVolumeMap.Values.SelectMany(v => v).FirstOrDefault();
+            var fileSystem = volume == null ? null : model.GetFileSystems(volume.Identity).Select(f => f.Open(volume)).FirstOrDefault(f => f != null);
+            if (fileSystem == null)
+            {
+                output.WriteLine($"error: no volume with a file system in {image}");
+                return 1;
+            }
+            long clusterSize = fileSystem.ClusterSize;
+            var runs = args.Skip(2).Select(r => r == "all"
+                ? new Range<long, long>(0, volume.Length / clusterSize)
+                : new Range<long, long>(long.Parse(r.Split(':')[0]), long.Parse(r.Split(':')[1]))).ToList();
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
+            {
+                var location = new Zaldaro.Application.Search.Locations.LocationInfo
+                {
+                    Path = new List<string>(),
+                    ImagePath = image,
+                    FileSystem = fileSystem,
+                    FriendlyName = Path.GetFileName(image),
+                    VolumeId = volume.Identity,
+                    Type = Zaldaro.Application.Search.Locations.LocationSelectItemType.Partition,
+                    Platform = Zaldaro.Axiom.Platform.Api.Platform.Windows,
+                    EvidenceNumber = Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
+                };
+                var definition = new SearchDefinition(location, new[] { SearchType.Unallocated }, SearchDefType.Image);
+                rig.Status.Initialize(new[] { definition });
+                rig.StartFarm(new[] { definition });
+                rig.CaseWriter.StartScan(DateTime.Now);
+                rig.Status.StartSearchDefinition(definition);
+                var hunters = _hunterSearchManagerFactory.Create(new[] { rig.Artifact }, definition.Platform, rig.PlatformTranslator);
+                var scanInfo = new ScanInformation<ISource>(s => s.SourceId);
+                var searchInfo = _searchInfoInitializer.SetupSearchInfo(definition, scanInfo, location, new[] { fileSystem }, hunters, rig.CaseWriter,
+                    null, volume.Disk, volume, rig.Farm.NumberOfWorkers, (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, null, (d, fs) => { });
+                searchInfo.FileFolderSourcePrefix = searchInfo.FileFolderSourcePrefix ?? scanInfo.ExploredSources.GetPathBySource(searchInfo.OriginalSource) ?? string.Empty;
+                searchInfo.Type = SearchType.Unallocated;
+                searchInfo.CurrentSource = searchInfo.OriginalSource;
+                rig.Status.StartSearchTypeByteCount(SearchType.Unallocated, rig.Farm.NumberOfWorkers);
+                var streamSearcher = new StreamSearcher(rig.Logger, rig.Status, rig.Farm, rig.StopwatchFactory, null);
+                new BlockRunSearcher(rig.CaseWriter, rig.Status, streamSearcher)
+                    .SearchBlockRuns(fileSystem, searchInfo, definition, volume, () => runs, SearchType.Unallocated, SourceType.UnallocatedClusters);
+                rig.Farm.WaitForWorkerThreads();
+                rig.CaseWriter.ArtifactWriter.Flush();
+                output.WriteLine($"cluster size: {clusterSize}");
+                output.WriteLine($"runs: {string.Join(" ", runs.Select(r => r.Offset + ":" + r.Count))}");
+                output.WriteLine($"block run source: {searchInfo.CurrentSource?.FriendlyValue}, size {rig.Query("SELECT value FROM source_attribute WHERE name = 'LogicalFileSize' ORDER BY rowid DESC LIMIT 1").FirstOrDefault()}");
+                output.WriteLine($"hits written: {rig.CountRows("hit")}");
+                foreach (var address in rig.Query("SELECT value FROM hit_fragment WHERE name = 'E-mail Address' ORDER BY value"))
+                {
+                    output.WriteLine($"hit: {address}");
+                }
+                PrintCounts(rig, location.EvidenceNumber, output);
             }
             return 0;
         }

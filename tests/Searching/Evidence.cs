@@ -27,6 +27,13 @@ namespace Zaldaro.Engine.Common.Tests.Searching
 
         public string Case(string name = "case") => Path.Combine(Root, name);
 
+        /// <summary>A raw disk image (MBR, one FAT volume) of the evidence folder, made by the imager stand-in.</summary>
+        public string Image()
+        {
+            return new Zaldaro.Imager.Imaging.RawImagingRunner()
+                .WriteImage(new Zaldaro.Imager.Devices.LocalDevice(Folder), Path.Combine(Root, "image"), "ev", System.Threading.CancellationToken.None)[0].Path;
+        }
+
         public void Dispose()
         {
             try

@@ -122,5 +122,29 @@ namespace Zaldaro.Engine.Common.Tests.Searching
                 Assert.Contains("tagged hits: 1", output);
             }
         }
+    
+        [Fact]
+        public void E12_ScanOfARawImageWritesTheHitsOfItsFileSystem()
+        {
+            using (var evidence = new Evidence())
+            {
+                var output = HostRunner.Run("scan", evidence.Image(), evidence.Case()).Output;
+                Assert.Contains("file systems in the image: 1", output);
+                Assert.Contains("hit: dave@pdf.example", output);
+                Assert.Contains("hits written: 4", output);
+            }
+        }
+
+        [Fact]
+        public void E3_BlockRunsAreCarvedAsOneUnallocatedSource()
+        {
+            using (var evidence = new Evidence())
+            {
+                var output = HostRunner.Run("blockruns", evidence.Image(), evidence.Case(), "all").Output;
+                Assert.Contains("block run source: UnallocatedClusters", output);
+                Assert.Contains("hit: carol@test.net", output);
+                Assert.Contains("EmailAddressCarver parsed 0 carved 4", output);
+            }
+        }
     }
 }
