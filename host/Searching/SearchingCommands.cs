@@ -147,6 +147,8 @@ namespace Zaldaro.Engine.Host.Searching
                 output.WriteLine($"work farm: {farm.NumberOfWorkers} workers, timeout {farm.ThreadTimeoutInterval.TotalMinutes} min");
             }
             long hitsBefore = rig.CountRows("hit");
+            var searchThreadStopwatch = rig.StopwatchFactory.Create();
+            searchThreadStopwatch.Start();
             rig.CaseWriter.StartScan(DateTime.Now);
             foreach (var searchDef in definitions)
             {
@@ -173,7 +175,14 @@ namespace Zaldaro.Engine.Host.Searching
 
             rig.Status.CompleteSearch();
             rig.CaseWriter.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out TimeSpan finalizeDuration);
+            searchThreadStopwatch.Stop();
+            rig.Metrics.AppendSearchThreadSummary(searchThreadStopwatch);
             farm.Stop();
+            // The workers add their summaries to the metrics as they exit.
+            while (!farm.DidAllWorkersExit(true))
+            {
+                System.Threading.Thread.Sleep(10);
+            }
             output.WriteLine($"sources: {rig.CountRows("source")}");
             output.WriteLine($"hits written: {rig.CountRows("hit") - hitsBefore}");
             output.WriteLine($"hit hashes: {rig.CountRows("hit_hash")}");

@@ -32,6 +32,7 @@ namespace Zaldaro.Engine.Host.Searching
             table["filesearch"] = new Command("<parse|carve|parsecarve> <evidence folder> <case folder>", 3, FileSearch);
             table["paths"] = new Command("<evidence folder> <case folder>", 2, Paths);
             table["hunters"] = new Command("<memory image file> <case folder>", 2, Hunters);
+            table["memory"] = new Command("<memory image file> <case folder>", 2, Memory);
             table["blockruns"] = new Command("<raw image> <case folder> <first cluster:count|all>...", 3, BlockRuns);
         }
 
@@ -268,6 +269,76 @@ namespace Zaldaro.Engine.Host.Searching
                 output.WriteLine($"cluster size: {clusterSize}");
                 output.WriteLine($"runs: {string.Join(" ", runs.Select(r => r.Offset + ":" + r.Count))}");
                 output.WriteLine($"block run source: {searchInfo.CurrentSource?.FriendlyValue}, size {rig.Query("SELECT value FROM source_attribute WHERE name = 'LogicalFileSize' ORDER BY rowid DESC LIMIT 1").FirstOrDefault()}");
+                output.WriteLine($"hits written: {rig.CountRows("hit")}");
+                foreach (var address in rig.Query("SELECT value FROM hit_fragment WHERE name = 'E-mail Address' ORDER BY value"))
+                {
+                    output.WriteLine($"hit: {address}");
+                }
+                PrintCounts(rig, location.EvidenceNumber, output);
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// E5: searches a memory image through MemorySearcherFactory and MemorySearcher (carving, then the memory hunters).
+        /// The searcher requires an ISourceReloader, whose only class (SourceReloader) is out of the build: the command
+        /// prints the error the factory reports.
+        /// </summary>
+        private int Memory(string[] args, TextWriter output)
+        {
+            string image = Path.GetFullPath(args[0]);
+            if (!File.Exists(image))
+            {
+                output.WriteLine($"error: no file {image}");
+                return 1;
+            }
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
+            {
+                var fileSystem = new NativeFileSystem(Path.GetDirectoryName(image));
+                var location = new Zaldaro.Application.Search.Locations.LocationInfo
+                {
+                    Path = new List<string> { image },
+                    ImagePath = image,
+                    FileSystem = fileSystem,
+                    FriendlyName = Path.GetFileName(image),
+                    Platform = Zaldaro.Axiom.Platform.Api.Platform.Windows,
+                    Type = Zaldaro.Application.Search.Locations.LocationSelectItemType.ImageFile,
+                    EvidenceNumber = Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
+                };
+                var definition = new SearchDefinition(location, new[] { SearchType.Memory, SearchType.CarvingMemory }, SearchDefType.Memory)
+                {
+                    SelectedMemoryProfile = new Zaldaro.Volatility.Models.MemoryProfile("Win10x64", "0x0"),
+                };
+                rig.Status.Initialize(new[] { definition });
+                var farm = rig.StartFarm(new[] { definition });
+                rig.CaseWriter.StartScan(DateTime.Now);
+                var fileSearcher = new FileSearcher(farm, 100, rig.CaseWriter, new StreamSearcher(rig.Logger, rig.Status, farm, rig.StopwatchFactory, null),
+                    rig.StopwatchFactory, new DatabaseSchemaLogger(), new MimeTypeRetriever(), rig.Status,
+                    new Zaldaro.Application.Search.SearchDefinitions.MapDriveSettings(), null, Zaldaro.Model.Case.SearchingMode.CarveOnly, rig.Logger);
+                var fileSystemSearcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, _searchInfoInitializer, rig.CaseWriter,
+                    (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, farm, rig.Status, null, rig.Logger);
+                ISourceReloader sourceReloader = null; // SourceReloader, its only class, is out of the build (issue #4)
+                ISearcher searcher;
+                try
+                {
+                    searcher = new MemorySearcherFactory(rig.Logger, new Zaldaro.Engine.Features.Volatility.VolatilityFeatureFactory(), rig.Telemetry)
+                        .Create(farm, fileSystemSearcher, rig.CaseWriter, sourceReloader);
+                }
+                catch (ArgumentException e)
+                {
+                    output.WriteLine($"error: {e.GetType().Name}: {e.Message}");
+                    return 1;
+                }
+                Exception failure = null;
+                searcher.SearchFailed += (sender, e) => failure = e.Exception;
+                searcher.RegisterFeatures(definition, rig.Gatherer, new Zaldaro.Model.Case.Jobs.IPreProcessingResult[0]);
+                var hunters = _hunterSearchManagerFactory.Create(new[] { rig.Artifact }, definition.Platform, rig.PlatformTranslator);
+                searcher.Search(new ScanInformation<ISource>(s => s.SourceId), definition, new IFileSystem[] { fileSystem }, hunters).Wait();
+                if (failure != null)
+                {
+                    output.WriteLine($"error: {failure.GetType().Name}: {failure.Message}");
+                    return 1;
+                }
                 output.WriteLine($"hits written: {rig.CountRows("hit")}");
                 foreach (var address in rig.Query("SELECT value FROM hit_fragment WHERE name = 'E-mail Address' ORDER BY value"))
                 {

@@ -86,7 +86,10 @@ namespace Zaldaro.Engine.Common.Tests.Searching
                 Assert.Contains("hits written: 4", output);
                 Assert.Contains("Windows E-mail Addresses EmailAddressHunter parsed 4 carved 0", output);
                 Assert.Contains("All Files And Folders", File.ReadAllText(Path.Combine(evidence.Case(), "SearchTimes.json")));
-                Assert.Contains("\"ev\"", File.ReadAllText(Path.Combine(evidence.Case(), "PerformanceMetrics.json")));
+                string metrics = File.ReadAllText(Path.Combine(evidence.Case(), "PerformanceMetrics.json"));
+                Assert.Contains("\"ev\"", metrics);
+                Assert.Contains("\"WallClockMs\"", metrics);
+                Assert.Contains("\"Worker Thread 0\"", metrics);
             }
         }
 
