@@ -54,6 +54,7 @@ namespace Zaldaro.Engine.Host.Searching
     public sealed class SearchRig : IDisposable
     {
         private readonly List<IDataStore> _stores = new List<IDataStore>();
+        private readonly TempFileManager _tempFileManager;
 
         public SearchRig(string caseFolder, int threads, IFeatureManager features, IEnumerable<IOnArtifactHitFoundAction> actions = null)
         {
@@ -90,7 +91,7 @@ namespace Zaldaro.Engine.Host.Searching
             ICaseInfo caseRecord = records.CaseInfo;
             IScan scanRecord = records.Scans.First().Scan;
 
-            var tempFileManager = new TempFileManager(Path.Combine(Path.GetTempPath(), "zaldaro-" + Guid.NewGuid().ToString("N")));
+            var tempFileManager = _tempFileManager = new TempFileManager(Path.Combine(Path.GetTempPath(), "zaldaro-" + Guid.NewGuid().ToString("N")));
             var keyGenerator = new SourceKeyGenerator();
             SharedHits = new SharedEngineHitsCollection(new ConcurrentQueue<IEngineHit>());
             var sourceHelper = new SourceHelperFactory().Create(provider);
@@ -197,6 +198,7 @@ namespace Zaldaro.Engine.Host.Searching
             Farm?.Stop();
             Engine.Dispose();
             CaseWriter.Dispose();
+            _tempFileManager.Dispose();
             foreach (var store in _stores)
             {
                 store.Flush();
