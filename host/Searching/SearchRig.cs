@@ -86,7 +86,7 @@ namespace Zaldaro.Engine.Host.Searching
             var caseInfo = new HostCaseInfo(Path.GetFileName(Path.GetFullPath(caseFolder).TrimEnd(Path.DirectorySeparatorChar)));
             var scan = new HostScan(typeIdFactory.CreateLegacyId<ScanTypeId>(), caseInfo, DateTime.Now);
             var details = new CaseDetails(caseInfo, caseFolder, null, null,
-                new IScanDetails[] { new ReadOnlyScanDetails(scan, user, null, "scan", 0, 0) });
+                new IScanDetails[] { new ReadOnlyScanDetails(scan, user, null, caseInfo.Name, 0, 0) });
             var records = new NcfCaseGenerator().GenerateCaseRecords(details, provider, attachmentConfiguration, DateTime.Now, "Zaldaro", "1.0");
             ICaseInfo caseRecord = records.CaseInfo;
             IScan scanRecord = records.Scans.First().Scan;

@@ -39,7 +39,7 @@ namespace Zaldaro.Engine.Host.Searching
         public void AddCommands(IDictionary<string, Command> table)
         {
             table["scan"] = new Command("<evidence folder or raw image> <case folder> [threads]", 2, Scan);
-            table["dedupe"] = new Command("<evidence folder> <case folder>", 2, Dedupe);
+            table["dedupe"] = new Command("<evidence folder> <case folder> <evidence number>", 3, Dedupe);
             table["hitactions"] = new Command("<evidence folder> <case folder>", 2, HitActions);
             table["privileged"] = new Command("<evidence folder> <case folder> <keyword> <exclude|tag>", 4, Privileged);
             AddJobCommands(table);
@@ -55,21 +55,26 @@ namespace Zaldaro.Engine.Host.Searching
             }
         }
 
-        /// <summary>E7: scans a folder twice into one case; the second scan reloads the hit hashes of the first.</summary>
+        /// <summary>
+        /// E7: scans a folder into a case under the given evidence number, after reloading the hit hashes of every
+        /// root source the case already holds, so that hits found by earlier scans (of earlier runs) are duplicates.
+        /// </summary>
         private int Dedupe(string[] args, TextWriter output)
         {
-            string caseFolder = Path.GetFullPath(args[1]);
-            string evidenceNumber = "dedupe-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            using (var rig = _rigs.Open(caseFolder, 2))
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
             {
-                output.WriteLine("first scan");
-                if (RunScan(rig, args[0], evidenceNumber, output, false) != 0) return 1;
-            }
-            using (var rig = _rigs.Open(caseFolder, 2))
-            {
-                output.WriteLine("second scan");
-                rig.BeforeSearch = searchInfo => rig.CaseWriter.ArtifactWriter.ReloadHitHashes(searchInfo.OriginalSource, searchInfo.FileSystem);
-                return RunScan(rig, args[0], evidenceNumber, output, false);
+                var provider = rig.CaseWriter.ManagerProvider;
+                var roots = provider.Source.GetSourceEvidenceByCase(rig.CaseWriter.CaseInfo)
+                    .Select(e => provider.Source.GetBySourceId(e.SourceId)).Where(s => s != null).ToList();
+                output.WriteLine($"earlier root sources: {roots.Count}");
+                rig.BeforeSearch = searchInfo =>
+                {
+                    foreach (var root in roots)
+                    {
+                        rig.CaseWriter.ArtifactWriter.ReloadHitHashes(root, searchInfo.FileSystem);
+                    }
+                };
+                return RunScan(rig, args[0], args[2], output, false);
             }
         }
 

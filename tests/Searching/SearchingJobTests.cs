@@ -94,13 +94,36 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E7_SecondScanOfTheSameEvidenceWritesNoDuplicates()
+        public void E7_ReloadedHitHashesMakeARescanInANewProcessWriteNoDuplicates()
         {
             using (var evidence = new Evidence())
             {
-                var output = HostRunner.Run("dedupe", evidence.Folder, evidence.Case()).Output;
-                Assert.Matches("first scan\\s+sources: 6\\s+hits written: 4", output);
-                Assert.Matches("second scan\\s+sources: 12\\s+hits written: 0", output);
+                // Separate processes, so only the hashes reloaded from the case can tell the hits are duplicates.
+                string first = RunHostProcess("dedupe", evidence.Folder, evidence.Case(), "EV-1");
+                Assert.Contains("earlier root sources: 0", first);
+                Assert.Contains("hits written: 4", first);
+                string second = RunHostProcess("dedupe", evidence.Folder, evidence.Case(), "EV-1");
+                Assert.Contains("earlier root sources: 1", second);
+                Assert.Contains("hits written: 0", second);
+            }
+        }
+
+        private static string RunHostProcess(params string[] args)
+        {
+            string host = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Zaldaro.Engine.Host.exe");
+            var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + host + "\" " + string.Join(" ", System.Linq.Enumerable.Select(args, a => "\"" + a + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            using (var process = System.Diagnostics.Process.Start(start))
+            {
+                process.ErrorDataReceived += (sender, e) => { };
+                process.BeginErrorReadLine();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
             }
         }
 
