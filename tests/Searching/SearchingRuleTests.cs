@@ -55,5 +55,19 @@ namespace Zaldaro.Engine.Common.Tests.Searching
                 Assert.DoesNotContain(files, f => f.EndsWith("sub", StringComparison.Ordinal));
             }
         }
+    
+        [Fact]
+        public void CarvedWorkItemGivesItsBufferBackToThePool()
+        {
+            var pool = new Zaldaro.Engine.Common.Multithreading.BufferPool(1, 16);
+            byte[] buffer = pool.Get();
+            var info = new Zaldaro.Application.Search.SearchDefinitions.SearchInformation(Zaldaro.Axiom.Model.Case.Api.Sources.SourceType.File, null,
+                new Zaldaro.Application.Ief.Api.Search.ScanInformation<Zaldaro.Axiom.Model.Case.Api.Sources.ISource>(s => s.SourceId)) { Stream = new MemoryStream(buffer) };
+            var item = new Zaldaro.Engine.Common.Multithreading.CarvedWorkItem(info.Stream, buffer, 0, null, info, pool, 0, buffer.Length,
+                new Zaldaro.Engine.Profiling.ExecutionStopwatchFactory(), null, new Zaldaro.Artifacts.Api.Metadata.Ids.HuntStatusId[0]);
+            // An all-zero buffer is not carved; the work item still ends by cleaning up.
+            item.DoWork(null, null, null, null, null);
+            Assert.Same(buffer, pool.Get());
+        }
     }
 }
