@@ -178,6 +178,7 @@ namespace Zaldaro.Engine.Host.Searching
                 }
             }
 
+            rig.Status.FinishCurrentSearchDefinitions();
             rig.Status.CompleteSearch();
             rig.CaseWriter.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out TimeSpan finalizeDuration);
             searchThreadStopwatch.Stop();
@@ -193,6 +194,7 @@ namespace Zaldaro.Engine.Host.Searching
             output.WriteLine($"hit hashes: {rig.CountRows("hit_hash")}");
             if (all)
             {
+                output.WriteLine($"search status: {definitions.Count(d => rig.Status.FinishedSearchDefinitions.Contains(d))} of {definitions.Count} definitions finished, running {rig.Status.IsSearchRunning}, worker timeouts {rig.Status.HadThreadTimeout}, {rig.Status.ElapsedTime.TotalMilliseconds:0} ms");
                 foreach (var address in rig.Query("SELECT value FROM hit_fragment WHERE name = 'E-mail Address' ORDER BY value"))
                 {
                     output.WriteLine($"hit: {address}");

@@ -85,6 +85,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
                 }
                 Assert.Contains("hits written: 4", output);
                 Assert.Contains("Windows E-mail Addresses EmailAddressHunter parsed 4 carved 0", output);
+                Assert.Contains("search status: 1 of 1 definitions finished", output);
                 Assert.Contains("All Files And Folders", File.ReadAllText(Path.Combine(evidence.Case(), "SearchTimes.json")));
                 string metrics = File.ReadAllText(Path.Combine(evidence.Case(), "PerformanceMetrics.json"));
                 Assert.Contains("\"ev\"", metrics);
