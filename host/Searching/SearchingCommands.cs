@@ -1,0 +1,352 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DiscUtils;
+using DiscUtils.DotNetWrapper;
+using Zaldaro.Application.Ief.Api.Search;
+using Zaldaro.Application.Search.Locations;
+using Zaldaro.Artifacts.Api.Engine;
+using Zaldaro.Axiom.Model.Case.Api.Scan;
+using Zaldaro.Axiom.Model.Case.Api.Sources;
+using Zaldaro.Axiom.Platform.Api;
+using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Common.Search.Hunter;
+using Zaldaro.Engine.Common.Search.Sources;
+using Zaldaro.Engine.Common.SearchDefinitions;
+
+namespace Zaldaro.Engine.Host.Searching
+{
+    /// <summary>
+    /// Commands of the searching jobs (E1-E12).
+    /// </summary>
+    public sealed partial class SearchingCommands : ICommandGroup
+    {
+        private readonly SearchRigFactory _rigs;
+        private readonly HunterSearchManagerFactory _hunterSearchManagerFactory;
+        private readonly SearchInfoInitializer _searchInfoInitializer;
+        private readonly FileEnumeratorFactory _fileEnumeratorFactory;
+
+        public SearchingCommands(SearchRigFactory rigs, HunterSearchManagerFactory hunterSearchManagerFactory,
+            SearchInfoInitializer searchInfoInitializer, FileEnumeratorFactory fileEnumeratorFactory)
+        {
+            _rigs = rigs;
+            _hunterSearchManagerFactory = hunterSearchManagerFactory;
+            _searchInfoInitializer = searchInfoInitializer;
+            _fileEnumeratorFactory = fileEnumeratorFactory;
+        }
+
+        public void AddCommands(IDictionary<string, Command> table)
+        {
+            table["scan"] = new Command("<evidence folder or raw image> <case folder> [threads]", 2, Scan);
+            table["dedupe"] = new Command("<evidence folder> <case folder> <evidence number>", 3, Dedupe);
+            table["hitactions"] = new Command("<evidence folder> <case folder>", 2, HitActions);
+            table["privileged"] = new Command("<evidence folder> <case folder> <keyword> <exclude|tag>", 4, Privileged);
+            AddJobCommands(table);
+        }
+
+        /// <summary>E12 (with E6, E10, E11): scans a folder end to end and writes its hits into the case.</summary>
+        private int Scan(string[] args, TextWriter output)
+        {
+            int threads = args.Length > 2 ? int.Parse(args[2]) : 2;
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), threads))
+            {
+                return RunScan(rig, args[0], null, output, true);
+            }
+        }
+
+        /// <summary>
+        /// E7: scans a folder into a case under the given evidence number, after reloading the hit hashes of every
+        /// root source the case already holds, so that hits found by earlier scans (of earlier runs) are duplicates.
+        /// </summary>
+        private int Dedupe(string[] args, TextWriter output)
+        {
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
+            {
+                var provider = rig.CaseWriter.ManagerProvider;
+                var roots = provider.Source.GetSourceEvidenceByCase(rig.CaseWriter.CaseInfo)
+                    .Select(e => provider.Source.GetBySourceId(e.SourceId)).Where(s => s != null).ToList();
+                output.WriteLine($"earlier root sources: {roots.Count}");
+                rig.BeforeSearch = searchInfo =>
+                {
+                    foreach (var root in roots)
+                    {
+                        rig.CaseWriter.ArtifactWriter.ReloadHitHashes(root, searchInfo.FileSystem);
+                    }
+                };
+                return RunScan(rig, args[0], args[2], output, false);
+            }
+        }
+
+        /// <summary>E8: scans a folder with a hit-found action that counts the stored hits and their fragments.</summary>
+        private int HitActions(string[] args, TextWriter output)
+        {
+            var action = new CountingHitAction();
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2, new[] { action }))
+            {
+                int code = RunScan(rig, args[0], null, output, false);
+                output.WriteLine($"actions run: {action.Hits} hits, {action.Fragments} fragments");
+                foreach (var name in action.FragmentNames.OrderBy(n => n))
+                {
+                    output.WriteLine($"fragment: {name}");
+                }
+                return code;
+            }
+        }
+
+        /// <summary>E9: scans a folder screening (exclude) or tagging (tag) hits whose text holds the keyword.</summary>
+        private int Privileged(string[] args, TextWriter output)
+        {
+            string mode = args[3];
+            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
+            {
+                var tag = rig.CaseWriter.ManagerProvider.Tag.CreateTagForCase(rig.CaseWriter.CaseInfo, "Privileged", "Privileged content",
+                    System.Drawing.Color.Red, Zaldaro.Axiom.Model.Case.Api.Tags.TagType.CustomMulti);
+                var filter = new Zaldaro.Engine.ArtifactProcessing.PrivilegedContentFilter(new[] { (args[2], (Zaldaro.Axiom.Common.Keywords.ITaggableKeyword)new HostKeyword(args[2], tag.Name), tag) });
+                if (mode == "exclude")
+                {
+                    rig.CaseWriter.ArtifactWriter.SetupPrivilegedContentExclusion(filter);
+                }
+                else if (mode == "tag")
+                {
+                    rig.CaseWriter.ArtifactWriter.SetupPrivilegedContentTagging(filter);
+                }
+                else
+                {
+                    output.WriteLine("error: mode is exclude or tag");
+                    return 1;
+                }
+                int code = RunScan(rig, args[0], null, output, false);
+                output.WriteLine($"tagged hits: {rig.CountRows("hit_tag")}");
+                return code;
+            }
+        }
+
+        private int RunScan(SearchRig rig, string evidencePath, string evidenceNumber, TextWriter output, bool all)
+        {
+            string evidence = Path.GetFullPath(evidencePath);
+            string caseFolder = rig.CaseFolder;
+            var definitions = new List<SearchDefinition>();
+            if (Directory.Exists(evidence))
+            {
+                definitions.Add(FolderDefinition(evidence, new NativeFileSystem(evidence), evidenceNumber));
+            }
+            else if (File.Exists(evidence))
+            {
+                definitions.AddRange(ImageDefinitions(evidence, evidenceNumber));
+                if (all)
+                {
+                    output.WriteLine($"file systems in the image: {definitions.Count}");
+                }
+            }
+            else
+            {
+                output.WriteLine($"error: no folder or image {evidence}");
+                return 1;
+            }
+
+            rig.Status.Initialize(definitions);
+            var farm = rig.StartFarm(definitions);
+            if (all)
+            {
+                output.WriteLine($"work farm: {farm.NumberOfWorkers} workers, timeout {farm.ThreadTimeoutInterval.TotalMinutes} min");
+            }
+            long hitsBefore = rig.CountRows("hit");
+            var searchThreadStopwatch = rig.StopwatchFactory.Create();
+            searchThreadStopwatch.Start();
+            rig.CaseWriter.StartScan(DateTime.Now);
+            foreach (var searchDef in definitions)
+            {
+                var fileSystem = searchDef.LocationInfo.FileSystem;
+                var hunters = _hunterSearchManagerFactory.Create(new[] { rig.Artifact }, searchDef.Platform, rig.PlatformTranslator);
+                var streamSearcher = new StreamSearcher(rig.Logger, rig.Status, farm, rig.StopwatchFactory, null);
+                var fileSearcher = new FileSearcher(farm, 100, rig.CaseWriter, streamSearcher, rig.StopwatchFactory, new DatabaseSchemaLogger(),
+                    new MimeTypeRetriever(), rig.Status, new Zaldaro.Application.Search.SearchDefinitions.MapDriveSettings(), null,
+                    Zaldaro.Model.Case.SearchingMode.ParseAndCarve, rig.Logger);
+                var initializer = rig.BeforeSearch == null ? (ISearchInfoInitializer)_searchInfoInitializer : new HookedInitializer(_searchInfoInitializer, rig.BeforeSearch);
+                var searcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, initializer, rig.CaseWriter,
+                    (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, farm, rig.Status, null, rig.Logger);
+                Exception failure = null;
+                searcher.SearchFailed += (sender, e) => failure = e.Exception;
+                var scanInfo = new ScanInformation<ISource>(s => s.SourceId);
+                searcher.Search(scanInfo, searchDef, new IFileSystem[] { fileSystem }, hunters).Wait();
+                if (failure != null)
+                {
+                    output.WriteLine($"error: {failure.GetType().Name}: {failure.Message}");
+                    rig.Logger.Error("scan failed", failure);
+                    return 1;
+                }
+            }
+
+            rig.Status.FinishCurrentSearchDefinitions();
+            rig.Status.CompleteSearch();
+            rig.CaseWriter.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out TimeSpan finalizeDuration);
+            searchThreadStopwatch.Stop();
+            rig.Metrics.AppendSearchThreadSummary(searchThreadStopwatch);
+            farm.Stop();
+            // The workers add their summaries to the metrics as they exit.
+            while (!farm.DidAllWorkersExit(true))
+            {
+                System.Threading.Thread.Sleep(10);
+            }
+            output.WriteLine($"sources: {rig.CountRows("source")}");
+            output.WriteLine($"hits written: {rig.CountRows("hit") - hitsBefore}");
+            output.WriteLine($"hit hashes: {rig.CountRows("hit_hash")}");
+            if (all)
+            {
+                output.WriteLine($"search status: {definitions.Count(d => rig.Status.FinishedSearchDefinitions.Contains(d))} of {definitions.Count} definitions finished, running {rig.Status.IsSearchRunning}, worker timeouts {rig.Status.HadThreadTimeout}, {rig.Status.ElapsedTime.TotalMilliseconds:0} ms");
+                foreach (var address in rig.Query("SELECT value FROM hit_fragment WHERE name = 'E-mail Address' ORDER BY value"))
+                {
+                    output.WriteLine($"hit: {address}");
+                }
+                foreach (var searchDef in definitions)
+                {
+                    PrintCounts(rig, searchDef.LocationInfo.EvidenceNumber, output);
+                }
+                rig.Metrics.WriteCaseSearchTimes(caseFolder);
+                rig.Metrics.WritePerformanceMetrics(caseFolder);
+                output.WriteLine($"wrote: {Path.Combine(caseFolder, "Case.mfdb")}");
+                output.WriteLine($"wrote: {Path.Combine(caseFolder, "SearchTimes.json")}");
+                output.WriteLine($"wrote: {Path.Combine(caseFolder, "PerformanceMetrics.json")}");
+            }
+            return 0;
+        }
+
+        /// <summary>One search definition for every volume of a raw disk image whose file system opens.</summary>
+        internal static IEnumerable<SearchDefinition> ImageDefinitions(string image, string evidenceNumber)
+        {
+            var model = DiskModel.FromImage(image);
+            int volumeNumber = 0;
+            foreach (var volume in model.PhysicalDiskToLogicalVolumeMap.Values.SelectMany(v => v))
+            {
+                volumeNumber++;
+                foreach (var fileSystemInfo in model.GetFileSystems(volume.Identity))
+                {
+                    var fileSystem = fileSystemInfo.Open(volume);
+                    if (fileSystem == null)
+                    {
+                        continue;
+                    }
+                    var location = new LocationInfo
+                    {
+                        Path = new List<string>(),
+                        ImagePath = image,
+                        FileSystem = fileSystem,
+                        FileSystemInfo = fileSystemInfo,
+                        FriendlyName = $"{Path.GetFileName(image)} volume {volumeNumber} ({fileSystem.FriendlyName})",
+                        VolumeId = volume.Identity,
+                        Type = LocationSelectItemType.Partition,
+                        Platform = Platform.Windows,
+                        EvidenceNumber = (evidenceNumber ?? Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8)) + "-" + volumeNumber,
+                    };
+                    yield return new SearchDefinition(location, new[] { SearchType.AllFilesAndFolders }, SearchDefType.Image);
+                    break;
+                }
+            }
+        }
+
+        private static void PrintCounts(SearchRig rig, string evidenceNumber, TextWriter output)
+        {
+            foreach (var evidence in rig.CaseWriter.ArtifactWriter.ArtifactHits.Hits.Where(h => h.Key.EvidenceItem == evidenceNumber))
+            {
+                foreach (var artifact in evidence.Value)
+                {
+                    foreach (var hunter in artifact.Value.ArtifactResults)
+                    {
+                        output.WriteLine($"count: {evidence.Key.EvidenceItem} {evidence.Key.Platform} {artifact.Key.Artifact.Descriptor.Name.FriendlyValue} {hunter.Key.Name} parsed {hunter.Value.Parsed} carved {hunter.Value.Carved}");
+                    }
+                }
+            }
+        }
+
+        private static SearchDefinition FolderDefinition(string folder, IFileSystem fileSystem, string evidenceNumber)
+        {
+            var location = new LocationInfo
+            {
+                Path = new List<string> { folder },
+                FileSystem = fileSystem,
+                FriendlyName = Path.GetFileName(folder),
+                Platform = Platform.Windows,
+                Type = LocationSelectItemType.Folder,
+                EvidenceNumber = evidenceNumber ?? Path.GetFileName(folder) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
+            };
+            return new SearchDefinition(location, new[] { SearchType.AllFilesAndFolders }, SearchDefType.FilesAndFolders);
+        }
+    }
+}
+
+namespace Zaldaro.Engine.Host.Searching
+{
+    using System.Threading;
+    using System.Threading.Tasks;
+    using Zaldaro.Artifacts.Api.Metadata;
+    using Zaldaro.Axiom.Model.Case.Api.Hits;
+    using Zaldaro.Axiom.Model.Case.Api.Tags;
+    using Zaldaro.Engine.Common.Search.Artifacts.HitActions;
+    using Zaldaro.Model.Case;
+
+    /// <summary>The hit-found action the caller adds for E8: counts the stored hits and their fragments.</summary>
+    internal sealed class CountingHitAction : IOnArtifactHitFoundAction
+    {
+        private int _hits;
+        private int _fragments;
+
+        public int Hits => _hits;
+        public int Fragments => _fragments;
+        public System.Collections.Concurrent.ConcurrentDictionary<string, bool> Names { get; } = new System.Collections.Concurrent.ConcurrentDictionary<string, bool>();
+        public IEnumerable<string> FragmentNames => Names.Keys;
+
+        public Task OnHitAsync(IArtifactMetadata artifact, IScanArtifactHit storedHit, IEnumerable<ICategorizedHitFragment> hitFragments, CancellationToken cancellationToken)
+        {
+            Interlocked.Increment(ref _hits);
+            foreach (var fragment in hitFragments)
+            {
+                Interlocked.Increment(ref _fragments);
+                Names[fragment.Name + " (" + fragment.DataType + ")"] = true;
+            }
+            return Task.FromResult(0);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>A privileged-content keyword the examiner enters (E9).</summary>
+    internal sealed class HostKeyword : Zaldaro.Axiom.Common.Keywords.ITaggableKeyword
+    {
+        public HostKeyword(string value, string tagName)
+        {
+            Value = value;
+            TagName = tagName;
+        }
+
+        public string Value { get; }
+        public bool Regex => false;
+        public string TagName { get; }
+    }
+
+    /// <summary>Runs the caller's step (reloading hit hashes) right after the search information is set up.</summary>
+    internal sealed class HookedInitializer : ISearchInfoInitializer
+    {
+        private readonly ISearchInfoInitializer _inner;
+        private readonly Action<Zaldaro.Application.Search.SearchDefinitions.SearchInformation> _after;
+
+        public HookedInitializer(ISearchInfoInitializer inner, Action<Zaldaro.Application.Search.SearchDefinitions.SearchInformation> after)
+        {
+            _inner = inner;
+            _after = after;
+        }
+
+        public Zaldaro.Application.Search.SearchDefinitions.SearchInformation SetupSearchInfo(ISearchDefinition searchDef, IScanInformation<ISource> scanInfo,
+            ILocationInfo locInfo, IEnumerable<IFileSystem> fileSystems, IHunterSearchManager hunterSearchManager, Zaldaro.Engine.Common.Search.ICaseWriter caseWriter,
+            Zaldaro.Io.Filesystems.Api.IThreadSafeFileSystemProvider fileSystemProvider, Zaldaro.Io.Filesystems.Api.IVirtualDisk disk, IVolumeInfo volumeInfo, int numberOfWorkers,
+            ICaseRootSourceWriter rootSourceWriter, ISourceReloader sourceReloader, Action<ISearchDefinition, IFileSystem> initArtifacts)
+        {
+            var info = _inner.SetupSearchInfo(searchDef, scanInfo, locInfo, fileSystems, hunterSearchManager, caseWriter, fileSystemProvider, disk, volumeInfo,
+                numberOfWorkers, rootSourceWriter, sourceReloader, initArtifacts);
+            _after(info);
+            return info;
+        }
+    }
+}
