@@ -111,7 +111,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
 
         private static string RunHostProcess(params string[] args)
         {
-            string host = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Zaldaro.Engine.Host.exe");
+            string host = typeof(Zaldaro.Engine.Host.Program).Assembly.Location;
             var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + host + "\" " + string.Join(" ", System.Linq.Enumerable.Select(args, a => "\"" + a + "\"")))
             {
                 UseShellExecute = false,
