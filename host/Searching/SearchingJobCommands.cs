@@ -281,8 +281,6 @@ namespace Zaldaro.Engine.Host.Searching
 
         /// <summary>
         /// E5: searches a memory image through MemorySearcherFactory and MemorySearcher (carving, then the memory hunters).
-        /// The searcher requires an ISourceReloader, whose only class (SourceReloader) is out of the build: the command
-        /// prints the error the factory reports.
         /// </summary>
         private int Memory(string[] args, TextWriter output)
         {
@@ -305,9 +303,10 @@ namespace Zaldaro.Engine.Host.Searching
                     Type = Zaldaro.Application.Search.Locations.LocationSelectItemType.ImageFile,
                     EvidenceNumber = Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
                 };
-                var definition = new SearchDefinition(location, new[] { SearchType.Memory, SearchType.CarvingMemory }, SearchDefType.Memory)
+                var definition = new SearchDefinition(location, new[] { SearchType.Memory, SearchType.CarvingMemory, SearchType.MemoryRulesSearching, SearchType.MemoryArtifacts }, SearchDefType.Memory)
                 {
                     SelectedMemoryProfile = new Zaldaro.Volatility.Models.MemoryProfile("Win10x64", "0x0"),
+                    Artifacts = new List<Zaldaro.Artifacts.Api.IArtifact> { rig.Artifact },
                 };
                 rig.Status.Initialize(new[] { definition });
                 var farm = rig.StartFarm(new[] { definition });
@@ -317,7 +316,7 @@ namespace Zaldaro.Engine.Host.Searching
                     new Zaldaro.Application.Search.SearchDefinitions.MapDriveSettings(), null, Zaldaro.Model.Case.SearchingMode.CarveOnly, rig.Logger);
                 var fileSystemSearcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, _searchInfoInitializer, rig.CaseWriter,
                     (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, farm, rig.Status, null, rig.Logger);
-                ISourceReloader sourceReloader = null; // SourceReloader, its only class, is out of the build (issue #4)
+                ISourceReloader sourceReloader = new SourceReloader(rig.CaseWriter);
                 ISearcher searcher;
                 try
                 {

@@ -73,6 +73,20 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
+        public void E5_MemoryImageIsCarvedThenHunted()
+        {
+            using (var evidence = new Evidence())
+            {
+                string image = Path.Combine(evidence.Root, "mem.raw");
+                File.WriteAllText(image, "dump root@host.local \0\0 admin@corp.example");
+                var output = HostRunner.Run("memory", image, evidence.Case()).Output;
+                Assert.Contains("EmailAddressCarver parsed 0 carved 2", output);
+                Assert.Contains("EmailAddressMemoryHunter parsed 2 carved 0", output);
+                Assert.Contains("hits written: 4", output);
+            }
+        }
+
+        [Fact]
         public void E6_E10_E11_E12_ScanWritesHitsCountsAndPerformanceFiles()
         {
             using (var evidence = new Evidence())
