@@ -35,12 +35,9 @@ namespace Zaldaro.Engine.Host.Definitions
     {
         protected override void Load(ContainerBuilder builder)
         {
-            // Stand-ins: disk images, locations, logical images, backups, UFD descriptors, devices.
-            builder.RegisterType<DiskModelFactory>().As<IDiskModelFactory>().SingleInstance();
-            builder.RegisterType<LocationInfoFactory>().As<ILocationInfoFactory>().SingleInstance();
-            builder.RegisterType<LogicalImageFileSystemFactory>().As<ILogicalImageFileSystemFactory>().SingleInstance();
+            // Stand-ins: images, backups, devices, case types and plugins (disk models, locations, UFD parsing and the
+            // search-location loaders are the file-system group's).
             builder.Register(_ => new ImageFileExtensionManager()).As<IImageFileExtensionManager>().SingleInstance();
-            builder.RegisterType<UfdParser>().As<IUfdParser>().SingleInstance();
             builder.RegisterType<NtfsFileSystemFactory>().As<INtfsFileSystemFactory>().SingleInstance();
             builder.RegisterType<IosBackupChecker>().As<IIosBackupChecker>().SingleInstance();
             builder.RegisterType<AndroidFileSystemFactory>().As<IAndroidFileSystemFactory>().SingleInstance();
@@ -49,14 +46,11 @@ namespace Zaldaro.Engine.Host.Definitions
             builder.RegisterType<DeviceComponentMutator>().As<IDeviceComponentMutator>().SingleInstance();
             builder.Register(_ => new ImageTypeFilter()).As<IImageTypeFilter>().SingleInstance();
             builder.Register(_ => new CaseTypes(new ICaseType[] { new UnsetCaseType(), new CustomCaseType("Fraud", 1) })).As<ICaseTypes>().SingleInstance();
-            builder.Register(_ => new FileFeatureManager(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "features.conf")))
-                .As<IFeatureManager>().SingleInstance();
             builder.Register(_ => new IEncryptionPlugin[] { new NonePlugin(), new PasswordContainerPlugin() })
                 .As<IEnumerable<IEncryptionPlugin>>().SingleInstance();
             builder.RegisterType<CaseQuerierFactory>().As<ICaseQuerierFactory>().SingleInstance();
 
             // Zaldaro.Engine.Common, joined the way the engine joins them.
-            builder.RegisterType<ImageUtilities>().As<IImageUtilities>().SingleInstance();
             builder.RegisterType<SearchTypeManager>().As<ISearchTypeManager>().SingleInstance();
             builder.RegisterType<SectorLevelSearchDefinitionFactory>().As<ISectorLevelSearchDefinitionFactory>().SingleInstance();
             builder.RegisterType<MobileSearchDefinitionFactory>().As<IMobileSearchDefinitionFactory>().SingleInstance();
@@ -65,22 +59,6 @@ namespace Zaldaro.Engine.Host.Definitions
             builder.RegisterType<FileFolderSearchDefinitionFactory>().As<IFileFolderSearchDefinitionFactory>();
             builder.RegisterType<SearchDefinitionHelper>().As<ISearchDefinitionHelper>().SingleInstance();
             builder.RegisterType<SearchDefinitionStatusUpdater>().As<ISearchDefinitionStatusUpdater>();
-
-            // The loaders of UFD and UFDX descriptors; the UFDX loader hands each image on to the UFD loaders.
-            Func<string> temporaryPath = () => Path.Combine(Path.GetTempPath(), "zaldaro-ufd");
-            builder.Register(c => new IosLogicalUfdSearchLocationLoader(c.Resolve<IUfdParser>(), c.Resolve<ILogicalImageFileSystemFactory>(), temporaryPath, c.Resolve<ILocationInfoFactory>())).AsSelf();
-            builder.Register(c => new AndroidLogicalUfdSearchLocationLoader(c.Resolve<IUfdParser>(), c.Resolve<ILogicalImageFileSystemFactory>(), temporaryPath)).AsSelf();
-            builder.RegisterType<IosPhysicalSearchLocationLoader>().AsSelf();
-            builder.RegisterType<AndroidPhysicalUfdSearchLocationLoader>().AsSelf();
-            builder.Register(c =>
-            {
-                var ufdLoaders = new List<ISearchLocationLoader>
-                {
-                    c.Resolve<IosLogicalUfdSearchLocationLoader>(), c.Resolve<AndroidLogicalUfdSearchLocationLoader>(),
-                    c.Resolve<IosPhysicalSearchLocationLoader>(), c.Resolve<AndroidPhysicalUfdSearchLocationLoader>(),
-                };
-                return (IEnumerable<ISearchLocationLoader>)new List<ISearchLocationLoader>(ufdLoaders) { new UfdxSearchLocationLoader(ufdLoaders) };
-            }).As<IEnumerable<ISearchLocationLoader>>();
 
             // The image factory takes the engine's two callbacks (error log, sector fallback warning) from its caller.
             builder.RegisterType<ImageSearchDefinitionFactory>().AsSelf();

@@ -1,7 +1,5 @@
 using Autofac;
-using DiscUtils;
 using Zaldaro.Analytics;
-using Zaldaro.Application.Search.Locations;
 using Zaldaro.Engine.Common.Dependencies;
 using Zaldaro.Engine.Common.Plugins;
 using Zaldaro.Engine.Common.Search;
@@ -24,9 +22,6 @@ namespace Zaldaro.Engine.Host.Foundation
             builder.RegisterType<ExceptionToErrorReasonConverter>().As<IExceptionToErrorReasonConverter>().SingleInstance();
             builder.RegisterType<TelemetryLogManager>().As<IEngineTelemetryManager>().SingleInstance().UsingConstructor();
             builder.RegisterType<VersionHelper>().As<IVersionHelper>().SingleInstance();
-            builder.RegisterType<DiskModelFactory>().As<IDiskModelFactory>().SingleInstance();
-            builder.RegisterType<LocationInfoFactory>().As<ILocationInfoFactory>().SingleInstance();
-            builder.RegisterType<ImageUtilities>().As<IImageUtilities>().SingleInstance();
             builder.RegisterType<SearchTypePresetManager>().As<ISearchTypePresetManager>().SingleInstance();
             builder.RegisterType<SupportedSearchPresetManager>().As<ISupportedSearchPresetManager>().SingleInstance();
             builder.RegisterType<DirectoryEnumerator>().As<IDirectoryEnumerator>().SingleInstance();
