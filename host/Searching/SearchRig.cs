@@ -5,58 +5,50 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Zaldaro.Analytics;
+using Zaldaro.ApplicationSettings;
 using Zaldaro.Application.Ief.Case;
 using Zaldaro.Artifacts.Api;
 using Zaldaro.Axiom.Api.Translators;
+using Zaldaro.Axiom.Common.Keywords;
 using Zaldaro.Axiom.Common.Api.CaseWriting.Helpers;
 using Zaldaro.Axiom.Common.Api.Sources;
-using Zaldaro.Axiom.Model.Case.Api.Scan;
-using Zaldaro.Axiom.Model.Case.Api.TypeId.Impl;
-using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Data;
-using Zaldaro.Data.SQLite;
 using Zaldaro.Engine.ArtifactProcessing;
 using Zaldaro.Engine.Artifacts.Searching;
-using Zaldaro.Engine.Common.AccessibilityFilters;
+using Zaldaro.Engine.Common.Case;
+using Zaldaro.Engine.Common.Monitors;
 using Zaldaro.Engine.Common.Multithreading;
+using Zaldaro.Engine.Common.ScanState;
 using Zaldaro.Engine.Common.Search;
-using Zaldaro.Engine.Common.Search.Artifacts;
 using Zaldaro.Engine.Common.Search.Artifacts.HitActions;
-using Zaldaro.Engine.Common.Search.Artifacts.HitActions.Shims.Fragments;
 using Zaldaro.Engine.Common.Search.Profiling.Performance;
-using Zaldaro.Engine.Common.Search.Sources;
-using Zaldaro.Engine.Common.Search.TextExtraction;
 using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
 using Zaldaro.Engine.Common.SearchStatus;
 using Zaldaro.Engine.Common.Sources;
-using Zaldaro.Engine.Features.Hasher;
 using Zaldaro.Engine.Profiling;
 using Zaldaro.Features;
-using Zaldaro.FileHashing;
+using Zaldaro.Licensing.Interfaces;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
-using Zaldaro.Manager.Attachments;
-using Zaldaro.Manager.FileSystems;
-using Zaldaro.Manager.Helpers;
-using Zaldaro.Manager.Syncing;
 using Zaldaro.Model.Case;
-using Zaldaro.Utilities.Disk;
-using ICaseInfo = Zaldaro.Model.Case.ICaseInfo;
+using Zaldaro.Utilities;
+using IefCaseInfo = Zaldaro.Application.Ief.Case.CaseInfo;
 
 namespace Zaldaro.Engine.Host.Searching
 {
     /// <summary>
-    /// The calling engine's part for the searching commands: opens the case store (Case.mfdb) in a case folder,
-    /// creates the case and scan records, and joins the case writer, the artifact engine with its e-mail artifact
-    /// and the work farm the way CaseWriterFactory and the engine join them.
+    /// The calling engine's part for the searching commands: the scan definition of one case folder, the application
+    /// configuration (telemetry, case summary and its writers, search environment), and the case writer made by
+    /// CaseWriterFactoryFactory and CaseWriterFactory, with the artifact engine, its e-mail artifact and the work farm.
     /// </summary>
     public sealed class SearchRig : IDisposable
     {
-        private readonly List<IDataStore> _stores = new List<IDataStore>();
-        private readonly TempFileManager _tempFileManager;
+        private readonly string _tempFolder;
 
-        public SearchRig(string caseFolder, int threads, IFeatureManager features, IEnumerable<IOnArtifactHitFoundAction> actions = null)
+        internal SearchRig(string caseFolder, int threads, IFeatureManager features, IEnumerable<IOnArtifactHitFoundAction> actions,
+            SearchRigParts parts)
         {
             Directory.CreateDirectory(caseFolder);
             CaseFolder = caseFolder;
@@ -67,58 +59,41 @@ namespace Zaldaro.Engine.Host.Searching
             StopwatchFactory = new ExecutionStopwatchFactory();
             Status = SearchStatusController.Instance;
             Metrics = new PerformanceMetricsManager(Status);
+            _tempFolder = Path.Combine(Path.GetTempPath(), "zaldaro-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_tempFolder);
 
-            var typeIdFactory = TypeIdFactory.CreateDefaultInstance();
-            string dbPath = Path.Combine(caseFolder, "Case.mfdb");
-            var scanStateManager = new Zaldaro.Engine.Common.ScanState.ScanStateManager(Status, new CancellationTokenSource());
-            var store = new DataStoreSQLite(typeIdFactory, new NcfRevisionManager(NcfRevisions.Ief3NcfRevisionArray), dbPath,
-                new MissingConnectionErrorHandler(e => scanStateManager.FailScan(ScanStatus.CaseDbCaseDoesNotExist, e.Message), Logger), false);
-            _stores.Add(store);
-            var globalStore = new GlobalDataStoreSQLite(dbPath);
-            var tagSyncing = new TagSyncingHelper(new ArtifactFileHitGenerator(), new SourceDataPackageFetcher(new EvidenceNumberFactory()),
-                new SourceFragmentHelper(new FileSystemDataLocalizer(System.Globalization.CultureInfo.CurrentCulture)), new TagSyncingScanHelper());
-            var provider = new ManagerProvider(typeIdFactory, store, globalStore, DataStoreUsageHint.Search,
-                new ManagerFactory(Zaldaro.Manager.Behaviours.ApplicationBehaviourProvider.Empty), null, null, tagSyncing,
-                filteringService: new FilteringServiceWrapper(typeIdFactory, dbPath));
-
-            var attachmentConfiguration = new AttachmentConfigurationFactory(features).Create(caseFolder);
-            var user = new HostUser("examiner");
-            var caseInfo = new HostCaseInfo(Path.GetFileName(Path.GetFullPath(caseFolder).TrimEnd(Path.DirectorySeparatorChar)));
-            var scan = new HostScan(typeIdFactory.CreateLegacyId<ScanTypeId>(), caseInfo, DateTime.Now);
-            var details = new CaseDetails(caseInfo, caseFolder, null, null,
-                new IScanDetails[] { new ReadOnlyScanDetails(scan, user, null, caseInfo.Name, 0, 0) });
-            var records = new NcfCaseGenerator().GenerateCaseRecords(details, provider, attachmentConfiguration, DateTime.Now, "Zaldaro", "1.0");
-            ICaseInfo caseRecord = records.CaseInfo;
-            IScan scanRecord = records.Scans.First().Scan;
-
-            var tempFileManager = _tempFileManager = new TempFileManager(Path.Combine(Path.GetTempPath(), "zaldaro-" + Guid.NewGuid().ToString("N")));
-            var keyGenerator = new SourceKeyGenerator();
-            SharedHits = new SharedEngineHitsCollection(new ConcurrentQueue<IEngineHit>());
-            var sourceHelper = new SourceHelperFactory().Create(provider);
-            var fragmentSourceHelper = new FragmentSourceHelperFactory().Create(sourceHelper, keyGenerator);
-            var versionCache = new ArtifactVersionCacheFactory().Create(store, provider);
-            var hitConverter = new CaseHitConverterFactory(SharedHits).Create(versionCache, fragmentSourceHelper, store.DateTimeFormatter);
-            var attachmentManager = new CaseAttachmentManagerFactory().Create(store, caseRecord, attachmentConfiguration);
-            var actionsController = new CaseArtifactWriterOnHitFoundActionsControllerFactory(new ShimCategorizedHitFragmentFactory(attachmentManager))
-                .Create((actions ?? new IOnArtifactHitFoundAction[] { new NullOnArtifactHitFoundAction() }).ToList(), CancellationToken.None);
-            var sourcePathProvider = new SourcePathProvider(provider);
-            var scanPlatformTranslator = new ScanPlatformTranslator();
-            var locationToSource = new LocationToSourceConverter(sourcePathProvider, store, provider);
-            var rootSourceHelper = new RootSourceHelper();
-            var rootSourceFactory = new RootSourceFactory(new IRootSourceTypeFactory[]
+            ScanDefinition = new ScanDefinition
             {
-                new ContainerImageRootSourceFactory(provider, scanPlatformTranslator, locationToSource, rootSourceHelper),
-                new DefaultRootSourceFactory(provider, scanPlatformTranslator)
-            }, rootSourceHelper);
-
-            CaseWriter = new CaseWriter(Logger, store, provider, caseRecord, scanRecord, attachmentConfiguration, attachmentManager,
-                new CaseAttachmentContentManagerFactory(false), sourcePathProvider, features, tempFileManager,
-                new AccessibilityWriterFactory(provider).Create(), new ISourceNameSanitizer[] { new WhitespaceToHexSanitizer() },
-                new CategorizeFilesWithHashImporter(Logger, null), hitConverter, SharedHits, new ContentHasher(Logger), actionsController,
-                new TextExtractorProviderFactory(tempFileManager), threads, new RootSourceLocationFactory(new SourceTypeHelper()), rootSourceFactory,
-                locationToSource, scanStateManager, new DefaultSourcePathSanitizer(sourcePathProvider, keyGenerator), fragmentSourceHelper,
-                Telemetry, new DiscUtilsSourceAttributeConverter(store.DateTimeFormatter), new DedupingIdentifierGenerator(), versionCache,
-                new WorkerThreadFactory(), keyGenerator, store.DateTimeFormatter);
+                CaseInfo = new IefCaseInfo
+                {
+                    CasePath = Path.GetDirectoryName(caseFolder),
+                    CaseFolderName = Path.GetFileName(caseFolder),
+                    CaseNumber = Path.GetFileName(caseFolder),
+                    ExaminerName = Environment.UserName,
+                },
+                SearchDefinitions = new ISearchDefinition[0],
+                Keywords = new List<Keyword>(),
+                BacklogItemsToSearch = new Dictionary<Platform, BacklogItem>(),
+            };
+            ScanStateManager = new ScanStateManager(Status, new CancellationTokenSource());
+            Settings = new InMemoryApplicationSettings();
+            var dynamicImager = new DynamicImager(null, ScanStateManager, ScanDefinition.CaseInfo, Settings, new EvidenceSourceToSearchDefinitionConverter(null, null));
+            var sharedHits = new SharedEngineHitsCollection(new ConcurrentQueue<IEngineHit>());
+            Cpu = new CpuMonitor(TimeSpan.FromMilliseconds(100));
+            Ram = new RamMonitor(TimeSpan.FromMilliseconds(100));
+            Configuration = new ApplicationConfiguration(
+                new SearchApplicationConfig("Zaldaro Engine Host", _tempFolder, null, dynamicImager, null, null, null),
+                null, null, Logger, Settings, new RefusingLicenseManager(), Telemetry, null, new SourceKeyGenerator(), features,
+                new VersionHelper(), null, null, null, null, parts.EnvironmentFactory.Create(), null, new SpecialSourceRepository(),
+                Logger, Logger, Logger, Logger, Logger, null, null, new CaseSummary(new List<IResourceMonitor> { Cpu, Ram }),
+                new List<ICaseSummaryWriter> { parts.TextWriter(), parts.XmlWriter() }, null, null, null, null,
+                Zaldaro.Utilities.Monads.Optional.None<string>(), new ArtifactVersionCacheFactory(), new SourceHelperFactory(),
+                new FragmentSourceHelperFactory(), new CaseHitConverterFactory(sharedHits), sharedHits, new List<string>(), new AncillaryWriter());
+            var actionFactories = (actions ?? Enumerable.Empty<IOnArtifactHitFoundAction>())
+                .Select(a => (IOnArtifactHitFoundActionFactory)new GivenActionFactory(a)).ToList();
+            Factory = parts.FactoryFactory.Create(Logger, ScanDefinition, Configuration, new ScanContext(DateTime.Now, caseFolder),
+                parts.ScanPlatformTranslator, null, actionFactories, parts.NestedContainerManager, threads, ScanStateManager, CancellationToken.None);
+            CaseWriter = (CaseWriter)Factory.Create();
 
             Artifact = new EmailAddressArtifact(Gatherer);
             Engine = new ArtifactEngine(new IArtifact[] { Artifact }, Gatherer);
@@ -185,7 +160,13 @@ namespace Zaldaro.Engine.Host.Searching
         public IExecutionStopwatchFactory StopwatchFactory { get; }
         public SearchStatusController Status { get; }
         public PerformanceMetricsManager Metrics { get; }
-        public SharedEngineHitsCollection SharedHits { get; }
+        public ScanDefinition ScanDefinition { get; }
+        public ApplicationConfiguration Configuration { get; }
+        public InMemoryApplicationSettings Settings { get; }
+        public ScanStateManager ScanStateManager { get; }
+        public CpuMonitor Cpu { get; }
+        public RamMonitor Ram { get; }
+        public ICaseWriterFactory Factory { get; }
         public CaseWriter CaseWriter { get; }
         public EngineGatherer Gatherer { get; } = new EngineGatherer();
         public EmailAddressArtifact Artifact { get; }
@@ -198,93 +179,38 @@ namespace Zaldaro.Engine.Host.Searching
             Farm?.Stop();
             Engine.Dispose();
             CaseWriter.Dispose();
-            _tempFileManager.Dispose();
-            foreach (var store in _stores)
+            Factory.Finish();
+            try
             {
-                store.Flush();
-                (store as IDisposable)?.Dispose();
+                Directory.Delete(_tempFolder, true);
+            }
+            catch (IOException)
+            {
             }
         }
     }
 
-    /// <summary>The case the examiner names for a scan (the calling engine's input to NcfCaseGenerator).</summary>
-    internal sealed class HostCaseInfo : ICaseInfo
+    /// <summary>The classes of other job groups the rig joins, as the host's container holds them.</summary>
+    internal sealed class SearchRigParts
     {
-        public HostCaseInfo(string name)
-        {
-            Name = name;
-            Number = name;
-        }
-
-        public Guid CaseInfoId { get; } = Guid.NewGuid();
-        public string Number { get; }
-        public string Name { get; }
-        public DateTime CreatedOn { get; } = DateTime.UtcNow;
-        public Guid CreatedBy { get; } = Guid.NewGuid();
-        public DateTime? DeletedOn => null;
-        public Guid? DeletedBy => null;
-        public bool IsDeleted => false;
-        public bool Equals(ICaseInfo other) => other != null && other.CaseInfoId == CaseInfoId;
+        public ICaseWriterFactoryFactory FactoryFactory { get; set; }
+        public INestedContainerManager NestedContainerManager { get; set; }
+        public IEngineTranslator<ScanPlatformType, Platform> ScanPlatformTranslator { get; set; }
+        public ISearchEnvironmentFactory EnvironmentFactory { get; set; }
+        public Func<TextSummaryWriter> TextWriter { get; set; }
+        public Func<XmlSummaryWriter> XmlWriter { get; set; }
     }
 
-    internal sealed class HostUser : IUserInfo
+    /// <summary>The caller's hit-found action, handed to CaseWriterFactory through the factory it asks for.</summary>
+    internal sealed class GivenActionFactory : IOnArtifactHitFoundActionFactory
     {
-        public HostUser(string name)
+        private readonly IOnArtifactHitFoundAction _action;
+
+        public GivenActionFactory(IOnArtifactHitFoundAction action)
         {
-            Name = name;
+            _action = action;
         }
 
-        public Guid UserInfoId { get; } = Guid.NewGuid();
-        public Guid UserId { get; } = Guid.NewGuid();
-        public string Name { get; }
-        public bool Equals(IUserInfo other) => other != null && other.UserInfoId == UserInfoId;
-    }
-
-    internal sealed class HostScan : IScan
-    {
-        public HostScan(ScanTypeId scanId, ICaseInfo caseInfo, DateTime start)
-        {
-            ScanId = scanId;
-            CaseInfoId = caseInfo.CaseInfoId;
-            Start = start;
-            Name = caseInfo.Name;
-        }
-
-        public ScanTypeId ScanId { get; }
-        public Guid CaseInfoId { get; }
-        public Guid ProductConfigId { get; } = Guid.NewGuid();
-        public DateTime Start { get; }
-        public DateTime? End => null;
-        public ScanStatus Status => ScanStatus.InProgress;
-        public string Name { get; }
-        public Guid ScannedBy { get; } = Guid.NewGuid();
-        public bool Equals(IScan other) => other != null && other.ScanId == ScanId;
-    }
-
-    /// <summary>The engine's translation of a root source's platform to the case's scan platform.</summary>
-    internal sealed class ScanPlatformTranslator : IEngineTranslator<ScanPlatformType, Platform>
-    {
-        public Platform ToEngineType(ScanPlatformType value)
-        {
-            switch (value)
-            {
-                case ScanPlatformType.Windows: return Platform.Windows;
-                case ScanPlatformType.MacOS: return Platform.MAC;
-                case ScanPlatformType.Linux: return Platform.Linux;
-                case ScanPlatformType.IOS: return Platform.iOS;
-                case ScanPlatformType.Android: return Platform.Android;
-                default: return Platform.Unknown;
-            }
-        }
-
-        public ScanPlatformType ToApiType(Platform value)
-        {
-            if ((value & Platform.Windows) != 0) return ScanPlatformType.Windows;
-            if ((value & Platform.MAC) != 0) return ScanPlatformType.MacOS;
-            if ((value & Platform.Linux) != 0) return ScanPlatformType.Linux;
-            if ((value & Platform.IosMask) != 0) return ScanPlatformType.IOS;
-            if ((value & Platform.Android) != 0) return ScanPlatformType.Android;
-            return ScanPlatformType.Computer;
-        }
+        public IOnArtifactHitFoundAction Create(IManagerProvider managerProvider, IDataStore dataStore) => _action;
     }
 }

@@ -263,7 +263,9 @@ namespace Zaldaro.Engine.Host.Searching
         {
             var location = new LocationInfo
             {
-                Path = new List<string> { folder },
+                // The file system is the folder itself, so the whole source is searched, as a case's folder source.
+                Path = new List<string>(),
+                CaseSourcePath = folder,
                 FileSystem = fileSystem,
                 FriendlyName = Path.GetFileName(folder),
                 Platform = Platform.Windows,

@@ -1,6 +1,13 @@
+using System;
+using System.Collections.Generic;
 using Autofac;
+using Zaldaro.Axiom.Api.Translators;
+using Zaldaro.Axiom.Platform.Api;
+using Zaldaro.Engine.Common.Case;
 using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Common.Search.Artifacts.HitActions;
 using Zaldaro.Engine.Common.Search.Hunter;
+using Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
 using Zaldaro.Engine.Common.SearchStatus;
 using Zaldaro.Features.AppConfig;
 
@@ -9,7 +16,9 @@ namespace Zaldaro.Engine.Host.Searching
     /// <summary>
     /// Registers the classes of the searching jobs (E1-E12) the way the engine joins them: the hunter manager
     /// factory and the search information initializer on the shared status controller, the file enumerator
-    /// factory, and the rig that opens a case with its case writer, artifact engine and work farm.
+    /// factory, and the rig that opens a case through CaseWriterFactoryFactory with its artifact engine and work farm.
+    /// The case writer factory factory, the nested container manager, the scan platform translator, the search
+    /// environment factory and the summary writers are those the other groups' modules register.
     /// </summary>
     public sealed class SearchingModule : Module
     {
@@ -18,7 +27,15 @@ namespace Zaldaro.Engine.Host.Searching
             builder.Register(c => new HunterSearchManagerFactory(SearchStatusController.Instance)).AsSelf();
             builder.Register(c => new SearchInfoInitializer(SearchStatusController.Instance, new Zaldaro.Application.Ief.Case.ArtifactPlatformTranslator())).AsSelf();
             builder.Register(c => new FileEnumeratorFactory(new SymLinkParser())).AsSelf();
-            builder.Register(c => new SearchRigFactory(new FeatureManagerFactory().Create())).AsSelf();
+            builder.Register(c => new SearchRigFactory(new FeatureManagerFactory().Create(), new SearchRigParts
+            {
+                FactoryFactory = c.Resolve<ICaseWriterFactoryFactory>(),
+                NestedContainerManager = c.Resolve<INestedContainerManager>(),
+                ScanPlatformTranslator = c.Resolve<IEngineTranslator<Zaldaro.Model.Case.ScanPlatformType, Platform>>(),
+                EnvironmentFactory = c.Resolve<ISearchEnvironmentFactory>(),
+                TextWriter = c.Resolve<Func<TextSummaryWriter>>(),
+                XmlWriter = c.Resolve<Func<XmlSummaryWriter>>(),
+            })).AsSelf();
         }
     }
 
@@ -26,15 +43,17 @@ namespace Zaldaro.Engine.Host.Searching
     public sealed class SearchRigFactory
     {
         private readonly Zaldaro.Features.IFeatureManager _features;
+        private readonly SearchRigParts _parts;
 
-        public SearchRigFactory(Zaldaro.Features.IFeatureManager features)
+        internal SearchRigFactory(Zaldaro.Features.IFeatureManager features, SearchRigParts parts)
         {
             _features = features;
+            _parts = parts;
         }
 
-        public SearchRig Open(string caseFolder, int threads, System.Collections.Generic.IEnumerable<Zaldaro.Engine.Common.Search.Artifacts.HitActions.IOnArtifactHitFoundAction> actions = null)
+        public SearchRig Open(string caseFolder, int threads, IEnumerable<IOnArtifactHitFoundAction> actions = null)
         {
-            return new SearchRig(caseFolder, threads, _features, actions);
+            return new SearchRig(caseFolder, threads, _features, actions, _parts);
         }
     }
 }
