@@ -97,6 +97,7 @@ namespace Zaldaro.Engine.Host.Searching
 
             Artifact = new EmailAddressArtifact(Gatherer);
             Engine = new ArtifactEngine(new IArtifact[] { Artifact }, Gatherer);
+            ScanDefinition.ArtifactSelection = new Dictionary<Platform, IList<IArtifact>> { [Platform.Windows] = new List<IArtifact> { Artifact } };
             ProblemReporter = new SourceProblemReporter(Logger, CaseWriter);
             Threads = threads;
         }

@@ -10,7 +10,11 @@ using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Axiom.Platform.Api;
+using Zaldaro.Application.Search.Settings;
+using Zaldaro.Engine.Common.Case;
 using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Common.Telemetry;
+using Zaldaro.Pinvokes.SafeNative;
 using Zaldaro.Engine.Common.Search.Hunter;
 using Zaldaro.Engine.Common.Search.Sources;
 using Zaldaro.Engine.Common.SearchDefinitions;
@@ -38,21 +42,159 @@ namespace Zaldaro.Engine.Host.Searching
 
         public void AddCommands(IDictionary<string, Command> table)
         {
-            table["scan"] = new Command("<evidence folder or raw image> <case folder> [threads]", 2, Scan);
+            table["scan"] = new Command("<evidence folder or raw image> <case folder> [threads] [settings.ini]", 2, Scan);
             table["dedupe"] = new Command("<evidence folder> <case folder> <evidence number>", 3, Dedupe);
             table["hitactions"] = new Command("<evidence folder> <case folder>", 2, HitActions);
             table["privileged"] = new Command("<evidence folder> <case folder> <keyword> <exclude|tag>", 4, Privileged);
             AddJobCommands(table);
         }
 
-        /// <summary>E12 (with E6, E10, E11): scans a folder end to end and writes its hits into the case.</summary>
+        /// <summary>
+        /// E12 (with E6, E10, E11): scans a folder or image end to end and writes its hits into the case; the search
+        /// environment of the settings file (I1: hibernation) is committed around the search and rolled back, the
+        /// telemetry metrics hear scan start, case-writing start and completion (F4), and the case summary filled from
+        /// what the scan produced is written as text and XML (F1, F2).
+        /// </summary>
         private int Scan(string[] args, TextWriter output)
         {
             int threads = args.Length > 2 ? int.Parse(args[2]) : 2;
-            using (var rig = _rigs.Open(Path.GetFullPath(args[1]), threads))
+            string previousSettings = IniAndCaseSettings.SettingsFilePath;
+            try
             {
-                return RunScan(rig, args[0], null, output, true);
+                if (args.Length > 3)
+                {
+                    IniAndCaseSettings.SettingsFilePath = Path.GetFullPath(args[3]);
+                }
+                output.WriteLine($"settings: {IniAndCaseSettings.SettingsFilePath}, DisableHibernation {IniAndCaseSettings.GetValue("DisableHibernation") ?? "(none)"}");
+                using (var rig = _rigs.Open(Path.GetFullPath(args[1]), threads))
+                {
+                    var definitions = Definitions(args[0], null, output, true);
+                    if (definitions == null)
+                    {
+                        return 1;
+                    }
+                    return ScanWithReports(rig, definitions, output);
+                }
             }
+            finally
+            {
+                IniAndCaseSettings.SettingsFilePath = previousSettings;
+            }
+        }
+
+        private int ScanWithReports(SearchRig rig, List<SearchDefinition> definitions, TextWriter output)
+        {
+            int telemetryBefore = File.Exists(rig.Telemetry.LogFilePath) ? File.ReadAllLines(rig.Telemetry.LogFilePath).Length : 0;
+            rig.ScanDefinition.SearchDefinitions = definitions;
+            var registrar = new ScanTelemetryMetricRegistrarFactory(true).Create(rig.Telemetry, rig.Telemetry, rig.Telemetry, rig.Logger);
+            var start = DateTime.Now;
+            registrar.OnScanStarting(this, new ScanStartingEventArgs(rig.ScanDefinition, rig.Settings));
+            var environment = rig.Configuration.SearchEnvironmentBuilder;
+            output.WriteLine($"hibernation before: {Hibernation()}");
+            int code;
+            environment.Commit();
+            try
+            {
+                output.WriteLine($"hibernation during: {Hibernation()}");
+                rig.Cpu.Start();
+                rig.Ram.Start();
+                registrar.OnCaseWritingStarting(this, new CaseWritingStartedEventArgs(rig.CaseWriter.FilesWithHashImporter));
+                code = RunScan(rig, definitions, output, true);
+                rig.Cpu.Stop();
+                rig.Ram.Stop();
+            }
+            finally
+            {
+                environment.Rollback();
+            }
+            output.WriteLine($"hibernation after: {Hibernation()}");
+
+            var summary = (CaseSummary)rig.Configuration.CaseSummary;
+            FillSummary(summary, rig, definitions, start, code == 0 ? ScanStatus.ExitCodeSucceeded : ScanStatus.Failed);
+            foreach (var writer in rig.Configuration.CaseSummaryWriters)
+            {
+                writer.WriteSummary(summary, null, rig.CaseWriter.Scan, rig.CaseFolder);
+                writer.WritePostScanSummary(summary, rig.CaseFolder);
+            }
+            registrar.OnScanCompleted(this, new ScanCompletedEventArgs(rig.CaseWriter, rig.CaseFolder, rig.Configuration.SearchApplicationConfig,
+                rig.ScanDefinition, rig.Settings, summary.ArtifactHits, new Zaldaro.Model.Case.ScanCompleteDetails(summary.Outcome, start, summary.EndTime), summary));
+            foreach (var result in summary.Results)
+            {
+                output.WriteLine($"result: {result.Category} / {result.Artifact}: {result.Count} (evidence {result.ParentEvidenceNumber})");
+            }
+            foreach (var report in Directory.GetFiles(rig.CaseFolder, "Case Information.*").OrderBy(f => f))
+            {
+                output.WriteLine($"wrote: {report}");
+            }
+            output.WriteLine($"telemetry metrics: {registrar.Metrics.Count}");
+            foreach (var line in File.ReadAllLines(rig.Telemetry.LogFilePath).Skip(telemetryBefore))
+            {
+                output.WriteLine($"telemetry: {line}");
+            }
+            return code;
+        }
+
+        /// <summary>The case summary of the scan: the case, the searches and the results, counts and times it produced.</summary>
+        private static void FillSummary(CaseSummary summary, SearchRig rig, List<SearchDefinition> definitions, DateTime start, ScanStatus outcome)
+        {
+            var caseInfo = rig.ScanDefinition.CaseInfo;
+            summary.OutputFolder = rig.CaseFolder;
+            summary.ImageOutputPath = rig.CaseFolder;
+            summary.CaseNumber = caseInfo.CaseNumber;
+            summary.Examiner = caseInfo.ExaminerName;
+            summary.CaseDescription = caseInfo.Notes;
+            summary.ProductName = rig.Configuration.SearchApplicationConfig.ApplicationName;
+            summary.UserName = Environment.UserName;
+            summary.HostName = Environment.MachineName;
+            summary.Scan = rig.CaseWriter.Scan;
+            summary.SearchingMode = Zaldaro.Model.Case.SearchingMode.ParseAndCarve;
+            summary.BacklogItemsToSearch = rig.ScanDefinition.BacklogItemsToSearch;
+            summary.PrivilegedContentKeywords = new List<Zaldaro.Axiom.Common.Keywords.ITaggableKeyword>();
+            summary.PrivilegedContentKeywordMatchCounter = new Dictionary<Zaldaro.Axiom.Common.Keywords.ITaggableKeyword, int>();
+            foreach (var selection in rig.ScanDefinition.ArtifactSelection)
+            {
+                summary.SearchItems[selection.Key] = selection.Value.Select(a => a.Descriptor.Name.FriendlyValue).ToList();
+            }
+            foreach (var definition in definitions)
+            {
+                var search = new SearchDefinitionSummary { Source = definition.LocationInfo.CaseSourcePath ?? definition.LocationInfo.SourcePath, EvidenceNumber = definition.LocationInfo.EvidenceNumber };
+                foreach (var searchType in definition.SearchTypes)
+                {
+                    search.SearchTypes.Add(searchType.ToString());
+                }
+                summary.Searches.Add(search);
+            }
+
+            summary.StartTime = start;
+            summary.EndTime = DateTime.Now;
+            summary.SearchDuration = rig.Status.ElapsedTime;
+            summary.Outcome = outcome;
+            summary.ArtifactHits = rig.CaseWriter.ArtifactWriter.ArtifactHits;
+            summary.SourceInformation = new ScanSourceInformation
+            {
+                SourceCount = (ulong)rig.CountRows("source"),
+                SourceAttributeCount = (ulong)rig.CountRows("source_attribute"),
+            };
+            // The hit counts are static in CaseArtifactWriter (one scan a process): only this scan's evidence is counted.
+            var evidenceNumbers = definitions.Select(d => d.LocationInfo.EvidenceNumber).ToList();
+            foreach (var evidence in summary.ArtifactHits.Hits.Where(h => evidenceNumbers.Contains(h.Key.EvidenceItem)))
+            {
+                foreach (var artifact in evidence.Value)
+                {
+                    var descriptor = artifact.Key.Artifact.Descriptor;
+                    var count = artifact.Value.ArtifactResults.Values.Sum(h => (int)(h.Parsed + h.Carved));
+                    summary.Results.Add((descriptor.Group?.Description.FriendlyValue ?? artifact.Key.Artifact.Application?.Group?.Description.FriendlyValue,
+                        descriptor.Name.FriendlyValue, count, evidence.Key.EvidenceItem));
+                }
+            }
+        }
+
+        private static string Hibernation()
+        {
+            // kernel32 offers only SetHibernationState, which returns the previous state: setting it back reads it.
+            bool state = kernel32.SetHibernationState(true);
+            kernel32.SetHibernationState(state);
+            return state ? "enabled" : "disabled";
         }
 
         /// <summary>
@@ -124,8 +266,14 @@ namespace Zaldaro.Engine.Host.Searching
 
         private int RunScan(SearchRig rig, string evidencePath, string evidenceNumber, TextWriter output, bool all)
         {
+            var definitions = Definitions(evidencePath, evidenceNumber, output, all);
+            return definitions == null ? 1 : RunScan(rig, definitions, output, all);
+        }
+
+        /// <summary>The search definitions of a folder (searched whole) or of each volume of a raw image; null when there is neither.</summary>
+        private static List<SearchDefinition> Definitions(string evidencePath, string evidenceNumber, TextWriter output, bool all)
+        {
             string evidence = Path.GetFullPath(evidencePath);
-            string caseFolder = rig.CaseFolder;
             var definitions = new List<SearchDefinition>();
             if (Directory.Exists(evidence))
             {
@@ -142,9 +290,14 @@ namespace Zaldaro.Engine.Host.Searching
             else
             {
                 output.WriteLine($"error: no folder or image {evidence}");
-                return 1;
+                return null;
             }
+            return definitions;
+        }
 
+        private int RunScan(SearchRig rig, List<SearchDefinition> definitions, TextWriter output, bool all)
+        {
+            string caseFolder = rig.CaseFolder;
             rig.Status.Initialize(definitions);
             var farm = rig.StartFarm(definitions);
             if (all)

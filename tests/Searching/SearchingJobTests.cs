@@ -87,12 +87,20 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E6_E10_E11_E12_ScanWritesHitsCountsAndPerformanceFiles()
+        public void E6_E10_E11_E12_ScanWritesHitsCountsPerformanceFilesReportsAndTelemetry()
         {
             using (var evidence = new Evidence())
             {
-                var (code, output) = HostRunner.Run("scan", evidence.Folder, evidence.Case());
+                string settings = Path.Combine(evidence.Root, "settings.ini");
+                File.WriteAllText(settings, "[Settings]\nDisableHibernation=yes\n");
+                var (code, output) = HostRunner.Run("scan", evidence.Folder, evidence.Case(), "2", settings);
                 Assert.Equal(0, code);
+                Assert.Contains("hibernation before: enabled", output);
+                Assert.Contains("hibernation during: disabled", output);
+                Assert.Contains("hibernation after: enabled", output);
+                Assert.Contains("Communication: 4 items", File.ReadAllText(Path.Combine(evidence.Case(), "Case Information.txt")));
+                Assert.Contains("<Result name=\"Communication\" hitCount=\"4\" />", File.ReadAllText(Path.Combine(evidence.Case(), "Case Information.xml")));
+                Assert.Contains("NotifyArtifactHits\tplatform=Windows", File.ReadAllText(Path.Combine(evidence.Case(), "telemetry.log")));
                 foreach (var address in new[] { "alice@example.com", "bob@example.org", "carol@test.net", "dave@pdf.example" })
                 {
                     Assert.Contains("hit: " + address, output);
