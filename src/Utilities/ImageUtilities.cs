@@ -152,26 +152,26 @@ namespace Zaldaro.Engine.Common.Utilities
                         volumeToFileSystem.Add(logicalVolInfo.Identity, volumeInfo);
                     volumeCount++;
                 }
+            }
 
-                // The unmapped volumes are added again for every physical disk, and their
-                // numbering starts over at 1 each time.
-                var logicalVolumeCount = 1;
-                foreach (var logicalVolume in diskModel.NotMappedLogicalVolumes)
-                {
-                    var volumeInfo = _locationInfoFactory.CreateVolumeLocationInfo(diskModel,
-                        diskModel.GetPhysicalDriveFromId(logicalVolumeInfoInPhysicalDisk.Key),
-                        logicalVolume,
-                        logicalVolumeCount,
-                        platform);
-                    // Unlike the mapped case, a null volumeInfo is not checked here and would
-                    // throw.
-                    volumeInfo.ImagePath = pathToImage;
-                    volumes.Add(volumeInfo);
+            // The unmapped volumes belong to no one disk: they are added once, under the first
+            // physical disk, numbered from 1.
+            var logicalVolumeCount = 1;
+            foreach (var logicalVolume in diskModel.NotMappedLogicalVolumes)
+            {
+                var volumeInfo = _locationInfoFactory.CreateVolumeLocationInfo(diskModel,
+                    diskModel.GetPhysicalDriveFromId(0),
+                    logicalVolume,
+                    logicalVolumeCount,
+                    platform);
+                // Unlike the mapped case, a null volumeInfo is not checked here and would
+                // throw.
+                volumeInfo.ImagePath = pathToImage;
+                volumes.Add(volumeInfo);
 
-                    if (volumeInfo.FileSystem != null)
-                        volumeToFileSystem.Add(logicalVolume.Identity, volumeInfo);
-                    logicalVolumeCount++;
-                }
+                if (volumeInfo.FileSystem != null)
+                    volumeToFileSystem.Add(logicalVolume.Identity, volumeInfo);
+                logicalVolumeCount++;
             }
 
             // The returned physical disk location always uses device id 0, matching the first
