@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -24,14 +23,14 @@ namespace Zaldaro.Engine.Features.Hasher
             _logger = logger;
         }
 
-        public Task<IReadOnlyDictionary<HashType, string>> HashContent(FileHashListOptions options, object content, long size, CancellationToken cancellationToken)
+        public Task<IReadOnlyDictionary<HashType, string>> HashContent(FileHashListOptions options, DiscUtils.IContentProvider content, long size, CancellationToken cancellationToken)
         {
             if (content == null)
             {
                 throw new ArgumentNullException(nameof(content));
             }
 
-            return Task.Run(() => Hash(OpenStream(content), size, cancellationToken), cancellationToken);
+            return Task.Run(() => Hash(content.GetStream(), size, cancellationToken), cancellationToken);
         }
 
         private static IReadOnlyDictionary<HashType, string> Hash(Stream stream, long size, CancellationToken cancellationToken)
@@ -78,24 +77,6 @@ namespace Zaldaro.Engine.Features.Hasher
             }
         }
 
-        /// <summary>A Stream is used as is (from its current position); otherwise the content's GetStream() is called.</summary>
-        private static Stream OpenStream(object content)
-        {
-            if (content is Stream stream)
-            {
-                return new NonClosingStream(stream);
-            }
-
-            var getStream = content.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == "GetStream" && m.GetParameters().Length == 0 && typeof(Stream).IsAssignableFrom(m.ReturnType));
-            if (getStream == null)
-            {
-                throw new NotSupportedException($"Cannot read content of type {content.GetType().FullName}: it is neither a Stream nor has a GetStream() method.");
-            }
-
-            return (Stream)getStream.Invoke(content, null) ?? throw new InvalidOperationException("The content gave no stream.");
-        }
-
         private static string ToHex(byte[] hash)
         {
             var builder = new StringBuilder(hash.Length * 2);
@@ -105,28 +86,6 @@ namespace Zaldaro.Engine.Features.Hasher
             }
 
             return builder.ToString();
-        }
-
-        /// <summary>Keeps a caller's stream open when the hasher disposes its reader.</summary>
-        private sealed class NonClosingStream : Stream
-        {
-            private readonly Stream _inner;
-
-            public NonClosingStream(Stream inner)
-            {
-                _inner = inner;
-            }
-
-            public override bool CanRead => _inner.CanRead;
-            public override bool CanSeek => _inner.CanSeek;
-            public override bool CanWrite => false;
-            public override long Length => _inner.Length;
-            public override long Position { get => _inner.Position; set => _inner.Position = value; }
-            public override void Flush() { }
-            public override int Read(byte[] buffer, int offset, int count) => _inner.Read(buffer, offset, count);
-            public override long Seek(long offset, SeekOrigin origin) => _inner.Seek(offset, origin);
-            public override void SetLength(long value) => throw new NotSupportedException();
-            public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
         }
     }
 }

@@ -11,9 +11,8 @@ namespace Zaldaro.Engine.Features.Hasher
     public interface IContentHasher
     {
         /// <summary>
-        /// Hashes size bytes of content (a Stream, or a file content object with a GetStream() method)
-        /// and returns each hash as lowercase hex by type.
+        /// Hashes size bytes of the content and returns each hash as lowercase hex by type.
         /// </summary>
-        Task<IReadOnlyDictionary<HashType, string>> HashContent(FileHashListOptions options, object content, long size, CancellationToken cancellationToken);
+        Task<IReadOnlyDictionary<HashType, string>> HashContent(FileHashListOptions options, DiscUtils.IContentProvider content, long size, CancellationToken cancellationToken);
     }
 }

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DiscUtils.Sources;
 using Zaldaro.Application.Ief.Api.Settings;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
@@ -39,26 +38,10 @@ namespace Zaldaro.Manager
             return Insert(parent ?? throw new ArgumentNullException(nameof(parent)), sourceType, value, friendlyValue, location, md5Hash, sha1Hash, sha256Hash);
         }
 
-        /// <summary>Adds the child with hashes worked out by the callback (out md5, out sha1, out sha256) when the source is written.</summary>
+        /// <summary>Adds the child with the hashes the source's hash calculator works out.</summary>
         public ISource AddChildSource(ISource parent, SourceType sourceType, string value, string friendlyValue, string location, SourceHashes hashes)
         {
-            string md5 = null, sha1 = null, sha256 = null;
-            if (hashes != null)
-            {
-                // Invoked through Delegate so this compiles whatever shape the DiscUtils stand-in gives the type.
-                var arguments = new object[3];
-                try
-                {
-                    ((Delegate)(object)hashes).DynamicInvoke(arguments);
-                }
-                catch (TargetInvocationException ex) when (ex.InnerException != null)
-                {
-                    throw ex.InnerException;
-                }
-                md5 = arguments[0] as string;
-                sha1 = arguments[1] as string;
-                sha256 = arguments[2] as string;
-            }
+            string md5 = hashes?.Md5, sha1 = hashes?.Sha1, sha256 = hashes?.Sha256;
             return AddChildSource(parent, sourceType, value, friendlyValue, location, md5, sha1, sha256);
         }
 

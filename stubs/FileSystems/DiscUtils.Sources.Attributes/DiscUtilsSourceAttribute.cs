@@ -16,7 +16,7 @@ namespace DiscUtils.Sources.Attributes
             Value = value;
         }
 
-        public SourceTypeId SourceId => EmptySourceId();
+        public SourceTypeId SourceId => SourceTypeId.Empty;
 
         public ISourceAttributeType Type { get; }
 
@@ -35,12 +35,5 @@ namespace DiscUtils.Sources.Attributes
         }
 
         public override string ToString() => Name + "=" + Value;
-
-        private static SourceTypeId EmptySourceId()
-        {
-            // Read by name: the id type is another family's stand-in.
-            var field = typeof(SourceTypeId).GetField("Empty");
-            return field != null ? (SourceTypeId)field.GetValue(null) : default(SourceTypeId);
-        }
     }
 }

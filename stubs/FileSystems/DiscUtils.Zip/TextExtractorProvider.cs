@@ -24,14 +24,7 @@ namespace DiscUtils.Zip
                 return null;
             }
 
-            return _extractors.FirstOrDefault(e => SupportedMimeTypesOf(e).Contains(mimeType, StringComparer.OrdinalIgnoreCase));
-        }
-
-        private static IEnumerable<string> SupportedMimeTypesOf(ITextExtractor extractor)
-        {
-            // Read by name: ITextExtractor is declared by another family of stand-ins.
-            var property = extractor?.GetType().GetProperty("SupportedMimeTypes");
-            return property?.GetValue(extractor) as IEnumerable<string> ?? Enumerable.Empty<string>();
+            return _extractors.FirstOrDefault(e => e.SupportedMimeTypes.Contains(mimeType, StringComparer.OrdinalIgnoreCase));
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Zaldaro.Application.Search.Locations
         [JsonIgnore]
         public SourceType SourceType
         {
-            get => _sourceTypeSet ? _sourceType : SourceTypeNamed(DefaultSourceTypeName());
+            get => _sourceTypeSet ? _sourceType : DefaultSourceType();
             set
             {
                 _sourceType = value;
@@ -113,53 +113,33 @@ namespace Zaldaro.Application.Search.Locations
             return HierarchicalFriendlyname ?? base.ToString();
         }
 
-        private string DefaultSourceTypeName()
+        private SourceType DefaultSourceType()
         {
             switch (Type)
             {
                 case LocationSelectItemType.Drive:
-                    return "LogicalDrive";
+                    return SourceType.LogicalDrive;
                 case LocationSelectItemType.Partition:
-                    return IsMountedPartition ? "LogicalDrive" : "LogicalVolume";
+                    return IsMountedPartition ? SourceType.LogicalDrive : SourceType.LogicalVolume;
                 case LocationSelectItemType.PhysicalDrive:
                 case LocationSelectItemType.EntropyOfPhysicalDrive:
-                    return string.IsNullOrEmpty(ImagePath) ? "PhysicalDrive" : "Image";
+                    return string.IsNullOrEmpty(ImagePath) ? SourceType.PhysicalDrive : SourceType.Image;
                 case LocationSelectItemType.MemoryImage:
-                    return "Memory";
+                    return SourceType.Memory;
                 case LocationSelectItemType.Folder:
                 case LocationSelectItemType.Directory:
-                    return "Folder";
+                    return SourceType.Folder;
                 case LocationSelectItemType.File:
-                    return string.IsNullOrEmpty(ImagePath) ? "File" : "Image";
+                    return string.IsNullOrEmpty(ImagePath) ? SourceType.File : SourceType.Image;
                 case LocationSelectItemType.Unpartitioned:
                 case LocationSelectItemType.UnpartitionedFile:
                 case LocationSelectItemType.UnpartitionedSpace:
-                    return "UnpartitionedSpace";
+                    return SourceType.UnpartitionedSpace;
                 case LocationSelectItemType.VolumeShadowCopy:
-                    return "VolumeShadowCopy";
+                    return SourceType.VolumeShadowCopy;
                 default:
-                    return "Image";
+                    return SourceType.Image;
             }
-        }
-
-        /// <summary>The source type of that name (read by name: the source type is another family's stand-in).</summary>
-        private static SourceType SourceTypeNamed(string name)
-        {
-            var type = typeof(SourceType);
-            if (type.IsEnum)
-            {
-                try
-                {
-                    return (SourceType)Enum.Parse(type, name, true);
-                }
-                catch (ArgumentException)
-                {
-                    return default(SourceType);
-                }
-            }
-
-            var member = type.GetField(name);
-            return member != null ? (SourceType)member.GetValue(null) : default(SourceType);
         }
 
         protected void CopyFrom(ILocationInfo other)

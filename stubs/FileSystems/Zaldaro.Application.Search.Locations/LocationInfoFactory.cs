@@ -80,7 +80,7 @@ namespace Zaldaro.Application.Search.Locations
         {
             var location = new AndroidBackupLocationInfo
             {
-                Platform = PlatformNamed("AndroidBackup"),
+                Platform = Platform.AndroidBackup,
                 FileSystem = fileSystem,
                 FriendlyName = NameOf(friendlyName, imagePath),
                 ImagePath = imagePath,
@@ -152,7 +152,7 @@ namespace Zaldaro.Application.Search.Locations
         {
             var location = new IosBackupLocationInfo
             {
-                Platform = PlatformNamed("IOSBackup"),
+                Platform = Platform.IOSBackup,
                 FileSystem = fileSystem,
                 FriendlyName = NameOf(friendlyName, imagePath),
                 ImagePath = imagePath,
@@ -166,25 +166,6 @@ namespace Zaldaro.Application.Search.Locations
         private static string NameOf(string friendlyName, string imagePath)
         {
             return !string.IsNullOrEmpty(friendlyName) ? friendlyName : System.IO.Path.GetFileName(imagePath ?? string.Empty);
-        }
-
-        /// <summary>The platform value of that name (read by name: the platform type is another family's stand-in).</summary>
-        private static Platform PlatformNamed(string name)
-        {
-            var type = typeof(Platform);
-            if (type.IsEnum)
-            {
-                try
-                {
-                    return (Platform)Enum.Parse(type, name, true);
-                }
-                catch (ArgumentException)
-                {
-                    return default(Platform);
-                }
-            }
-
-            return default(Platform);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Zaldaro.Utilities.Batch
         private readonly object _sync = new object();
         private readonly TimeSpan _batchDelay;
         private readonly int _batchThreshold;
-        private readonly Func<IEnumerable<TRequest>, CancellationToken, Task<TResult>> _reduce;
+        private readonly BatchReduction<TRequest, TResult> _reduce;
         private readonly Timer _timer;
         private readonly List<Pending> _pending = new List<Pending>();
         private readonly HashSet<Task> _running = new HashSet<Task>();
@@ -31,7 +31,7 @@ namespace Zaldaro.Utilities.Batch
 
             _batchDelay = batchDelay < TimeSpan.Zero ? TimeSpan.Zero : batchDelay;
             _batchThreshold = Math.Max(1, batchThreshold);
-            _reduce = ToFunc(reduction);
+            _reduce = reduction;
             _timer = new Timer(_ => FlushPending(), null, Timeout.Infinite, Timeout.Infinite);
         }
 
@@ -188,37 +188,6 @@ namespace Zaldaro.Utilities.Batch
                     pending.Completion.TrySetException(e);
                 }
             }
-        }
-
-        /// <summary>
-        /// The reducer as a Func. BatchReduction is declared by another family's stand-in (as a
-        /// delegate over the requests and a token), so it is reached through Delegate here.
-        /// </summary>
-        private static Func<IEnumerable<TRequest>, CancellationToken, Task<TResult>> ToFunc(BatchReduction<TRequest, TResult> reduction)
-        {
-            var asDelegate = (object)reduction as Delegate;
-            if (asDelegate == null)
-            {
-                throw new ArgumentException("The reduction must be a delegate.", nameof(reduction));
-            }
-
-            var func = Delegate.CreateDelegate(typeof(Func<IEnumerable<TRequest>, CancellationToken, Task<TResult>>), asDelegate.Target, asDelegate.Method, false);
-            if (func != null)
-            {
-                return (Func<IEnumerable<TRequest>, CancellationToken, Task<TResult>>)func;
-            }
-
-            return (requests, token) =>
-            {
-                try
-                {
-                    return (Task<TResult>)asDelegate.DynamicInvoke(requests, token);
-                }
-                catch (System.Reflection.TargetInvocationException e) when (e.InnerException != null)
-                {
-                    throw e.InnerException;
-                }
-            };
         }
 
         private sealed class Pending

@@ -11,7 +11,7 @@ namespace Zaldaro.Application.Ief.Case
         public CaseInfo()
         {
             // A new case has no type until one is chosen.
-            CaseType = (ICaseType)(object)new UnsetCaseType();
+            CaseType = new UnsetCaseType();
         }
 
         public string CaseNumber { get; set; }
