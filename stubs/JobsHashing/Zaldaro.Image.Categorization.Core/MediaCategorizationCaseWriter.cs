@@ -2,6 +2,7 @@
 // Files a hit under the media categories of the hash sets its media matched: the categories go into the hit's media
 // category in the case store, and the writer keeps what it filed (hit, hashes, categories) in Categorizations.
 using System;
+using Zaldaro.Manager;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +27,7 @@ namespace Zaldaro.Image.Categorization.Core
 
         public MediaCategorizationCaseWriter(
             IDataStore dataStore,
-            object mediaCategoryManager,
+            IMediaCategoryManager mediaCategoryManager,
             IHashListDbManager hashListDbManager,
             IScannedMediaCategoryFactory scannedMediaCategoryFactory,
             IRequestBatcherFactory requestBatcherFactory,
@@ -41,7 +42,7 @@ namespace Zaldaro.Image.Categorization.Core
 
         public IDataStore DataStore { get; }
 
-        public object MediaCategoryManager { get; }
+        public IMediaCategoryManager MediaCategoryManager { get; }
 
         /// <summary>The hits filed so far, in the order they were written.</summary>
         public IReadOnlyList<CategorizedHit> Categorizations => _categorizations.ToList();

@@ -2,6 +2,7 @@
 // Maps each enabled hash set to the media category its matches are filed under in the case: the hash set's
 // category, or its name when it has none.
 using System;
+using Zaldaro.Manager;
 using System.Collections.Generic;
 using System.Linq;
 using Zaldaro.Image.Categorization.Model;
@@ -11,12 +12,12 @@ namespace Zaldaro.Image.Categorization.Core
     public class MediaHashSetInitializer
     {
         /// <param name="mediaCategoryManager">The case's media category manager (IManagerProvider.MediaCategoryManager).</param>
-        public MediaHashSetInitializer(object mediaCategoryManager)
+        public MediaHashSetInitializer(IMediaCategoryManager mediaCategoryManager)
         {
             MediaCategoryManager = mediaCategoryManager;
         }
 
-        public object MediaCategoryManager { get; }
+        public IMediaCategoryManager MediaCategoryManager { get; }
 
         public IReadOnlyDictionary<Guid, string> LoadMediaCategoryHashSetsMapping(IEnumerable<IHashset> enabledHashSets)
         {
