@@ -181,16 +181,7 @@ namespace Zaldaro.Engine.Host.Searching
             using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
             {
                 var fileSystem = new NativeFileSystem(Path.GetDirectoryName(image));
-                var location = new Zaldaro.Application.Search.Locations.LocationInfo
-                {
-                    Path = new List<string> { image },
-                    ImagePath = image,
-                    FileSystem = fileSystem,
-                    FriendlyName = Path.GetFileName(image),
-                    Platform = Zaldaro.Axiom.Platform.Api.Platform.Windows,
-                    Type = Zaldaro.Application.Search.Locations.LocationSelectItemType.ImageFile,
-                    EvidenceNumber = Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
-                };
+                var location = MemoryImageLocation(image, fileSystem);
                 var definition = new SearchDefinition(location, new[] { SearchType.Memory }, SearchDefType.Memory);
                 rig.Status.Initialize(new[] { definition });
                 rig.StartFarm(new[] { definition });
@@ -293,16 +284,7 @@ namespace Zaldaro.Engine.Host.Searching
             using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
             {
                 var fileSystem = new NativeFileSystem(Path.GetDirectoryName(image));
-                var location = new Zaldaro.Application.Search.Locations.LocationInfo
-                {
-                    Path = new List<string> { image },
-                    ImagePath = image,
-                    FileSystem = fileSystem,
-                    FriendlyName = Path.GetFileName(image),
-                    Platform = Zaldaro.Axiom.Platform.Api.Platform.Windows,
-                    Type = Zaldaro.Application.Search.Locations.LocationSelectItemType.ImageFile,
-                    EvidenceNumber = Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
-                };
+                var location = MemoryImageLocation(image, fileSystem);
                 var definition = new SearchDefinition(location, new[] { SearchType.Memory, SearchType.CarvingMemory, SearchType.MemoryRulesSearching, SearchType.MemoryArtifacts }, SearchDefType.Memory)
                 {
                     SelectedMemoryProfile = new Zaldaro.Volatility.Models.MemoryProfile("Win10x64", "0x0"),
@@ -442,6 +424,21 @@ namespace Zaldaro.Engine.Host.Searching
                 Interlocked.Increment(ref _streams);
                 _inner.SearchStream(stream, file, searchInfo, startOffset, length, huntStatuses, ownership);
             }
+        }
+
+        /// <summary>The location of a memory image file, in a file system over its folder.</summary>
+        private static Zaldaro.Application.Search.Locations.LocationInfo MemoryImageLocation(string image, IFileSystem fileSystem)
+        {
+            return new Zaldaro.Application.Search.Locations.LocationInfo
+            {
+                Path = new List<string> { image },
+                ImagePath = image,
+                FileSystem = fileSystem,
+                FriendlyName = Path.GetFileName(image),
+                Platform = Zaldaro.Axiom.Platform.Api.Platform.Windows,
+                Type = Zaldaro.Application.Search.Locations.LocationSelectItemType.ImageFile,
+                EvidenceNumber = Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
+            };
         }
     }
 }
