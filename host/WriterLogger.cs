@@ -28,6 +28,10 @@ namespace Zaldaro.Engine.Host
 
         private void Write(string level, string message, Exception exception)
         {
+            while (exception is AggregateException aggregate && aggregate.InnerException != null)
+            {
+                exception = aggregate.InnerException;
+            }
             _output.WriteLine($"log {level}: {message}" + (exception == null ? string.Empty : $" ({exception.GetType().Name}: {exception.Message})"));
         }
     }

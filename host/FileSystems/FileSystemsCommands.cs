@@ -79,7 +79,7 @@ namespace Zaldaro.Engine.Host.FileSystems
             var fileLogger = new AwaitedFileLoggerHelper(loggerFactory.Create());
             var fileSystem = new NativeFileSystem(folder);
             Func<string, bool> excluded = exclude == null ? null : (Func<string, bool>)(path => path.Contains(exclude));
-            IFileEnumerator enumerator = _fileEnumeratorFactory.Create(fileSystem, fileLogger, new OutputLogger(output), null, follow, excluded);
+            IFileEnumerator enumerator = _fileEnumeratorFactory.Create(fileSystem, fileLogger, new WriterLogger(output), null, follow, excluded);
 
             var (directories, files) = enumerator.EnumerateFiles(string.Empty, true, 0);
             fileLogger.WaitAll();
@@ -285,32 +285,6 @@ namespace Zaldaro.Engine.Host.FileSystems
             }
 
             public void WaitAll() => Task.WaitAll(_tasks.ToArray());
-        }
-
-        /// <summary>The enumerator's log, as lines of the command's output.</summary>
-        private sealed class OutputLogger : ILogger
-        {
-            private readonly TextWriter _output;
-
-            public OutputLogger(TextWriter output)
-            {
-                _output = output;
-            }
-
-            public void Debug(string message, Exception exception = null) => Write("debug", message, exception);
-
-            public void Info(string message, Exception exception = null) => Write("info", message, exception);
-
-            public void Warn(string message, Exception exception = null) => Write("warn", message, exception);
-
-            public void Error(string message, Exception exception = null) => Write("error", message, exception);
-
-            public void Fatal(string message, Exception exception = null) => Write("fatal", message, exception);
-
-            private void Write(string level, string message, Exception exception)
-            {
-                _output.WriteLine($"{level}: {message}{(exception == null ? string.Empty : " (" + exception.Message + ")")}");
-            }
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
             {
                 var missing = HostRunner.Run("case-job", temp.Combine("case"), "source-location", temp.Combine("missing"));
                 Assert.Equal(1, missing.ExitCode);
-                Assert.Contains("error: there was an error while trying to run the source location update job: FileNotFoundException", missing.Output);
+                Assert.Contains("log ERROR: there was an error while trying to run the source location update job (FileNotFoundException", missing.Output);
 
                 var (exitCode, output) = HostRunner.Run("case-job", temp.Combine("case"), "source-location", temp.Path);
                 Assert.Equal(0, exitCode);
