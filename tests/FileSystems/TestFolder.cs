@@ -14,23 +14,13 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
     /// <summary>A temporary folder for one test's input, deleted afterwards; it can hold links and disk images.</summary>
     internal sealed class TestFolder : IDisposable
     {
-        public TestFolder()
-        {
-            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fs-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path);
-        }
+        private readonly TempFolder _folder = new TempFolder();
 
-        public string Path { get; }
+        public string Path => _folder.Path;
 
-        public string File(string relativePath, string text)
-        {
-            string full = Combine(relativePath);
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(full));
-            System.IO.File.WriteAllText(full, text);
-            return full;
-        }
+        public string File(string relativePath, string text) => _folder.File(relativePath, text);
 
-        public string Combine(string relativePath) => System.IO.Path.Combine(Path, relativePath);
+        public string Combine(string relativePath) => _folder.Combine(relativePath);
 
         public void SymbolicLink(string relativePath, string target)
         {
@@ -70,16 +60,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
                 .TakeWhile(l => l.StartsWith("  ", StringComparison.Ordinal)).Select(l => l.Trim()).ToArray();
         }
 
-        public void Dispose()
-        {
-            try
-            {
-                Directory.Delete(Path, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
+        public void Dispose() => _folder.Dispose();
 
         private static void Assert(bool condition, string message)
         {
