@@ -189,8 +189,8 @@ namespace Zaldaro.Engine.Common.Case
                 summaryBuilder.AppendLine("No results returned.");
             }
 
-            // Results may hold several entries per platform. They are merged into one line per
-            // platform, with counts summed, and ordered by platform name.
+            // Results may hold several entries per category. They are merged into one line per
+            // category, with counts summed, and ordered by category name.
             foreach (var resultGroup in
                 summary.Results.GroupBy(r => r.Category).Select(rs => (category: rs.First().Category, count: rs.Sum(r => r.Count)))
                     .OrderBy(r => r.category))

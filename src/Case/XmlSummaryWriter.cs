@@ -648,8 +648,8 @@ namespace Zaldaro.Engine.Common.Case
                 searchResults.AppendChild(noResults);
             }
 
-            // Results that share a name are merged into one entry with their hit counts added,
-            // then ordered by name. For example, two "Chats" entries of 3 and 4 give one Result
+            // Results that share a category are merged into one entry with their hit counts added,
+            // then ordered by category. For example, two "Chats" entries of 3 and 4 give one Result
             // with hitCount 7.
             foreach ((String Name, Int32 Count) result in summary.Results
                 .GroupBy(r => r.Category)

@@ -82,8 +82,8 @@ namespace Zaldaro.Engine.Common.Jobs
                     return;
                 }
 
-                // Jobs run one at a time in the order they were queued; they leave the queue when
-                // started, so a later call runs only jobs queued after this one.
+                // Jobs run one at a time in the order they were queued. This call takes the key's
+                // jobs off the queue, so a later call runs only jobs queued after it.
                 foreach (var job in queuedJobs)
                 {
                     await _jobManager.StartJob(job.JobTypeKey, job.CasePath, job.User, job.Args);

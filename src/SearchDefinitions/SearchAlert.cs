@@ -18,7 +18,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
 
         /// <summary>
         /// The constructor is internal, so code outside this assembly gets alerts only through the
-        /// parsers below.
+        /// parsers below, or by JSON deserialization.
         /// </summary>
         [JsonConstructor]
         internal SearchAlert(string keyword, bool regex, bool caseSensitive, bool audibleAlert, bool emailAlert)

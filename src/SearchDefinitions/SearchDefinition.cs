@@ -628,8 +628,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         internal SearchDefinition(ILocationInfo locationInfo, IEnumerable<SearchType> searchTypes, SearchDefType defType)
             : this(defType)
         {
-            // Types are added through the property switch, so an unsupported type throws from this
-            // constructor.
+            // Types are added through the property switch, so None throws from this constructor.
             AddSearchTypes(searchTypes);
             LocationInfo = locationInfo;
         }

@@ -10,7 +10,7 @@ namespace Zaldaro.Engine.Common.Search.Artifacts.Deduping
     public sealed class NoOpCaseHitDeduplicator : ICaseHitDeduplicator
     {
         /// <summary>
-        /// Always reports the hit as unique with an empty reason.
+        /// Always reports the hit as unique with an empty name.
         /// </summary>
         public (bool isUniqueHit, string uniqueHitName) IsUniqueHit(
             IArtifact artifact,

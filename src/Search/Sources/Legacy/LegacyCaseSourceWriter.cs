@@ -157,7 +157,7 @@ namespace Zaldaro.Engine.Common.Search.Sources.Legacy
 
             // A stored parent id is used first. Only when it is not in the explored set is the
             // parent resolved again from the path; a null or empty id means no parent.
-            ISource parentSource = source.ParentSourceId == Axiom.Model.Case.Api.TypeId.Types.SourceTypeId.Null || source.ParentSourceId == Axiom.Model.Case.Api.TypeId.Types.SourceTypeId.Empty
+            ISource parentSource = source.ParentSourceId == Zaldaro.Axiom.Model.Case.Api.TypeId.Types.SourceTypeId.Null || source.ParentSourceId == Zaldaro.Axiom.Model.Case.Api.TypeId.Types.SourceTypeId.Empty
                 ? null
                 : searchInfo.ScanInformation.ExploredSources.GetBySourceId(source.ParentSourceId)
                 ?? GetParentSource(searchInfo, deletedEntry, trimmedPath, trimmedPrefix, searchInfo.FileSystem);
