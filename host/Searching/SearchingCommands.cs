@@ -30,14 +30,22 @@ namespace Zaldaro.Engine.Host.Searching
         private readonly HunterSearchManagerFactory _hunterSearchManagerFactory;
         private readonly SearchInfoInitializer _searchInfoInitializer;
         private readonly FileEnumeratorFactory _fileEnumeratorFactory;
+        private readonly IImageSearchDefinitionFactory _imageDefinitionFactory;
+        private readonly IFileFolderSearchDefinitionFactory _folderDefinitionFactory;
+        private readonly IDiskModelFactory _diskModelFactory;
 
         public SearchingCommands(SearchRigFactory rigs, HunterSearchManagerFactory hunterSearchManagerFactory,
-            SearchInfoInitializer searchInfoInitializer, FileEnumeratorFactory fileEnumeratorFactory)
+            SearchInfoInitializer searchInfoInitializer, FileEnumeratorFactory fileEnumeratorFactory,
+            IImageSearchDefinitionFactory imageDefinitionFactory, IFileFolderSearchDefinitionFactory folderDefinitionFactory,
+            IDiskModelFactory diskModelFactory)
         {
             _rigs = rigs;
             _hunterSearchManagerFactory = hunterSearchManagerFactory;
             _searchInfoInitializer = searchInfoInitializer;
             _fileEnumeratorFactory = fileEnumeratorFactory;
+            _imageDefinitionFactory = imageDefinitionFactory;
+            _folderDefinitionFactory = folderDefinitionFactory;
+            _diskModelFactory = diskModelFactory;
         }
 
         public void AddCommands(IDictionary<string, Command> table)
@@ -271,7 +279,7 @@ namespace Zaldaro.Engine.Host.Searching
         }
 
         /// <summary>The search definitions of a folder (searched whole) or of each volume of a raw image; null when there is neither.</summary>
-        private static List<SearchDefinition> Definitions(string evidencePath, string evidenceNumber, TextWriter output, bool all)
+        private List<SearchDefinition> Definitions(string evidencePath, string evidenceNumber, TextWriter output, bool all)
         {
             string evidence = Path.GetFullPath(evidencePath);
             var definitions = new List<SearchDefinition>();
@@ -281,7 +289,12 @@ namespace Zaldaro.Engine.Host.Searching
             }
             else if (File.Exists(evidence))
             {
-                definitions.AddRange(ImageDefinitions(evidence, evidenceNumber));
+                definitions = ImageDefinitions(evidence, evidenceNumber, SearchType.AllFilesAndFolders, all ? output : TextWriter.Null);
+                if (definitions == null)
+                {
+                    output.WriteLine($"error: the image {evidence} gives no search definitions");
+                    return null;
+                }
                 if (all)
                 {
                     output.WriteLine($"file systems in the image: {definitions.Count}");
@@ -365,37 +378,31 @@ namespace Zaldaro.Engine.Host.Searching
             return 0;
         }
 
-        /// <summary>One search definition for every volume of a raw disk image whose file system opens.</summary>
-        internal static IEnumerable<SearchDefinition> ImageDefinitions(string image, string evidenceNumber)
+        /// <summary>
+        /// The definitions the engine's image factory makes of a raw disk image, one a volume, at the custom level with the
+        /// given search type; those without a file system (sector-level volumes, unpartitioned space) are left out, since
+        /// the file-system search needs one. Null when the factory makes none.
+        /// </summary>
+        private List<SearchDefinition> ImageDefinitions(string image, string evidenceNumber, SearchType searchType, TextWriter output)
         {
-            var model = DiskModel.FromImage(image);
-            int volumeNumber = 0;
-            foreach (var volume in model.PhysicalDiskToLogicalVolumeMap.Values.SelectMany(v => v))
+            if (!_imageDefinitionFactory.TryCreateSearchDefinitions(image, Path.GetTempPath(), Platform.Windows, SearchLevel.Custom,
+                new[] { searchType }, new[] { @"\" }, Guid.NewGuid(), out var created))
             {
-                volumeNumber++;
-                foreach (var fileSystemInfo in model.GetFileSystems(volume.Identity))
-                {
-                    var fileSystem = fileSystemInfo.Open(volume);
-                    if (fileSystem == null)
-                    {
-                        continue;
-                    }
-                    var location = new LocationInfo
-                    {
-                        Path = new List<string>(),
-                        ImagePath = image,
-                        FileSystem = fileSystem,
-                        FileSystemInfo = fileSystemInfo,
-                        FriendlyName = $"{Path.GetFileName(image)} volume {volumeNumber} ({fileSystem.FriendlyName})",
-                        VolumeId = volume.Identity,
-                        Type = LocationSelectItemType.Partition,
-                        Platform = Platform.Windows,
-                        EvidenceNumber = (evidenceNumber ?? Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8)) + "-" + volumeNumber,
-                    };
-                    yield return new SearchDefinition(location, new[] { SearchType.AllFilesAndFolders }, SearchDefType.Image);
-                    break;
-                }
+                return null;
             }
+            string evidence = evidenceNumber ?? Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var definitions = new List<SearchDefinition>();
+            foreach (var definition in created.Cast<SearchDefinition>())
+            {
+                if (definition.LocationInfo.FileSystem == null)
+                {
+                    output.WriteLine($"not searched, no file system: {definition.LocationInfo.FriendlyName} [{string.Join(", ", definition.SearchTypes)}]");
+                    continue;
+                }
+                definitions.Add(definition);
+                definition.LocationInfo.EvidenceNumber = evidence + "-" + definitions.Count;
+            }
+            return definitions;
         }
 
         private static void PrintCounts(SearchRig rig, string evidenceNumber, TextWriter output)
@@ -412,7 +419,8 @@ namespace Zaldaro.Engine.Host.Searching
             }
         }
 
-        private static SearchDefinition FolderDefinition(string folder, IFileSystem fileSystem, string evidenceNumber)
+        /// <summary>The engine's files-and-folders definition of a folder, searching all its files and folders.</summary>
+        private SearchDefinition FolderDefinition(string folder, IFileSystem fileSystem, string evidenceNumber)
         {
             var location = new LocationInfo
             {
@@ -425,7 +433,9 @@ namespace Zaldaro.Engine.Host.Searching
                 Type = LocationSelectItemType.Folder,
                 EvidenceNumber = evidenceNumber ?? Path.GetFileName(folder) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
             };
-            return new SearchDefinition(location, new[] { SearchType.AllFilesAndFolders }, SearchDefType.FilesAndFolders);
+            var definition = (SearchDefinition)_folderDefinitionFactory.Create(location, Guid.NewGuid());
+            definition.AddSearchTypes(new[] { SearchType.AllFilesAndFolders });
+            return definition;
         }
     }
 }

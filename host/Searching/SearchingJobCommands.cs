@@ -214,32 +214,23 @@ namespace Zaldaro.Engine.Host.Searching
         private int BlockRuns(string[] args, TextWriter output)
         {
             string image = Path.GetFullPath(args[0]);
-            var model = DiskModel.FromImage(image);
-            var volume = model.PhysicalDiskToLogicalVolumeMap.Values.SelectMany(v => v).FirstOrDefault();
-            var fileSystem = volume == null ? null : model.GetFileSystems(volume.Identity).Select(f => f.Open(volume)).FirstOrDefault(f => f != null);
-            if (fileSystem == null)
+            // The engine's definition of the first volume with a file system, searching its unallocated clusters; the
+            // volume itself is the disk model's volume of the definition's location.
+            var definition = ImageDefinitions(image, null, SearchType.Unallocated, TextWriter.Null)?.FirstOrDefault();
+            if (definition == null)
             {
                 output.WriteLine($"error: no volume with a file system in {image}");
                 return 1;
             }
+            var location = definition.LocationInfo;
+            var fileSystem = location.FileSystem;
+            var volume = _diskModelFactory.Create(image).GetVolumeInfo(location.VolumeId);
             long clusterSize = fileSystem.ClusterSize;
             var runs = args.Skip(2).Select(r => r == "all"
                 ? new Range<long, long>(0, volume.Length / clusterSize)
                 : new Range<long, long>(long.Parse(r.Split(':')[0]), long.Parse(r.Split(':')[1]))).ToList();
             using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
             {
-                var location = new Zaldaro.Application.Search.Locations.LocationInfo
-                {
-                    Path = new List<string>(),
-                    ImagePath = image,
-                    FileSystem = fileSystem,
-                    FriendlyName = Path.GetFileName(image),
-                    VolumeId = volume.Identity,
-                    Type = Zaldaro.Application.Search.Locations.LocationSelectItemType.Partition,
-                    Platform = Zaldaro.Axiom.Platform.Api.Platform.Windows,
-                    EvidenceNumber = Path.GetFileName(image) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
-                };
-                var definition = new SearchDefinition(location, new[] { SearchType.Unallocated }, SearchDefType.Image);
                 rig.Status.Initialize(new[] { definition });
                 rig.StartFarm(new[] { definition });
                 rig.CaseWriter.StartScan(DateTime.Now);
