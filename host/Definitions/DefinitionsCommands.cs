@@ -44,6 +44,7 @@ namespace Zaldaro.Engine.Host.Definitions
         private readonly ILogicalImageFileSystemFactory _logicalImageFileSystemFactory;
         private readonly ICaseQuerierFactory _caseQuerierFactory;
         private readonly Func<ISearchDefinitionStatusUpdater> _statusUpdater;
+        private readonly INestedContainerManager _nestedContainerManager;
 
         public DefinitionsCommands(
             Func<Action<string, Exception>, Action<ILocationInfo, string>, ImageSearchDefinitionFactory> imageFactory,
@@ -57,7 +58,8 @@ namespace Zaldaro.Engine.Host.Definitions
             IImageUtilities imageUtilities,
             ILogicalImageFileSystemFactory logicalImageFileSystemFactory,
             ICaseQuerierFactory caseQuerierFactory,
-            Func<ISearchDefinitionStatusUpdater> statusUpdater)
+            Func<ISearchDefinitionStatusUpdater> statusUpdater,
+            INestedContainerManager nestedContainerManager)
         {
             _imageFactory = imageFactory;
             _mobileFactory = mobileFactory;
@@ -71,6 +73,7 @@ namespace Zaldaro.Engine.Host.Definitions
             _logicalImageFileSystemFactory = logicalImageFileSystemFactory;
             _caseQuerierFactory = caseQuerierFactory;
             _statusUpdater = statusUpdater;
+            _nestedContainerManager = nestedContainerManager;
         }
 
         public void AddCommands(IDictionary<string, Command> table)
@@ -124,22 +127,24 @@ namespace Zaldaro.Engine.Host.Definitions
                 output.WriteLine($"source '{source.Key}' evidence '{evidence}': {source.Value.Count} definition(s)");
             }
 
-            // Nested containers: the archives at the root of each file system become backlog children when the
-            // platform's backlog items include zip archives.
+            // Nested containers: the files at the root of each file system that the engine's nested container manager
+            // detects as containers the definition searches (the platform's backlog items) become backlog children.
             var backlogItems = BacklogItemHelper.GetPlatformMapping(true, true);
             foreach (var parent in processed.Where(d => d.LocationInfo?.FileSystem != null))
             {
                 backlogItems.TryGetValue(parent.Platform, out var items);
-                if (!items.HasFlag(BacklogItem.Zip))
-                {
-                    continue;
-                }
+                parent.BacklogItems = items;
                 var fileSystem = parent.LocationInfo.FileSystem;
-                foreach (var archive in fileSystem.GetFiles(fileSystem.FilePathSeparator.ToString(), "*.zip"))
+                foreach (var path in fileSystem.GetFiles(fileSystem.FilePathSeparator.ToString(), "*"))
                 {
-                    var location = new LocationInfo { Type = LocationSelectItemType.ImageFile, Platform = parent.Platform, FriendlyName = archive, Path = new List<string> { @"\" } };
+                    var kind = _nestedContainerManager.Detect(fileSystem.GetFile(path), parent, null, TempFolder(args, 3));
+                    if (kind == BacklogItem.None)
+                    {
+                        continue;
+                    }
+                    var location = new LocationInfo { Type = LocationSelectItemType.ImageFile, Platform = parent.Platform, FriendlyName = path, Path = new List<string> { @"\" } };
                     var child = SearchDefinition.ForRootBacklogItem(location, new[] { SearchType.AllFilesAndFolders }, SearchDefType.FilesAndFolders,
-                        parent.LocationInfo.FriendlyName + archive, parent, BacklogItem.Zip, null);
+                        parent.LocationInfo.FriendlyName + path, parent, kind, null);
                     parent.RegisterChildSearchDefinition(child);
                     output.WriteLine($"  backlog depth {child.BacklogDepth} {child.BacklogItem} from {child.ParentPlatform}: types [{string.Join(", ", child.SearchTypes)}]");
                 }
