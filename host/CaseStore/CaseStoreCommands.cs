@@ -34,12 +34,14 @@ namespace Zaldaro.Engine.Host.CaseStore
     {
         private readonly Func<CaseSession> _sessions;
         private readonly IMimeTypeRetriever _mimeTypeRetriever;
+        private readonly FileEnumeratorFactory _fileEnumeratorFactory;
         private readonly List<ISource> _written = new List<ISource>();
 
-        public CaseStoreCommands(Func<CaseSession> sessions, IMimeTypeRetriever mimeTypeRetriever)
+        public CaseStoreCommands(Func<CaseSession> sessions, IMimeTypeRetriever mimeTypeRetriever, FileEnumeratorFactory fileEnumeratorFactory)
         {
             _sessions = sessions;
             _mimeTypeRetriever = mimeTypeRetriever;
+            _fileEnumeratorFactory = fileEnumeratorFactory;
         }
 
         public void AddCommands(IDictionary<string, Command> table)
@@ -241,15 +243,12 @@ namespace Zaldaro.Engine.Host.CaseStore
                     ISource firstFile = null;
                     _written.Clear();
                     _written.Add(root);
-                    foreach (var path in Walk(fileSystem, string.Empty))
+                    // The files of the evidence as the engine enumerates them (folders are created as the parents of
+                    // their files).
+                    var (_, files) = _fileEnumeratorFactory.Create(fileSystem, null, session.Logger).EnumerateFiles(fileSystem.Root.Path, true, int.MaxValue);
+                    foreach (var path in files)
                     {
                         var entry = fileSystem.GetEntry(path);
-                        if (entry.IsDirectory)
-                        {
-                            // Folders are created as the parents of their files.
-                            continue;
-                        }
-
                         // C7: the legacy writer creates sources by string path.
                         var source = legacy ? writer.SourceWriter.CreateSourceForFile(searchInfo, path)
                             : writer.SourceWriter.CreateSourceForEntry(searchInfo, entry);
@@ -317,23 +316,6 @@ namespace Zaldaro.Engine.Host.CaseStore
             }
 
             return 0;
-        }
-
-        private static IEnumerable<string> Walk(IFileSystem fileSystem, string folder)
-        {
-            foreach (var directory in fileSystem.GetDirectories(folder).OrderBy(d => d, StringComparer.Ordinal))
-            {
-                yield return directory;
-                foreach (var inner in Walk(fileSystem, directory))
-                {
-                    yield return inner;
-                }
-            }
-
-            foreach (var file in fileSystem.GetFiles(folder, "*").OrderBy(f => f, StringComparer.Ordinal))
-            {
-                yield return file;
-            }
         }
 
         /// <summary>Prints the case, scan, sources, attributes and evidence the case file holds.</summary>

@@ -24,7 +24,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
                 // The missing parents of a file are created as child folders.
                 Assert.Contains(@"source: ChildFolder | inner | ev\docs\inner |  | docs", output);
                 Assert.Contains(@"source: File | a.txt | ev\docs\a.txt | b556abf21b9dee528b02562d315222a4 | docs", output);
-                Assert.Contains(@"source: FileSlackSpace | FileSlackSpace | ev\docs\inner\c.txt\FileSlackSpace |  | c.txt", output);
+                Assert.Contains(@"source: FileSlackSpace | FileSlackSpace | ev\b.pdf\FileSlackSpace |  | b.pdf", output);
                 Assert.Contains("source: UninitializedFileAreaSpace | ", output);
                 Assert.Contains("attribute: ev | ScanPlatformType | 2", output);
                 Assert.Contains("attribute: b.pdf | MimeType | application/pdf", output);

@@ -28,7 +28,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
             {
                 var (exitCode, output) = HostRunner.Run("case-problem", folder.Case, folder.Evidence);
                 Assert.Equal(0, exitCode);
-                Assert.Contains("source exception: c.txt | An unexpected error occurred. | Exception_Tag_Name", output);
+                Assert.Contains("source exception: b.pdf | An unexpected error occurred. | Exception_Tag_Name", output);
                 Assert.Contains("scan problem: missing | An unexpected error occurred. | []", output);
             }
         }
