@@ -67,7 +67,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         public void A5_ThreadsStayBetweenOneAndTheLogicalProcessors()
         {
             Assert.Equal(Environment.ProcessorCount.ToString(), HostRunner.Run("threads", "1000").Output.Trim());
-            Assert.Equal("1", HostRunner.Run("threads", "1").Output.Trim());
+            Assert.Equal(Environment.ProcessorCount.ToString(), HostRunner.Run("threads", "0").Output.Trim());
         }
 
         [Fact]

@@ -33,6 +33,17 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
         }
 
         [Fact]
+        public void H2_FullIndexingBuildsTheIndexOfTheCase()
+        {
+            using (var temp = new TempFolder())
+            {
+                var (exitCode, output) = HostRunner.Run("case-job", temp.Path, "full-index");
+                Assert.Equal(0, exitCode);
+                Assert.Matches("job [0-9a-f-]{36} scan [0-9a-f-]{36}: Completed, IndexPath=.*FullIndex.db, Entries=[1-9]", output);
+            }
+        }
+
+        [Fact]
         public void H2_SourceLocationUpdatePointsTheEvidenceAtTheNewPathOrFailsWhenItIsMissing()
         {
             using (var temp = new TempFolder())

@@ -39,6 +39,11 @@ namespace Zaldaro.Engine.Common.Tests.Reports
                 Assert.False(atlas.Enabled);
                 Assert.True(atlas.TrySendNotification("t", "d", true, null, null).Result.IsOk);
                 Assert.False(atlas.GetCase(new Zaldaro.AtlasIntegration.Api.Case()).Result.IsOk);
+
+                var noOp = new NoOpAtlasWrapper();
+                Assert.True(noOp.TrySendNotification("t", "d", true, null, null).Result.IsOk);
+                Assert.True(noOp.GetCaseTypes().Result.IsOk);
+                Assert.False(noOp.GetCase(new Zaldaro.AtlasIntegration.Api.Case()).Result.IsOk);
             }
         }
 

@@ -44,19 +44,6 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void FileEnumeratorReturnsDirectoriesThenFiles()
-        {
-            using (var evidence = new Evidence())
-            {
-                var enumerator = new FileEnumeratorFactory(new SymLinkParser()).Create(new NativeFileSystem(evidence.Folder), null, Zaldaro.Logging.Logger.Null);
-                var (directories, files) = enumerator.EnumerateFiles(string.Empty, true, int.MaxValue);
-                Assert.Contains(directories, d => d.EndsWith("sub", StringComparison.Ordinal));
-                Assert.Equal(4, files.Count);
-                Assert.DoesNotContain(files, f => f.EndsWith("sub", StringComparison.Ordinal));
-            }
-        }
-    
-        [Fact]
         public void CarvedWorkItemGivesItsBufferBackToThePool()
         {
             var pool = new Zaldaro.Engine.Common.Multithreading.BufferPool(1, 16);

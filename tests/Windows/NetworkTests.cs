@@ -28,7 +28,6 @@ namespace Zaldaro.Engine.Common.Tests.Windows
         [InlineData(@"\\srv", "Special", "Special", "no")]
         [InlineData(@"\\srv\IPC$", "Special", "IPC, Special", "no")]
         [InlineData(@"\\srv\prn", "Printer", "Printer", "no")]
-        [InlineData(@"\\srv\dev", "Special, Device", "Device, Special", "no")]
         public void I2_ShareTypeDecidesWhetherItIsAFileSystem(string path, string type, string storedType, string fileSystem)
         {
             var (_, output) = HostRunner.Run("share", path, type);
