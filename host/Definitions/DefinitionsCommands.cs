@@ -9,18 +9,16 @@ using Zaldaro.Application.Ief.Case;
 using Zaldaro.Application.Search.Locations;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
-using Zaldaro.Axiom.Model.Case.Api.TypeId.Impl;
 using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Axiom.Common.Keywords;
-using Zaldaro.Data;
 using Zaldaro.Engine.Artifacts.Options;
-using Zaldaro.Data.SQLite;
 using Zaldaro.Engine.Common.PostProcessing;
 using Zaldaro.Engine.Common.Search;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Common.SearchDefinitions.Backlogging;
 using Zaldaro.Engine.Common.SearchDefinitions.JsonConverters;
 using Zaldaro.Engine.Common.Utilities;
+using Zaldaro.Engine.Host.CaseStore;
 using Zaldaro.Imager.Devices;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
@@ -45,6 +43,7 @@ namespace Zaldaro.Engine.Host.Definitions
         private readonly ICaseQuerierFactory _caseQuerierFactory;
         private readonly Func<ISearchDefinitionStatusUpdater> _statusUpdater;
         private readonly INestedContainerManager _nestedContainerManager;
+        private readonly Func<CaseSession> _sessions;
 
         public DefinitionsCommands(
             Func<Action<string, Exception>, Action<ILocationInfo, string>, ImageSearchDefinitionFactory> imageFactory,
@@ -59,8 +58,10 @@ namespace Zaldaro.Engine.Host.Definitions
             ILogicalImageFileSystemFactory logicalImageFileSystemFactory,
             ICaseQuerierFactory caseQuerierFactory,
             Func<ISearchDefinitionStatusUpdater> statusUpdater,
-            INestedContainerManager nestedContainerManager)
+            INestedContainerManager nestedContainerManager,
+            Func<CaseSession> sessions)
         {
+            _sessions = sessions;
             _imageFactory = imageFactory;
             _mobileFactory = mobileFactory;
             _fileFolderFactory = fileFolderFactory;
@@ -379,20 +380,24 @@ namespace Zaldaro.Engine.Host.Definitions
             return scanDefinition;
         }
 
-        /// <summary>A case with one user, product and scan that holds the scan definition, in the case store stand-in.</summary>
-        private static void WriteCase(string caseFolder, string scanDefinitionJson)
+        /// <summary>
+        /// A case made the way the engine makes one (CaseSession: the case writer factory and its NcfCaseGenerator
+        /// write the examiner, case, product and scan), whose scan holds the scan definition. The engine stores the
+        /// scan definition outside this assembly, so the command adds that scan attribute itself.
+        /// </summary>
+        private void WriteCase(string caseFolder, string scanDefinitionJson)
         {
-            var typeIdFactory = TypeIdFactory.CreateDefaultInstance();
-            using (var store = new DataStoreSQLite(typeIdFactory, new NcfRevisionManager(NcfRevisions.Ief3NcfRevisionArray),
-                Path.Combine(caseFolder, CaseQuerierFactory.CaseDatabaseName), null, false))
+            using (var session = _sessions())
             {
-                var manager = new ManagerProvider(typeIdFactory, store, null, DataStoreUsageHint.Review,
-                    new ManagerFactory(Zaldaro.Manager.Behaviours.ApplicationBehaviourProvider.Empty));
-                var user = manager.User.CreateUserInfo(Guid.NewGuid(), manager.User.CreateUser(Guid.NewGuid()), "host");
-                var caseInfo = manager.Case.CreateCase(Guid.NewGuid(), "case", "1", DateTime.UtcNow, user);
-                var product = manager.Product.CreateProduct("Zaldaro.Engine.Host", "1.0");
-                var scan = manager.Scan.CreateScan(caseInfo, product, "scan", DateTime.UtcNow, ScanStatus.ExitCodeSucceeded, user);
-                manager.Scan.AddScanAttribute(scan, "ScanDef", scanDefinitionJson);
+                var factory = session.Open(caseFolder, "1", "host");
+                using (var writer = factory.Create())
+                {
+                    writer.StartScan(DateTime.Now);
+                    writer.ManagerProvider.Scan.AddScanAttribute(writer.Scan, "ScanDef", scanDefinitionJson);
+                    writer.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out _);
+                }
+
+                factory.Finish();
             }
         }
 

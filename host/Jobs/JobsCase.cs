@@ -2,22 +2,21 @@ using System;
 using System.IO;
 using System.Linq;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
-using Zaldaro.Axiom.Model.Case.Api.TypeId.Impl;
-using Zaldaro.Data;
-using Zaldaro.Data.SQLite;
+using Zaldaro.Engine.Common.SearchDefinitions;
+using Zaldaro.Engine.Host.CaseStore;
 using Zaldaro.Manager;
-using Zaldaro.Manager.Behaviours;
-using Zaldaro.Model.Case;
 
 namespace Zaldaro.Engine.Host.Jobs
 {
     /// <summary>
-    /// A small case for the job commands, written with the case store stand-in: one examiner, one case, one scan,
-    /// in the case folder's Case.mfdb. An existing case database is kept.
+    /// A small case for the job commands, made the way the engine makes one (CaseSession: the case writer factory
+    /// and its NcfCaseGenerator write the examiner, case, product and scan; the case writer's source writer the root
+    /// source and evidence of the case's evidence folder), in the case folder's Case.mfdb. An existing case database
+    /// is kept.
     /// </summary>
     internal static class JobsCase
     {
-        public static bool EnsureCase(string caseFolder, TextWriter output)
+        public static bool EnsureCase(Func<CaseSession> sessions, string caseFolder, TextWriter output)
         {
             var databasePath = Path.Combine(caseFolder, CaseQuerierFactory.CaseDatabaseName);
             if (File.Exists(databasePath))
@@ -25,22 +24,23 @@ namespace Zaldaro.Engine.Host.Jobs
                 return false;
             }
 
-            Directory.CreateDirectory(caseFolder);
-            var typeIdFactory = TypeIdFactory.CreateDefaultInstance();
-            using (var store = new DataStoreSQLite(typeIdFactory, new NcfRevisionManager(NcfRevisions.Ief3NcfRevisionArray), databasePath, null, false))
+            var evidenceFolder = Path.GetFullPath(Path.Combine(caseFolder, "evidence"));
+            Directory.CreateDirectory(evidenceFolder);
+            using (var session = sessions())
             {
-                var managers = new ManagerProvider(typeIdFactory, store, null, DataStoreUsageHint.Review, new ManagerFactory(ApplicationBehaviourProvider.Empty));
-                var userId = managers.User.CreateUser(Guid.NewGuid());
-                var user = managers.User.CreateUserInfo(Guid.NewGuid(), userId, "examiner");
-                var caseInfo = managers.Case.CreateCase(Guid.NewGuid(), Path.GetFileName(Path.GetFullPath(caseFolder).TrimEnd(Path.DirectorySeparatorChar)), "1", DateTime.UtcNow, user);
-                managers.Case.AddUser(caseInfo, user);
-                var product = managers.Product.CreateProduct("Zaldaro.Engine.Host", "1.0");
-                var scan = managers.Scan.CreateScan(caseInfo, product, "scan 1", DateTime.UtcNow, ScanStatus.ExitCodeSucceeded, user);
-                var evidenceFolder = Path.GetFullPath(Path.Combine(caseFolder, "evidence"));
-                var root = managers.Source.AddRootSource(Zaldaro.Axiom.Model.Case.Api.Sources.SourceType.Folder, evidenceFolder, "evidence", evidenceFolder);
-                var evidence = managers.Source.CreateSourceEvidence(root, "1", evidenceFolder, SearchingMode.ParseAndCarve, scan, Guid.NewGuid());
-                managers.Source.AddToCaseInfo(caseInfo, evidence);
-                output.WriteLine($"made case {databasePath}: case {caseInfo.CaseInfoId}, user {user.Name}, scan {scan.ScanId.Value}, evidence at {evidenceFolder}");
+                var factory = session.Open(caseFolder, "1", "examiner");
+                using (var writer = factory.Create())
+                {
+                    writer.StartScan(DateTime.Now);
+                    var searchInfo = CaseSession.FolderSearch(evidenceFolder, "1", out var fileSystem);
+                    var searchDef = new SearchDefinition { LocationInfo = CaseSession.FolderLocation(fileSystem, evidenceFolder) };
+                    writer.SourceWriter.CreateRootSource(searchInfo, searchDef, searchDef.LocationInfo);
+                    writer.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out _);
+                    var user = writer.ManagerProvider.User.GetUserById(writer.Scan.ScannedBy);
+                    output.WriteLine($"made case {databasePath}: case {writer.CaseInfo.CaseInfoId}, user {user?.Name}, scan {writer.Scan.ScanId.Value}, evidence at {evidenceFolder}");
+                }
+
+                factory.Finish();
             }
             return true;
         }

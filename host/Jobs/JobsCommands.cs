@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Zaldaro.Engine.Common.Jobs;
 using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Host.CaseStore;
 using Zaldaro.Jobs;
 using Zaldaro.Manager;
 using Zaldaro.Model.JobKeys;
@@ -20,9 +21,12 @@ namespace Zaldaro.Engine.Host.Jobs
         private readonly IJobQueueManager _jobQueueManager;
         private readonly ICaseQuerierFactory _caseQuerierFactory;
         private readonly IAttachmentConfigurationFactory _attachmentConfigurationFactory;
+        private readonly Func<CaseSession> _sessions;
 
-        public JobsCommands(IJobQueueManager jobQueueManager, ICaseQuerierFactory caseQuerierFactory, IAttachmentConfigurationFactory attachmentConfigurationFactory)
+        public JobsCommands(IJobQueueManager jobQueueManager, ICaseQuerierFactory caseQuerierFactory, IAttachmentConfigurationFactory attachmentConfigurationFactory,
+            Func<CaseSession> sessions)
         {
+            _sessions = sessions;
             _jobQueueManager = jobQueueManager;
             _caseQuerierFactory = caseQuerierFactory;
             _attachmentConfigurationFactory = attachmentConfigurationFactory;
@@ -43,7 +47,7 @@ namespace Zaldaro.Engine.Host.Jobs
             var key = new FullIndexingJobKey();
             foreach (var caseFolder in args)
             {
-                JobsCase.EnsureCase(caseFolder, output);
+                JobsCase.EnsureCase(_sessions, caseFolder, output);
                 var querier = _caseQuerierFactory.Create(caseFolder);
                 var (manager, user) = querier.TryQuery((m, t) => (m, m.User.GetActive().First())).Result.Value;
                 _jobQueueManager.EnqueueJob(key, caseFolder, user, new GenericJobParameters(manager));
@@ -72,7 +76,7 @@ namespace Zaldaro.Engine.Host.Jobs
         {
             var caseFolder = args[0];
             var logger = new WriterLogger(output);
-            JobsCase.EnsureCase(caseFolder, output);
+            JobsCase.EnsureCase(_sessions, caseFolder, output);
             IJobTypeKey key;
             switch (args[1])
             {

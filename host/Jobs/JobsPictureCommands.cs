@@ -107,7 +107,7 @@ namespace Zaldaro.Engine.Host.Jobs
         /// hit with its fragments), then publishes each hit to the action the factory makes for the case, as the case
         /// writer does, and waits for the action to finish.
         /// </summary>
-        private static List<(string File, ScanArtifactHitTypeId HitId)> WritePictureHits(string caseFolder, string[] pictures, IOnArtifactHitFoundActionFactory actionFactory, TextWriter output)
+        private List<(string File, ScanArtifactHitTypeId HitId)> WritePictureHits(string caseFolder, string[] pictures, IOnArtifactHitFoundActionFactory actionFactory, TextWriter output)
         {
             var hits = new List<(string, ScanArtifactHitTypeId)>();
             var missing = pictures.Where(p => !File.Exists(p)).ToList();
@@ -117,7 +117,7 @@ namespace Zaldaro.Engine.Host.Jobs
                 return hits;
             }
 
-            JobsCase.EnsureCase(caseFolder, output);
+            JobsCase.EnsureCase(_sessions, caseFolder, output);
             var typeIdFactory = TypeIdFactory.CreateDefaultInstance();
             using (var store = new DataStoreSQLite(typeIdFactory, new NcfRevisionManager(NcfRevisions.Ief3NcfRevisionArray), Path.Combine(caseFolder, CaseQuerierFactory.CaseDatabaseName), null, false))
             {
