@@ -3,26 +3,13 @@
 using System;
 using System.Collections.Generic;
 using Zaldaro.Artifacts.Api.Fragments;
-using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
 using Zaldaro.Manager;
 
 namespace Zaldaro.Model.Case
 {
     public interface ICategorizedHitFragment : IHitFragment
     {
-        ScanArtifactHitTypeId HitId { get; }
-
-        bool IsNull { get; }
-
-        Guid ArtifactDefinitionId { get; }
-
-        Guid ArtifactDefinitionVersionId { get; }
-
-        DataType DataType { get; }
-
         IReadOnlyCollection<string> Categories { get; }
-
-        string Name { get; }
 
         int SortOrder { get; }
 
@@ -31,9 +18,5 @@ namespace Zaldaro.Model.Case
         string MimeType { get; }
 
         ICaseAttachmentManager CaseAttachmentManager { get; }
-
-        T GetValue<T>();
-
-        bool TryGetValue<T>(out T value);
     }
 }

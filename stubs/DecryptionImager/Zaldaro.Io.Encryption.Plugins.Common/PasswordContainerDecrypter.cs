@@ -19,39 +19,28 @@ namespace Zaldaro.Io.Encryption.Plugins.Common
     /// &lt;OutputDirectory&gt;/&lt;ImageName&gt;. Data that is not a container, or a container no password
     /// opens, fails with a DecryptionException carrying the context.
     /// </summary>
-    public sealed class PasswordContainerDecrypter : IDecrypter
+    public sealed class PasswordContainerDecrypter : PasswordContainerDecrypterBase
     {
-        private readonly IDecryptionContext _context;
-        private readonly IDecryptionSettings _settings;
-
         public PasswordContainerDecrypter(IDecryptionContext context, IDecryptionSettings settings)
+            : base(context, settings)
         {
-            _context = context ?? throw new ArgumentNullException(nameof(context));
-            _settings = settings ?? throw new ArgumentNullException(nameof(settings));
         }
 
-        public Task<IAttackResults> Decrypt(IEncryptedItem encryptedItem, CancellationToken cancellationToken)
-        {
-            if (encryptedItem == null)
-                throw new ArgumentNullException(nameof(encryptedItem));
-            return Task.Run(() => DecryptItem(encryptedItem, cancellationToken), cancellationToken);
-        }
-
-        private IAttackResults DecryptItem(IEncryptedItem item, CancellationToken cancellationToken)
+        protected override IAttackResults DecryptItem(IEncryptedItem item, CancellationToken cancellationToken)
         {
             var stopwatch = Stopwatch.StartNew();
-            var passwords = Passwords(_context.Attack);
-            var outputPath = Path.Combine(_settings.OutputDirectory, _settings.ImageName);
+            var passwords = Passwords(Context.Attack);
+            var outputPath = Path.Combine(Settings.OutputDirectory, Settings.ImageName);
 
             using (var input = item.OpenStream())
             {
                 var header = PasswordContainerFormat.ReadHeader(input)
-                    ?? throw new DecryptionException(_context, $"{item.Name} is not a {_context.EncryptionType?.FriendlyName}.", null);
+                    ?? throw new DecryptionException(Context, $"{item.Name} is not a {Context.EncryptionType?.FriendlyName}.", null);
 
                 var password = FindPassword(header, passwords, 0.5, cancellationToken, out var aesKey)
-                    ?? throw new DecryptionException(_context, $"None of the {passwords.Count} password(s) opens {item.Name}.", null);
+                    ?? throw new DecryptionException(Context, $"None of the {passwords.Count} password(s) opens {item.Name}.", null);
 
-                Directory.CreateDirectory(_settings.OutputDirectory);
+                Directory.CreateDirectory(Settings.OutputDirectory);
                 try
                 {
                     using (var output = new FileStream(outputPath, FileMode.Create, FileAccess.Write, FileShare.None))
@@ -68,41 +57,6 @@ namespace Zaldaro.Io.Encryption.Plugins.Common
 
                 Report(1);
                 return new AttackResults(item.Name, outputPath, stopwatch.Elapsed, new[] { password });
-            }
-        }
-
-        /// <summary>
-        /// The first password that opens the header, reporting progress up to <paramref name="share"/>.
-        /// </summary>
-        internal string FindPassword(PasswordContainerFormat.Header header, IReadOnlyList<string> passwords, double share,
-            CancellationToken cancellationToken, out byte[] aesKey)
-        {
-            aesKey = null;
-            for (int i = 0; i < passwords.Count; i++)
-            {
-                cancellationToken.ThrowIfCancellationRequested();
-                if (PasswordContainerFormat.TryPassword(header, passwords[i], out aesKey))
-                    return passwords[i];
-                Report(share * (i + 1) / passwords.Count);
-            }
-            return null;
-        }
-
-        internal void Report(double ratio)
-        {
-            _settings.ProgressNotifications?.Report(new RuntimeAttackStatistics(ratio));
-        }
-
-        internal static IReadOnlyList<string> Passwords(IAttack attack)
-        {
-            switch (attack)
-            {
-                case IPasswordListAttack list:
-                    return list.Passwords.Where(p => p != null).ToList();
-                case IPasswordAttack single when single.Password != null:
-                    return new[] { single.Password };
-                default:
-                    return new string[0];
             }
         }
 

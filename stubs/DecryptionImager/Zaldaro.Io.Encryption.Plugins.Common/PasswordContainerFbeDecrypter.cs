@@ -23,39 +23,26 @@ namespace Zaldaro.Io.Encryption.Plugins.Common
     /// output folder (the controller makes its working folders in the folder of the decrypted
     /// image). When no container opens, the decryption fails with a DecryptionException.
     /// </summary>
-    public sealed class PasswordContainerFbeDecrypter : IDecrypter
+    public sealed class PasswordContainerFbeDecrypter : PasswordContainerDecrypterBase
     {
-        private readonly IDecryptionContext _context;
-        private readonly IDecryptionSettings _settings;
-        private readonly PasswordContainerDecrypter _passwordFinder;
-
         public PasswordContainerFbeDecrypter(IDecryptionContext context, IDecryptionSettings settings)
+            : base(context, settings)
         {
-            _context = context ?? throw new ArgumentNullException(nameof(context));
-            _settings = settings ?? throw new ArgumentNullException(nameof(settings));
-            _passwordFinder = new PasswordContainerDecrypter(context, settings);
         }
 
-        public Task<IAttackResults> Decrypt(IEncryptedItem encryptedItem, CancellationToken cancellationToken)
-        {
-            if (encryptedItem == null)
-                throw new ArgumentNullException(nameof(encryptedItem));
-            return Task.Run(() => DecryptItem(encryptedItem, cancellationToken), cancellationToken);
-        }
-
-        private IAttackResults DecryptItem(IEncryptedItem item, CancellationToken cancellationToken)
+        protected override IAttackResults DecryptItem(IEncryptedItem item, CancellationToken cancellationToken)
         {
             var stopwatch = Stopwatch.StartNew();
             var passwords = RecoveryKeyPasswords(item)
-                .Concat(PasswordContainerDecrypter.Passwords(_context.Attack))
+                .Concat(Passwords(Context.Attack))
                 .Distinct()
                 .ToList();
 
             var files = TargetFiles(item).ToList();
             if (files.Count == 0)
-                throw new DecryptionException(_context, "None of the target paths is a file or folder of this machine.", null);
+                throw new DecryptionException(Context, "None of the target paths is a file or folder of this machine.", null);
 
-            var staging = Path.Combine(_settings.TempDirectory, "fbe-" + Guid.NewGuid().ToString("N"));
+            var staging = Path.Combine(Settings.TempDirectory, "fbe-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(staging);
             try
             {
@@ -66,44 +53,22 @@ namespace Zaldaro.Io.Encryption.Plugins.Common
                 {
                     cancellationToken.ThrowIfCancellationRequested();
                     var (source, relative) = files[i];
-                    var target = Path.Combine(staging, relative);
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-
-                    using (var input = new FileStream(source, FileMode.Open, FileAccess.Read, FileShare.Read))
-                    {
-                        var header = PasswordContainerFormat.ReadHeader(input);
-                        if (header == null)
-                        {
-                            input.Position = 0;
-                            using (var output = File.Create(target))
-                                input.CopyTo(output);
-                        }
-                        else
-                        {
-                            containers++;
-                            var ordered = used.Concat(passwords.Except(used)).ToList();
-                            var password = _passwordFinder.FindPassword(header, ordered, 0, cancellationToken, out var aesKey);
-                            if (password != null)
-                            {
-                                opened++;
-                                if (!used.Contains(password))
-                                    used.Add(password);
-                                using (var output = File.Create(target))
-                                    PasswordContainerFormat.Decrypt(input, output, header, aesKey, null, cancellationToken);
-                            }
-                        }
-                    }
-                    _passwordFinder.Report(0.9 * (i + 1) / files.Count);
+                    bool? decrypted = CopyDecrypted(source, Path.Combine(staging, relative), passwords, used, cancellationToken);
+                    if (decrypted.HasValue)
+                        containers++;
+                    if (decrypted == true)
+                        opened++;
+                    Report(0.9 * (i + 1) / files.Count);
                 }
 
                 if (containers > 0 && opened == 0)
-                    throw new DecryptionException(_context, $"None of the {passwords.Count} password(s) opens the {containers} encrypted file(s).", null);
+                    throw new DecryptionException(Context, $"None of the {passwords.Count} password(s) opens the {containers} encrypted file(s).", null);
 
-                var outputFolder = Path.GetDirectoryName(_settings.OutputDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))
-                    ?? _settings.OutputDirectory;
-                var imagePath = Path.Combine(outputFolder, _settings.ImageName + ".dd");
-                FatImageWriter.Write(imagePath, FatImageWriter.FolderContent(staging, string.Empty).ToList(), _settings.ImageName, cancellationToken);
-                _passwordFinder.Report(1);
+                var outputFolder = Path.GetDirectoryName(Settings.OutputDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))
+                    ?? Settings.OutputDirectory;
+                var imagePath = Path.Combine(outputFolder, Settings.ImageName + ".dd");
+                FatImageWriter.Write(imagePath, FatImageWriter.FolderContent(staging, string.Empty).ToList(), Settings.ImageName, cancellationToken);
+                Report(1);
                 return new AttackResults(item.Name, imagePath, stopwatch.Elapsed, used);
             }
             finally
