@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Autofac;
 using DiscUtils;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
@@ -19,10 +21,12 @@ using Zaldaro.Engine.Artifacts.Searching;
 using Zaldaro.Engine.Common.Case;
 using Zaldaro.Engine.Common.ScanState;
 using Zaldaro.Engine.Common.Search.ProblemPublisher;
+using Zaldaro.Engine.Common.Search.Sources;
 using Zaldaro.Engine.Common.Sources;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case.Errors;
 using Zaldaro.Utilities;
+using Zaldaro.Utilities.Monads;
 using Zaldaro.Artifacts.Api.Engine;
 
 namespace Zaldaro.Engine.Host.CaseStore
@@ -63,9 +67,21 @@ namespace Zaldaro.Engine.Host.CaseStore
         private int CreateCase(string[] args, TextWriter output)
         {
             bool legacy = args.Skip(2).Contains("legacy");
-            // C9: the well-known root searchable source resolves to the search's root source.
-            return Run(args, output, legacy, (session, writer, searchInfo, searchDef) => output.WriteLine(
-                $"special source: {session.Configuration.SpecialSourceRepository.ResolveSource(RootSearchableSource.RootSearchableSourceId, searchInfo)?.Value}"));
+            return Run(args, output, legacy, (session, writer, searchInfo, searchDef) =>
+            {
+                // C9: the well-known root searchable source resolves to the search's root source.
+                output.WriteLine($"special source: {session.Configuration.SpecialSourceRepository.ResolveSource(RootSearchableSource.RootSearchableSourceId, searchInfo)?.Value}");
+                // C8: the evidence root's attributes from its file system, written through the library's attribute writer.
+                var root = searchInfo.OriginalSource;
+                var converter = new DiscUtilsSourceAttributeConverter(writer.CaseDataStore.DateTimeFormatter);
+                new SourceAttributeWriter(writer.ManagerProvider.Source).WriteSourceAttributes(root,
+                    searchInfo.FileSystem.Root.GetSourceAttributes().Select(converter.Convert).Where(a => a != null).ToList(),
+                    Optional.None<IDbTransaction>(), CancellationToken.None).Wait();
+                foreach (var attribute in writer.ManagerProvider.Source.GetSourceAttributes(root))
+                {
+                    output.WriteLine($"root attribute: {attribute.Name} | {attribute.Value}");
+                }
+            });
         }
 
         /// <summary>C11: records the scan's settings and timings as scan attributes, read back by their names.</summary>

@@ -112,9 +112,6 @@ namespace Zaldaro.Engine.Host.Searching
             return Farm;
         }
 
-        /// <summary>A step of the caller run once the search information is set up (E7 reloads hit hashes there).</summary>
-        public Action<Zaldaro.Application.Search.SearchDefinitions.SearchInformation> BeforeSearch { get; set; }
-
         /// <summary>Reads the first column of a query on the case store.</summary>
         public List<string> Query(string sql)
         {

@@ -155,7 +155,8 @@ namespace Zaldaro.Engine.Host.Searching
             summary.UserName = Environment.UserName;
             summary.HostName = Environment.MachineName;
             summary.Scan = rig.CaseWriter.Scan;
-            summary.SearchingMode = Zaldaro.Model.Case.SearchingMode.ParseAndCarve;
+            summary.SearchingMode = rig.ScanDefinition.SearchingMode;
+            summary.DeDupingOn = Zaldaro.Application.Ief.Api.Settings.SearchSettings.Instance.RemoveDupes.Value == "yes";
             summary.BacklogItemsToSearch = rig.ScanDefinition.BacklogItemsToSearch;
             summary.PrivilegedContentKeywords = new List<Zaldaro.Axiom.Common.Keywords.ITaggableKeyword>();
             summary.PrivilegedContentKeywordMatchCounter = new Dictionary<Zaldaro.Axiom.Common.Keywords.ITaggableKeyword, int>();
@@ -206,8 +207,8 @@ namespace Zaldaro.Engine.Host.Searching
         }
 
         /// <summary>
-        /// E7: scans a folder into a case under the given evidence number, after reloading the hit hashes of every
-        /// root source the case already holds, so that hits found by earlier scans (of earlier runs) are duplicates.
+        /// E7: scans a folder into a case under the given evidence number; evidence the case already holds is searched
+        /// again with its sources and hit hashes reloaded, so that hits found by earlier scans (of earlier runs) are duplicates.
         /// </summary>
         private int Dedupe(string[] args, TextWriter output)
         {
@@ -217,13 +218,6 @@ namespace Zaldaro.Engine.Host.Searching
                 var roots = provider.Source.GetSourceEvidenceByCase(rig.CaseWriter.CaseInfo)
                     .Select(e => provider.Source.GetBySourceId(e.SourceId)).Where(s => s != null).ToList();
                 output.WriteLine($"earlier root sources: {roots.Count}");
-                rig.BeforeSearch = searchInfo =>
-                {
-                    foreach (var root in roots)
-                    {
-                        rig.CaseWriter.ArtifactWriter.ReloadHitHashes(root, searchInfo.FileSystem);
-                    }
-                };
                 return RunScan(rig, args[0], args[2], output, false);
             }
         }
@@ -328,10 +322,17 @@ namespace Zaldaro.Engine.Host.Searching
                 var streamSearcher = new StreamSearcher(rig.Logger, rig.Status, farm, rig.StopwatchFactory, null);
                 var fileSearcher = new FileSearcher(farm, 100, rig.CaseWriter, streamSearcher, rig.StopwatchFactory, new DatabaseSchemaLogger(),
                     new MimeTypeRetriever(), rig.Status, new Zaldaro.Application.Search.SearchDefinitions.MapDriveSettings(), null,
-                    Zaldaro.Model.Case.SearchingMode.ParseAndCarve, rig.Logger);
-                var initializer = rig.BeforeSearch == null ? (ISearchInfoInitializer)_searchInfoInitializer : new HookedInitializer(_searchInfoInitializer, rig.BeforeSearch);
-                var searcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, initializer, rig.CaseWriter,
-                    (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, farm, rig.Status, null, rig.Logger);
+                    rig.ScanDefinition.SearchingMode, rig.Logger);
+                // A re-scan of evidence the case already holds reloads its sources, as the engine sets it (PostProcessingHelper).
+                var earlier = rig.CaseWriter.ManagerProvider.Source.GetSourceEvidenceByCase(rig.CaseWriter.CaseInfo)
+                    .FirstOrDefault(e => e.EvidenceNumber == searchDef.LocationInfo.EvidenceNumber);
+                if (earlier != null)
+                {
+                    searchDef.SourceEvidenceId = earlier.SourceEvidenceId;
+                    searchDef.ReloadSources = true;
+                }
+                var searcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, _searchInfoInitializer, rig.CaseWriter,
+                    (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, new SourceReloader(rig.CaseWriter), farm, rig.Status, null, rig.Logger);
                 Exception failure = null;
                 searcher.SearchFailed += (sender, e) => failure = e.Exception;
                 var scanInfo = new ScanInformation<ISource>(s => s.SourceId);
@@ -489,29 +490,5 @@ namespace Zaldaro.Engine.Host.Searching
         public string Value { get; }
         public bool Regex => false;
         public string TagName { get; }
-    }
-
-    /// <summary>Runs the caller's step (reloading hit hashes) right after the search information is set up.</summary>
-    internal sealed class HookedInitializer : ISearchInfoInitializer
-    {
-        private readonly ISearchInfoInitializer _inner;
-        private readonly Action<Zaldaro.Application.Search.SearchDefinitions.SearchInformation> _after;
-
-        public HookedInitializer(ISearchInfoInitializer inner, Action<Zaldaro.Application.Search.SearchDefinitions.SearchInformation> after)
-        {
-            _inner = inner;
-            _after = after;
-        }
-
-        public Zaldaro.Application.Search.SearchDefinitions.SearchInformation SetupSearchInfo(ISearchDefinition searchDef, IScanInformation<ISource> scanInfo,
-            ILocationInfo locInfo, IEnumerable<IFileSystem> fileSystems, IHunterSearchManager hunterSearchManager, Zaldaro.Engine.Common.Search.ICaseWriter caseWriter,
-            Zaldaro.Io.Filesystems.Api.IThreadSafeFileSystemProvider fileSystemProvider, Zaldaro.Io.Filesystems.Api.IVirtualDisk disk, IVolumeInfo volumeInfo, int numberOfWorkers,
-            ICaseRootSourceWriter rootSourceWriter, ISourceReloader sourceReloader, Action<ISearchDefinition, IFileSystem> initArtifacts)
-        {
-            var info = _inner.SetupSearchInfo(searchDef, scanInfo, locInfo, fileSystems, hunterSearchManager, caseWriter, fileSystemProvider, disk, volumeInfo,
-                numberOfWorkers, rootSourceWriter, sourceReloader, initArtifacts);
-            _after(info);
-            return info;
-        }
     }
 }

@@ -287,9 +287,9 @@ namespace Zaldaro.Engine.Host.Searching
                 var fileSearcher = new FileSearcher(farm, 100, rig.CaseWriter, new StreamSearcher(rig.Logger, rig.Status, farm, rig.StopwatchFactory, null),
                     rig.StopwatchFactory, new DatabaseSchemaLogger(), new MimeTypeRetriever(), rig.Status,
                     new Zaldaro.Application.Search.SearchDefinitions.MapDriveSettings(), null, Zaldaro.Model.Case.SearchingMode.CarveOnly, rig.Logger);
-                var fileSystemSearcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, _searchInfoInitializer, rig.CaseWriter,
-                    (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, farm, rig.Status, null, rig.Logger);
                 ISourceReloader sourceReloader = new SourceReloader(rig.CaseWriter);
+                var fileSystemSearcher = new FileSystemSearcher(fileSystem, fileSearcher, _fileEnumeratorFactory, _searchInfoInitializer, rig.CaseWriter,
+                    (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, sourceReloader, farm, rig.Status, null, rig.Logger);
                 ISearcher searcher;
                 try
                 {

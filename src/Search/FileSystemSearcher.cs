@@ -31,6 +31,7 @@ namespace Zaldaro.Engine.Common.Search
         private readonly ISearchInfoInitializer _searchInfoInitializer;
         private readonly ICaseWriter _caseWriter;
         private readonly ICaseRootSourceWriter _rootSourceWriter;
+        private readonly ISourceReloader _sourceReloader;
         private readonly IThreadWorkFarm _workFarm;
         private readonly SearchStatusController _searchStatus;
         private readonly IFileLoggerHelper _fileLoggerHelper;
@@ -44,6 +45,7 @@ namespace Zaldaro.Engine.Common.Search
             ISearchInfoInitializer searchInfoInitializer,
             ICaseWriter caseWriter,
             ICaseRootSourceWriter rootSourceWriter,
+            ISourceReloader sourceReloader,
             IThreadWorkFarm workFarm,
             SearchStatusController searchStatus,
             IFileLoggerHelper fileLoggerHelper,
@@ -55,6 +57,7 @@ namespace Zaldaro.Engine.Common.Search
             _searchInfoInitializer = searchInfoInitializer;
             _caseWriter = caseWriter;
             _rootSourceWriter = rootSourceWriter;
+            _sourceReloader = sourceReloader;
             _workFarm = workFarm;
             _searchStatus = searchStatus;
             _fileLoggerHelper = fileLoggerHelper;
@@ -113,7 +116,7 @@ namespace Zaldaro.Engine.Common.Search
         {
             _searchStatus.StartSearchDefinition(searchDef);
             var searchInfo = _searchInfoInitializer.SetupSearchInfo(searchDef, scanInfo, searchDef.LocationInfo, fileSystems, hunterSearchManager,
-                _caseWriter, null, null, null, _workFarm.NumberOfWorkers, _rootSourceWriter, null, (definition, fileSystem) => { });
+                _caseWriter, null, null, null, _workFarm.NumberOfWorkers, _rootSourceWriter, _sourceReloader, (definition, fileSystem) => { });
             searchInfo.Type = SearchType.AllFilesAndFolders;
             // File sources are keyed under the root source's path, as the container root source sets it.
             if (searchInfo.FileFolderSourcePrefix == null)

@@ -22,6 +22,9 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
         Cpio = 0x200,
         AppleWarrantReturnBackup = 0x400,
         EC2Instance = 0x800,
+        FileSlack = 0x1000,
+        UnallocatedSpace = 0x2000,
+        LogicalFiles = 0x4000,
         /// <summary>
         /// Combined value 3, covering both mobile backup kinds.
         /// </summary>

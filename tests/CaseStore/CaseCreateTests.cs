@@ -8,7 +8,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
     public class CaseCreateTests
     {
         [Fact]
-        public void C1_C10_C16_CaseHoldsRootEntriesHashesMimeAndEvidence()
+        public void C1_C8_C10_C16_CaseHoldsRootEntriesHashesMimeAttributesAndEvidence()
         {
             using (var folder = new CaseFolder())
             {
@@ -21,6 +21,8 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
                 Assert.Contains("evidence: EV-1 | ev | 3", output);
                 Assert.Contains("source: Unknown | ev | ev |  | ", output);
                 Assert.Contains("special source: ev", output);
+                Assert.Contains("root attribute: ChildCount | 2", output);
+                Assert.Contains("root attribute: FileAttribute | Directory", output);
                 // The missing parents of a file are created as child folders.
                 Assert.Contains(@"source: ChildFolder | inner | ev\docs\inner |  | docs", output);
                 Assert.Contains(@"source: File | a.txt | ev\docs\a.txt | b556abf21b9dee528b02562d315222a4 | docs", output);

@@ -46,7 +46,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         }
 
         [Fact]
-        public void C14_ReloadFindsRootAndFoldersAndUpdatesTheSearchingMode()
+        public void C14_ReloadFindsRootFoldersAndFilesUnderTheKeysTheyWereWrittenWith()
         {
             using (var folder = new CaseFolder())
             {
@@ -54,8 +54,9 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
                 Assert.Equal(0, exitCode);
                 Assert.Contains("written evidence: EV-1 | 3", output);
                 Assert.Contains("reloaded root: ev evidence EV-1", output);
-                Assert.Contains(@"reloaded: ChildFolder inner as ev\docs\inner", output);
-                Assert.Contains("not reloaded: File a.txt", output);
+                Assert.Contains(@"written: ChildFolder docs as ev\docs", output);
+                Assert.Contains(@"reloaded: ChildFolder docs as ev\docs", output);
+                Assert.Contains(@"reloaded: File a.txt as ev\docs\a.txt", output);
                 Assert.Contains("evidence: EV-1 | 1", output);
             }
         }

@@ -99,6 +99,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
                 Assert.Contains("hibernation during: disabled", output);
                 Assert.Contains("hibernation after: enabled", output);
                 Assert.Contains("Communication: 4 items", File.ReadAllText(Path.Combine(evidence.Case(), "Case Information.txt")));
+                Assert.Contains("Remove duplicates enabled: True", File.ReadAllText(Path.Combine(evidence.Case(), "Case Information.txt")));
                 Assert.Contains("<Result name=\"Communication\" hitCount=\"4\" />", File.ReadAllText(Path.Combine(evidence.Case(), "Case Information.xml")));
                 Assert.Contains("NotifyArtifactHits\tplatform=Windows", File.ReadAllText(Path.Combine(evidence.Case(), "telemetry.log")));
                 foreach (var address in new[] { "alice@example.com", "bob@example.org", "carol@test.net", "dave@pdf.example" })
@@ -117,17 +118,20 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E7_ReloadedHitHashesMakeARescanInANewProcessWriteNoDuplicates()
+        public void E7_ARescanInANewProcessReloadsItsSourcesAndHitHashesAndWritesNoDuplicates()
         {
             using (var evidence = new Evidence())
             {
-                // Separate processes, so only the hashes reloaded from the case can tell the hits are duplicates.
+                // Separate processes, so only the sources and hashes reloaded from the case can tell the hits are duplicates.
                 string first = RunHostProcess("dedupe", evidence.Folder, evidence.Case(), "EV-1");
                 Assert.Contains("earlier root sources: 0", first);
                 Assert.Contains("hits written: 4", first);
+                Assert.Contains("sources: 6", first);
                 string second = RunHostProcess("dedupe", evidence.Folder, evidence.Case(), "EV-1");
                 Assert.Contains("earlier root sources: 1", second);
                 Assert.Contains("hits written: 0", second);
+                // The sources are reloaded, not written again.
+                Assert.Contains("sources: 6", second);
             }
         }
 

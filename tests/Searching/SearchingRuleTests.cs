@@ -19,7 +19,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         [Theory]
         [InlineData(SearchDefType.Memory, BacklogItem.Zip, false, "RunOnMemoryBackedImaging")]
         [InlineData(SearchDefType.Image, BacklogItem.None, true, "RunOnImaging")]
-        [InlineData(SearchDefType.Image, BacklogItem.Zip, true, "RunOnMounting")]
+        [InlineData(SearchDefType.Image, BacklogItem.FileSlack, false, "RunOnMounting")]
         [InlineData(SearchDefType.Image, BacklogItem.Zip, false, "RunOnNonMounting")]
         public void HunterRegistrationTypeFollowsDefinitionKindBacklogItemAndFileSlack(SearchDefType kind, BacklogItem backlogItem, bool fileSlack, string expected)
         {

@@ -75,15 +75,15 @@ namespace Zaldaro.Engine.Common.Search.Hunter
             {
                 return SearchDefinitionRegistrationTypes.RunOnMemoryBackedImaging;
             }
-            // Backlog items other than None map to RunOnMounting for a definition searching file slack,
-            // unallocated space or logical files, and to RunOnNonMounting otherwise.
+            // Backlog items other than None and the three file-system ones all map to
+            // RunOnNonMounting.
             switch (searchDefinition.BacklogItem)
             {
                 case BacklogItem.None:
                     return SearchDefinitionRegistrationTypes.RunOnImaging;
-                case BacklogItem _ when searchDefinition.FileSlack:
-                case BacklogItem _ when searchDefinition.Unalloc:
-                case BacklogItem _ when searchDefinition.SearchDefinitionType == SearchDefType.FilesAndFolders:
+                case BacklogItem.FileSlack:
+                case BacklogItem.UnallocatedSpace:
+                case BacklogItem.LogicalFiles:
                     return SearchDefinitionRegistrationTypes.RunOnMounting;
                 default:
                     return SearchDefinitionRegistrationTypes.RunOnNonMounting;

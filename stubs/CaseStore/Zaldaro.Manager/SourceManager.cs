@@ -150,7 +150,8 @@ namespace Zaldaro.Manager
             var types = new HashSet<SourceType>(sourceTypes);
             if (types.Contains(SourceType.FilesystemFolder))
             {
-                // The engine writes file-system folders as ChildFolder (or Directory, the legacy way).
+                // The engine writes file-system entries as File and ChildFolder (or Directory, the legacy way).
+                types.Add(SourceType.File);
                 types.Add(SourceType.ChildFolder);
                 types.Add(SourceType.Directory);
             }

@@ -12,7 +12,7 @@ namespace Zaldaro.Utilities.Helpers
 
         /// <summary>
         /// Joins two paths with one separator: the one the inputs already use ('\' or '/'),
-        /// else this machine's. An empty part gives the other unchanged.
+        /// else '\', as engine paths use. An empty part gives the other unchanged.
         /// </summary>
         public static string CombinePaths(this string first, string second)
         {
@@ -236,7 +236,7 @@ namespace Zaldaro.Utilities.Helpers
                 return first.LastIndexOf('\\') > first.LastIndexOf('/') ? '\\' : '/';
             }
 
-            return Path.DirectorySeparatorChar;
+            return '\\';
         }
 
         private static string GetFileFromPath(string path, char[] separators)
