@@ -73,7 +73,7 @@ namespace Zaldaro.Engine.Host.Reports
             table["machine"] = new Command("", 0, Machine);
             table["drive"] = new Command("<drive letter> <physical drive name> ...", 2, Drive);
             table["notes"] = new Command("<note> ...", 0, Notes);
-            table["atlas"] = new Command("<server url> <api key> <evidence folder> <user> [case type ...]", 4, Atlas);
+            table["atlas"] = new Command("<server url, or \"\" for none> <api key> <evidence folder> <user> [case type ...]", 4, Atlas);
             table["atlas-exam"] = new Command("<server url> <api key> <evidence folder> <html file> [category/artifact/count ...]", 4, AtlasExam);
         }
 
@@ -210,15 +210,16 @@ namespace Zaldaro.Engine.Host.Reports
 
         /// <summary>
         /// F7: connects to the in-process Atlas server, lists users and case types, chooses the user, creates and
-        /// updates the case, registers the evidence item, sends an event and reads cases and evidence back.
+        /// updates the case, registers the evidence item, sends an event and reads cases and evidence back. With no
+        /// server URL no server is set up, and the run goes through the wrapper that does nothing.
         /// </summary>
         private int Atlas(string[] args, TextWriter output)
         {
-            var server = AtlasIntegrationBuilder.ServerFor(args[0]);
-            server.AddUser(args[3]);
+            var server = args[0].Length == 0 ? null : AtlasIntegrationBuilder.ServerFor(args[0]);
+            server?.AddUser(args[3]);
             foreach (var caseType in args.Skip(4))
             {
-                server.AddCaseType(caseType);
+                server?.AddCaseType(caseType);
             }
             using (var features = new TemporaryAtlasFeatures())
             {
@@ -236,25 +237,23 @@ namespace Zaldaro.Engine.Host.Reports
                     return 1;
                 }
                 // The case is created without a type; the update then fills in the type chosen for the scan.
-                var chosenType = caseTypes.Value.Last();
-                var scanDefinition = BuildScanDefinition(args[2], Path.GetTempPath(), chosenType.IsSet() ? chosenType.FriendlyName : null);
-                var atlasCase = OpenCase(atlas, scanDefinition, new UnsetCaseType(), output);
-                if (atlasCase == null)
+                var chosenType = caseTypes.Value.LastOrDefault();
+                var scanDefinition = BuildScanDefinition(args[2], Path.GetTempPath(), chosenType?.IsSet() == true ? chosenType.FriendlyName : null);
+                if (!OpenCase(atlas, scanDefinition, new UnsetCaseType(), output))
                 {
                     return 1;
                 }
+                var atlasCase = scanDefinition.CaseDetails.AtlasCase;
                 var cases = atlas.GetCasesSummaries().Result;
                 if (!Report(output, "cases", cases.IsOk, cases.IsOk ? string.Join(", ", cases.Value.Select(c => c.Title)) : cases.Err?.ToString()))
                 {
                     return 1;
                 }
+                // A case that cannot be read back (the wrapper that does nothing has none) is reported, and the run goes on with the case made.
                 var fetched = atlas.GetCase(atlasCase).Result;
-                if (!Report(output, "case", fetched.IsOk, fetched.IsOk ? $"{fetched.Value.Title} at {fetched.Value.Url}, type '{fetched.Value.Metadata?.Type}'" : fetched.Err?.ToString()))
-                {
-                    return 1;
-                }
-                var updated = atlas.TryUpdateCase(fetched.Value, scanDefinition).Result;
-                if (!Report(output, "case updated", updated.IsOk, updated.IsOk ? $"type '{scanDefinition.CaseDetails.AtlasCase.Metadata?.Type}'" : updated.Err?.ToString()))
+                var found = Report(output, "case", fetched.IsOk, fetched.IsOk ? $"{fetched.Value.Title} at {fetched.Value.Url}, type '{fetched.Value.Metadata?.Type}'" : fetched.Err?.ToString());
+                var updated = atlas.TryUpdateCase(found ? fetched.Value : atlasCase, scanDefinition).Result;
+                if (!Report(output, "case updated", updated.IsOk, updated.IsOk ? $"type '{scanDefinition.CaseDetails.AtlasCase?.Metadata?.Type}'" : updated.Err?.ToString()))
                 {
                     return 1;
                 }
@@ -264,7 +263,7 @@ namespace Zaldaro.Engine.Host.Reports
                     return 1;
                 }
                 var sent = atlas.TrySendNotification("Processing started", $"Evidence {searchDefinition.LocationInfo.EvidenceNumber}", false, atlasCase, searchDefinition.AtlasItem).Result;
-                if (!Report(output, "event", sent.IsOk, sent.IsOk ? $"sent ({server.Events.Count} on the server)" : sent.Err?.ToString()))
+                if (!Report(output, "event", sent.IsOk, sent.IsOk ? $"sent ({server?.Events.Count ?? 0} on the server)" : sent.Err?.ToString()))
                 {
                     return 1;
                 }
@@ -282,7 +281,7 @@ namespace Zaldaro.Engine.Host.Reports
                 var atlas = _atlasWrapperFactory(features.Manager, AtlasSettings(args[0], args[1]));
                 var scanDefinition = BuildScanDefinition(args[2], Path.GetTempPath(), null);
                 var searchDefinition = scanDefinition.SearchDefinitions.First();
-                var atlasCase = OpenCase(atlas, scanDefinition, new UnsetCaseType(), output);
+                var atlasCase = OpenCase(atlas, scanDefinition, new UnsetCaseType(), output) ? scanDefinition.CaseDetails.AtlasCase : null;
                 if (atlasCase == null || !WriteItem(atlas, searchDefinition, atlasCase, output))
                 {
                     return 1;
@@ -310,14 +309,10 @@ namespace Zaldaro.Engine.Host.Reports
             }
         }
 
-        private static AtlasCase OpenCase(IAtlasWrapper atlas, ScanDefinition scanDefinition, ICaseType caseType, TextWriter output)
+        private static bool OpenCase(IAtlasWrapper atlas, ScanDefinition scanDefinition, ICaseType caseType, TextWriter output)
         {
             var created = atlas.TryWriteCaseDetails(AtlasIntegrationCaseMode.Create, caseType, "Case of " + scanDefinition.SearchDefinitions.First().LocationInfo.FriendlyName, scanDefinition).Result;
-            if (!Report(output, "case created", created.IsOk, created.IsOk ? $"case number {scanDefinition.CaseInfo.CaseNumber}, type '{scanDefinition.CaseDetails.AtlasCase?.Metadata?.Type}'" : created.Err?.ToString()))
-            {
-                return null;
-            }
-            return scanDefinition.CaseDetails.AtlasCase;
+            return Report(output, "case created", created.IsOk, created.IsOk ? $"case number {scanDefinition.CaseInfo.CaseNumber}, type '{scanDefinition.CaseDetails.AtlasCase?.Metadata?.Type}'" : created.Err?.ToString());
         }
 
         private static bool WriteItem(IAtlasWrapper atlas, ISearchDefinition searchDefinition, AtlasCase atlasCase, TextWriter output)
@@ -353,6 +348,7 @@ namespace Zaldaro.Engine.Host.Reports
                 OutputFolder = Path.GetFullPath(args[0]),
                 ImageOutputPath = Path.GetFullPath(args[0]),
                 CaseNumber = args[1],
+                CaseType = new UnsetCaseType(),
                 ProductName = "Zaldaro Engine Host",
                 Examiner = Environment.UserName,
                 UserName = Environment.UserName,

@@ -28,11 +28,12 @@ namespace Zaldaro.Engine.Host.Reports
             builder.Register(c => new MachineInfoFactory(CliLogger.Instance)).As<IMachineInfoFactory>();
             builder.RegisterType<WmiWrapper>().As<IWmiWrapper>();
             builder.Register(c => new ScanCompleteNotesFactory()).As<IScanCompleteNotesFactory>();
-            // The Atlas wrapper is made for one run with the feature manager and settings its caller chooses.
+            // The Atlas wrapper is made for one run with the feature manager and settings its caller chooses; where no
+            // Atlas server is set up (no server URL), the run gets the wrapper that does nothing.
             builder.Register<Func<IFeatureManager, IApplicationSettings, IAtlasWrapper>>(c =>
             {
                 var machineInfoFactory = c.Resolve<IMachineInfoFactory>();
-                return (features, settings) => new AtlasWrapper(CliLogger.Instance, features, new AtlasIntegrationBuilder(), settings,
+                return (features, settings) => string.IsNullOrEmpty(settings.Get<string>(SettingsKey.ATLAS_SERVER_URL)) ? new NoOpAtlasWrapper() : (IAtlasWrapper)new AtlasWrapper(CliLogger.Instance, features, new AtlasIntegrationBuilder(), settings,
                     new TelemetryLogManager(), AtlasExamBuilder.Create, machineInfoFactory.Create(), new VersionHelper());
             });
         }

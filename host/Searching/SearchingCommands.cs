@@ -149,6 +149,7 @@ namespace Zaldaro.Engine.Host.Searching
             summary.OutputFolder = rig.CaseFolder;
             summary.ImageOutputPath = rig.CaseFolder;
             summary.CaseNumber = caseInfo.CaseNumber;
+            summary.CaseType = caseInfo.CaseType;
             summary.Examiner = caseInfo.ExaminerName;
             summary.CaseDescription = caseInfo.Notes;
             summary.ProductName = rig.Configuration.SearchApplicationConfig.ApplicationName;

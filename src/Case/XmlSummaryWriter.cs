@@ -122,7 +122,7 @@ namespace Zaldaro.Engine.Common.Case
             searchInfo.AppendChild(caseNumber);
 
             XmlElement caseType = summaryDoc.CreateElement("CaseType");
-            caseType.InnerText = summary.CaseType?.FriendlyName;
+            caseType.InnerText = summary.CaseType.FriendlyName;
             searchInfo.AppendChild(caseType);
 
             XmlElement examiner = summaryDoc.CreateElement("Examiner");

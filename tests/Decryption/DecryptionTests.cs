@@ -191,13 +191,17 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G4_DecryptionJobReportsThroughTheStatusUpdater()
+        public void G4_DecryptionJobReportsTheCasesEncryptedSourcesThroughTheStatusUpdater()
         {
-            var (exitCode, output) = HostRunner.Run("decryption-job", _dir, "a", "b");
+            HostRunner.Run("encrypt-container", Write("plain.txt", "text"), Path.Combine(_dir, "case", "sources", "locked.bin"), "pw");
+            Write("case/notes.txt", "not encrypted");
+            var (exitCode, output) = HostRunner.Run("decryption-job", Path.Combine(_dir, "case"), "a", "b");
             Assert.Equal(0, exitCode);
             Assert.Contains("passwords: 2 (a, b)", output);
-            Assert.Contains("status: No encrypted sources were given to the decryption job.", output);
-            Assert.Contains("result: Failed", output);
+            Assert.Contains("status: Encrypted source: " + Path.Combine("sources", "locked.bin"), output);
+            Assert.DoesNotContain("notes.txt", output);
+            Assert.Contains("result: Completed", output);
+            Assert.Contains("result: Failed", HostRunner.Run("decryption-job", Path.Combine(_dir, "no case")).Output);
         }
 
         [Fact]

@@ -58,19 +58,13 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D1_D5_ImageGivesOneDefinitionPerFileSystemWithTheLevelsSearchTypes()
+        public void D1_D5_D7_ImageGivesOneDefinitionPerFileSystemWithTheLevelsSearchTypesAndItsArchiveAsABacklogChild()
         {
             var output = Run("image-definitions", _input.Image, "Windows", "Full", _input.Folder);
             Assert.Contains("definitions: 4", output);
             Assert.Contains("Image Partition 1 (Microsoft FAT16, 16 MB) EVIDENCE: level Full, file system FAT, types [Search, Index, Thumbnail]", output);
             Assert.Contains("DATA: level Full, file system NTFS, types [Metadata, DeletedRecovery, DeletedMetadataDecoding, Search, Prefetch, Index, Thumbnail, EventLaunch, GenericRegexArtifact]", output);
             Assert.Contains("Image Unpartitioned Space: level Custom, file system none, types [UnpartitionedSpace]", output);
-        }
-
-        [Fact]
-        public void D7_ArchiveInAWindowsFileSystemBecomesABacklogChild()
-        {
-            var output = Run("image-definitions", _input.Image, "Windows", "Full", _input.Folder);
             Assert.Contains("EVIDENCE: level Full, file system FAT, types [FileSystemWriting, Search, Index, Thumbnail]", output);
             Assert.Contains("child of Partition 1 (Microsoft FAT16, 16 MB) EVIDENCE: archive.zip", output);
             Assert.Contains("backlog depth 1 Zip from Windows: types [AllFilesAndFolders]", output);

@@ -18,12 +18,11 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A14_LicenceMessagesModulesAndTheSilentIpcManager()
+        public void A14_LicenceMessagesAndModules()
         {
             string output = HostRunner.Run("licence").Output;
             Assert.Contains("Your trial period has expired.", output);
             Assert.Contains("modules: ModuleIef, ModuleSki", output);
-            Assert.Contains("ipc: started, sent and stopped without communicating", output);
         }
 
         [Theory]

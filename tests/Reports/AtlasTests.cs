@@ -35,15 +35,26 @@ namespace Zaldaro.Engine.Common.Tests.Reports
             using (var container = HostContainer.Build())
             {
                 var factory = container.Resolve<Func<IFeatureManager, IApplicationSettings, IAtlasWrapper>>();
-                var atlas = factory(new FileFeatureManager(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))), new InMemoryApplicationSettings());
+                var settings = new InMemoryApplicationSettings();
+                settings.Set(SettingsKey.ATLAS_SERVER_URL, NewServerUrl());
+                var atlas = factory(new FileFeatureManager(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))), settings);
                 Assert.False(atlas.Enabled);
                 Assert.True(atlas.TrySendNotification("t", "d", true, null, null).Result.IsOk);
                 Assert.False(atlas.GetCase(new Zaldaro.AtlasIntegration.Api.Case()).Result.IsOk);
+            }
+        }
 
-                var noOp = new NoOpAtlasWrapper();
-                Assert.True(noOp.TrySendNotification("t", "d", true, null, null).Result.IsOk);
-                Assert.True(noOp.GetCaseTypes().Result.IsOk);
-                Assert.False(noOp.GetCase(new Zaldaro.AtlasIntegration.Api.Case()).Result.IsOk);
+        [Fact]
+        public void F7_WithoutAServerTheRunGoesThroughTheNoOpWrapper()
+        {
+            using (var folder = new TempFolder())
+            {
+                var (exitCode, output) = HostRunner.Run("atlas", "", "key", folder.Sub("evidence"), "alice", "Fraud");
+                Assert.Equal(0, exitCode);
+                Assert.Contains("enabled: False", output);
+                Assert.Contains("case types: " + Environment.NewLine, output);
+                Assert.Contains("Could not retrieve case", output);
+                Assert.Contains("event: sent (0 on the server)", output);
             }
         }
 

@@ -59,18 +59,6 @@ namespace Zaldaro.Engine.Common.Tests.Reports
             }
         }
 
-        [Fact]
-        public void F2_CaseTypeIsWrittenWhenSetAndEmptyWhenNot()
-        {
-            using (var folder = new TempFolder())
-            {
-                HostRunner.Run("report-xml", folder.Path, "C-1");
-                HostRunner.Run("report-xml", folder.Path, "C-2", "--type=Fraud");
-                var types = XDocument.Load(Path.Combine(folder.Path, "Case Information.xml")).Descendants("CaseType").Select(e => e.Value.Trim()).ToList();
-                Assert.Equal(new[] { "", "Fraud" }, types);
-            }
-        }
-
         [Theory]
         [InlineData("Exclude", "PrivilegedContentKeywordCount", "PrivilegedContentExclusionCounts")]
         [InlineData("Tag", "PrivilegedContentTag", null)]

@@ -1,9 +1,13 @@
 // Stand-in for Zaldaro.Jobs.Decryption.DecryptionJob, from an assembly that cannot be had here.
 // The decryption job of the job engine. Decryption itself runs through SourceDecryptionManager and its decryptors;
-// this job carries no sources of its own, so running it reports that and fails.
+// this job looks through the case at the path it is given for encrypted sources (password containers), reports each
+// through its updater, and completes when it found any.
 using System;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Zaldaro.Io.Encryption.Plugins.Common;
 using Zaldaro.Model.Case;
 using Zaldaro.Model.Case.Jobs;
 
@@ -27,8 +31,28 @@ namespace Zaldaro.Jobs.Decryption
         public Task<JobActionStatus> Run(string casePath, CancellationToken cancellationToken)
         {
             cancellationToken.ThrowIfCancellationRequested();
-            _updater.Update(null, "No encrypted sources were given to the decryption job.");
-            return Task.FromResult(JobActionStatus.Failed);
+            if (!Directory.Exists(casePath))
+            {
+                _updater.Update(null, "Case folder not found: " + casePath);
+                return Task.FromResult(JobActionStatus.Failed);
+            }
+
+            var found = 0;
+            foreach (var file in Directory.GetFiles(casePath, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                using (var stream = File.OpenRead(file))
+                {
+                    if (PasswordContainerFormat.ReadHeader(stream) == null)
+                        continue;
+                }
+                found++;
+                _updater.Update(null, "Encrypted source: " + file.Substring(casePath.TrimEnd(Path.DirectorySeparatorChar).Length + 1));
+            }
+
+            if (found == 0)
+                _updater.Update(null, "No encrypted sources in the case.");
+            return Task.FromResult(found > 0 ? JobActionStatus.Completed : JobActionStatus.Failed);
         }
     }
 }
