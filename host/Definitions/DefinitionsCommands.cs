@@ -22,6 +22,8 @@ using Zaldaro.Engine.Host.CaseStore;
 using Zaldaro.Imager.Devices;
 using Zaldaro.Logging;
 using Zaldaro.Manager;
+using Zaldaro.Model.Case.Jobs;
+using Zaldaro.Model.JobKeys;
 
 namespace Zaldaro.Engine.Host.Definitions
 {
@@ -97,7 +99,7 @@ namespace Zaldaro.Engine.Host.Definitions
                 return 1;
             }
 
-            var platform = (Platform)Enum.Parse(typeof(Platform), args[1], true);
+            var platform = (Platform)Enum.Parse(typeof(Platform), args[1]);
             if ((platform & Platform.AllMobile) != 0)
             {
                 // The whole mobile image as the engine's location picker hands it on: an image location and a preset.
@@ -290,9 +292,11 @@ namespace Zaldaro.Engine.Host.Definitions
             var scanDefinition = BuildScanDefinition(args[1], null);
             scanDefinition.Keywords = new[] { new Keyword("alice@example.com", false), new Keyword("secre[t]", true) };
             scanDefinition.KeywordSearchType = KeywordSearchType.Search;
+            scanDefinition.ArtifactTagsByPlatform = new Dictionary<Platform, IEnumerable<string>> { [Platform.Windows] = new[] { "chrome", "outlook" } };
             var definition = scanDefinition.SearchDefinitions.First();
             var settings = _settingsFactory.Create(Path.Combine(args[0], "hashlist.db"));
-            WriteCase(args[0], new ScanDefinitionSerializer(settings).Serialize(scanDefinition));
+            var job = new FullTextSearchJobKey();
+            WriteCase(args[0], new ScanDefinitionSerializer(settings).Serialize(scanDefinition), job.Id, JsonConvert.SerializeObject(scanDefinition.Keywords));
             output.WriteLine($"case written: {Path.Combine(args[0], CaseQuerierFactory.CaseDatabaseName)}, scan of evidence {definition.SourceEvidenceId}");
 
             var helper = new PostProcessingHelper(_caseQuerierFactory, _searchDefinitionHelper, args[0], Path.GetTempPath(), settings, CliLogger.Instance);
@@ -307,8 +311,11 @@ namespace Zaldaro.Engine.Host.Definitions
             var again = new ScanDefinition();
             helper.ImbueScanDefWithPreviousSettings(again, definition.SourceEvidenceId, new OptionsManager()).GetAwaiter().GetResult();
             output.WriteLine($"earlier settings: keywords [{string.Join(", ", again.Keywords ?? new Keyword[0])}] ({again.KeywordSearchType}), max nested depth {again.MaxNestedContainerDepth}");
-            var jobArgs = helper.GetClassifiersByJobType(Guid.NewGuid(), definition.Guid).GetAwaiter().GetResult();
-            output.WriteLine($"earlier job parameters: {jobArgs.Count()}");
+            var jobArgs = helper.GetClassifiersByJobType(job.Id, definition.Guid).GetAwaiter().GetResult().ToList();
+            output.WriteLine($"earlier job parameters ({job.Name}): {jobArgs.Count}");
+            jobArgs.ForEach(a => output.WriteLine($"  version {a.JobVersion}: {a.SerializedArgs}"));
+            var artifacts = helper.TryGetArtifactsForSearchDefinition(definition.Guid, definition.Platform, new string[0]).GetAwaiter().GetResult();
+            output.WriteLine($"earlier artifacts ({definition.Platform}): [{string.Join(", ", artifacts)}]");
             return 0;
         }
 
@@ -332,7 +339,7 @@ namespace Zaldaro.Engine.Host.Definitions
 
         private bool TryCreateImageDefinitions(string[] args, TextWriter output, out IList<ISearchDefinition> definitions)
         {
-            var platform = (Platform)Enum.Parse(typeof(Platform), args[1], true);
+            var platform = (Platform)Enum.Parse(typeof(Platform), args[1]);
             var level = ParseLevel(args[2]);
             var factory = _imageFactory(
                 (message, error) => output.WriteLine($"error: {message}{(error == null ? string.Empty : ": " + error.Message)}"),
@@ -383,9 +390,11 @@ namespace Zaldaro.Engine.Host.Definitions
         /// <summary>
         /// A case made the way the engine makes one (CaseSession: the case writer factory and its NcfCaseGenerator
         /// write the examiner, case, product and scan), whose scan holds the scan definition. The engine stores the
-        /// scan definition outside this assembly, so the command adds that scan attribute itself.
+        /// scan definition outside this assembly, so the command adds that scan attribute itself. A job run on the scan
+        /// is recorded as the engine's job runner records one: its type, scan and status, and its parameters as the
+        /// jobParams and jobVersion attributes.
         /// </summary>
-        private void WriteCase(string caseFolder, string scanDefinitionJson)
+        private void WriteCase(string caseFolder, string scanDefinitionJson, Guid jobType, string jobParameters)
         {
             using (var session = _sessions())
             {
@@ -394,6 +403,10 @@ namespace Zaldaro.Engine.Host.Definitions
                 {
                     writer.StartScan(DateTime.Now);
                     writer.ManagerProvider.Scan.AddScanAttribute(writer.Scan, "ScanDef", scanDefinitionJson);
+                    var jobId = Guid.NewGuid();
+                    writer.ManagerProvider.JobStatusManager.SetJobStatus(jobId, jobType, writer.Scan.ScanId, JobActionStatus.Completed);
+                    writer.ManagerProvider.JobStatusManager.SetJobAttribute(jobId, "jobParams", jobParameters);
+                    writer.ManagerProvider.JobStatusManager.SetJobAttribute(jobId, "jobVersion", "1");
                     writer.CompleteScan(DateTime.Now, ScanStatus.ExitCodeSucceeded, out _);
                 }
 

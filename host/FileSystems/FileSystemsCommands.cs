@@ -81,7 +81,19 @@ namespace Zaldaro.Engine.Host.FileSystems
             Func<string, bool> excluded = exclude == null ? null : (Func<string, bool>)(path => path.Contains(exclude));
             IFileEnumerator enumerator = _fileEnumeratorFactory.Create(fileSystem, fileLogger, new WriterLogger(output), null, follow, excluded);
 
-            var (directories, files) = enumerator.EnumerateFiles(string.Empty, true, 0);
+            // The engine walks a live drive from that drive: the folder is the current one while it is walked, so that
+            // the reparse points' paths (relative to it) and their targets (rooted at it) are of the same root.
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
+            List<string> directories, files;
+            try
+            {
+                (directories, files) = enumerator.EnumerateFiles(string.Empty, true, 0);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
             fileLogger.WaitAll();
 
             output.WriteLine($"folders: {directories.Count}");
@@ -152,7 +164,7 @@ namespace Zaldaro.Engine.Host.FileSystems
 
             if (args.Length > 1)
             {
-                var platform = (Platform)Enum.Parse(typeof(Platform), args[1], true);
+                var platform = (Platform)Enum.Parse(typeof(Platform), args[1]);
                 try
                 {
                     ILocationInfo chosen = _imageUtilities.SupportedMobileFilesystem(platform, volumeToFileSystem.Values, out bool mismatch);
@@ -173,7 +185,7 @@ namespace Zaldaro.Engine.Host.FileSystems
         private int Ufd(string[] args, TextWriter output)
         {
             string path = Path.GetFullPath(args[0]);
-            var platform = (Platform)Enum.Parse(typeof(Platform), args[1], true);
+            var platform = (Platform)Enum.Parse(typeof(Platform), args[1]);
             ISearchLocationLoader loader = _searchLocationLoaders().FirstOrDefault(l => l.CanHandle(platform, path));
             if (loader == null)
             {

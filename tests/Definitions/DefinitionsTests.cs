@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -92,6 +93,16 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
+        public void D1_PhysicalUfdGivesTheDefinitionOfItsImage()
+        {
+            var ufd = Path.Combine(_input.Folder, "physical.ufd");
+            File.WriteAllText(ufd, "[General]\nVendor=Test\n[Dumps]\nImage=disk.img\n");
+            var output = Run("image-definitions", ufd, "Android", "Full", _input.Folder);
+            Assert.Contains("definitions: 1", output);
+            Assert.Contains("Image disk.img: level Full, file system none, types [FileSystemWriting, Search, Entropy]", output);
+        }
+
+        [Fact]
         public void D4_PartitionWithoutFileSystemFallsBackToSectorLevelWithAWarning()
         {
             var output = Run("image-definitions", _input.Image, "Windows", "Quick", _input.Folder);
@@ -123,7 +134,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         [Fact]
         public void D2_BackupFoldersGiveBackupLocations()
         {
-            Assert.Contains("location: IosBackupLocationInfo, platform IOS_BACKUP", Run("mobile-definition", "ios", _input.IosBackup, "Full", _input.Folder));
+            Assert.Contains("location: IosBackupLocationInfo, platform IosBackup", Run("mobile-definition", "ios", _input.IosBackup, "Full", _input.Folder));
             var android = Run("mobile-definition", "android", _input.AndroidBackup, "Quick", _input.Folder);
             Assert.Contains("level Quick", android);
             Assert.Contains("location: AndroidBackupLocationInfo, platform AndroidBackup", android);
@@ -155,14 +166,29 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D6_KeychainProxyOfAStoredBackupTakesTheFileSystemOfItsBackup()
+        public void D6_StoredBackupsReopenAsBackupsAndTheKeychainProxyTakesTheFileSystemOfItsBackup()
         {
-            var second = Path.Combine(_input.Folder, "ios2");
-            Directory.CreateDirectory(second);
-            File.Copy(Path.Combine(_input.IosBackup, "Manifest.plist"), Path.Combine(second, "Manifest.plist"));
-            var output = Run("reopen-backups", _input.IosBackup, second, _input.Folder);
-            Assert.Contains($"keychain proxy {_input.IosBackup}: file system none", output);
-            Assert.Contains($"keychain proxy after following: file system of {_input.IosBackup}", output);
+            var first = IosBackupWithManifestDb("ios-db1");
+            var output = Run("reopen-backups", first, IosBackupWithManifestDb("ios-db2"), _input.Folder);
+            Assert.Contains($"re-opened {first}: IosBackupFileSystem", output);
+            Assert.Contains($"keychain proxy {first}: file system none", output);
+            Assert.Contains($"keychain proxy after following: file system of {first}", output);
+        }
+
+        /// <summary>An unencrypted iOS backup folder whose Manifest.db lists no files.</summary>
+        private string IosBackupWithManifestDb(string name)
+        {
+            var folder = Path.Combine(_input.Folder, name);
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(_input.IosBackup, "Manifest.plist"), Path.Combine(folder, "Manifest.plist"));
+            using (var connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = Path.Combine(folder, "Manifest.db"), Pooling = false }.ConnectionString))
+            using (var command = connection.CreateCommand())
+            {
+                connection.Open();
+                command.CommandText = "CREATE TABLE Files (fileID TEXT, domain TEXT, relativePath TEXT, flags INTEGER)";
+                command.ExecuteNonQuery();
+            }
+            return folder;
         }
 
         [Fact]
@@ -183,6 +209,8 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
             var output = Run("case-definitions", Path.Combine(_input.Folder, "case"), _input.Selection);
             Assert.Contains("earlier definitions: 1", output);
             Assert.Contains("earlier settings: keywords [alice@example.com, secre[t]] (Search), max nested depth 3", output);
+            Assert.Contains("earlier job parameters (Full-text-search indexing): 1\n  version 1: [{\"Value\":\"alice@example.com\",\"Regex\":false},{\"Value\":\"secre[t]\",\"Regex\":true}]", output);
+            Assert.Contains("earlier artifacts (Windows): [chrome, outlook]", output);
         }
 
         [Fact]

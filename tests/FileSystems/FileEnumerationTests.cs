@@ -26,6 +26,27 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
+        public void B1_FollowedLinksWalkATargetNotYetWalkedAndEndOnALoop()
+        {
+            using (var folder = new TestFolder())
+            {
+                folder.File("a/f.txt", "f");
+                folder.File("c/deep/d.txt", "d");
+                Directory.CreateDirectory(folder.Combine("b"));
+                folder.SymbolicLink("b/linkA", "../a");
+                folder.SymbolicLink("a/linkB", "../b");
+                folder.SymbolicLink("l", "c/deep");
+
+                var (exitCode, output) = HostRunner.Run("enumerate", folder.Path, "--follow");
+
+                Assert.Equal(0, exitCode);
+                Assert.DoesNotContain("Unable to get target", output);
+                Assert.Equal(new[] { "[]", "[a]", "[b]", "[c]", "[l]", "[a\\linkB]", "[b\\linkA]", "[c\\deep]" }, TestFolder.Section(output, "folders:"));
+                Assert.Equal(new[] { "a\\f.txt", "c\\deep\\d.txt", "c\\deep\\d.txt" }, TestFolder.Section(output, "files:"));
+            }
+        }
+
+        [Fact]
         public void B2_EnumeratedFilesAreLoggedWhenTheFeatureIsOn()
         {
             using (var folder = new TestFolder())

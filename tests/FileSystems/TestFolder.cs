@@ -22,9 +22,10 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
 
         public string Combine(string relativePath) => _folder.Combine(relativePath);
 
+        /// <summary>A symbolic link to a target relative to the link's folder (as ln -s makes it).</summary>
         public void SymbolicLink(string relativePath, string target)
         {
-            Assert(symlink(Combine(target), Combine(relativePath)) == 0, "symlink failed");
+            Assert(symlink(target, Combine(relativePath)) == 0, "symlink failed");
         }
 
         /// <summary>A 16 MB raw disk with an MBR and two FAT partitions; the first holds HELLO.TXT and a folder DOCS.</summary>

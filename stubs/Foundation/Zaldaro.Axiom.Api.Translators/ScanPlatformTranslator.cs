@@ -26,7 +26,6 @@ namespace Zaldaro.Axiom.Api.Translators
                 case global::Zaldaro.Axiom.Platform.Api.Platform.Windows: return ScanPlatformType.Windows;
                 case global::Zaldaro.Axiom.Platform.Api.Platform.MAC: return ScanPlatformType.MacOS;
                 case global::Zaldaro.Axiom.Platform.Api.Platform.Linux: return ScanPlatformType.Linux;
-                case global::Zaldaro.Axiom.Platform.Api.Platform.iOS:
                 case global::Zaldaro.Axiom.Platform.Api.Platform.IosBackup: return ScanPlatformType.IOS;
                 case global::Zaldaro.Axiom.Platform.Api.Platform.AndroidPhone:
                 case global::Zaldaro.Axiom.Platform.Api.Platform.AndroidBackup: return ScanPlatformType.Android;

@@ -1,6 +1,8 @@
 // Stand-in for Zaldaro.Axiom.Platform.Api.Platform, from an assembly that cannot be had here.
 // The platform of a source or an artifact: one bit per platform, and masks that group them. Some names are aliases
-// of one value (iOS/Ios, IosBackup/IOSBackup/IOS_BACKUP, Android/AndroidPhone, AnyMobile/AllMobile).
+// of one value: iOS/IosBackup/IOSBackup/IOS_BACKUP (an iOS backup, as the backups' locations carry it),
+// Ios/AppleFileSystem and Android/AndroidFileSystem (the flags the UFD loaders take, on the file-system platforms a
+// dump is matched against), AnyMobile/AllMobile. iOS and Ios differ in case only, so a name is parsed by its exact case.
 using System;
 
 namespace Zaldaro.Axiom.Platform.Api
@@ -23,16 +25,16 @@ namespace Zaldaro.Axiom.Platform.Api
         zOSImage = 1 << 9,
 
         // Mobile devices, their backups and their file-system images
-        iOS = 1 << 10,
-        Ios = iOS,
         IosBackup = 1 << 11,
         IOSBackup = IosBackup,
         IOS_BACKUP = IosBackup,
-        AppleFileSystem = 1 << 12,
+        iOS = IosBackup,
+        Ios = 1 << 12,
+        AppleFileSystem = Ios,
         AndroidPhone = 1 << 13,
-        Android = AndroidPhone,
         AndroidBackup = 1 << 14,
         AndroidFileSystem = 1 << 15,
+        Android = AndroidFileSystem,
         AndroidLogicalImage = 1 << 16,
         WindowsPhone = 1 << 17,
         WindowsPhoneSource = 1 << 18,

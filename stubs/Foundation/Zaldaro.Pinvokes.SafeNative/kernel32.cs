@@ -28,6 +28,8 @@ namespace Zaldaro.Pinvokes.SafeNative
         /// <summary>
         /// The target of a symbolic link (this machine's reparse point), read with readlink and
         /// made absolute against the link's folder. Throws IOException when the path is no link.
+        /// As on a live drive, the current folder stands for the current drive C: a relative path
+        /// ('\' or '/' separated) is of that drive, and a target on it is given drive-rooted ("C:\a").
         /// </summary>
         public static string GetReparsePointTarget(string path)
         {
@@ -36,6 +38,7 @@ namespace Zaldaro.Pinvokes.SafeNative
                 throw new ArgumentException("A path is needed.", nameof(path));
             }
 
+            path = path.Replace('\\', Path.DirectorySeparatorChar);
             var buffer = new byte[4096];
             var length = readlink(path, buffer, (IntPtr)buffer.Length).ToInt64();
             if (length < 0)
@@ -48,6 +51,12 @@ namespace Zaldaro.Pinvokes.SafeNative
             {
                 var folder = Path.GetDirectoryName(Path.GetFullPath(path)) ?? string.Empty;
                 target = Path.GetFullPath(Path.Combine(folder, target));
+            }
+
+            var drive = Environment.CurrentDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            if ((target + Path.DirectorySeparatorChar).StartsWith(drive, StringComparison.Ordinal))
+            {
+                target = "C:\\" + target.Substring(Math.Min(drive.Length, target.Length)).Replace(Path.DirectorySeparatorChar, '\\');
             }
 
             return target;
