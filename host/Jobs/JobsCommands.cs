@@ -4,7 +4,10 @@ using System.IO;
 using System.Linq;
 using Zaldaro.Engine.Common.Jobs;
 using Zaldaro.Engine.Common.Search;
+using Zaldaro.Engine.Common.Search.Hunter;
+using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Host.CaseStore;
+using Zaldaro.Engine.Host.Searching;
 using Zaldaro.Jobs;
 using Zaldaro.Manager;
 using Zaldaro.Model.JobKeys;
@@ -22,11 +25,20 @@ namespace Zaldaro.Engine.Host.Jobs
         private readonly ICaseQuerierFactory _caseQuerierFactory;
         private readonly IAttachmentConfigurationFactory _attachmentConfigurationFactory;
         private readonly Func<CaseSession> _sessions;
+        private readonly SearchRigFactory _rigs;
+        private readonly HunterSearchManagerFactory _hunterSearchManagerFactory;
+        private readonly SearchInfoInitializer _searchInfoInitializer;
+        private readonly IFileFolderSearchDefinitionFactory _folderDefinitionFactory;
 
         public JobsCommands(IJobQueueManager jobQueueManager, ICaseQuerierFactory caseQuerierFactory, IAttachmentConfigurationFactory attachmentConfigurationFactory,
-            Func<CaseSession> sessions)
+            Func<CaseSession> sessions, SearchRigFactory rigs, HunterSearchManagerFactory hunterSearchManagerFactory, SearchInfoInitializer searchInfoInitializer,
+            IFileFolderSearchDefinitionFactory folderDefinitionFactory)
         {
             _sessions = sessions;
+            _rigs = rigs;
+            _hunterSearchManagerFactory = hunterSearchManagerFactory;
+            _searchInfoInitializer = searchInfoInitializer;
+            _folderDefinitionFactory = folderDefinitionFactory;
             _jobQueueManager = jobQueueManager;
             _caseQuerierFactory = caseQuerierFactory;
             _attachmentConfigurationFactory = attachmentConfigurationFactory;

@@ -4,27 +4,31 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using DiscUtils;
+using DiscUtils.DotNetWrapper;
+using Zaldaro.Application.Ief.Api.Search;
+using Zaldaro.Application.Search.Locations;
+using Zaldaro.Application.Search.SearchDefinitions;
+using Zaldaro.Artifacts.Api;
+using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Axiom.Common.Api.CaseWriting.Helpers;
-using Zaldaro.Axiom.Model.Case.Api.Artifacts;
-using Zaldaro.Axiom.Model.Case.Api.Hits;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
-using Zaldaro.Axiom.Model.Case.Api.TypeId.Impl;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
-using Zaldaro.Data;
-using Zaldaro.Data.SQLite;
+using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Engine.Artifacts.Searching;
+using Zaldaro.Engine.Common.Search;
 using Zaldaro.Engine.Common.Search.Artifacts.HitActions;
 using Zaldaro.Engine.Common.Search.Artifacts.HitActions.AttachmentThumbnails;
 using Zaldaro.Engine.Common.Search.Artifacts.HitActions.ImageCategorization;
-using Zaldaro.Engine.Common.Search.Artifacts.HitActions.Shims.Fragments;
+using Zaldaro.Engine.Common.Search.Sources;
 using Zaldaro.Engine.Common.Search.TextExtraction;
+using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Features.Media.Picture;
 using Zaldaro.Features.AppConfig;
 using Zaldaro.Image.Categorization.Core;
 using Zaldaro.Image.Categorization.Manager;
 using Zaldaro.Manager;
 using Zaldaro.Manager.Attachments;
-using Zaldaro.Manager.Behaviours;
 using Zaldaro.Model.Case;
 using Zaldaro.Utilities.Batch;
 using Zaldaro.Utilities.Disk;
@@ -41,7 +45,7 @@ namespace Zaldaro.Engine.Host.Jobs
             table["categorize"] = new Command("<case folder> <hash-list database> <picture file>...", 3, Categorize);
         }
 
-        /// <summary>H5: writes a picture hit per file into the case, runs the thumbnail hit action on it as the case writer does, and prints the thumbnail each hit got.</summary>
+        /// <summary>H5: searches the picture files into the case with the thumbnail hit action among the case writer's, and prints the thumbnail each picture hit got.</summary>
         private int Thumbnails(string[] args, TextWriter output)
         {
             var logger = new WriterLogger(output);
@@ -50,13 +54,22 @@ namespace Zaldaro.Engine.Host.Jobs
                     new TextExtractorProviderFactory(new TempFileManager(Path.GetTempPath())), new ThumbnailFeature())
                 .Create(new ArtifactVersionCacheFactory(), _attachmentConfigurationFactory.Create(caseFolder), new CaseAttachmentManagerFactory(),
                     new CaseAttachmentContentManagerFactory(false), new RequestBatcherFactory(), BatchDelay, 1, logger);
-            var hits = WritePictureHits(caseFolder, args.Skip(1).ToArray(), factory, output);
+            var hits = SearchPictures(caseFolder, args.Skip(1).ToArray(), factory, output);
+            if (hits == null)
+            {
+                return 1;
+            }
 
             var written = 0;
             using (var connection = OpenCaseDatabase(caseFolder))
             {
                 foreach (var (file, hitId) in hits)
                 {
+                    if (hitId == ScanArtifactHitTypeId.Empty)
+                    {
+                        output.WriteLine($"{file}: no picture hit");
+                        continue;
+                    }
                     var thumbnail = ReadFragment(connection, hitId, "Thumbnail");
                     if (thumbnail.Content == null)
                     {
@@ -73,7 +86,7 @@ namespace Zaldaro.Engine.Host.Jobs
             return hits.Count > 0 && written == hits.Count ? 0 : 1;
         }
 
-        /// <summary>H6: writes a picture hit per file into the case, runs the media categorizer against the enabled hash sets of the hash-list database, and prints each hit's category.</summary>
+        /// <summary>H6: searches the picture files into the case with the media categorizer of the enabled hash sets of the hash-list database among the case writer's hit actions, and prints each picture hit's category.</summary>
         private int Categorize(string[] args, TextWriter output)
         {
             var logger = new WriterLogger(output);
@@ -85,7 +98,11 @@ namespace Zaldaro.Engine.Host.Jobs
                 var factory = new OnPictureArtifactHitFoundMediaCategorizerFactory(
                     new FeatureManagerFactory().Create(), new ScannedMediaCategoryFactory(), hashListDbManager, enabled, logger,
                     false, CancellationToken.None, new RequestBatcherFactory(), BatchDelay, 1, () => 0, null);
-                var hits = WritePictureHits(caseFolder, args.Skip(2).ToArray(), factory, output);
+                var hits = SearchPictures(caseFolder, args.Skip(2).ToArray(), factory, output);
+                if (hits == null)
+                {
+                    return 1;
+                }
 
                 using (var connection = OpenCaseDatabase(caseFolder))
                 using (var command = new SQLiteCommand("SELECT media_category FROM hit WHERE hit_id = @hit", connection))
@@ -93,6 +110,11 @@ namespace Zaldaro.Engine.Host.Jobs
                     var hitParameter = command.Parameters.Add("@hit", System.Data.DbType.String);
                     foreach (var (file, hitId) in hits)
                     {
+                        if (hitId == ScanArtifactHitTypeId.Empty)
+                        {
+                            output.WriteLine($"{file}: no picture hit");
+                            continue;
+                        }
                         hitParameter.Value = hitId.Value.ToString("D");
                         var category = command.ExecuteScalar() as string;
                         output.WriteLine($"{file}: {(string.IsNullOrEmpty(category) ? "no category" : "category " + category)}");
@@ -103,59 +125,87 @@ namespace Zaldaro.Engine.Host.Jobs
         }
 
         /// <summary>
-        /// Writes one hit of the picture artifact per file into the case (a child source of the case's evidence, the
-        /// hit with its fragments), then publishes each hit to the action the factory makes for the case, as the case
-        /// writer does, and waits for the action to finish.
+        /// Searches the picture files the way the searching commands do: a search rig whose engine holds the picture
+        /// artifact, and whose case writer's hit-found actions are the one the factory makes, as the engine registers them;
+        /// FileSearcher parses each file, CaseArtifactWriter writes each hit found and publishes it to the action, and
+        /// the flush waits for the action. Returns each file with its picture hit (Empty when it got none), or null
+        /// when a file is missing.
         /// </summary>
-        private List<(string File, ScanArtifactHitTypeId HitId)> WritePictureHits(string caseFolder, string[] pictures, IOnArtifactHitFoundActionFactory actionFactory, TextWriter output)
+        private List<(string File, ScanArtifactHitTypeId HitId)> SearchPictures(string caseFolder, string[] pictures, IOnArtifactHitFoundActionFactory actionFactory, TextWriter output)
         {
-            var hits = new List<(string, ScanArtifactHitTypeId)>();
             var missing = pictures.Where(p => !File.Exists(p)).ToList();
             if (missing.Count > 0)
             {
                 output.WriteLine("error: no file " + string.Join(", ", missing));
-                return hits;
+                return null;
             }
 
-            JobsCase.EnsureCase(_sessions, caseFolder, output);
-            var typeIdFactory = TypeIdFactory.CreateDefaultInstance();
-            using (var store = new DataStoreSQLite(typeIdFactory, new NcfRevisionManager(NcfRevisions.Ief3NcfRevisionArray), Path.Combine(caseFolder, CaseQuerierFactory.CaseDatabaseName), null, false))
+            var sources = new List<(string File, ISource Source)>();
+            using (var rig = _rigs.Open(Path.GetFullPath(caseFolder), 2, null, new[] { actionFactory }, new IArtifact[] { new PictureArtifact() }))
             {
-                var managers = new ManagerProvider(typeIdFactory, store, null, DataStoreUsageHint.Review, new ManagerFactory(ApplicationBehaviourProvider.Empty));
-                var caseInfo = managers.Case.GetAll().First();
-                var scan = managers.Scan.GetScansForCase(caseInfo).Last();
-                var root = managers.Source.GetSourceEvidenceByCase(caseInfo).Select(e => managers.Source.GetBySourceId(e.SourceId)).First();
-                var artifact = new PictureArtifact();
-                var version = new ArtifactVersionCacheFactory().Create(store, managers).GetCaseArtifactVersion(artifact, managers.Product.GetByScan(scan));
-                var scannedHitFactories = new ScannedHitFactories();
-                var attachmentManager = new CaseAttachmentManagerFactory().Create(store, caseInfo, new CaseAttachmentManagerConfiguration());
-                var action = actionFactory.Create(managers, store);
-                using (var controller = new CaseArtifactWriterOnHitFoundActionsControllerFactory(new ShimCategorizedHitFragmentFactory(attachmentManager))
-                    .Create(new[] { action }, CancellationToken.None))
+                var folders = pictures.GroupBy(p => Path.GetDirectoryName(Path.GetFullPath(p))).ToList();
+                var definitions = folders.Select(f => FolderDefinition(f.Key)).ToList();
+                rig.Status.Initialize(definitions);
+                var farm = rig.StartFarm(definitions);
+                rig.CaseWriter.StartScan(DateTime.Now);
+                var fileSearcher = new FileSearcher(farm, 100, rig.CaseWriter, new StreamSearcher(rig.Logger, rig.Status, farm, rig.StopwatchFactory, null),
+                    rig.StopwatchFactory, new DatabaseSchemaLogger(), new MimeTypeRetriever(), rig.Status, new MapDriveSettings(), null, SearchingMode.ParseOnly, rig.Logger);
+                for (var i = 0; i < definitions.Count; i++)
                 {
-                    foreach (var picture in pictures)
+                    var definition = definitions[i];
+                    var fileSystem = definition.LocationInfo.FileSystem;
+                    rig.Status.StartSearchDefinition(definition);
+                    var hunters = _hunterSearchManagerFactory.Create(rig.Engine.Artifacts, definition.Platform, rig.PlatformTranslator);
+                    var scanInfo = new ScanInformation<ISource>(s => s.SourceId);
+                    var searchInfo = _searchInfoInitializer.SetupSearchInfo(definition, scanInfo, definition.LocationInfo, new IFileSystem[] { fileSystem }, hunters,
+                        rig.CaseWriter, null, null, null, farm.NumberOfWorkers, (ICaseRootSourceWriter)rig.CaseWriter.SourceWriter, null, (d, fs) => { });
+                    searchInfo.Type = SearchType.AllFilesAndFolders;
+                    searchInfo.FileFolderSourcePrefix = searchInfo.FileFolderSourcePrefix ?? scanInfo.ExploredSources.GetPathBySource(searchInfo.OriginalSource) ?? string.Empty;
+                    rig.Status.StartSearchTypeFileCount(SearchType.AllFilesAndFolders, farm.NumberOfWorkers);
+                    foreach (var picture in folders[i])
                     {
-                        var bytes = File.ReadAllBytes(picture);
-                        var name = Path.GetFileName(picture);
-                        var source = managers.Source.AddChildSource(root, SourceType.File, name, name, Path.GetFullPath(picture));
-                        var scannedHit = new ScannedHit(scan, new HitSource(new[] { new KeyValuePair<ISource, string>(source, name) }), version,
-                            new[]
-                            {
-                                scannedHitFactories.FragmentFactory.Create(PictureArtifact.PictureName.FriendlyValue, name, null),
-                                scannedHitFactories.FragmentFactory.Create(PictureArtifact.FileNameName.FriendlyValue, name, null)
-                            }, false, HitType.Parsed, null);
-                        var storedHit = managers.Hit.CreateHit(scannedHit, attachmentManager, null, managers.KeywordSearchTerm, managers.MediaCategoryManager, true);
-                        var foundHit = new EngineFoundHit(null);
-                        foundHit.Add(PictureArtifact.PictureName, new Fragment(bytes));
-                        foundHit.Add(PictureArtifact.FileNameName, new Fragment(name));
-                        controller.PublishHitFound(artifact, foundHit, scannedHit, version, storedHit).Wait();
-                        hits.Add((picture, storedHit.HitId));
+                        var path = Path.GetFileName(picture);
+                        var info = new SearchInformation(searchInfo, false) { Path = path };
+                        info.CurrentSource = rig.CaseWriter.SourceWriter.CreateSourceForFile(info, path);
+                        sources.Add((picture, info.CurrentSource));
+                        fileSearcher.SearchFullFile(fileSystem.GetFile(path), info, definition, true);
                     }
-                    controller.FinalizeAsync(CancellationToken.None).Wait();
+                    fileSearcher.FinalizeSearch(definition);
                 }
-                (action as IDisposable)?.Dispose();
+                rig.CaseWriter.ArtifactWriter.Flush();
             }
-            return hits;
+
+            using (var connection = OpenCaseDatabase(caseFolder))
+            using (var command = new SQLiteCommand(
+                "SELECT l.hit_id FROM hit_location l JOIN hit_fragment f ON f.hit_id = l.hit_id WHERE l.source_id = @source AND f.name = @name", connection))
+            {
+                var sourceParameter = command.Parameters.Add("@source", System.Data.DbType.String);
+                command.Parameters.AddWithValue("@name", PictureArtifact.PictureName.FriendlyValue);
+                return sources.Select(s =>
+                {
+                    sourceParameter.Value = s.Source.SourceId.Value.ToString("D");
+                    return (s.File, command.ExecuteScalar() is string id ? new ScanArtifactHitTypeId(Guid.Parse(id)) : ScanArtifactHitTypeId.Empty);
+                }).ToList();
+            }
+        }
+
+        /// <summary>The engine's files-and-folders definition of the folder of some picture files.</summary>
+        private SearchDefinition FolderDefinition(string folder)
+        {
+            var fileSystem = new NativeFileSystem(folder);
+            var location = new LocationInfo
+            {
+                Path = new List<string>(),
+                CaseSourcePath = folder,
+                FileSystem = fileSystem,
+                FriendlyName = Path.GetFileName(folder),
+                Platform = Platform.Windows,
+                Type = LocationSelectItemType.Folder,
+                EvidenceNumber = Path.GetFileName(folder) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
+            };
+            var definition = (SearchDefinition)_folderDefinitionFactory.Create(location, Guid.NewGuid());
+            definition.AddSearchTypes(new[] { SearchType.AllFilesAndFolders });
+            return definition;
         }
 
         private static SQLiteConnection OpenCaseDatabase(string caseFolder)

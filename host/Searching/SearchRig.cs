@@ -41,14 +41,15 @@ namespace Zaldaro.Engine.Host.Searching
     /// <summary>
     /// The calling engine's part for the searching commands: the scan definition of one case folder, the application
     /// configuration (telemetry, case summary and its writers, search environment), and the case writer made by
-    /// CaseWriterFactoryFactory and CaseWriterFactory, with the artifact engine, its e-mail artifact and the work farm.
+    /// CaseWriterFactoryFactory and CaseWriterFactory, with the caller's hit-found actions (or the factories of them),
+    /// the artifact engine, its e-mail artifact (and the caller's artifacts) and the work farm.
     /// </summary>
     public sealed class SearchRig : IDisposable
     {
         private readonly string _tempFolder;
 
         internal SearchRig(string caseFolder, int threads, IFeatureManager features, IEnumerable<IOnArtifactHitFoundAction> actions,
-            SearchRigParts parts)
+            SearchRigParts parts, IEnumerable<IOnArtifactHitFoundActionFactory> factories = null, IEnumerable<IArtifact> artifacts = null)
         {
             Directory.CreateDirectory(caseFolder);
             CaseFolder = caseFolder;
@@ -90,14 +91,14 @@ namespace Zaldaro.Engine.Host.Searching
                 Zaldaro.Utilities.Monads.Optional.None<string>(), new ArtifactVersionCacheFactory(), new SourceHelperFactory(),
                 new FragmentSourceHelperFactory(), new CaseHitConverterFactory(sharedHits), sharedHits, new List<string>(), new AncillaryWriter());
             var actionFactories = (actions ?? Enumerable.Empty<IOnArtifactHitFoundAction>())
-                .Select(a => (IOnArtifactHitFoundActionFactory)new GivenActionFactory(a)).ToList();
+                .Select(a => (IOnArtifactHitFoundActionFactory)new GivenActionFactory(a)).Concat(factories ?? Enumerable.Empty<IOnArtifactHitFoundActionFactory>()).ToList();
             Factory = parts.FactoryFactory.Create(Logger, ScanDefinition, Configuration, new ScanContext(DateTime.Now, caseFolder),
                 parts.ScanPlatformTranslator, null, actionFactories, parts.NestedContainerManager, threads, ScanStateManager, CancellationToken.None);
             CaseWriter = (CaseWriter)Factory.Create();
 
             Artifact = new EmailAddressArtifact(Gatherer);
-            Engine = new ArtifactEngine(new IArtifact[] { Artifact }, Gatherer);
-            ScanDefinition.ArtifactSelection = new Dictionary<Platform, IList<IArtifact>> { [Platform.Windows] = new List<IArtifact> { Artifact } };
+            Engine = new ArtifactEngine(new IArtifact[] { Artifact }.Concat(artifacts ?? Enumerable.Empty<IArtifact>()), Gatherer);
+            ScanDefinition.ArtifactSelection = new Dictionary<Platform, IList<IArtifact>> { [Platform.Windows] = Engine.Artifacts.ToList() };
             ProblemReporter = new SourceProblemReporter(Logger, CaseWriter);
             Threads = threads;
         }

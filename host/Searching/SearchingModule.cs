@@ -51,9 +51,10 @@ namespace Zaldaro.Engine.Host.Searching
             _parts = parts;
         }
 
-        public SearchRig Open(string caseFolder, int threads, IEnumerable<IOnArtifactHitFoundAction> actions = null)
+        public SearchRig Open(string caseFolder, int threads, IEnumerable<IOnArtifactHitFoundAction> actions = null,
+            IEnumerable<IOnArtifactHitFoundActionFactory> factories = null, IEnumerable<Zaldaro.Artifacts.Api.IArtifact> artifacts = null)
         {
-            return new SearchRig(caseFolder, threads, _features, actions, _parts);
+            return new SearchRig(caseFolder, threads, _features, actions, _parts, factories, artifacts);
         }
     }
 }

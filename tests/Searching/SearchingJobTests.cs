@@ -156,19 +156,31 @@ namespace Zaldaro.Engine.Common.Tests.Searching
             using (var evidence = new Evidence())
             {
                 var output = HostRunner.Run("hitactions", evidence.Folder, evidence.Case()).Output;
-                Assert.Contains("actions run: 4 hits, 12 fragments", output);
+                Assert.Contains("actions run: 4 hits, 16 fragments", output);
                 Assert.Contains("fragment: E-mail Address (String)", output);
             }
         }
 
         [Fact]
-        public void E9_PrivilegedKeywordTagsOnlyTheMatchingHit()
+        public void E9_PrivilegedKeywordTagsTheHitsWhoseTextHoldsIt()
         {
             using (var evidence = new Evidence())
             {
+                // bob@example.org shares alice's line, so its text holds the keyword too.
                 var output = HostRunner.Run("privileged", evidence.Folder, evidence.Case(), "alice", "tag").Output;
                 Assert.Contains("hits written: 4", output);
-                Assert.Contains("tagged hits: 1", output);
+                Assert.Contains("tagged hits: 2", output);
+            }
+        }
+
+        [Fact]
+        public void E9_PrivilegedKeywordExcludesTheHitsWhoseTextHoldsIt()
+        {
+            using (var evidence = new Evidence())
+            {
+                var output = HostRunner.Run("privileged", evidence.Folder, evidence.Case(), "alice", "exclude").Output;
+                Assert.Contains("hits written: 2", output);
+                Assert.Contains("tagged hits: 0", output);
             }
         }
     

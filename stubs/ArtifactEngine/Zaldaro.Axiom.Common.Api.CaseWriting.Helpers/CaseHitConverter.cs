@@ -1,7 +1,8 @@
 // Stand-in for Zaldaro.Axiom.Common.Api.CaseWriting.Helpers.CaseHitConverter, from an assembly that cannot be had here.
 // Turns an engine hit into a scanned hit: the case sources of its fragment locations, its artifact version,
-// and one scanned fragment per fragment (values as text, byte arrays as attachments). A hit whose sources are
-// not yet in the case goes back to the shared queue (when requeue is asked) and HitConverter.RequeuedHit is returned.
+// and one scanned fragment per fragment (values as text, byte arrays as attachments of the fragment's MIME type,
+// application/octet-stream when it names none). A hit whose sources are not yet in the case goes back to the shared
+// queue (when requeue is asked) and HitConverter.RequeuedHit is returned.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,7 @@ using Zaldaro.Axiom.Model.Case.Api.Artifacts;
 using Zaldaro.Axiom.Model.Case.Api.Scan;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Engine.ArtifactProcessing;
+using Zaldaro.Engine.Artifacts.Searching;
 using Zaldaro.Manager;
 using Zaldaro.Model.Case;
 using Zaldaro.Utilities.DateTimeFormat;
@@ -74,16 +76,16 @@ namespace Zaldaro.Axiom.Common.Api.CaseWriting.Helpers
             var version = _artifactVersionCache.GetCaseArtifactVersion(artifact, productConfig);
             var fragments = hit
                 .Where(pair => pair.Key != null && pair.Value?.Value != null)
-                .Select(pair => ToScannedFragment(pair.Key.FriendlyValue, pair.Value.Value))
+                .Select(pair => ToScannedFragment(pair.Key.FriendlyValue, pair.Value.Value, (pair.Value as Fragment)?.MimeType))
                 .ToList();
             return new ScannedHit(scan, new HitSource(sources), version, fragments, false, carved ? HitType.Carved : HitType.Parsed, null);
         }
 
-        private IScannedHitFragment ToScannedFragment(string name, object value)
+        private IScannedHitFragment ToScannedFragment(string name, object value, string mimeType)
         {
             if (value is byte[] bytes)
             {
-                return _factories.FragmentFactory.Create(name, null, _factories.AttachmentFactory.Create(bytes, "application/octet-stream"));
+                return _factories.FragmentFactory.Create(name, null, _factories.AttachmentFactory.Create(bytes, mimeType ?? "application/octet-stream"));
             }
 
             if (value is string || !(value is IEnumerable list))

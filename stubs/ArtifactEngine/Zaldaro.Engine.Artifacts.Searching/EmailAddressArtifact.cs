@@ -1,6 +1,9 @@
 // Stand-in for Zaldaro.Engine.Artifacts.Searching.EmailAddressArtifact, from an assembly that cannot be had here.
-// The engine's one artifact: e-mail addresses found in file content, carved buffers and memory images.
+// The engine's e-mail artifact: addresses found in file content, carved buffers and memory images, each hit with the
+// text around its address as a plain-text attachment.
 using System;
+using System.Text;
+using MimeTypes;
 using Zaldaro.Artifacts.Api.Descriptors;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Artifacts.Api.Hunters;
@@ -15,6 +18,7 @@ namespace Zaldaro.Engine.Artifacts.Searching
         public static readonly IFragmentName AddressName = new FragmentName("E-mail Address");
         public static readonly IFragmentName OffsetName = new FragmentName("Offset");
         public static readonly IFragmentName LocationName = new FragmentName("Location");
+        public static readonly IFragmentName TextName = new FragmentName("Text");
 
         /// <param name="features">The engine features the memory hunter looks in for a memory feature; may be null.</param>
         public EmailAddressArtifact(IEngineGatherer features = null)
@@ -29,7 +33,8 @@ namespace Zaldaro.Engine.Artifacts.Searching
             Schema = new ArtifactSchema(
                 new FragmentDescriptor(AddressName, FieldType.String, true, 0, new FieldCategoryId(FieldCategories.Entity.EmailAddress, "Email Address")),
                 new FragmentDescriptor(OffsetName, FieldType.Integer, false, 1),
-                new FragmentDescriptor(LocationName, FieldType.String, false, 2, new FieldCategoryId(FieldCategories.Metadata.Location, "Location")));
+                new FragmentDescriptor(LocationName, FieldType.String, false, 2, new FieldCategoryId(FieldCategories.Metadata.Location, "Location")),
+                new FragmentDescriptor(TextName, FieldType.ByteArray, false, 3));
             Platform = Platforms.All;
             Hunters = new IHunter[]
             {
@@ -39,14 +44,15 @@ namespace Zaldaro.Engine.Artifacts.Searching
             };
         }
 
-        /// <summary>Builds the hit of one address found at offset in source.</summary>
-        internal EngineFoundHit CreateHit(ISearchableSource source, string address, long offset)
+        /// <summary>Builds the hit of one address found at offset in source, with the text around it.</summary>
+        internal EngineFoundHit CreateHit(ISearchableSource source, string address, long offset, string text)
         {
             var location = new FragmentLocation(source, offset);
             var hit = new EngineFoundHit(source, offset);
             hit.Add(AddressName, new Fragment(address, location));
             hit.Add(OffsetName, new Fragment(offset, location));
             hit.Add(LocationName, new Fragment(source.Value, location));
+            hit.Add(TextName, new Fragment(Encoding.UTF8.GetBytes(text), location) { MimeType = CommonMimeTypes.PlainText });
             return hit;
         }
     }

@@ -36,8 +36,8 @@ namespace Zaldaro.Engine.Artifacts.Searching
             foreach (var match in EmailAddressScanner.Scan(buffer, start, buffer.Length - start))
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                long offset = searchable.Offset + match.Value;
-                context.PublishHit(_artifact, _artifact.CreateHit(searchable.Source, match.Key, offset), GetType());
+                long offset = searchable.Offset + match.Offset;
+                context.PublishHit(_artifact, _artifact.CreateHit(searchable.Source, match.Address, offset, match.Text), GetType());
             }
         }
     }

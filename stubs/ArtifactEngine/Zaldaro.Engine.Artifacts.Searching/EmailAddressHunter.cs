@@ -37,9 +37,9 @@ namespace Zaldaro.Engine.Artifacts.Searching
             var found = new HashSet<string>(StringComparer.Ordinal);
             foreach (var match in EmailAddressScanner.Scan(searchable.Stream, searchable.StartOffset, length, cancellationToken))
             {
-                if (found.Add(match.Key))
+                if (found.Add(match.Address))
                 {
-                    context.PublishHit(_artifact, _artifact.CreateHit(searchable.Source, match.Key, match.Value), GetType());
+                    context.PublishHit(_artifact, _artifact.CreateHit(searchable.Source, match.Address, match.Offset, match.Text), GetType());
                 }
             }
 

@@ -56,9 +56,9 @@ namespace Zaldaro.Engine.Artifacts.Searching
             var found = new HashSet<string>(StringComparer.Ordinal);
             foreach (var match in EmailAddressScanner.Scan(image, 0, image.Length, cancellationToken))
             {
-                if (found.Add(match.Key))
+                if (found.Add(match.Address))
                 {
-                    context.PublishHit(_artifact, _artifact.CreateHit(source, match.Key, match.Value), GetType());
+                    context.PublishHit(_artifact, _artifact.CreateHit(source, match.Address, match.Offset, match.Text), GetType());
                 }
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for Zaldaro.Engine.Artifacts.Searching.EmailAddressScanner, from an assembly that cannot be had here.
-// Finds e-mail addresses (ASCII, as bytes) in a buffer or a stream; each match carries its byte offset.
+// Finds e-mail addresses (ASCII, as bytes) in a buffer or a stream; each match carries its byte offset and the text
+// around it (its line, at most ContextLength characters either side).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,9 @@ namespace Zaldaro.Engine.Artifacts.Searching
         /// <summary>Longest address matched: 64 local characters, '@', 253 domain characters.</summary>
         public const int MaxAddressLength = 318;
 
+        /// <summary>Characters of the surrounding text taken at most on either side of an address.</summary>
+        private const int ContextLength = 256;
+
         private const int ChunkSize = 1024 * 1024;
 
         // Latin-1 maps each byte to one char, so a char index is a byte offset.
@@ -24,7 +28,7 @@ namespace Zaldaro.Engine.Artifacts.Searching
             RegexOptions.Compiled | RegexOptions.CultureInvariant);
 
         /// <summary>Addresses in buffer[start, start + count), with offsets relative to buffer[0].</summary>
-        public static IEnumerable<KeyValuePair<string, long>> Scan(byte[] buffer, int start, int count)
+        public static IEnumerable<(string Address, long Offset, string Text)> Scan(byte[] buffer, int start, int count)
         {
             if (buffer == null)
             {
@@ -38,7 +42,7 @@ namespace Zaldaro.Engine.Artifacts.Searching
             {
                 if (IsPlausible(match.Value))
                 {
-                    yield return new KeyValuePair<string, long>(match.Value.ToLowerInvariant(), start + match.Index);
+                    yield return (match.Value.ToLowerInvariant(), start + match.Index, Surrounding(text, match.Index, match.Length));
                 }
             }
         }
@@ -47,7 +51,7 @@ namespace Zaldaro.Engine.Artifacts.Searching
         /// Addresses in length bytes of the stream from startOffset, read in chunks that overlap by
         /// the longest address so none is cut; each distinct (address, offset) once.
         /// </summary>
-        public static IEnumerable<KeyValuePair<string, long>> Scan(Stream stream, long startOffset, long length, CancellationToken cancellationToken, Action onChunk = null)
+        public static IEnumerable<(string Address, long Offset, string Text)> Scan(Stream stream, long startOffset, long length, CancellationToken cancellationToken, Action onChunk = null)
         {
             if (stream == null || !stream.CanRead || length <= 0)
             {
@@ -75,10 +79,10 @@ namespace Zaldaro.Engine.Artifacts.Searching
 
                 foreach (var match in Scan(buffer, 0, read))
                 {
-                    long offset = position + match.Value;
+                    long offset = position + match.Offset;
                     if (seen.Add(offset))
                     {
-                        yield return new KeyValuePair<string, long>(match.Key, offset);
+                        yield return (match.Address, offset, match.Text);
                     }
                 }
 
@@ -90,6 +94,24 @@ namespace Zaldaro.Engine.Artifacts.Searching
 
                 position += read - MaxAddressLength;
             }
+        }
+
+        /// <summary>The line of text[index, index + length), at most ContextLength characters either side.</summary>
+        private static string Surrounding(string text, int index, int length)
+        {
+            int start = index;
+            while (start > 0 && index - start < ContextLength && text[start - 1] != '\n' && text[start - 1] != '\r')
+            {
+                start--;
+            }
+
+            int end = index + length;
+            while (end < text.Length && end - index - length < ContextLength && text[end] != '\n' && text[end] != '\r')
+            {
+                end++;
+            }
+
+            return text.Substring(start, end - start);
         }
 
         private static int ReadFully(Stream stream, byte[] buffer, int count)

@@ -1,5 +1,5 @@
 // Stand-in for Zaldaro.Engine.Artifacts.Searching.Fragment, from an assembly that cannot be had here.
-// A plain fragment: a value and its locations.
+// A plain fragment: a value and its locations; a content (byte array) value may name its MIME type.
 using System;
 using System.Collections.Generic;
 using Zaldaro.Artifacts.Api.Fragments;
@@ -15,6 +15,9 @@ namespace Zaldaro.Engine.Artifacts.Searching
         }
 
         public object Value { get; set; }
+
+        /// <summary>The MIME type of a content value, which the case writes as its attachment's type; null when not known.</summary>
+        public string MimeType { get; set; }
 
         public ICollection<IFragmentLocation> Sources { get; }
 
