@@ -7,14 +7,12 @@ using System.Threading;
 using DiscUtils;
 using DiscUtils.DotNetWrapper;
 using Zaldaro.Application.Ief.Api.Search;
-using Zaldaro.Application.Search.Locations;
 using Zaldaro.Application.Search.SearchDefinitions;
 using Zaldaro.Artifacts.Api;
 using Zaldaro.Artifacts.Api.Engine;
 using Zaldaro.Axiom.Common.Api.CaseWriting.Helpers;
 using Zaldaro.Axiom.Model.Case.Api.Sources;
 using Zaldaro.Axiom.Model.Case.Api.TypeId.Types;
-using Zaldaro.Axiom.Platform.Api;
 using Zaldaro.Engine.Artifacts.Searching;
 using Zaldaro.Engine.Common.Search;
 using Zaldaro.Engine.Common.Search.Artifacts.HitActions;
@@ -24,6 +22,7 @@ using Zaldaro.Engine.Common.Search.Sources;
 using Zaldaro.Engine.Common.Search.TextExtraction;
 using Zaldaro.Engine.Common.SearchDefinitions;
 using Zaldaro.Engine.Features.Media.Picture;
+using Zaldaro.Engine.Host.Searching;
 using Zaldaro.Features.AppConfig;
 using Zaldaro.Image.Categorization.Core;
 using Zaldaro.Image.Categorization.Manager;
@@ -144,7 +143,7 @@ namespace Zaldaro.Engine.Host.Jobs
             using (var rig = _rigs.Open(Path.GetFullPath(caseFolder), 2, null, new[] { actionFactory }, new IArtifact[] { new PictureArtifact() }))
             {
                 var folders = pictures.GroupBy(p => Path.GetDirectoryName(Path.GetFullPath(p))).ToList();
-                var definitions = folders.Select(f => FolderDefinition(f.Key)).ToList();
+                var definitions = folders.Select(f => SearchingCommands.FolderDefinition(_folderDefinitionFactory, f.Key, new NativeFileSystem(f.Key), null)).ToList();
                 rig.Status.Initialize(definitions);
                 var farm = rig.StartFarm(definitions);
                 rig.CaseWriter.StartScan(DateTime.Now);
@@ -187,25 +186,6 @@ namespace Zaldaro.Engine.Host.Jobs
                     return (s.File, command.ExecuteScalar() is string id ? new ScanArtifactHitTypeId(Guid.Parse(id)) : ScanArtifactHitTypeId.Empty);
                 }).ToList();
             }
-        }
-
-        /// <summary>The engine's files-and-folders definition of the folder of some picture files.</summary>
-        private SearchDefinition FolderDefinition(string folder)
-        {
-            var fileSystem = new NativeFileSystem(folder);
-            var location = new LocationInfo
-            {
-                Path = new List<string>(),
-                CaseSourcePath = folder,
-                FileSystem = fileSystem,
-                FriendlyName = Path.GetFileName(folder),
-                Platform = Platform.Windows,
-                Type = LocationSelectItemType.Folder,
-                EvidenceNumber = Path.GetFileName(folder) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
-            };
-            var definition = (SearchDefinition)_folderDefinitionFactory.Create(location, Guid.NewGuid());
-            definition.AddSearchTypes(new[] { SearchType.AllFilesAndFolders });
-            return definition;
         }
 
         private static SQLiteConnection OpenCaseDatabase(string caseFolder)

@@ -280,7 +280,7 @@ namespace Zaldaro.Engine.Host.Searching
             var definitions = new List<SearchDefinition>();
             if (Directory.Exists(evidence))
             {
-                definitions.Add(FolderDefinition(evidence, new NativeFileSystem(evidence), evidenceNumber));
+                definitions.Add(FolderDefinition(_folderDefinitionFactory, evidence, new NativeFileSystem(evidence), evidenceNumber));
             }
             else if (File.Exists(evidence))
             {
@@ -422,7 +422,7 @@ namespace Zaldaro.Engine.Host.Searching
         }
 
         /// <summary>The engine's files-and-folders definition of a folder, searching all its files and folders.</summary>
-        private SearchDefinition FolderDefinition(string folder, IFileSystem fileSystem, string evidenceNumber)
+        internal static SearchDefinition FolderDefinition(IFileFolderSearchDefinitionFactory folderDefinitionFactory, string folder, IFileSystem fileSystem, string evidenceNumber)
         {
             var location = new LocationInfo
             {
@@ -435,7 +435,7 @@ namespace Zaldaro.Engine.Host.Searching
                 Type = LocationSelectItemType.Folder,
                 EvidenceNumber = evidenceNumber ?? Path.GetFileName(folder) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8),
             };
-            var definition = (SearchDefinition)_folderDefinitionFactory.Create(location, Guid.NewGuid());
+            var definition = (SearchDefinition)folderDefinitionFactory.Create(location, Guid.NewGuid());
             definition.AddSearchTypes(new[] { SearchType.AllFilesAndFolders });
             return definition;
         }

@@ -341,7 +341,7 @@ namespace Zaldaro.Engine.Host.Searching
                 return null;
             }
             var fileSystem = new NativeFileSystem(evidence);
-            var definition = FolderDefinition(evidence, fileSystem, null);
+            var definition = FolderDefinition(_folderDefinitionFactory, evidence, fileSystem, null);
             rig.Status.Initialize(new[] { definition });
             rig.StartFarm(new[] { definition });
             rig.CaseWriter.StartScan(DateTime.Now);
