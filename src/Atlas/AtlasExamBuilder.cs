@@ -31,10 +31,10 @@ namespace Zaldaro.Engine.Common.Atlas
         /// </summary>
         public const string DateFormat = "MMM dd, yyyy HH:mm:ss zzz";
         public const string ShortDateFormat = "MM/dd/yyyy hh:mm:ss tt zzz";
-        public const string DateRangeFormat = @"MM/dd/yyyy, hh:mm:ss zzz";
+        public const string DateRangeFormat = @"MM/dd/yyyy, hh:mm:ss tt zzz";
         /// <summary>
-        /// "h" is the hours component (0–23) of the TimeSpan, so whole days are not shown. For
-        /// example, 1 day 2 hours 5 minutes formats as "2:05:00".
+        /// "h" is the hours component (0–23) of the TimeSpan, so whole days are not shown; the
+        /// exam's durations go through FormatDuration, which counts them in the hours.
         /// </summary>
         public const string DurationFormat = @"h\:mm\:ss";
 
@@ -221,9 +221,9 @@ namespace Zaldaro.Engine.Common.Atlas
                     CreatePair(PropertyKeys.EndDateTimeLocalTime,
                                FormatDatetime(_caseSummary.EndTime, ShortDateFormat)),
                     CreatePair(PropertyKeys.SearchDuration,
-                               _caseSummary.SearchDuration.ToString(DurationFormat)),
+                               FormatDuration(_caseSummary.SearchDuration)),
                     CreatePair(PropertyKeys.IndexingDuration,
-                               _caseSummary.IndexingDuration.ToString(DurationFormat)),
+                               FormatDuration(_caseSummary.IndexingDuration)),
                     CreatePair(PropertyKeys.SearchOutcome, _caseSummary.Outcome)
                 },
 
@@ -444,6 +444,11 @@ namespace Zaldaro.Engine.Common.Atlas
                 datetime = TimeZoneInfo.ConvertTimeFromUtc(datetime, TimeZoneInfo.Local);
 
             return datetime.ToString(format);
+        }
+
+        private static string FormatDuration(TimeSpan duration)
+        {
+            return ((int)duration.TotalHours).ToString() + duration.ToString(@"\:mm\:ss");
         }
 
         private IOptional<string> FormatDateRangeFilter()
