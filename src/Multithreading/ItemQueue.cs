@@ -144,7 +144,7 @@ namespace Zaldaro.Engine.Common.Multithreading
                 // A blocked producer is woken only when the queue has just left the full state.
                 if (Count == (_size - 1))
                 {
-                    Monitor.Pulse(this);
+                    Monitor.PulseAll(this);
                 }
             }
             return item;
