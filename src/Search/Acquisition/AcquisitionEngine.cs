@@ -131,9 +131,8 @@ namespace Zaldaro.Engine.Common.Search.Acquisition
                     _logger.Error("An exception was caught while creating the search definitions for the acquisition.",
                         ex);
                     OnFailAcquireDefintion(acquireDefinition, failedAcquireDefinitions);
-                    // Stops the whole loop, so devices still waiting are neither imaged nor added
-                    // to either result list.
-                    break;
+                    // Moves on to the next device, so devices still waiting are still imaged.
+                    continue;
                 }
 
                 // Catches the case where the status was set to the error value while imaging, so
