@@ -527,6 +527,11 @@ namespace Zaldaro.Engine.Common.Search.Artifacts
                     continue;
                 }
 
+                if (engineHit.AnalyzerHits == null)
+                {
+                    continue;
+                }
+
                 // Analyzer hits are written only after their parent, because each one is stamped
                 // with the parent's new id. Locking on the parent artifact serializes this against
                 // other threads writing children of the same artifact.
@@ -632,7 +637,7 @@ namespace Zaldaro.Engine.Common.Search.Artifacts
 
                     var scanArtifactHitTypeId = foundScanArtifactHitTypeId;
 
-                    if (scanArtifactHitTypeId == ScanArtifactHitTypeId.Empty)
+                    if (scanArtifactHitTypeId == ScanArtifactHitTypeId.Empty || engineHit.AnalyzerHits == null)
                     {
                         continue;
                     }
@@ -661,6 +666,10 @@ namespace Zaldaro.Engine.Common.Search.Artifacts
 
                     CleanupHit(engineHit.Hit);
                     return;
+                }
+                catch (Exception ex)
+                {
+                    Zaldaro.Logging.Logger.Warn(ex.Message, ex);
                 }
             }
         }
