@@ -160,24 +160,33 @@ namespace Zaldaro.Engine.Common.Search.Artifacts.HitActions.AttachmentThumbnails
         /// </summary>
         private Task<int> WriteWithinTransactionReducer(IEnumerable<Tuple<global::Zaldaro.Axiom.Model.Case.Api.Artifacts.IArtifactDefinitionVersion, IScanArtifactHit, string, Stream>> artifactAttachmentFragments, CancellationToken cancellationToken)
         {
-            foreach (Tuple<global::Zaldaro.Axiom.Model.Case.Api.Artifacts.IArtifactDefinitionVersion, IScanArtifactHit, string, Stream> artifactAttachmentFragment in artifactAttachmentFragments)
-            {
-                var caseArtifactVersion = artifactAttachmentFragment.Item1;
-                var storedHit = artifactAttachmentFragment.Item2;
-                var mimeType = artifactAttachmentFragment.Item3;
-                var stream = artifactAttachmentFragment.Item4;
+            _dataStore.BeginUpdate();
 
-                _hitManager.AddHitFragment(
-                    storedHit,
-                    caseArtifactVersion,
-                    PictureSize.THUMBNAIL.FragmentName,
-                    mimeType,
-                    stream,
-                    mimeType,
-                    _caseAttachmentManager,
-                    _caseAttachmentContentManager,
-                    _keywordSearchTermManager
-                );
+            try
+            {
+                foreach (Tuple<global::Zaldaro.Axiom.Model.Case.Api.Artifacts.IArtifactDefinitionVersion, IScanArtifactHit, string, Stream> artifactAttachmentFragment in artifactAttachmentFragments)
+                {
+                    var caseArtifactVersion = artifactAttachmentFragment.Item1;
+                    var storedHit = artifactAttachmentFragment.Item2;
+                    var mimeType = artifactAttachmentFragment.Item3;
+                    var stream = artifactAttachmentFragment.Item4;
+
+                    _hitManager.AddHitFragment(
+                        storedHit,
+                        caseArtifactVersion,
+                        PictureSize.THUMBNAIL.FragmentName,
+                        mimeType,
+                        stream,
+                        mimeType,
+                        _caseAttachmentManager,
+                        _caseAttachmentContentManager,
+                        _keywordSearchTermManager
+                    );
+                }
+            }
+            finally
+            {
+                _dataStore.EndUpdate();
             }
             return Task.FromResult(0);
         }
