@@ -127,6 +127,10 @@ namespace Zaldaro.Engine.Common.Search.Artifacts.HitActions
                 {
                     // do nothing, because we can't do anything about it and this throw a lot when we abort/cancel operations.
                 }
+                catch (AggregateException)
+                {
+                    // Wait wraps cancellations and action failures; the actions must still be disposed below.
+                }
             }
 
             // Actions are disposed even if the wait timed out or was skipped.
