@@ -251,7 +251,7 @@ namespace Zaldaro.Engine.Common.Search
 			IDataStore caseDataStore;
 			// Reuse keeps a single SQLite connection per thread and database path, so repeated
 			// Create calls on one thread do not open extra connections.
-			if (_caseConnections.ContainsKey(_dbFilePath))
+			if (_caseConnections.ContainsKey(_dbFilePath) && IsTracked(_allCaseConnections, _caseConnections[_dbFilePath]))
 			{
 				caseDataStore = _caseConnections[_dbFilePath];
 			}
@@ -283,7 +283,7 @@ namespace Zaldaro.Engine.Common.Search
 			}
 
 			IGlobalDataStore globalDataStore;
-			if (_globalConnections.ContainsKey(_dbFilePath))
+			if (_globalConnections.ContainsKey(_dbFilePath) && IsTracked(_allGlobalConnections, _globalConnections[_dbFilePath]))
 			{
 				globalDataStore = _globalConnections[_dbFilePath];
 			}
@@ -376,9 +376,10 @@ namespace Zaldaro.Engine.Common.Search
 					{
 					}
 				}
-				// Only clears the calling thread's dictionary; other threads keep references to
-				// the closed stores, and the shared lists are not emptied.
+				// Clears the calling thread's dictionary and the shared lists; other threads drop
+				// their cached stores in Create once those stores are no longer listed.
 				_globalConnections?.Clear();
+				_allGlobalConnections.Clear();
 
 				foreach (var connection in _allCaseConnections)
 				{
@@ -392,6 +393,7 @@ namespace Zaldaro.Engine.Common.Search
 					}
 				}
 				_caseConnections?.Clear();
+				_allCaseConnections.Clear();
 			}
 
 			DisposeTempFileManager();
@@ -422,6 +424,14 @@ namespace Zaldaro.Engine.Common.Search
 		/// Exact, case-sensitive match; any other spelling is treated as a folder.
 		/// </summary>
 		private static Boolean IsInMemoryPath(String outputFolderPath) => ":memory:".Equals(outputFolderPath);
+
+		private static Boolean IsTracked<T>(List<T> connections, T connection)
+		{
+			lock (_connectionLock)
+			{
+				return connections.Contains(connection);
+			}
+		}
 
 		private ICaseWriter CreateRequestedWriter(IDataStore caseDataStore, IManagerProvider managerProvider, ISourcePathProvider sourcePathProvider)
 		{
