@@ -99,6 +99,15 @@ namespace Zaldaro.Engine.Common.Search
 				// in files' and folders' file paths
 
 				// For EnCase images, the root file system contains the leading slash
+				// A folder already reached through a followed reparse point is not read again.
+				var next = dirQueue.First();
+				var nextAlternative = next.StartsWith("\\") ? next.Substring(1) : "\\" + next;
+				if (folders.Contains(next) || folders.Contains(nextAlternative))
+				{
+					dirQueue.RemoveAt(0);
+					continue;
+				}
+
 				folders.Add(dirQueue.First());
 
 				// The TrimEnd is just a fix to prevent "//" in the path, and the RemoveAt(0) is 
@@ -172,6 +181,8 @@ namespace Zaldaro.Engine.Common.Search
 					{
 						return false;
 					}
+
+					folders.Add(path);
 				}
 				catch (Exception ex)
 				{

@@ -41,8 +41,8 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
 
                 Assert.Equal(0, exitCode);
                 Assert.DoesNotContain("Unable to get target", output);
-                Assert.Equal(new[] { "[]", "[a]", "[b]", "[c]", "[l]", "[a\\linkB]", "[b\\linkA]", "[c\\deep]" }, TestFolder.Section(output, "folders:"));
-                Assert.Equal(new[] { "a\\f.txt", "c\\deep\\d.txt", "c\\deep\\d.txt" }, TestFolder.Section(output, "files:"));
+                Assert.Equal(new[] { "[]", "[a]", "[b]", "[c]", "[l]", "[\\c\\deep]", "[a\\linkB]", "[b\\linkA]" }, TestFolder.Section(output, "folders:"));
+                Assert.Equal(new[] { "a\\f.txt", "c\\deep\\d.txt" }, TestFolder.Section(output, "files:"));
             }
         }
 
