@@ -137,10 +137,11 @@ namespace Zaldaro.Engine.Common.Search.Hunter
             {
                 return;
             }
-            // A hunter runs only if its platform shares at least one flag with the definition's
-            // platform; a platform of None never matches.
+            // A hunter runs only if it has no platform or its platform shares at least one flag
+            // with the definition's platform.
             var hunters = _searchDefinitionHunters[registrationType]
-                .Where(h => (((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) & searchDefinition.Platform) != 0)
+                .Where(h => ((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) == Platform.None ||
+                    (((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) & searchDefinition.Platform) != 0)
                 .ToList();
             // All hunters run at once on the thread pool, so they must tolerate concurrent use of
             // the same source.
@@ -183,7 +184,8 @@ namespace Zaldaro.Engine.Common.Search.Hunter
                 return;
             }
             var hunters = _searchDefinitionHunters[registrationType]
-                .Where(h => (((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) & searchDefinition.Platform) != 0);
+                .Where(h => ((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) == Platform.None ||
+                    (((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) & searchDefinition.Platform) != 0);
             foreach(var searchDefinitionHunter in hunters)
             {
                 Try.InReleaseMode(() => searchDefinitionHunter.Hunt(GetContext(source), CancellationToken.None));
