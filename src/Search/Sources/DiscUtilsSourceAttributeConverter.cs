@@ -136,9 +136,19 @@ namespace Zaldaro.Engine.Common.Search.Sources
                 // 500.
                 int amountToRead = (int)Math.Min(extendedAttributeValue.Content.Length, MaxExtendedAttributeReadAmount);
                 byte[] extendedAttributeData = new byte[amountToRead];
-                // A single Read call may return fewer bytes than requested; the array keeps its
-                // full length, with zeros after what was read.
-                extendedAttributeStream.Read(extendedAttributeData, 0, amountToRead);
+                // A single Read call may return fewer bytes than requested, so reads are repeated
+                // until the requested amount is read or the stream ends.
+                int totalRead = 0;
+                while (totalRead < amountToRead)
+                {
+                    int bytesRead = extendedAttributeStream.Read(extendedAttributeData, totalRead, amountToRead - totalRead);
+                    if (bytesRead <= 0)
+                    {
+                        break;
+                    }
+
+                    totalRead += bytesRead;
+                }
 
                 return new CategorizedSourceAttributeType(attributeType, CaseSourceAttributeCategories.ExtendedAttribute, extendedAttributeData);
             }
