@@ -84,7 +84,7 @@ namespace Zaldaro.Engine.Common.Search.Sources
                 // is reset to Unknown.
                 if (_managerProvider.Source.GetSourceAttributes(rootSource).All(x => _rootSourceHelper.CheckValidMobileOrComputerPlatform(x.Value, locationInfo.Platform)))
                 {
-                    _managerProvider.Source.UpdateSourceAttribute(rootSource, SourceAttributeType.ScanPlatformType.ToString(), _scanPlatformTranslator.ToApiType(Platform.Unknown).ToString());
+                    _managerProvider.Source.UpdateSourceAttribute(rootSource, SourceAttributeType.ScanPlatformType.ToString(), ((int)_scanPlatformTranslator.ToApiType(Platform.Unknown)).ToString());
                 }
             }
             else
