@@ -120,8 +120,8 @@ namespace Zaldaro.Engine.Common.Search.Sources
 
             if (searchInfo.ScanInformation.ExploredSources.Contains(firstLevelOfSource))
             {
-                // Lookup uses the bare system id, not the backup-suffixed key checked above.
-                physicalDriveSource = searchInfo.ScanInformation.ExploredSources.GetSourceByPath(systemId);
+                // Lookup uses the same key that was checked above.
+                physicalDriveSource = searchInfo.ScanInformation.ExploredSources.GetSourceByPath(firstLevelOfSource);
                 var platformAttributes = _managerProvider.Source.GetSourceAttributes(physicalDriveSource);
                 // When every stored platform combined with the new location's platform fits
                 // neither the all-mobile nor the all-computer group, the drive's platform becomes
