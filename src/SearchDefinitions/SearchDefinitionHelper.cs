@@ -157,9 +157,14 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                         }
 
                         // Each password is tried in order until one opens the backup; with no
-                        // decryption context or no passwords the loop never runs and the file
-                        // system stays null.
-                        foreach (var password in searchDefinition.DecryptionContext?.GetPasswords() ?? new string[0])
+                        // decryption context or no passwords the backup is opened without one.
+                        var passwords = searchDefinition.DecryptionContext?.GetPasswords()?.ToList() ?? new List<string>();
+                        if (passwords.Count == 0)
+                        {
+                            passwords.Add(null);
+                        }
+
+                        foreach (var password in passwords)
                         {
                             var androidFileSystem = _androidFileSystemFactory.TryExtractAndroidBackup(path, nativeFileSystem, password, false, tempFolderPath);
 
