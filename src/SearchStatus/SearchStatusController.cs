@@ -619,7 +619,7 @@ namespace Zaldaro.Engine.Common.SearchStatus
                     StatusLineValue = statusLineValue,
                     TimeElapsedCurrent = _curSearch.ElapsedTime,
                     TimeElapsedTotal = _scanStopwatch.Elapsed,
-                    FinishedSearchDefinitions = FinishedSearchDefinitions,
+                    FinishedSearchDefinitions = _finishedSearchDefinitions.ToArray(),
                 };
 
                 var currentSearchStates = new Dictionary<SearchType, SearchStatusState>();
