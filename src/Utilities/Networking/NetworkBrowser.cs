@@ -48,7 +48,7 @@ namespace Zaldaro.Engine.Common.Utilities.Networking
         private static readonly object listlock = new object();
         /// <summary>
         /// _devices is static and is never cleared, so a refresh only adds names, and every
-        /// instance's cache wraps this same live list.
+        /// instance's cache is a copy of this list.
         /// </summary>
         private static readonly List<string> _devices = new List<string>();
         private static readonly AutoResetEvent _pingWaiter = new AutoResetEvent(false);
@@ -104,9 +104,12 @@ namespace Zaldaro.Engine.Common.Utilities.Networking
                     if (_remoteMachineCache == null)
                     {
                         PopulateNetworkDevices();
-                        // This is a read-only view, not a copy, so ping callbacks that are still
-                        // adding names will show up in it.
-                        _remoteMachineCache = new ReadOnlyCollection<string>(_devices);
+                        // This is a read-only copy taken under listlock, so later additions to
+                        // the shared list do not change it.
+                        lock (listlock)
+                        {
+                            _remoteMachineCache = new ReadOnlyCollection<string>(_devices.ToList());
+                        }
                     }
                 }
             }
@@ -281,7 +284,12 @@ namespace Zaldaro.Engine.Common.Utilities.Networking
             {
                 // This blocks until every ping, including those from earlier calls, has completed,
                 // which can take up to the 10-second timeout.
-                _pingWaiter.WaitOne();
+                while (Interlocked.CompareExchange(ref _outstandingPings, 0, 0) != 0)
+                {
+                    _pingWaiter.WaitOne();
+                }
+                // Pass the signal on so any other waiting populate call is released too.
+                _pingWaiter.Set();
             }
         }
         private static IPHostEntry GetHostEntry(string hostNameOrAddress)
