@@ -15,11 +15,11 @@ namespace Zaldaro.Engine.Common.Tests.Windows
         }
 
         [Fact]
-        public void I2_UnparsablePathReportsTheUriError()
+        public void I2_UnparsablePathIsNotANetworkPath()
         {
             var (exitCode, output) = HostRunner.Run("netpath", @"\");
-            Assert.Equal(1, exitCode);
-            Assert.Contains("UriFormatException", output);
+            Assert.Equal(0, exitCode);
+            Assert.Contains("not network", output);
         }
 
         [Theory]

@@ -25,8 +25,9 @@ namespace Zaldaro.Engine.Common.Utilities.Networking
 
             if (path.StartsWith("/") || path.StartsWith("\\"))
             {
-                // Uri throws for strings it cannot parse, such as a lone "/" or "\".
-                return new Uri(path).IsUnc;
+                // Uri cannot parse some strings, such as a lone "/" or "\".
+                Uri uri;
+                return Uri.TryCreate(path, UriKind.Absolute, out uri) && uri.IsUnc;
             }
             else if (!Path.IsPathRooted(path))
             {
