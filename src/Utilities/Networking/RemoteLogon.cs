@@ -64,7 +64,7 @@ namespace Zaldaro.Engine.Common.Utilities.Networking
             public string Provider;
         }
 
-        [DllImport("mpr.dll")]
+        [DllImport("mpr.dll", CharSet = CharSet.Unicode)]
         private static extern int WNetAddConnection2(ref NETRESOURCE networkResource, string password, string userName, int flags);
 
         #region public methods
