@@ -128,7 +128,7 @@ namespace Zaldaro.Engine.Common.Search.Sources
                 // Unknown.
                 var isValidPlatform = platformAttributes.All(x => _rootSourceHelper.CheckValidMobileOrComputerPlatform(x.Value, locationInfo.Platform));
                 if (isValidPlatform)
-                    _managerProvider.Source.UpdateSourceAttribute(physicalDriveSource, SourceAttributeType.ScanPlatformType.ToString(), _scanPlatformTranslator.ToApiType(Platform.Unknown).ToString());
+                    _managerProvider.Source.UpdateSourceAttribute(physicalDriveSource, SourceAttributeType.ScanPlatformType.ToString(), ((int)_scanPlatformTranslator.ToApiType(Platform.Unknown)).ToString());
             }
             else
             {
