@@ -8,7 +8,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
     public class CaseCreateTests
     {
         [Fact]
-        public void C1_C8_C10_C16_CaseHoldsRootEntriesHashesMimeAttributesAndEvidence()
+        public void CaseHoldsRootEntriesHashesMimeAttributesAndEvidence()
         {
             using (var folder = new CaseFolder())
             {
@@ -35,7 +35,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         }
 
         [Fact]
-        public void C3_C7_LegacyWriterCreatesParentsAsDirectoriesAndTheScanIsCancelled()
+        public void LegacyWriterCreatesParentsAsDirectoriesAndTheScanIsCancelled()
         {
             using (var folder = new CaseFolder())
             {
@@ -48,7 +48,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         }
 
         [Fact]
-        public void C2_SecondScanReusesTheCaseByName()
+        public void SecondScanReusesTheCaseByName()
         {
             using (var folder = new CaseFolder())
             {
@@ -61,7 +61,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         }
 
         [Fact]
-        public void C5_NetworkFileLocationBecomesAFileSystemRootWhenItIsAContainer()
+        public void NetworkFileLocationBecomesAFileSystemRootWhenItIsAContainer()
         {
             using (var folder = new CaseFolder())
             {

@@ -6,7 +6,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
     public class CaseRecordsTests
     {
         [Fact]
-        public void C11_ScanAttributesKeepTheSearchingModeUnderTheNameItIsReadBy()
+        public void ScanAttributesKeepTheSearchingModeUnderTheNameItIsReadBy()
         {
             using (var folder = new CaseFolder())
             {
@@ -22,7 +22,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         }
 
         [Fact]
-        public void C12_ProblemTagsTheSourceAndFailedLocationIsRecorded()
+        public void ProblemTagsTheSourceAndFailedLocationIsRecorded()
         {
             using (var folder = new CaseFolder())
             {
@@ -34,7 +34,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         }
 
         [Fact]
-        public void C13_DerivedDefinitionsAreAppendedAndReadBack()
+        public void DerivedDefinitionsAreAppendedAndReadBack()
         {
             using (var folder = new CaseFolder())
             {
@@ -46,7 +46,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         }
 
         [Fact]
-        public void C14_ReloadFindsRootFoldersAndFilesUnderTheKeysTheyWereWrittenWith()
+        public void ReloadFindsRootFoldersAndFilesUnderTheKeysTheyWereWrittenWith()
         {
             using (var folder = new CaseFolder())
             {
@@ -62,7 +62,7 @@ namespace Zaldaro.Engine.Common.Tests.CaseStore
         }
 
         [Fact]
-        public void C15_NoCaseWritingLeavesTheCaseWithoutSources()
+        public void NoCaseWritingLeavesTheCaseWithoutSources()
         {
             using (var folder = new CaseFolder())
             {

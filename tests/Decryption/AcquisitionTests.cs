@@ -31,7 +31,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G6_FolderDeviceBecomesAVerifiedImage()
+        public void FolderDeviceBecomesAVerifiedImage()
         {
             var (exitCode, output) = HostRunner.Run("image-device", Path.Combine(_dir, "device"), Path.Combine(_dir, "out"), "E1");
 
@@ -44,7 +44,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G5_AcquisitionImagesAndVerifiesEachDevice()
+        public void AcquisitionImagesAndVerifiesEachDevice()
         {
             var output = HostRunner.Run("acquire", Path.Combine(_dir, "device"), Path.Combine(_dir, "out"), "E2").Output;
 
@@ -52,7 +52,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G5_MissingDeviceFailsItsDefinition()
+        public void MissingDeviceFailsItsDefinition()
         {
             var (exitCode, output) = HostRunner.Run("acquire", Path.Combine(_dir, "none"), Path.Combine(_dir, "out"), "E3");
 
@@ -63,7 +63,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G5_TranslatorNumbersTheImagesAndAddsThePasswordOnce()
+        public void TranslatorNumbersTheImagesAndAddsThePasswordOnce()
         {
             var acquire = new AcquireImagingSearchDefinitionFactory().Create(new LocalDevice(_dir), _dir, "d", "e", "E1",
                 new ImagingOption(new RawDeviceImager()), SearchLevel.Full, Platform.Windows);
@@ -84,7 +84,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G7_DynamicImagingAcquiresAnImageFileAndSearchesIt()
+        public void DynamicImagingAcquiresAnImageFileAndSearchesIt()
         {
             var zip = Path.Combine(_dir, "evidence.zip");
             ZipFile.CreateFromDirectory(Path.Combine(_dir, "device"), zip);

@@ -63,7 +63,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G1_IosBackupDecryptsIntoABackupToSearch()
+        public void IosBackupDecryptsIntoABackupToSearch()
         {
             var (exitCode, output) = HostRunner.Run("decrypt-ios-backup", EncryptedIosBackup("pw"), Path.Combine(_dir, "case"), "wrong", "pw");
             Assert.Equal(0, exitCode);
@@ -75,7 +75,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G1_WrongPasswordFailsAndLeavesNoCopy()
+        public void WrongPasswordFailsAndLeavesNoCopy()
         {
             var (exitCode, output) = HostRunner.Run("decrypt-ios-backup", EncryptedIosBackup("pw"), Path.Combine(_dir, "case"), "wrong");
             Assert.Equal(1, exitCode);
@@ -84,7 +84,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G1_TypeWithoutDecryptorIsNotSupported()
+        public void TypeWithoutDecryptorIsNotSupported()
         {
             using (var container = HostContainer.Build())
             {
@@ -98,7 +98,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G2_FileBasedEncryptionDecryptsWithRecoveryKeyIntoAnImage()
+        public void FileBasedEncryptionDecryptsWithRecoveryKeyIntoAnImage()
         {
             Write("plain/notes.txt", "the plain secret text");
             HostRunner.Run("encrypt-container", Path.Combine(_dir, "plain"), Path.Combine(_dir, "enc"), "key-pw");
@@ -114,7 +114,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public async Task G2_ControllerStopsOnceWithTheOutcome()
+        public async Task ControllerStopsOnceWithTheOutcome()
         {
             Write("plain/notes.txt", "text");
             HostRunner.Run("encrypt-container", Path.Combine(_dir, "plain"), Path.Combine(_dir, "enc"), "right");
@@ -143,7 +143,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public async Task G2_EmptyDecryptionIsReturnedAsAFailedResult()
+        public async Task EmptyDecryptionIsReturnedAsAFailedResult()
         {
             var decryptor = new FbeSourceDecryptor(null, new EmptyResultController());
             var definition = FbeDefinition("pw");
@@ -171,7 +171,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G3_EncryptedImageDecryptsWithTheRightPasswordOnly()
+        public void EncryptedImageDecryptsWithTheRightPasswordOnly()
         {
             var plain = Path.Combine(_dir, "disk.raw");
             File.WriteAllBytes(plain, Enumerable.Range(0, 64 * 1024).Select(i => (byte)i).ToArray());
@@ -191,7 +191,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G4_DecryptionJobReportsTheCasesEncryptedSourcesThroughTheStatusUpdater()
+        public void DecryptionJobReportsTheCasesEncryptedSourcesThroughTheStatusUpdater()
         {
             HostRunner.Run("encrypt-container", Write("plain.txt", "text"), Path.Combine(_dir, "case", "sources", "locked.bin"), "pw");
             Write("case/notes.txt", "not encrypted");
@@ -205,7 +205,7 @@ namespace Zaldaro.Engine.Common.Tests.Decryption
         }
 
         [Fact]
-        public void G4_PasswordsOfEachKindOfAttack()
+        public void PasswordsOfEachKindOfAttack()
         {
             Assert.Equal(new[] { "x" }, new DecryptionContext(PasswordContainerEncryptionType.Instance, new PasswordAttack("x")).GetPasswords());
             Assert.Equal(new[] { "x", "y" }, new DecryptionContext(PasswordContainerEncryptionType.Instance, new PasswordListAttack(new[] { "x", "y" })).GetPasswords());

@@ -59,7 +59,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D1_D5_D7_ImageGivesOneDefinitionPerFileSystemWithTheLevelsSearchTypesAndItsArchiveAsABacklogChild()
+        public void ImageGivesOneDefinitionPerFileSystemWithTheLevelsSearchTypesAndItsArchiveAsABacklogChild()
         {
             var output = Run("image-definitions", _input.Image, "Windows", "Full", _input.Folder);
             Assert.Contains("definitions: 4", output);
@@ -72,7 +72,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D1_UfdLoaderHandsItsLogicalDumpToTheLogicalImagePath()
+        public void UfdLoaderHandsItsLogicalDumpToTheLogicalImagePath()
         {
             var zip = Path.Combine(_input.Folder, "dump.zip");
             using (var archive = new Ionic.Zip.ZipFile())
@@ -87,7 +87,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D1_PhysicalUfdGivesTheDefinitionOfItsImage()
+        public void PhysicalUfdGivesTheDefinitionOfItsImage()
         {
             var ufd = Path.Combine(_input.Folder, "physical.ufd");
             File.WriteAllText(ufd, "[General]\nVendor=Test\n[Dumps]\nImage=disk.img\n");
@@ -97,7 +97,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D4_PartitionWithoutFileSystemFallsBackToSectorLevelWithAWarning()
+        public void PartitionWithoutFileSystemFallsBackToSectorLevelWithAWarning()
         {
             var output = Run("image-definitions", _input.Image, "Windows", "Quick", _input.Folder);
             Assert.Contains("warning: Partition 3 (4 MB) falls back to sector level instead of Quick", output);
@@ -105,7 +105,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D5_TriageDropsSectorFallbackAndUnpartitionedSpace()
+        public void TriageDropsSectorFallbackAndUnpartitionedSpace()
         {
             var output = Run("image-definitions", _input.Image, "Windows", "Triage", _input.Folder);
             Assert.Contains("definitions: 2", output);
@@ -113,7 +113,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D7_MobileImageIsExpandedPerVolumeKeepingTheLevelAndGroupedBySource()
+        public void MobileImageIsExpandedPerVolumeKeepingTheLevelAndGroupedBySource()
         {
             var output = Run("image-definitions", _input.Image, "AppleFileSystem", "Full", _input.Folder);
             // NTFS is not a fully supported Apple file system: the full preset gives a file-system and a sector pass.
@@ -126,7 +126,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D2_BackupFoldersGiveBackupLocations()
+        public void BackupFoldersGiveBackupLocations()
         {
             Assert.Contains("location: IosBackupLocationInfo, platform IosBackup", Run("mobile-definition", "ios", _input.IosBackup, "Full", _input.Folder));
             var android = Run("mobile-definition", "android", _input.AndroidBackup, "Quick", _input.Folder);
@@ -136,7 +136,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D3_FolderSelectionGivesUserSelectedDefinitionAndFilesAndFoldersAcquisition()
+        public void FolderSelectionGivesUserSelectedDefinitionAndFilesAndFoldersAcquisition()
         {
             var output = Run("folder-definition", Path.Combine(_input.Folder, "acquired"), Path.Combine(_input.Selection, "docs"), Path.Combine(_input.Selection, "b.txt"));
             Assert.Contains("types [UserSelected]", output);
@@ -145,14 +145,14 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D3_UncSelectionMatchesTheDeviceOfItsWholeShare()
+        public void UncSelectionMatchesTheDeviceOfItsWholeShare()
         {
             var helper = new FileFolderSearchDefinitionFactoryHelper(new Devices(@"\\srv\shard", @"\\srv\share"), new DeviceComponentMutator());
             Assert.Equal(@"\\srv\share", helper.GetFileFolderDevice(new[] { @"\\srv\share" }).Name);
         }
 
         [Fact]
-        public void D6_StoredDefinitionReopensItsFileSystem()
+        public void StoredDefinitionReopensItsFileSystem()
         {
             var output = Run("reopen-definition", _input.Image, "Windows", "Full", _input.Folder);
             Assert.Contains("EVIDENCE: file system not stored, re-opened: FatFileSystem, root: Users archive.zip", output);
@@ -160,7 +160,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D6_StoredBackupsReopenAsBackupsAndTheKeychainProxyTakesTheFileSystemOfItsBackup()
+        public void StoredBackupsReopenAsBackupsAndTheKeychainProxyTakesTheFileSystemOfItsBackup()
         {
             var first = IosBackupWithManifestDb("ios-db1");
             var output = Run("reopen-backups", first, IosBackupWithManifestDb("ios-db2"), _input.Folder);
@@ -186,7 +186,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D8_ScanDefinitionWithSearchAlertsRoundTripsThroughJson()
+        public void ScanDefinitionWithSearchAlertsRoundTripsThroughJson()
         {
             var alerts = Path.Combine(_input.Folder, "alerts.txt");
             File.WriteAllText(alerts, "alice@example.com\nsecret\n");
@@ -198,7 +198,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D9_CaseGivesBackTheEarlierDefinitionsAndSettings()
+        public void CaseGivesBackTheEarlierDefinitionsAndSettings()
         {
             var output = Run("case-definitions", Path.Combine(_input.Folder, "case"), _input.Selection);
             Assert.Contains("earlier definitions: 1", output);
@@ -208,7 +208,7 @@ namespace Zaldaro.Engine.Common.Tests.Definitions
         }
 
         [Fact]
-        public void D10_StatusEventsFollowEachDefinition()
+        public void StatusEventsFollowEachDefinition()
         {
             var output = Run("definition-status", _input.Selection, _input.IosBackup);
             var lines = output.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);

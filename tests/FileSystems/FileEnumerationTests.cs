@@ -6,7 +6,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
     public class FileEnumerationTests
     {
         [Fact]
-        public void B1_FilesComeBreadthFirstWithoutExcludedPathsOrReparsePoints()
+        public void FilesComeBreadthFirstWithoutExcludedPathsOrReparsePoints()
         {
             using (var folder = new TestFolder())
             {
@@ -26,7 +26,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
-        public void B1_FollowedLinksWalkATargetNotYetWalkedAndEndOnALoop()
+        public void FollowedLinksWalkATargetNotYetWalkedAndEndOnALoop()
         {
             using (var folder = new TestFolder())
             {
@@ -47,7 +47,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
-        public void B2_EnumeratedFilesAreLoggedWhenTheFeatureIsOn()
+        public void EnumeratedFilesAreLoggedWhenTheFeatureIsOn()
         {
             using (var folder = new TestFolder())
             {

@@ -8,7 +8,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
     public class SchemaAndTextTests
     {
         [Fact]
-        public void B6_SqliteFileIsListedAndItsSchemaLogged()
+        public void SqliteFileIsListedAndItsSchemaLogged()
         {
             using (var folder = new TestFolder())
             {
@@ -36,7 +36,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
-        public void B6_OtherFilesAreOnlyListed()
+        public void OtherFilesAreOnlyListed()
         {
             using (var folder = new TestFolder())
             {
@@ -55,7 +55,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         [InlineData("doc.rtf", "{\\rtf1\\ansi{\\fonttbl\\f0 Arial;}\\f0 Quarterly \\b report\\b0  draft\\par}", "DocumentTextExtractor", null)]
         [InlineData("page.html", "<p>Hello html</p>", "EncodingTextExtractor", "<p>Hello html</p>")]
         [InlineData("cal.ics", "BEGIN:VCALENDAR\r\nBEGIN:VEVENT\r\nSUMMARY:Budget meeting with\r\n  the team\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n", "IcsFileTextExtractor", "Budget meeting withthe team")]
-        public void B7_TextIsExtractedByMimeType(string name, string content, string extractor, string text)
+        public void TextIsExtractedByMimeType(string name, string content, string extractor, string text)
         {
             using (var folder = new TestFolder())
             {
@@ -69,7 +69,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
-        public void B7_ZipEntriesGoToTheOtherExtractors()
+        public void ZipEntriesGoToTheOtherExtractors()
         {
             using (var folder = new TestFolder())
             {
@@ -92,7 +92,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
-        public void B7_UnknownTypeHasNoExtractor()
+        public void UnknownTypeHasNoExtractor()
         {
             using (var folder = new TestFolder())
             {

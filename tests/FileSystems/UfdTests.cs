@@ -7,7 +7,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
     public class UfdTests
     {
         [Fact]
-        public void B5_UfdxHandsItsUfdToThePhysicalLoader()
+        public void UfdxHandsItsUfdToThePhysicalLoader()
         {
             using (var folder = new TestFolder())
             {
@@ -25,7 +25,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
-        public void B5_MissingDumpsAreReportedWithTheUfdPath()
+        public void MissingDumpsAreReportedWithTheUfdPath()
         {
             using (var folder = new TestFolder())
             {
@@ -39,7 +39,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
-        public void B5_LogicalUfdOpensItsZipAsTheFileSystem()
+        public void LogicalUfdOpensItsZipAsTheFileSystem()
         {
             using (var folder = new TestFolder())
             {

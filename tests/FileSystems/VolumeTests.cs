@@ -5,7 +5,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
     public class VolumeTests
     {
         [Fact]
-        public void B3_B4_PartitionsOfARawImageBecomeLocationsWithTheirFileSystems()
+        public void PartitionsOfARawImageBecomeLocationsWithTheirFileSystems()
         {
             using (var folder = new TestFolder())
             {
@@ -27,7 +27,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
-        public void B3_FatIsNoFallbackForApple()
+        public void FatIsNoFallbackForApple()
         {
             using (var folder = new TestFolder())
             {
@@ -39,7 +39,7 @@ namespace Zaldaro.Engine.Common.Tests.FileSystems
         }
 
         [Fact]
-        public void B3_AFileThatIsNoDiskGivesNoVolumes()
+        public void AFileThatIsNoDiskGivesNoVolumes()
         {
             using (var folder = new TestFolder())
             {

@@ -8,7 +8,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
     public class ConfigurationTests
     {
         [Fact]
-        public void A9_ProfilesAreSavedImportedUpdatedMadeDefaultAndDeleted()
+        public void ProfilesAreSavedImportedUpdatedMadeDefaultAndDeleted()
         {
             using (var folder = new TempFolder())
             {
@@ -34,7 +34,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A9_AProfileWithNothingSelectedIsNotImported()
+        public void AProfileWithNothingSelectedIsNotImported()
         {
             using (var folder = new TempFolder())
             {
@@ -44,7 +44,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A10_AlertsFromTxtAndKwsLists()
+        public void AlertsFromTxtAndKwsLists()
         {
             using (var folder = new TempFolder())
             {
@@ -58,7 +58,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A11_PresetsOfAFolderAndOfAFileSystemVolume()
+        public void PresetsOfAFolderAndOfAFileSystemVolume()
         {
             using (var folder = new TempFolder())
             {
@@ -74,7 +74,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A12_LogLevelAndEmailSettingsAreWrittenAndReadBack()
+        public void LogLevelAndEmailSettingsAreWrittenAndReadBack()
         {
             using (var folder = new TempFolder())
             {
@@ -89,7 +89,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A16_GlobalSizesAndOptionKeys()
+        public void GlobalSizesAndOptionKeys()
         {
             string output = HostRunner.Run("options").Output;
             Assert.Contains("MaxDocumentSize: 524288000", output);

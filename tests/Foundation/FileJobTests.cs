@@ -8,7 +8,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
     public class FileJobTests
     {
         [Fact]
-        public void A7_GunzipsAFileAndLeavesOtherDataAsItIs()
+        public void GunzipsAFileAndLeavesOtherDataAsItIs()
         {
             using (var folder = new TempFolder())
             {
@@ -27,7 +27,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A8_LogFilesAreListedZippedRenamedAndDeleted()
+        public void LogFilesAreListedZippedRenamedAndDeleted()
         {
             using (var folder = new TempFolder())
             {
@@ -56,7 +56,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A8_CleanupRemovesTheScansTemporaries()
+        public void CleanupRemovesTheScansTemporaries()
         {
             using (var folder = new TempFolder())
             {
@@ -74,7 +74,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A15_PluginFilesComeAsAbsolutePaths()
+        public void PluginFilesComeAsAbsolutePaths()
         {
             using (var folder = new TempFolder())
             {

@@ -7,7 +7,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
     public class ScanStatusTests
     {
         [Fact]
-        public void A1_ProgressCountsFilesThenBytesAndCancels()
+        public void ProgressCountsFilesThenBytesAndCancels()
         {
             var (exitCode, output) = HostRunner.Run("status", "10", "4000");
             Assert.Equal(0, exitCode);
@@ -19,7 +19,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A2_FailingTheScanCancelsItsTokensAndTheSearch()
+        public void FailingTheScanCancelsItsTokensAndTheSearch()
         {
             string output = HostRunner.Run("scan-state", "fail").Output;
             Assert.Contains("event: scan failed, Failed: the case database is gone", output);
@@ -27,7 +27,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A2_ErrorsAndLocationEventsLeaveTheScanRunning()
+        public void ErrorsAndLocationEventsLeaveTheScanRunning()
         {
             string errors = HostRunner.Run("scan-state", "errors").Output;
             Assert.Contains("status: CompletedWithErrors", errors);
@@ -39,7 +39,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A2_CancelSetsCancelling()
+        public void CancelSetsCancelling()
         {
             string output = HostRunner.Run("scan-state", "cancel").Output;
             Assert.Contains("event: scan cancelled", output);
@@ -47,7 +47,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A3_LostLicenceFailsTheScanAfterTheGracePeriod()
+        public void LostLicenceFailsTheScanAfterTheGracePeriod()
         {
             var (exitCode, output) = HostRunner.Run("licence-monitor", "100");
             Assert.Equal(0, exitCode);
@@ -56,7 +56,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A4_MonitorsReportAverageAndPeak()
+        public void MonitorsReportAverageAndPeak()
         {
             string[] lines = HostRunner.Run("monitor", "300").Output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(new[] { "AverageCpuUsage", "HighestCpuUsagePeak", "AverageRamUsage", "HighestRamUsageUsagePeak" },
@@ -64,14 +64,14 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A5_ThreadsStayBetweenOneAndTheLogicalProcessors()
+        public void ThreadsStayBetweenOneAndTheLogicalProcessors()
         {
             Assert.Equal(Environment.ProcessorCount.ToString(), HostRunner.Run("threads", "1000").Output.Trim());
             Assert.Equal(Environment.ProcessorCount.ToString(), HostRunner.Run("threads", "0").Output.Trim());
         }
 
         [Fact]
-        public void A6_StackOfAnotherThreadOrTheRuntimesRefusal()
+        public void StackOfAnotherThreadOrTheRuntimesRefusal()
         {
             var (exitCode, output) = HostRunner.Run("stack", "500");
             if (Type.GetType("Mono.Runtime") != null)

@@ -8,7 +8,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
     public class ServicesTests
     {
         [Fact]
-        public void A13_MissingDependenciesGiveTheirMessage()
+        public void MissingDependenciesGiveTheirMessage()
         {
             bool hasFfmpeg = (Environment.GetEnvironmentVariable("PATH") ?? string.Empty).Split(Path.PathSeparator)
                 .Any(dir => File.Exists(Path.Combine(dir, "ffmpeg")));
@@ -18,7 +18,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A14_LicenceMessagesAndModules()
+        public void LicenceMessagesAndModules()
         {
             string output = HostRunner.Run("licence").Output;
             Assert.Contains("Your trial period has expired.", output);
@@ -32,13 +32,13 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         [InlineData("decryption", "Decryption of the {0} encryption with the {1} attack failed. [Password container, Password]")]
         [InlineData("unavailable", "Decryption failed because the source was unavailable. []")]
         [InlineData("io", "Decryption failed because of an input/output error. []")]
-        public void A17_ExceptionsMapToCaseErrorReasons(string kind, string reason)
+        public void ExceptionsMapToCaseErrorReasons(string kind, string reason)
         {
             Assert.Equal(reason, HostRunner.Run("error-reason", kind, "Vol1").Output.Trim());
         }
 
         [Fact]
-        public void A19_OnlySqliteTraceLinesReachTheLog()
+        public void OnlySqliteTraceLinesReachTheLog()
         {
             using (var folder = new TempFolder())
             {
@@ -51,7 +51,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A19_ALostConnectionIsReportedOnce()
+        public void ALostConnectionIsReportedOnce()
         {
             string output = HostRunner.Run("lost-connection", "3").Output;
             Assert.Equal(3, output.Split('\n').Count(l => l.StartsWith("handled: True")));

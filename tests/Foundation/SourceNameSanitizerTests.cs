@@ -5,7 +5,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
     public class SourceNameSanitizerTests
     {
         [Fact]
-        public void A18_WhitespaceNameBecomesHexTokens()
+        public void WhitespaceNameBecomesHexTokens()
         {
             var (exitCode, output) = HostRunner.Run("sanitize", " \t");
             Assert.Equal(0, exitCode);
@@ -13,7 +13,7 @@ namespace Zaldaro.Engine.Common.Tests.Foundation
         }
 
         [Fact]
-        public void A18_VisibleNamePassesUnchanged()
+        public void VisibleNamePassesUnchanged()
         {
             Assert.Equal(" a ", HostRunner.Run("sanitize", " a ").Output.TrimEnd('\r', '\n'));
         }

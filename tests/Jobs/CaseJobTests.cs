@@ -7,7 +7,7 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
     public class CaseJobTests
     {
         [Fact]
-        public void H1_QueuedJobsRunOncePerCaseAndAreRecordedInTheCase()
+        public void QueuedJobsRunOncePerCaseAndAreRecordedInTheCase()
         {
             using (var temp = new TempFolder())
             {
@@ -21,7 +21,7 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
         }
 
         [Fact]
-        public void H2_FullTextSearchIndexingBuildsTheIndexUnderTheCaseScan()
+        public void FullTextSearchIndexingBuildsTheIndexUnderTheCaseScan()
         {
             using (var temp = new TempFolder())
             {
@@ -33,7 +33,7 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
         }
 
         [Fact]
-        public void H2_FullIndexingBuildsTheIndexOfTheCase()
+        public void FullIndexingBuildsTheIndexOfTheCase()
         {
             using (var temp = new TempFolder())
             {
@@ -44,7 +44,7 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
         }
 
         [Fact]
-        public void H2_SourceLocationUpdatePointsTheEvidenceAtTheNewPathOrFailsWhenItIsMissing()
+        public void SourceLocationUpdatePointsTheEvidenceAtTheNewPathOrFailsWhenItIsMissing()
         {
             using (var temp = new TempFolder())
             {

@@ -13,7 +13,7 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
     public class JobWrapperTests
     {
         [Fact]
-        public void H3_WrappersRunOnlyBeforeTheSearchAndPassTheirInputs()
+        public void WrappersRunOnlyBeforeTheSearchAndPassTheirInputs()
         {
             using (var temp = new TempFolder())
             {
@@ -29,7 +29,7 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
         }
 
         [Fact]
-        public void H3_AKeychainMissingFromTheImageIsLookedForOnDiskButAKeystoreIsNot()
+        public void AKeychainMissingFromTheImageIsLookedForOnDiskButAKeystoreIsNot()
         {
             using (var temp = new TempFolder())
             {

@@ -25,7 +25,7 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
         }
 
         [Fact]
-        public void H5_PictureHitsGetAScaledThumbnailAndOtherContentNone()
+        public void PictureHitsGetAScaledThumbnailAndOtherContentNone()
         {
             using (var temp = new TempFolder())
             {
@@ -40,7 +40,7 @@ namespace Zaldaro.Engine.Common.Tests.Jobs
         }
 
         [Fact]
-        public void H6_PictureHitsAreFiledUnderTheCategoryOfTheEnabledHashSetThatHoldsTheirHash()
+        public void PictureHitsAreFiledUnderTheCategoryOfTheEnabledHashSetThatHoldsTheirHash()
         {
             using (var temp = new TempFolder())
             {

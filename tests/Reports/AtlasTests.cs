@@ -15,7 +15,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         private static string NewServerUrl() => "http://127.0.0.1:9/atlas-" + Guid.NewGuid().ToString("N");
 
         [Fact]
-        public void F7_CaseItemEventAndQueriesAgainstTheServer()
+        public void CaseItemEventAndQueriesAgainstTheServer()
         {
             using (var folder = new TempFolder())
             {
@@ -30,7 +30,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         }
 
         [Fact]
-        public void F7_WithoutTheFeatureEveryCallSucceedsButGetCase()
+        public void WithoutTheFeatureEveryCallSucceedsButGetCase()
         {
             using (var container = HostContainer.Build())
             {
@@ -45,7 +45,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         }
 
         [Fact]
-        public void F7_WithoutAServerTheRunGoesThroughTheNoOpWrapper()
+        public void WithoutAServerTheRunGoesThroughTheNoOpWrapper()
         {
             using (var folder = new TempFolder())
             {
@@ -59,7 +59,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         }
 
         [Fact]
-        public void F8_ExamHtmlCountsTheHitsOfItsEvidenceAndKeepsEncodedPaths()
+        public void ExamHtmlCountsTheHitsOfItsEvidenceAndKeepsEncodedPaths()
         {
             using (var folder = new TempFolder())
             {

@@ -8,7 +8,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
     public class CaseReportTests
     {
         [Fact]
-        public void F1_TextReportSumsResultsPerCategory()
+        public void TextReportSumsResultsPerCategory()
         {
             using (var folder = new TempFolder())
             {
@@ -21,7 +21,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         }
 
         [Fact]
-        public void F1_CopyrightHasItsOwnLineAfterTheVersion()
+        public void CopyrightHasItsOwnLineAfterTheVersion()
         {
             using (var folder = new TempFolder())
             {
@@ -32,7 +32,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         }
 
         [Fact]
-        public void F1_ExcludeModeListsExclusionCountsPerKeyword()
+        public void ExcludeModeListsExclusionCountsPerKeyword()
         {
             using (var folder = new TempFolder())
             {
@@ -44,7 +44,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         }
 
         [Fact]
-        public void F2_XmlReportAppendsOneScanPerRunWithResultsAndResourceUsage()
+        public void XmlReportAppendsOneScanPerRunWithResultsAndResourceUsage()
         {
             using (var folder = new TempFolder())
             {
@@ -62,7 +62,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         [Theory]
         [InlineData("Exclude", "PrivilegedContentKeywordCount", "PrivilegedContentExclusionCounts")]
         [InlineData("Tag", "PrivilegedContentTag", null)]
-        public void F2_PrivilegedModeChoosesItsElements(string mode, string expected, string exclusionCounts)
+        public void PrivilegedModeChoosesItsElements(string mode, string expected, string exclusionCounts)
         {
             using (var folder = new TempFolder())
             {

@@ -6,7 +6,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
     public class MachineAndNotesTests
     {
         [Fact]
-        public void F5_MachineDescribesProcessorsAndMemory()
+        public void MachineDescribesProcessorsAndMemory()
         {
             var (exitCode, output) = HostRunner.Run("machine");
             Assert.Equal(0, exitCode);
@@ -16,7 +16,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         }
 
         [Fact]
-        public void F6_NotesSkipBlankFactories()
+        public void NotesSkipBlankFactories()
         {
             var (_, output) = HostRunner.Run("notes", "first", " ", "second");
             Assert.Equal(new[] { "notes: 2", "first", "second" }, output.TrimEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.None));

@@ -7,7 +7,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
     public class TelemetryTests
     {
         [Fact]
-        public void F3_ProblemGoesToTheLogSanitizedAndToTelemetryWhole()
+        public void ProblemGoesToTheLogSanitizedAndToTelemetryWhole()
         {
             var (exitCode, output) = HostRunner.Run("problem", "a.txt", "bad|header", "unexpected end");
             Assert.Equal(0, exitCode);
@@ -17,7 +17,7 @@ namespace Zaldaro.Engine.Common.Tests.Reports
         }
 
         [Fact]
-        public void F4_ScanEventsReportSettingsMachineAndCompletion()
+        public void ScanEventsReportSettingsMachineAndCompletion()
         {
             using (var folder = new TempFolder())
             {

@@ -7,7 +7,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
     public class SearchingJobTests
     {
         [Fact]
-        public void E1_FarmRunsEveryWorkItemAndRaisesNewItemStarted()
+        public void FarmRunsEveryWorkItemAndRaisesNewItemStarted()
         {
             using (var evidence = new Evidence())
             {
@@ -21,7 +21,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E2_CarveWorkItemsWriteCarvedHitsAndParseThenCarveCallsBack()
+        public void CarveWorkItemsWriteCarvedHitsAndParseThenCarveCallsBack()
         {
             using (var evidence = new Evidence())
             {
@@ -34,7 +34,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E3_FileSearcherProbesParsesAndCarvesInChunks()
+        public void FileSearcherProbesParsesAndCarvesInChunks()
         {
             using (var evidence = new Evidence())
             {
@@ -48,7 +48,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E3_PathSearcherGivesEveryEntryASource()
+        public void PathSearcherGivesEveryEntryASource()
         {
             using (var evidence = new Evidence())
             {
@@ -59,7 +59,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E4_MemoryDefinitionRunsItsHuntersOverTheImage()
+        public void MemoryDefinitionRunsItsHuntersOverTheImage()
         {
             using (var evidence = new Evidence())
             {
@@ -73,7 +73,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E5_MemoryImageIsCarvedThenHunted()
+        public void MemoryImageIsCarvedThenHunted()
         {
             using (var evidence = new Evidence())
             {
@@ -87,7 +87,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E6_E10_E11_E12_ScanWritesHitsCountsPerformanceFilesReportsAndTelemetry()
+        public void ScanWritesHitsCountsPerformanceFilesReportsAndTelemetry()
         {
             using (var evidence = new Evidence())
             {
@@ -118,7 +118,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E7_ARescanInANewProcessReloadsItsSourcesAndHitHashesAndWritesNoDuplicates()
+        public void ARescanInANewProcessReloadsItsSourcesAndHitHashesAndWritesNoDuplicates()
         {
             using (var evidence = new Evidence())
             {
@@ -155,7 +155,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E8_HitActionsSeeEveryStoredHitWithItsFragments()
+        public void HitActionsSeeEveryStoredHitWithItsFragments()
         {
             using (var evidence = new Evidence())
             {
@@ -166,7 +166,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E9_PrivilegedKeywordTagsTheHitsWhoseTextHoldsIt()
+        public void PrivilegedKeywordTagsTheHitsWhoseTextHoldsIt()
         {
             using (var evidence = new Evidence())
             {
@@ -178,7 +178,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E9_PrivilegedKeywordExcludesTheHitsWhoseTextHoldsIt()
+        public void PrivilegedKeywordExcludesTheHitsWhoseTextHoldsIt()
         {
             using (var evidence = new Evidence())
             {
@@ -189,7 +189,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
     
         [Fact]
-        public void E12_ScanOfARawImageWritesTheHitsOfItsFileSystem()
+        public void ScanOfARawImageWritesTheHitsOfItsFileSystem()
         {
             using (var evidence = new Evidence())
             {
@@ -201,7 +201,7 @@ namespace Zaldaro.Engine.Common.Tests.Searching
         }
 
         [Fact]
-        public void E3_BlockRunsAreCarvedAsOneUnallocatedSource()
+        public void BlockRunsAreCarvedAsOneUnallocatedSource()
         {
             using (var evidence = new Evidence())
             {

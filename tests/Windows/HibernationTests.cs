@@ -32,7 +32,7 @@ namespace Zaldaro.Engine.Common.Tests.Windows
         }
 
         [Fact]
-        public void I1_ScanDisablesHibernationAndRestoresIt()
+        public void ScanDisablesHibernationAndRestoresIt()
         {
             var (exitCode, output) = HostRunner.Run("hibernation", Settings("yes"), Path.Combine(_folder, "data"));
             Assert.Equal(0, exitCode);
@@ -44,7 +44,7 @@ namespace Zaldaro.Engine.Common.Tests.Windows
         [Theory]
         [InlineData("no", "on", "during: hibernation enabled", "after: hibernation enabled")]
         [InlineData("yes", "off", "during: hibernation disabled", "after: hibernation disabled")]
-        public void I1_HibernationIsLeftAloneOrRestoredToItsEarlierState(string setting, string before, string during, string after)
+        public void HibernationIsLeftAloneOrRestoredToItsEarlierState(string setting, string before, string during, string after)
         {
             var (_, output) = HostRunner.Run("hibernation", Settings(setting), _folder, before);
             Assert.Contains(during, output);
@@ -52,7 +52,7 @@ namespace Zaldaro.Engine.Common.Tests.Windows
         }
 
         [Fact]
-        public void I1_RollbackBeforeCommitAndRepeatedCommitKeepTheEarlierState()
+        public void RollbackBeforeCommitAndRepeatedCommitKeepTheEarlierState()
         {
             string previousSettings = IniAndCaseSettings.SettingsFilePath;
             IniAndCaseSettings.SettingsFilePath = Settings("yes");

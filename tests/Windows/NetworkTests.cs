@@ -5,7 +5,7 @@ namespace Zaldaro.Engine.Common.Tests.Windows
     public class NetworkTests
     {
         [Fact]
-        public void I2_UncPathIsNetworkAndLocalPathIsNot()
+        public void UncPathIsNetworkAndLocalPathIsNot()
         {
             var (exitCode, output) = HostRunner.Run("netpath", @"\\server\share\file.txt", "/tmp", "relative/file.txt");
             Assert.Equal(0, exitCode);
@@ -15,7 +15,7 @@ namespace Zaldaro.Engine.Common.Tests.Windows
         }
 
         [Fact]
-        public void I2_UnparsablePathIsNotANetworkPath()
+        public void UnparsablePathIsNotANetworkPath()
         {
             var (exitCode, output) = HostRunner.Run("netpath", @"\");
             Assert.Equal(0, exitCode);
@@ -28,7 +28,7 @@ namespace Zaldaro.Engine.Common.Tests.Windows
         [InlineData(@"\\srv", "Special", "Special", "no")]
         [InlineData(@"\\srv\IPC$", "Special", "IPC, Special", "no")]
         [InlineData(@"\\srv\prn", "Printer", "Printer", "no")]
-        public void I2_ShareTypeDecidesWhetherItIsAFileSystem(string path, string type, string storedType, string fileSystem)
+        public void ShareTypeDecidesWhetherItIsAFileSystem(string path, string type, string storedType, string fileSystem)
         {
             var (_, output) = HostRunner.Run("share", path, type);
             Assert.Contains("type: " + storedType, output);
