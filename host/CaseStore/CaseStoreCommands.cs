@@ -32,7 +32,7 @@ using Zaldaro.Artifacts.Api.Engine;
 namespace Zaldaro.Engine.Host.CaseStore
 {
     /// <summary>
-    /// Commands of the case-store and source jobs (C1-C16).
+    /// Commands of the case-store and source jobs.
     /// </summary>
     public sealed class CaseStoreCommands : ICommandGroup
     {
@@ -59,19 +59,19 @@ namespace Zaldaro.Engine.Host.CaseStore
         }
 
         /// <summary>
-        /// C1-C10, C16: opens the case in a folder, writes the case, scan, notes and type, the root source of the
+        /// Opens the case in a folder, writes the case, scan, notes and type, the root source of the
         /// evidence folder with its evidence record, a source for each entry (parents, hashes, attributes, MIME
         /// type, accessibility) and a slack child, and prints what the case file holds; with legacy, the files are
-        /// written by string path, the legacy way (C7).
+        /// written by string path, the legacy way.
         /// </summary>
         private int CreateCase(string[] args, TextWriter output)
         {
             bool legacy = args.Skip(2).Contains("legacy");
             return Run(args, output, legacy, (session, writer, searchInfo, searchDef) =>
             {
-                // C9: the well-known root searchable source resolves to the search's root source.
+                // The well-known root searchable source resolves to the search's root source.
                 output.WriteLine($"special source: {session.Configuration.SpecialSourceRepository.ResolveSource(RootSearchableSource.RootSearchableSourceId, searchInfo)?.Value}");
-                // C8: the evidence root's attributes from its file system, written through the library's attribute writer.
+                // The evidence root's attributes from its file system, written through the library's attribute writer.
                 var root = searchInfo.OriginalSource;
                 var converter = new DiscUtilsSourceAttributeConverter(writer.CaseDataStore.DateTimeFormatter);
                 new SourceAttributeWriter(writer.ManagerProvider.Source).WriteSourceAttributes(root,
@@ -84,7 +84,7 @@ namespace Zaldaro.Engine.Host.CaseStore
             });
         }
 
-        /// <summary>C11: records the scan's settings and timings as scan attributes, read back by their names.</summary>
+        /// <summary>Records the scan's settings and timings as scan attributes, read back by their names.</summary>
         private int ScanAttributes(string[] args, TextWriter output)
         {
             var mode = (SearchingMode)Enum.Parse(typeof(SearchingMode), args[2]);
@@ -102,7 +102,7 @@ namespace Zaldaro.Engine.Host.CaseStore
             }, "SELECT name, value FROM scan_attribute ORDER BY rowid", "scan attribute");
         }
 
-        /// <summary>C12: records an artifact's problem on a file source and a failed search location.</summary>
+        /// <summary>Records an artifact's problem on a file source and a failed search location.</summary>
         private int Problem(string[] args, TextWriter output)
         {
             return Run(args, output, false, (session, writer, searchInfo, searchDef) =>
@@ -124,7 +124,7 @@ namespace Zaldaro.Engine.Host.CaseStore
                "SELECT location, reason, format_parameters FROM scan_problem", "scan problem");
         }
 
-        /// <summary>C13: stores two derived search definitions of the scan, then one more, and reads them back.</summary>
+        /// <summary>Stores two derived search definitions of the scan, then one more, and reads them back.</summary>
         private int Derived(string[] args, TextWriter output)
         {
             return Run(args, output, false, (session, writer, searchInfo, searchDef) =>
@@ -141,7 +141,7 @@ namespace Zaldaro.Engine.Host.CaseStore
             }, "SELECT name, length(value) FROM scan_attribute WHERE name = 'DerivedSearchDefinitions'", "scan attribute (characters)");
         }
 
-        /// <summary>C14: writes the case, then opens it again and reloads the sources of its evidence for a re-scan.</summary>
+        /// <summary>Writes the case, then opens it again and reloads the sources of its evidence for a re-scan.</summary>
         private int Reload(string[] args, TextWriter output)
         {
             SearchDefinition written = null;
@@ -185,7 +185,7 @@ namespace Zaldaro.Engine.Host.CaseStore
             return 0;
         }
 
-        /// <summary>C15: the same search with case writing off (the profiling feature): nothing reaches the case file.</summary>
+        /// <summary>The same search with case writing off (the profiling feature): nothing reaches the case file.</summary>
         private int NullCase(string[] args, TextWriter output)
         {
             return Run(args, output, false, (session, writer, searchInfo, searchDef) =>
@@ -212,7 +212,7 @@ namespace Zaldaro.Engine.Host.CaseStore
             using (var session = _sessions())
             {
                 var factory = session.Open(caseFolder, "CASE-1", "examiner", noCaseWriting);
-                // C4: the case type and logo the user chose.
+                // The case type and logo the user chose.
                 var caseInfo = (Zaldaro.Application.Ief.Case.CaseInfo)session.ScanDefinition.CaseInfo;
                 foreach (var option in args.Skip(2))
                 {
@@ -241,7 +241,7 @@ namespace Zaldaro.Engine.Host.CaseStore
 
                     foreach (var option in args.Skip(2).Where(o => o.StartsWith("network=")))
                     {
-                        // C5: a file of the evidence searched on its own as a network location; a container the
+                        // A file of the evidence searched on its own as a network location; a container the
                         // definition searches becomes a file-system root.
                         var networkInfo = new SearchInformation(SourceType.NetworkLocation, new IFileSystem[] { fileSystem }, searchInfo.ScanInformation)
                         {
@@ -265,7 +265,7 @@ namespace Zaldaro.Engine.Host.CaseStore
                     foreach (var path in files)
                     {
                         var entry = fileSystem.GetEntry(path);
-                        // C7: the legacy writer creates sources by string path.
+                        // The legacy writer creates sources by string path.
                         var source = legacy ? writer.SourceWriter.CreateSourceForFile(searchInfo, path)
                             : writer.SourceWriter.CreateSourceForEntry(searchInfo, entry);
                         _written.Add(source);
@@ -298,7 +298,7 @@ namespace Zaldaro.Engine.Host.CaseStore
 
                     searchInfo.CurrentSource = firstFile;
                     more?.Invoke(session, writer, searchInfo, searchDef);
-                    // C3: the scan completes, or is cancelled when asked.
+                    // The scan completes, or is cancelled when asked.
                     if (args.Skip(2).Contains("cancel"))
                     {
                         writer.CancelScan(DateTime.Now);

@@ -8,7 +8,7 @@ using Zaldaro.Model.Case;
 namespace Zaldaro.Engine.Host.CaseStore
 {
     /// <summary>
-    /// Registers the classes and stand-ins of the case-store and source jobs (C1-C16).
+    /// Registers the classes and stand-ins of the case-store and source jobs.
     /// </summary>
     public sealed class CaseStoreModule : Module
     {

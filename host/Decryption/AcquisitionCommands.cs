@@ -26,7 +26,7 @@ using Zaldaro.Utilities.Helpers.FileRepresentations;
 namespace Zaldaro.Engine.Host.Decryption
 {
     /// <summary>
-    /// Commands of the acquisition jobs (G5-G7): a device is a file or folder of this machine.
+    /// Commands of the acquisition jobs: a device is a file or folder of this machine.
     /// </summary>
     public sealed class AcquisitionCommands : ICommandGroup
     {
@@ -51,7 +51,7 @@ namespace Zaldaro.Engine.Host.Decryption
                 SearchLevel.Full, Platform.Windows);
         }
 
-        /// <summary>G6: images one device through the search engine's imaging controller.</summary>
+        /// <summary>Images one device through the search engine's imaging controller.</summary>
         private int ImageDevice(string[] args, TextWriter output)
         {
             var controller = _scope.Resolve<ISearchEngineImagingController>();
@@ -69,7 +69,7 @@ namespace Zaldaro.Engine.Host.Decryption
             return result.Message == AcquireSuccessMessage.Success ? 0 : 1;
         }
 
-        /// <summary>G5: acquires a device and turns its image into search definitions.</summary>
+        /// <summary>Acquires a device and turns its image into search definitions.</summary>
         private int Acquire(string[] args, TextWriter output)
         {
             var imaging = _scope.Resolve<ISearchEngineImagingController>();
@@ -98,7 +98,7 @@ namespace Zaldaro.Engine.Host.Decryption
             return result.FailedAcquireDefinitions.Any() ? 1 : 0;
         }
 
-        /// <summary>G7: acquires one evidence source through its controller and converts it into search definitions.</summary>
+        /// <summary>Acquires one evidence source through its controller and converts it into search definitions.</summary>
         private int DynamicImage(string[] args, TextWriter output)
         {
             var caseFolder = Path.GetFullPath(args[1]);

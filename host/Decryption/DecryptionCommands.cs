@@ -21,7 +21,7 @@ using Zaldaro.Model.Case.Jobs;
 namespace Zaldaro.Engine.Host.Decryption
 {
     /// <summary>
-    /// Commands of the decryption jobs (G1-G4), and the one that makes their input: password containers written
+    /// Commands of the decryption jobs, and the one that makes their input: password containers written
     /// by the plugin stand-in's own format.
     /// </summary>
     public sealed class DecryptionCommands : ICommandGroup
@@ -60,7 +60,7 @@ namespace Zaldaro.Engine.Host.Decryption
             return 0;
         }
 
-        /// <summary>G3: decrypts a full-volume-encrypted image through DecryptDeviceController.</summary>
+        /// <summary>Decrypts a full-volume-encrypted image through DecryptDeviceController.</summary>
         private int DecryptImage(string[] args, TextWriter output)
         {
             var controller = _scope.Resolve<DecryptDeviceController>();
@@ -90,7 +90,7 @@ namespace Zaldaro.Engine.Host.Decryption
             }
         }
 
-        /// <summary>G1, G2: decrypts a file-based-encryption source through the source decryption manager.</summary>
+        /// <summary>Decrypts a file-based-encryption source through the source decryption manager.</summary>
         private int DecryptFbe(string[] args, TextWriter output)
         {
             var folder = Path.GetFullPath(args[0]);
@@ -109,7 +109,7 @@ namespace Zaldaro.Engine.Host.Decryption
             return DecryptSource(definition, args[2], output);
         }
 
-        /// <summary>G1: decrypts an encrypted iOS backup through the source decryption manager.</summary>
+        /// <summary>Decrypts an encrypted iOS backup through the source decryption manager.</summary>
         private int DecryptIosBackup(string[] args, TextWriter output)
         {
             var backup = Path.GetFullPath(args[0]);
@@ -162,7 +162,7 @@ namespace Zaldaro.Engine.Host.Decryption
             return 0;
         }
 
-        /// <summary>G4: makes a decryption job through its factory and runs it; the passwords come from the context.</summary>
+        /// <summary>Makes a decryption job through its factory and runs it; the passwords come from the context.</summary>
         private int DecryptionJob(string[] args, TextWriter output)
         {
             var context = new DecryptionContext(PasswordContainerEncryptionType.Instance, Attack(args.Skip(1)));

@@ -20,7 +20,7 @@ using Zaldaro.Logging;
 namespace Zaldaro.Engine.Host.Decryption
 {
     /// <summary>
-    /// Registers the classes and stand-ins of the decryption and acquisition jobs (G1-G7): the source decryption
+    /// Registers the classes and stand-ins of the decryption and acquisition jobs: the source decryption
     /// manager with its two decryptors, the full-volume decrypt controller over the password-container plugin, the
     /// decryption job factory, and the imaging chain over the imager stand-in.
     /// </summary>
@@ -28,7 +28,7 @@ namespace Zaldaro.Engine.Host.Decryption
     {
         protected override void Load(ContainerBuilder builder)
         {
-            // Decryption (G1-G4).
+            // Decryption.
             builder.Register(c => new FbeDecryptController(new IFbeEncryptionPlugin[] { new PasswordContainerFbePlugin() }))
                 .AsSelf();
             builder.Register(c =>
@@ -45,7 +45,7 @@ namespace Zaldaro.Engine.Host.Decryption
             builder.RegisterType<SearchDefinitionStatusUpdater>().AsSelf().SingleInstance();
             builder.Register(c => new DecryptionJobFactory(c.Resolve<SearchDefinitionStatusUpdater>())).AsSelf();
 
-            // Acquisition (G5-G6): a device is a file or folder of this machine.
+            // Acquisition: a device is a file or folder of this machine.
             builder.Register(c => new DeviceImagingSettingsProvider()).AsSelf().SingleInstance();
             builder.Register(c => new SearchEngineImagingController(
                     new DeviceImagerExceptionHandler(CliLogger.Instance),

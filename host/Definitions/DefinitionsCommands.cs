@@ -28,7 +28,7 @@ using Zaldaro.Model.JobKeys;
 namespace Zaldaro.Engine.Host.Definitions
 {
     /// <summary>
-    /// Commands of the search and scan definition jobs (D1-D10).
+    /// Commands of the search and scan definition jobs.
     /// </summary>
     public sealed class DefinitionsCommands : ICommandGroup
     {
@@ -91,7 +91,7 @@ namespace Zaldaro.Engine.Host.Definitions
             table["definition-status"] = new Command("<image or folder>...", 1, DefinitionStatus);
         }
 
-        /// <summary>D1, D4, D5, D7: the definitions of a disk image, expanded per volume, grouped by source.</summary>
+        /// <summary>The definitions of a disk image, expanded per volume, grouped by source.</summary>
         private int ImageDefinitions(string[] args, TextWriter output)
         {
             if (!TryCreateImageDefinitions(args, output, out var definitions))
@@ -155,7 +155,7 @@ namespace Zaldaro.Engine.Host.Definitions
             return 0;
         }
 
-        /// <summary>D2: the definition of an iOS or Android backup.</summary>
+        /// <summary>The definition of an iOS or Android backup.</summary>
         private int MobileDefinition(string[] args, TextWriter output)
         {
             var level = ParseLevel(args[2]);
@@ -175,7 +175,7 @@ namespace Zaldaro.Engine.Host.Definitions
             return 0;
         }
 
-        /// <summary>D3: a files-and-folders selection as a search definition and as an acquisition definition.</summary>
+        /// <summary>A files-and-folders selection as a search definition and as an acquisition definition.</summary>
         private int FolderDefinition(string[] args, TextWriter output)
         {
             var selected = args.Skip(1).Select(Path.GetFullPath).ToList();
@@ -214,7 +214,7 @@ namespace Zaldaro.Engine.Host.Definitions
             return 0;
         }
 
-        /// <summary>D6: stores the definitions of an image as JSON, reads them back and re-opens their file systems.</summary>
+        /// <summary>Stores the definitions of an image as JSON, reads them back and re-opens their file systems.</summary>
         private int ReopenDefinition(string[] args, TextWriter output)
         {
             if (!TryCreateImageDefinitions(args, output, out var definitions))
@@ -243,7 +243,7 @@ namespace Zaldaro.Engine.Host.Definitions
             return 0;
         }
 
-        /// <summary>D6: stores two iOS backup definitions, the second using the first's keychain, and re-opens them and the proxy.</summary>
+        /// <summary>Stores two iOS backup definitions, the second using the first's keychain, and re-opens them and the proxy.</summary>
         private int ReopenBackups(string[] args, TextWriter output)
         {
             var temp = TempFolder(args, 2);
@@ -265,7 +265,7 @@ namespace Zaldaro.Engine.Host.Definitions
             return 0;
         }
 
-        /// <summary>D8: writes a scan definition as JSON and reads it back.</summary>
+        /// <summary>Writes a scan definition as JSON and reads it back.</summary>
         private int ScanJson(string[] args, TextWriter output)
         {
             var scanDefinition = BuildScanDefinition(args[0], args.Length > 2 ? args[2] : null);
@@ -285,7 +285,7 @@ namespace Zaldaro.Engine.Host.Definitions
             return 0;
         }
 
-        /// <summary>D9: writes a scan of a definition into a case, then reads the earlier definitions and settings back.</summary>
+        /// <summary>Writes a scan of a definition into a case, then reads the earlier definitions and settings back.</summary>
         private int CaseDefinitions(string[] args, TextWriter output)
         {
             Directory.CreateDirectory(args[0]);
@@ -319,7 +319,7 @@ namespace Zaldaro.Engine.Host.Definitions
             return 0;
         }
 
-        /// <summary>D10: status events while the definitions of the given locations start, progress and finish.</summary>
+        /// <summary>Status events while the definitions of the given locations start, progress and finish.</summary>
         private int DefinitionStatus(string[] args, TextWriter output)
         {
             var updater = _statusUpdater();

@@ -29,7 +29,7 @@ using Zaldaro.Model.Case.CaseTypes;
 namespace Zaldaro.Engine.Host.Definitions
 {
     /// <summary>
-    /// Registers the classes and stand-ins of the search and scan definition jobs (D1-D10).
+    /// Registers the classes and stand-ins of the search and scan definition jobs.
     /// </summary>
     public sealed class DefinitionsModule : Module
     {

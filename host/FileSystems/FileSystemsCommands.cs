@@ -23,7 +23,7 @@ using Zaldaro.Manager.Attachments;
 namespace Zaldaro.Engine.Host.FileSystems
 {
     /// <summary>
-    /// Commands of the file-system and location jobs (B1-B7).
+    /// Commands of the file-system and location jobs.
     /// </summary>
     public sealed class FileSystemsCommands : ICommandGroup
     {
@@ -60,7 +60,7 @@ namespace Zaldaro.Engine.Host.FileSystems
             table["extract"] = new Command("<file> [<mime type>]", 1, Extract);
         }
 
-        /// <summary>B1, B2: enumerates a folder of this machine breadth first and logs the files enumerated.</summary>
+        /// <summary>Enumerates a folder of this machine breadth first and logs the files enumerated.</summary>
         private int Enumerate(string[] args, TextWriter output)
         {
             string folder = Path.GetFullPath(args[0]);
@@ -117,7 +117,7 @@ namespace Zaldaro.Engine.Host.FileSystems
             return 0;
         }
 
-        /// <summary>B3, B4: lists the volumes of a raw disk image, their location infos, and the mobile volume chosen.</summary>
+        /// <summary>Lists the volumes of a raw disk image, their location infos, and the mobile volume chosen.</summary>
         private int Volumes(string[] args, TextWriter output)
         {
             string image = Path.GetFullPath(args[0]);
@@ -181,7 +181,7 @@ namespace Zaldaro.Engine.Host.FileSystems
             return 0;
         }
 
-        /// <summary>B5: turns a UFD or UFDX extraction descriptor into search locations.</summary>
+        /// <summary>Turns a UFD or UFDX extraction descriptor into search locations.</summary>
         private int Ufd(string[] args, TextWriter output)
         {
             string path = Path.GetFullPath(args[0]);
@@ -213,7 +213,7 @@ namespace Zaldaro.Engine.Host.FileSystems
             return 0;
         }
 
-        /// <summary>B6: logs a file's name and, for a SQLite database, its schema into an output folder.</summary>
+        /// <summary>Logs a file's name and, for a SQLite database, its schema into an output folder.</summary>
         private int Schema(string[] args, TextWriter output)
         {
             string path = Path.GetFullPath(args[0]);
@@ -246,7 +246,7 @@ namespace Zaldaro.Engine.Host.FileSystems
             return 0;
         }
 
-        /// <summary>B7: extracts the indexable text of a file by its MIME type.</summary>
+        /// <summary>Extracts the indexable text of a file by its MIME type.</summary>
         private int Extract(string[] args, TextWriter output)
         {
             string path = Path.GetFullPath(args[0]);

@@ -14,7 +14,7 @@ using Zaldaro.Utilities.Disk;
 namespace Zaldaro.Engine.Host.FileSystems
 {
     /// <summary>
-    /// Registers the classes and stand-ins of the file-system and location jobs (B1-B7).
+    /// Registers the classes and stand-ins of the file-system and location jobs.
     /// </summary>
     public sealed class FileSystemsModule : Module
     {
@@ -27,15 +27,13 @@ namespace Zaldaro.Engine.Host.FileSystems
             builder.RegisterType<UfdParser>().As<IUfdParser>().SingleInstance().PreserveExistingDefaults();
             builder.RegisterType<LogicalImageFileSystemFactory>().As<ILogicalImageFileSystemFactory>().SingleInstance().PreserveExistingDefaults();
 
-            // B1, B2
             builder.RegisterType<SymLinkParser>().As<ISymLinkParser>().SingleInstance();
             builder.RegisterType<FileEnumeratorFactory>().As<IFileEnumeratorFactory>().SingleInstance();
             builder.RegisterType<FileLoggerHelperFactory>().As<IFileLoggerHelperFactory>();
 
-            // B3
             builder.RegisterType<ImageUtilities>().As<IImageUtilities>().SingleInstance();
 
-            // B5: the four UFD loaders, then the UFDX loader that hands each UFD it lists to the first of them that
+            // The four UFD loaders, then the UFDX loader that hands each UFD it lists to the first of them that
             // can handle it.
             builder.Register(c => new IosPhysicalSearchLocationLoader(c.Resolve<IUfdParser>(), c.Resolve<IDiskModelFactory>(), c.Resolve<ILocationInfoFactory>()))
                 .Named<ISearchLocationLoader>("ufd").As<ISearchLocationLoader>();
@@ -58,7 +56,6 @@ namespace Zaldaro.Engine.Host.FileSystems
             builder.Register(c => new UfdxSearchLocationLoader(new List<ISearchLocationLoader>(c.ResolveNamed<IEnumerable<ISearchLocationLoader>>("ufd"))))
                 .Named<ISearchLocationLoader>("ufdx").As<ISearchLocationLoader>();
 
-            // B6, B7
             builder.RegisterType<DatabaseSchemaLogger>().As<IDatabaseSchemaLogger>().SingleInstance();
             builder.RegisterType<TextExtractorProviderFactory>().As<ITextExtractorProviderFactory>().SingleInstance();
         }

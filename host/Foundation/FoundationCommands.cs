@@ -38,7 +38,7 @@ using DiscUtils.Exceptions.FileSystemExceptions;
 namespace Zaldaro.Engine.Host.Foundation
 {
     /// <summary>
-    /// Commands of the foundation jobs (A1-A19).
+    /// Commands of the foundation jobs.
     /// </summary>
     public sealed class FoundationCommands : ICommandGroup
     {
@@ -74,7 +74,7 @@ namespace Zaldaro.Engine.Host.Foundation
             table["lost-connection"] = new Command("<times the connection is lost>", 1, LostConnection);
         }
 
-        /// <summary>A1: progress of a search definition counted in files, then in bytes, with snapshots and a cancel.</summary>
+        /// <summary>Progress of a search definition counted in files, then in bytes, with snapshots and a cancel.</summary>
         private int Status(string[] args, TextWriter output)
         {
             int files = int.Parse(args[0]);
@@ -128,7 +128,7 @@ namespace Zaldaro.Engine.Host.Foundation
             }
         }
 
-        /// <summary>A2: one scan's state through a finished and a failed location, then the outcome asked for.</summary>
+        /// <summary>One scan's state through a finished and a failed location, then the outcome asked for.</summary>
         private int ScanState(string[] args, TextWriter output)
         {
             using (var controller = new SearchStatusController())
@@ -172,7 +172,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A3: the scan fails once the search licence stays lost past the grace period.</summary>
+        /// <summary>The scan fails once the search licence stays lost past the grace period.</summary>
         private int LicenceMonitor(string[] args, TextWriter output)
         {
             var licenceManager = new RefusingLicenseManager();
@@ -197,7 +197,7 @@ namespace Zaldaro.Engine.Host.Foundation
             }
         }
 
-        /// <summary>A4: samples this process's CPU and RAM use and reports average and peak.</summary>
+        /// <summary>Samples this process's CPU and RAM use and reports average and peak.</summary>
         private int Monitor(string[] args, TextWriter output)
         {
             int milliseconds = int.Parse(args[0]);
@@ -220,14 +220,14 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A5: the number of worker threads for a preferred number.</summary>
+        /// <summary>The number of worker threads for a preferred number.</summary>
         private int Threads(string[] args, TextWriter output)
         {
             output.WriteLine(EngineThreadCalculator.CalculateNumThreads(int.Parse(args[0])));
             return 0;
         }
 
-        /// <summary>A6: reads the stack trace of another thread while it waits.</summary>
+        /// <summary>Reads the stack trace of another thread while it waits.</summary>
         private int Stack(string[] args, TextWriter output)
         {
             int milliseconds = int.Parse(args[0]);
@@ -265,7 +265,7 @@ namespace Zaldaro.Engine.Host.Foundation
             Thread.Sleep(milliseconds);
         }
 
-        /// <summary>A7: gunzips a file; a buffer that is not gzip is left as it was.</summary>
+        /// <summary>Gunzips a file; a buffer that is not gzip is left as it was.</summary>
         private int Gunzip(string[] args, TextWriter output)
         {
             byte[] bytes = File.ReadAllBytes(args[0]);
@@ -276,7 +276,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A8: lists, zips, deletes or renames the log files of a folder.</summary>
+        /// <summary>Lists, zips, deletes or renames the log files of a folder.</summary>
         private int Logs(string[] args, TextWriter output)
         {
             // The log files are named by full path: ZipLogFiles names each zip entry after the last backslash.
@@ -309,7 +309,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A8: removes the temporary files and folders a scan leaves in a folder.</summary>
+        /// <summary>Removes the temporary files and folders a scan leaves in a folder.</summary>
         private int CleanupTemp(string[] args, TextWriter output)
         {
             FileHelpers.CleanupTempFiles(args[0]);
@@ -320,7 +320,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A9: artifact-selection profiles kept as INI files in a folder.</summary>
+        /// <summary>Artifact-selection profiles kept as INI files in a folder.</summary>
         private int Profiles(string[] args, TextWriter output)
         {
             var controller = new ArtifactProfileController(args[0], new ArtifactProfileFactory(_scope.Resolve<IVersionHelper>()));
@@ -368,7 +368,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A10: the search alerts of a .txt or .kws keyword list.</summary>
+        /// <summary>The search alerts of a .txt or .kws keyword list.</summary>
         private int Alerts(string[] args, TextWriter output)
         {
             IEnumerable<SearchAlert> alerts = args[0].EndsWith(".kws", StringComparison.OrdinalIgnoreCase)
@@ -381,7 +381,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A11: the presets and search levels offered for a folder, and each preset's search types.</summary>
+        /// <summary>The presets and search levels offered for a folder, and each preset's search types.</summary>
         private int Presets(string[] args, TextWriter output)
         {
             var location = new LocationInfo
@@ -406,7 +406,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A12: reads, and optionally writes, the log level and the e-mail alert settings of a settings file.</summary>
+        /// <summary>Reads, and optionally writes, the log level and the e-mail alert settings of a settings file.</summary>
         private int Settings(string[] args, TextWriter output)
         {
             IniAndCaseSettings.SettingsFilePath = args[0];
@@ -435,7 +435,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A13: the runtime dependencies that are missing, with the message each gives.</summary>
+        /// <summary>The runtime dependencies that are missing, with the message each gives.</summary>
         private int Dependencies(string[] args, TextWriter output)
         {
             var missing = _scope.Resolve<IDependencyChecker>().CheckDependencies(Logger.Null).ToList();
@@ -447,7 +447,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A14: the licence messages and modules, and the IPC manager that does not communicate.</summary>
+        /// <summary>The licence messages and modules, and the IPC manager that does not communicate.</summary>
         private int Licence(string[] args, TextWriter output)
         {
             output.WriteLine(IefLicenseHelper.TrialExpiredMessage);
@@ -462,7 +462,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A15: the plugin files of a folder, as absolute paths.</summary>
+        /// <summary>The plugin files of a folder, as absolute paths.</summary>
         private int Plugins(string[] args, TextWriter output)
         {
             foreach (string file in _scope.Resolve<Zaldaro.Plugins.IPluginDirectoryEnumerator>().EnumerateFiles(args[0], args[1], SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
@@ -472,7 +472,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A16: the global size options, and the option keys of file hashing and hash sets.</summary>
+        /// <summary>The global size options, and the option keys of file hashing and hash sets.</summary>
         private int Options(string[] args, TextWriter output)
         {
             var options = new OptionsManager();
@@ -487,7 +487,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A17: the case error reason, with its formatting values, for a kind of exception.</summary>
+        /// <summary>The case error reason, with its formatting values, for a kind of exception.</summary>
         private int ErrorReason(string[] args, TextWriter output)
         {
             string name = args.Length > 1 ? args[1] : "volume";
@@ -507,7 +507,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A18: hex-escapes a source name made only of whitespace.</summary>
+        /// <summary>Hex-escapes a source name made only of whitespace.</summary>
         private int Sanitize(string[] args, TextWriter output)
         {
             output.WriteLine(_scope.Resolve<ISourceNameSanitizer>().Sanitize(args[0]));
@@ -515,7 +515,7 @@ namespace Zaldaro.Engine.Host.Foundation
         }
 
         /// <summary>
-        /// A19: runs SQL on a SQLite file with SQLite's log on. The engine hands each SQLite log message to the trace as
+        /// Runs SQL on a SQLite file with SQLite's log on. The engine hands each SQLite log message to the trace as
         /// "SQLite &lt;kind&gt; (&lt;code&gt;): &lt;message&gt;"; the SqliteDebugLogger listener sends those lines, and no others, to the log.
         /// </summary>
         private int SqliteTrace(string[] args, TextWriter output)
@@ -547,7 +547,7 @@ namespace Zaldaro.Engine.Host.Foundation
             return 0;
         }
 
-        /// <summary>A19: a lost case-database connection is reported once, however often it is met.</summary>
+        /// <summary>A lost case-database connection is reported once, however often it is met.</summary>
         private int LostConnection(string[] args, TextWriter output)
         {
             int reports = 0;

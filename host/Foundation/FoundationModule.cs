@@ -11,7 +11,7 @@ using Zaldaro.Utilities;
 namespace Zaldaro.Engine.Host.Foundation
 {
     /// <summary>
-    /// Registers the classes and stand-ins of the foundation jobs (A1-A19).
+    /// Registers the classes and stand-ins of the foundation jobs.
     /// </summary>
     public sealed class FoundationModule : Module
     {

@@ -15,7 +15,7 @@ using Zaldaro.Model.JobKeys;
 namespace Zaldaro.Engine.Host.Jobs
 {
     /// <summary>
-    /// Commands of the case jobs, hash sets and media (H1-H6).
+    /// Commands of the case jobs, hash sets and media.
     /// </summary>
     public sealed partial class JobsCommands : ICommandGroup
     {
@@ -53,7 +53,7 @@ namespace Zaldaro.Engine.Host.Jobs
             AddPictureCommands(table);
         }
 
-        /// <summary>H1: queues one full-indexing job per case under its examiner, starts the queue twice, and prints each case's job result and recorded jobs.</summary>
+        /// <summary>Queues one full-indexing job per case under its examiner, starts the queue twice, and prints each case's job result and recorded jobs.</summary>
         private int QueueJobs(string[] args, TextWriter output)
         {
             var key = new FullIndexingJobKey();
@@ -83,7 +83,7 @@ namespace Zaldaro.Engine.Host.Jobs
             return recorded == args.Length ? 0 : 1;
         }
 
-        /// <summary>H2: runs one of the case job runners on a case and prints the job's result and what the case store recorded.</summary>
+        /// <summary>Runs one of the case job runners on a case and prints the job's result and what the case store recorded.</summary>
         private int CaseJob(string[] args, TextWriter output)
         {
             var caseFolder = args[0];

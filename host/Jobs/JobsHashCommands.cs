@@ -17,7 +17,7 @@ namespace Zaldaro.Engine.Host.Jobs
         }
 
         /// <summary>
-        /// H4: finds the hash-list database through the opener (the helper's path first), opens it, migrates it to the
+        /// Finds the hash-list database through the opener (the helper's path first), opens it, migrates it to the
         /// current version with a backup beside it, then opens it again and prints its version and hash sets.
         /// </summary>
         private int HashDbUpgrade(string[] args, TextWriter output)

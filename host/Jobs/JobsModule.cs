@@ -10,7 +10,7 @@ using Zaldaro.Utilities.Monads;
 namespace Zaldaro.Engine.Host.Jobs
 {
     /// <summary>
-    /// Registers the classes and stand-ins of the case jobs, hash sets and media (H1-H6): the jobs manager with every
+    /// Registers the classes and stand-ins of the case jobs, hash sets and media: the jobs manager with every
     /// registered job factory, the job queue, the case querier and the attachment configuration.
     /// </summary>
     public sealed class JobsModule : Module

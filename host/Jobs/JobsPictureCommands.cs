@@ -44,7 +44,7 @@ namespace Zaldaro.Engine.Host.Jobs
             table["categorize"] = new Command("<case folder> <hash-list database> <picture file>...", 3, Categorize);
         }
 
-        /// <summary>H5: searches the picture files into the case with the thumbnail hit action among the case writer's, and prints the thumbnail each picture hit got.</summary>
+        /// <summary>Searches the picture files into the case with the thumbnail hit action among the case writer's, and prints the thumbnail each picture hit got.</summary>
         private int Thumbnails(string[] args, TextWriter output)
         {
             var logger = new WriterLogger(output);
@@ -85,7 +85,7 @@ namespace Zaldaro.Engine.Host.Jobs
             return hits.Count > 0 && written == hits.Count ? 0 : 1;
         }
 
-        /// <summary>H6: searches the picture files into the case with the media categorizer of the enabled hash sets of the hash-list database among the case writer's hit actions, and prints each picture hit's category.</summary>
+        /// <summary>Searches the picture files into the case with the media categorizer of the enabled hash sets of the hash-list database among the case writer's hit actions, and prints each picture hit's category.</summary>
         private int Categorize(string[] args, TextWriter output)
         {
             var logger = new WriterLogger(output);

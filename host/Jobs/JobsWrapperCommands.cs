@@ -25,7 +25,7 @@ namespace Zaldaro.Engine.Host.Jobs
         }
 
         /// <summary>
-        /// H3: builds search definitions of an iOS backup (keychain on disk, then inside the backup's file system), an
+        /// Builds search definitions of an iOS backup (keychain on disk, then inside the backup's file system), an
         /// Android backup (the same for the keystore) and a scan definition with a memory image and the hash sets, and
         /// prints each pre-processing wrapper's CanRun and arguments.
         /// </summary>

@@ -38,7 +38,7 @@ using AtlasCase = Zaldaro.AtlasIntegration.Api.Case;
 namespace Zaldaro.Engine.Host.Reports
 {
     /// <summary>
-    /// Commands of the report, telemetry, machine and Atlas jobs (F1-F8).
+    /// Commands of the report, telemetry, machine and Atlas jobs.
     /// </summary>
     public sealed class ReportsCommands : ICommandGroup
     {
@@ -77,7 +77,7 @@ namespace Zaldaro.Engine.Host.Reports
             table["atlas-exam"] = new Command("<server url> <api key> <evidence folder> <html file> [category/artifact/count ...]", 4, AtlasExam);
         }
 
-        /// <summary>F1: the case report as text, "Case Information.txt" in the output folder.</summary>
+        /// <summary>The case report as text, "Case Information.txt" in the output folder.</summary>
         private int ReportText(string[] args, TextWriter output)
         {
             var summary = BuildSummary(args, new List<IResourceMonitor>());
@@ -90,7 +90,7 @@ namespace Zaldaro.Engine.Host.Reports
             return 0;
         }
 
-        /// <summary>F2: the case report as XML, "Case Information.xml", with the CPU and RAM of this process while it ran.</summary>
+        /// <summary>The case report as XML, "Case Information.xml", with the CPU and RAM of this process while it ran.</summary>
         private int ReportXml(string[] args, TextWriter output)
         {
             var cpu = new CpuMonitor(TimeSpan.FromMilliseconds(100));
@@ -108,7 +108,7 @@ namespace Zaldaro.Engine.Host.Reports
             return 0;
         }
 
-        /// <summary>F3: one scan problem published to the log and to telemetry.</summary>
+        /// <summary>One scan problem published to the log and to telemetry.</summary>
         private int Problem(string[] args, TextWriter output)
         {
             var telemetry = new TelemetryLogManager();
@@ -129,7 +129,7 @@ namespace Zaldaro.Engine.Host.Reports
             return 0;
         }
 
-        /// <summary>F4: the telemetry of scan start, case-writing start and scan completion for a scan of one folder.</summary>
+        /// <summary>The telemetry of scan start, case-writing start and scan completion for a scan of one folder.</summary>
         private int Telemetry(string[] args, TextWriter output)
         {
             var telemetry = new TelemetryLogManager();
@@ -151,7 +151,7 @@ namespace Zaldaro.Engine.Host.Reports
             return 0;
         }
 
-        /// <summary>F5: this machine as MachineInfo and ProcessorUtilities describe it.</summary>
+        /// <summary>This machine as MachineInfo and ProcessorUtilities describe it.</summary>
         private int Machine(string[] args, TextWriter output)
         {
             var machine = _machineInfoFactory.Create();
@@ -180,7 +180,7 @@ namespace Zaldaro.Engine.Host.Reports
             return 0;
         }
 
-        /// <summary>F5: the physical drive, among those named, that holds the logical disk of a drive letter (here: a mount point's first character).</summary>
+        /// <summary>The physical drive, among those named, that holds the logical disk of a drive letter (here: a mount point's first character).</summary>
         private int Drive(string[] args, TextWriter output)
         {
             if (args[0].Length != 1)
@@ -194,7 +194,7 @@ namespace Zaldaro.Engine.Host.Reports
             return drive == null ? 1 : 0;
         }
 
-        /// <summary>F6: the end-of-scan notes, one note factory per argument.</summary>
+        /// <summary>The end-of-scan notes, one note factory per argument.</summary>
         private int Notes(string[] args, TextWriter output)
         {
             var notes = _notesFactory();
@@ -209,7 +209,7 @@ namespace Zaldaro.Engine.Host.Reports
         }
 
         /// <summary>
-        /// F7: connects to the in-process Atlas server, lists users and case types, chooses the user, creates and
+        /// Connects to the in-process Atlas server, lists users and case types, chooses the user, creates and
         /// updates the case, registers the evidence item, sends an event and reads cases and evidence back. With no
         /// server URL no server is set up, and the run goes through the wrapper that does nothing.
         /// </summary>
@@ -272,7 +272,7 @@ namespace Zaldaro.Engine.Host.Reports
             }
         }
 
-        /// <summary>F8: posts the exam of a scan of one folder to the in-process Atlas server and writes its HTML to a file.</summary>
+        /// <summary>Posts the exam of a scan of one folder to the in-process Atlas server and writes its HTML to a file.</summary>
         private int AtlasExam(string[] args, TextWriter output)
         {
             var server = AtlasIntegrationBuilder.ServerFor(args[0]);

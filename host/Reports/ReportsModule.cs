@@ -15,7 +15,7 @@ using Zaldaro.Utilities;
 namespace Zaldaro.Engine.Host.Reports
 {
     /// <summary>
-    /// Registers the classes and stand-ins of the report, telemetry, machine and Atlas jobs (F1-F8).
+    /// Registers the classes and stand-ins of the report, telemetry, machine and Atlas jobs.
     /// </summary>
     public sealed class ReportsModule : Module
     {

@@ -22,7 +22,7 @@ using Zaldaro.Engine.Common.SearchDefinitions;
 namespace Zaldaro.Engine.Host.Searching
 {
     /// <summary>
-    /// Commands of the searching jobs (E1-E12).
+    /// Commands of the searching jobs.
     /// </summary>
     public sealed partial class SearchingCommands : ICommandGroup
     {
@@ -58,10 +58,10 @@ namespace Zaldaro.Engine.Host.Searching
         }
 
         /// <summary>
-        /// E12 (with E6, E10, E11): scans a folder or image end to end and writes its hits into the case; the search
-        /// environment of the settings file (I1: hibernation) is committed around the search and rolled back, the
-        /// telemetry metrics hear scan start, case-writing start and completion (F4), and the case summary filled from
-        /// what the scan produced is written as text and XML (F1, F2).
+        /// Scans a folder or image end to end and writes its hits into the case; the search
+        /// environment of the settings file (hibernation) is committed around the search and rolled back, the
+        /// telemetry metrics hear scan start, case-writing start and completion, and the case summary filled from
+        /// what the scan produced is written as text and XML.
         /// </summary>
         private int Scan(string[] args, TextWriter output)
         {
@@ -208,7 +208,7 @@ namespace Zaldaro.Engine.Host.Searching
         }
 
         /// <summary>
-        /// E7: scans a folder into a case under the given evidence number; evidence the case already holds is searched
+        /// Scans a folder into a case under the given evidence number; evidence the case already holds is searched
         /// again with its sources and hit hashes reloaded, so that hits found by earlier scans (of earlier runs) are duplicates.
         /// </summary>
         private int Dedupe(string[] args, TextWriter output)
@@ -223,7 +223,7 @@ namespace Zaldaro.Engine.Host.Searching
             }
         }
 
-        /// <summary>E8: scans a folder with a hit-found action that counts the stored hits and their fragments.</summary>
+        /// <summary>Scans a folder with a hit-found action that counts the stored hits and their fragments.</summary>
         private int HitActions(string[] args, TextWriter output)
         {
             var action = new CountingHitAction();
@@ -239,7 +239,7 @@ namespace Zaldaro.Engine.Host.Searching
             }
         }
 
-        /// <summary>E9: scans a folder screening (exclude) or tagging (tag) hits whose text holds the keyword.</summary>
+        /// <summary>Scans a folder screening (exclude) or tagging (tag) hits whose text holds the keyword.</summary>
         private int Privileged(string[] args, TextWriter output)
         {
             string mode = args[3];
@@ -452,7 +452,7 @@ namespace Zaldaro.Engine.Host.Searching
     using Zaldaro.Engine.Common.Search.Artifacts.HitActions;
     using Zaldaro.Model.Case;
 
-    /// <summary>The hit-found action the caller adds for E8: counts the stored hits and their fragments.</summary>
+    /// <summary>The hit-found action the caller adds: counts the stored hits and their fragments.</summary>
     internal sealed class CountingHitAction : IOnArtifactHitFoundAction
     {
         private int _hits;
@@ -479,7 +479,7 @@ namespace Zaldaro.Engine.Host.Searching
         }
     }
 
-    /// <summary>A privileged-content keyword the examiner enters (E9).</summary>
+    /// <summary>A privileged-content keyword the examiner enters.</summary>
     internal sealed class HostKeyword : Zaldaro.Axiom.Common.Keywords.ITaggableKeyword
     {
         public HostKeyword(string value, string tagName)

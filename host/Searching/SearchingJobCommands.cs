@@ -20,7 +20,7 @@ using SearchInformation = Zaldaro.Application.Search.SearchDefinitions.SearchInf
 namespace Zaldaro.Engine.Host.Searching
 {
     /// <summary>
-    /// The commands of the single searching jobs (E1-E5): each opens a case, sets up the search information of a
+    /// The commands of the single searching jobs: each opens a case, sets up the search information of a
     /// folder the way the engine does, and runs one part of the search on it.
     /// </summary>
     public sealed partial class SearchingCommands
@@ -36,7 +36,7 @@ namespace Zaldaro.Engine.Host.Searching
             table["blockruns"] = new Command("<raw image> <case folder> <first cluster:count|all>...", 3, BlockRuns);
         }
 
-        /// <summary>E1: runs one parse work item a file on the work farm and waits for the workers.</summary>
+        /// <summary>Runs one parse work item a file on the work farm and waits for the workers.</summary>
         private int Farm(string[] args, TextWriter output)
         {
             int threads = args.Length > 2 ? int.Parse(args[2]) : 2;
@@ -62,7 +62,7 @@ namespace Zaldaro.Engine.Host.Searching
             return 0;
         }
 
-        /// <summary>E2: runs one kind of work item over every file of a folder.</summary>
+        /// <summary>Runs one kind of work item over every file of a folder.</summary>
         private int WorkItem(string[] args, TextWriter output)
         {
             string kind = args[0];
@@ -112,7 +112,7 @@ namespace Zaldaro.Engine.Host.Searching
             return 0;
         }
 
-        /// <summary>E3: probes, parses and carves every file of a folder through FileSearcher and StreamSearcher.</summary>
+        /// <summary>Probes, parses and carves every file of a folder through FileSearcher and StreamSearcher.</summary>
         private int FileSearch(string[] args, TextWriter output)
         {
             Zaldaro.Model.Case.SearchingMode mode;
@@ -149,7 +149,7 @@ namespace Zaldaro.Engine.Host.Searching
             return 0;
         }
 
-        /// <summary>E3: queues every file and folder of a folder as a path work item with its own case source.</summary>
+        /// <summary>Queues every file and folder of a folder as a path work item with its own case source.</summary>
         private int Paths(string[] args, TextWriter output)
         {
             using (var rig = _rigs.Open(Path.GetFullPath(args[1]), 2))
@@ -169,7 +169,7 @@ namespace Zaldaro.Engine.Host.Searching
             return 0;
         }
 
-        /// <summary>E4: builds the search information of a memory definition and runs its hunters.</summary>
+        /// <summary>Builds the search information of a memory definition and runs its hunters.</summary>
         private int Hunters(string[] args, TextWriter output)
         {
             string image = Path.GetFullPath(args[0]);
@@ -210,7 +210,7 @@ namespace Zaldaro.Engine.Host.Searching
             return 0;
         }
 
-        /// <summary>E3: searches cluster runs of the first volume of a raw image as one unallocated-clusters source.</summary>
+        /// <summary>Searches cluster runs of the first volume of a raw image as one unallocated-clusters source.</summary>
         private int BlockRuns(string[] args, TextWriter output)
         {
             string image = Path.GetFullPath(args[0]);
@@ -262,7 +262,7 @@ namespace Zaldaro.Engine.Host.Searching
         }
 
         /// <summary>
-        /// E5: searches a memory image through MemorySearcherFactory and MemorySearcher (carving, then the memory hunters).
+        /// Searches a memory image through MemorySearcherFactory and MemorySearcher (carving, then the memory hunters).
         /// </summary>
         private int Memory(string[] args, TextWriter output)
         {

@@ -14,7 +14,7 @@ using Zaldaro.Features.AppConfig;
 namespace Zaldaro.Engine.Host.Searching
 {
     /// <summary>
-    /// Registers the classes of the searching jobs (E1-E12) the way the engine joins them: the hunter manager
+    /// Registers the classes of the searching jobs the way the engine joins them: the hunter manager
     /// factory and the search information initializer on the shared status controller, the file enumerator
     /// factory, and the rig that opens a case through CaseWriterFactoryFactory with its artifact engine and work farm.
     /// The case writer factory factory, the nested container manager, the scan platform translator, the search

@@ -11,7 +11,7 @@ using Zaldaro.Pinvokes.SafeNative;
 namespace Zaldaro.Engine.Host.Windows
 {
     /// <summary>
-    /// Commands of the Windows facilities (I1-I2).
+    /// Commands of the Windows facilities.
     /// </summary>
     internal sealed class WindowsCommands : ICommandGroup
     {
@@ -34,7 +34,7 @@ namespace Zaldaro.Engine.Host.Windows
         }
 
         /// <summary>
-        /// I1: builds the search environment from the settings file, commits it around a small unit of work (counting
+        /// Builds the search environment from the settings file, commits it around a small unit of work (counting
         /// the files of a folder), and rolls it back, as a scan does; prints the hibernation state before, during and
         /// after.
         /// </summary>
@@ -89,7 +89,7 @@ namespace Zaldaro.Engine.Host.Windows
             }
         }
 
-        /// <summary>I2: whether each path is on a network share.</summary>
+        /// <summary>Whether each path is on a network share.</summary>
         private int NetPath(string[] args, TextWriter output)
         {
             int exitCode = 0;
@@ -109,7 +109,7 @@ namespace Zaldaro.Engine.Host.Windows
             return exitCode;
         }
 
-        /// <summary>I2: the share a UNC path names, with the given type, and whether it is a file-system share.</summary>
+        /// <summary>The share a UNC path names, with the given type, and whether it is a file-system share.</summary>
         private int ShareInfo(string[] args, TextWriter output)
         {
             string[] parts = args[0].TrimStart('\\', '/').Split(new[] { '\\', '/' }, 3);
@@ -140,7 +140,7 @@ namespace Zaldaro.Engine.Host.Windows
         }
 
         /// <summary>
-        /// I2: the mapped network drives, then the remote machines. GetRemoteMachines pings every host of the /24 of
+        /// The mapped network drives, then the remote machines. GetRemoteMachines pings every host of the /24 of
         /// each gateway this machine has; no traffic may leave 127.0.0.1 here, so it is called only when this machine
         /// has no gateway at all (then it sends nothing and goes straight to NetServerEnum).
         /// </summary>
@@ -197,7 +197,7 @@ namespace Zaldaro.Engine.Host.Windows
             return exitCode;
         }
 
-        /// <summary>I2: connects to a server with the given credentials, or with a prompt when none are given.</summary>
+        /// <summary>Connects to a server with the given credentials, or with a prompt when none are given.</summary>
         private int Map(string[] args, TextWriter output)
         {
             try

@@ -5,7 +5,7 @@ using Zaldaro.Engine.Common.Utilities.Networking;
 namespace Zaldaro.Engine.Host.Windows
 {
     /// <summary>
-    /// Registers the classes of the Windows facilities (I1-I2): the search-environment factory the scan commits and
+    /// Registers the classes of the Windows facilities: the search-environment factory the scan commits and
     /// rolls back around its work, and one network browser with its caches.
     /// </summary>
     public sealed class WindowsModule : Module
