@@ -107,8 +107,7 @@ namespace Zaldaro.Engine.Host.CaseStore
         {
             return Run(args, output, false, (session, writer, searchInfo, searchDef) =>
             {
-                var file = searchInfo.CurrentSource;
-                searchDef.ParentSource = file;
+                searchDef.ParentSource = searchInfo.CurrentSource;
                 var publisher = new DatabaseProblemPublisher(writer.Scan, searchInfo, writer.ManagerProvider.SourceException,
                     new FragmentSourceHelper(new SourceHelper(writer.ManagerProvider), session.Configuration.SourceKeyGenerator), null,
                     writer.CaseInfo, writer.ManagerProvider,
