@@ -68,7 +68,7 @@ namespace Zaldaro.Engine.Common.Search
             }
             
             long offset = startOffset;
-            int num = 0;
+            int bytesRead = 0;
             // An existing ref-counted stream is reused. Any other stream is wrapped, and the
             // wrapper follows the caller's ownership.
             var sparseStream = stream as ThreadSafeRefCountStream;
@@ -85,37 +85,37 @@ namespace Zaldaro.Engine.Common.Search
             int count = BufferSize;
             using (sparseStream)
             {
-                var num2 = length;
+                var remaining = length;
                 string initialStatus = "Reading data at offset ";
                 if (searchInfo.FileSystem != null && !string.IsNullOrEmpty(searchInfo.Path))
                 {
                     initialStatus = "Reading " + searchInfo.FileSystem.Beautify(searchInfo.Path) + " at offset ";
                 }
 
-                while (num2 > 0L && !_searchStatus.IsSearchCancelled())
+                while (remaining > 0L && !_searchStatus.IsSearchCancelled())
                 {
-                    byte[] array;
+                    byte[] buffer;
                     // Each chunk gets its own view of the stream, so a worker can read around its
                     // chunk while this thread seeks elsewhere.
                     var searchInformation = new SearchInformation(searchInfo, false)
                     {
                         Stream = sparseStream.OpenView()
                     };
-                    if (num2 < BufferSize)
+                    if (remaining < BufferSize)
                     {
-                        // Safe to convert to int, since num2 is below BufferSize here.
-                        count = Convert.ToInt32(num2);
-                        array = new byte[count];
+                        // Safe to convert to int, since remaining is below BufferSize here.
+                        count = Convert.ToInt32(remaining);
+                        buffer = new byte[count];
                     }
                     else
                     {
-                        array = _bufferPool.Get();
+                        buffer = _bufferPool.Get();
                     }
                     try
                     {
                         _searchStatus.UpdateSearcherThreadStatus(initialStatus + offset);
                         sparseStream.Seek(offset, SeekOrigin.Begin);
-                        num = sparseStream.Read(array, 0, count);
+                        bytesRead = sparseStream.Read(buffer, 0, count);
                     }
                     catch (Exception exception)
                     {
@@ -124,22 +124,22 @@ namespace Zaldaro.Engine.Common.Search
                         // A failed chunk is skipped whole: the offset and the remaining count move
                         // on by the full chunk size, so one bad region does not end the search.
                         offset += count;
-                        num2 -= count;
+                        remaining -= count;
 
-                        _bufferPool.Free(array);
+                        _bufferPool.Free(buffer);
 
                         continue;
                     }
                     // A short read counts as a failure too. The chunk is skipped, because a partly
                     // filled buffer would be searched as if it held real data.
-                    if (num != count)
+                    if (bytesRead != count)
                     {
-                        _logger.Error("Error reading buffer at offset " + offset + " buffer length = " + count + ", bytes read = " + num);
+                        _logger.Error("Error reading buffer at offset " + offset + " buffer length = " + count + ", bytes read = " + bytesRead);
 
                         offset += count;
-                        num2 -= count;
+                        remaining -= count;
 
-                        _bufferPool.Free(array);
+                        _bufferPool.Free(buffer);
 
                         continue;
                     }
@@ -147,13 +147,13 @@ namespace Zaldaro.Engine.Common.Search
                     // The offset is recorded before it is advanced, so the work item sees where
                     // this chunk starts.
                     searchInformation.BufferOffset = offset;
-                    offset += num;
-                    num2 -= num;
+                    offset += bytesRead;
+                    remaining -= bytesRead;
                     
-                    _searchStatus.ProgressNumBytesSearched(searchInfo.Type, num);
+                    _searchStatus.ProgressNumBytesSearched(searchInfo.Type, bytesRead);
                     try
                     {
-                        SearchIt(searchInformation.Stream, array, file, searchInformation, huntStatuses, startOffset, length);
+                        SearchIt(searchInformation.Stream, buffer, file, searchInformation, huntStatuses, startOffset, length);
                     }
                     catch (Exception exception)
                     {
