@@ -80,16 +80,16 @@ namespace Zaldaro.Engine.Common.Search.Artifacts
             // Tracks sources already written so a source listed twice on the hit adds its text
             // only once.
             var writtenSources = new HashSet<ISearchableSource>();
-            var builder2 = new StringBuilder();
+            var sourcesBuilder = new StringBuilder();
             foreach (var source in hit.GetSources().Where(x => !writtenSources.Contains(x.Source)))
             {
-                builder2.Append(source.Source.ParentSourceValue);
-                builder2.Append(source.Source.Value);
+                sourcesBuilder.Append(source.Source.ParentSourceValue);
+                sourcesBuilder.Append(source.Source.Value);
 
                 writtenSources.Add(source.Source);
             }
 
-            var otherSources = builder2.ToString();
+            var otherSources = sourcesBuilder.ToString();
 
             foreach (var fragmentDescriptor in dedupeColumns)
             {
