@@ -113,7 +113,7 @@ namespace Zaldaro.Engine.Common.Search.Acquisition
                 {
                     foreach (var outputImage in result.OutputImages)
                     {
-                        var newSearchDefinitions1 = _imageSearchDefinitionFactory.CreateSearchDefinitions(outputImage,
+                        var outputImageSearchDefinitions = _imageSearchDefinitionFactory.CreateSearchDefinitions(outputImage,
                             tempFolderPath,
                             acquireDefinition.Platform,
                             acquireDefinition.SearchLevel,
@@ -123,7 +123,7 @@ namespace Zaldaro.Engine.Common.Search.Acquisition
                                 "\\"
                             },
                             Guid.NewGuid());
-                        newSearchDefinitionsforImage.AddRange(newSearchDefinitions1);
+                        newSearchDefinitionsforImage.AddRange(outputImageSearchDefinitions);
                     }
                 }
                 catch (Exception ex)
