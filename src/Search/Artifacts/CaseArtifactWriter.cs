@@ -635,16 +635,14 @@ namespace Zaldaro.Engine.Common.Search.Artifacts
                         Zaldaro.Logging.Logger.Warn(ex.Message, ex);
                     }
 
-                    var scanArtifactHitTypeId = foundScanArtifactHitTypeId;
-
-                    if (scanArtifactHitTypeId == ScanArtifactHitTypeId.Empty || engineHit.AnalyzerHits == null)
+                    if (foundScanArtifactHitTypeId == ScanArtifactHitTypeId.Empty || engineHit.AnalyzerHits == null)
                     {
                         continue;
                     }
 
                     foreach (var analyzerHit in engineHit.AnalyzerHits)
                     {
-                        analyzerHit.SetArtifactId(new ArtifactIdFragment(scanArtifactHitTypeId));
+                        analyzerHit.SetArtifactId(new ArtifactIdFragment(foundScanArtifactHitTypeId));
                         lock (engineHit.Artifact)
                         {
                             hasRelatedHits = analyzerHit != engineHit.AnalyzerHits.Last();
