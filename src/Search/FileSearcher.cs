@@ -344,16 +344,16 @@ namespace Zaldaro.Engine.Common.Search
                 // for example a Zip file with an error, so handle it here too. 
 
             }
-            catch (ZipException ze1)
+            catch (ZipException zipException)
             {
                 // Ionic doesn't have a programatic way of determining if these errors occur, so
                 // I'm left with checking the message...  
 
-                if (ze1.Message.Contains("uses an unsupported compression method"))
+                if (zipException.Message.Contains("uses an unsupported compression method"))
                 {
                     // Reported as missing data through the event rather than thrown, so the search
                     // goes on past the archive.
-                    var args = new SearchProblemEventArgs(searchInfo.Scan.ScanId, searchInfo.EvidenceNumber, file.Path, null, ErrorGroupRegistry.MissingData, ErrorReasonRegistry.GenericFailure, ze1, "Deflate64 - Unsupported compression method");
+                    var args = new SearchProblemEventArgs(searchInfo.Scan.ScanId, searchInfo.EvidenceNumber, file.Path, null, ErrorGroupRegistry.MissingData, ErrorReasonRegistry.GenericFailure, zipException, "Deflate64 - Unsupported compression method");
                     SearchProblemEncountered?.Invoke(this, args);
                     return Optional.None<SparseStream>();
                 }
