@@ -116,7 +116,7 @@ namespace Zaldaro.Engine.Common.Search.Profiling.Performance
 
                 if (!_topLevelMetrics.CustomWork.ContainsKey(category))
                 {
-                    _topLevelMetrics.CustomWork[category] = (IDictionary<string, long>)new Dictionary<string, long>(1);
+                    _topLevelMetrics.CustomWork[category] = new Dictionary<string, long>(1);
                 }
 
                 if (!_topLevelMetrics.CustomWork[category].ContainsKey(name))
