@@ -18,8 +18,7 @@ namespace Zaldaro.Engine.Common.Search
             }
             byte[] bytes = encoding.GetBytes(name);
             var stringBuilder = new StringBuilder();
-            byte[] array = bytes;
-            foreach (byte b in array)
+            foreach (byte b in bytes)
             {
                 // UTF-16 zero bytes are dropped. For example, a single space (bytes 20 00) becomes
                 // "<0x20>".
