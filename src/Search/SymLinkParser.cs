@@ -8,8 +8,7 @@ namespace Zaldaro.Engine.Common.Search
         public string ParseSymkLink(string path)
         {
             // Native reparse-point lookup on the given path.
-            var target = kernel32.GetReparsePointTarget(path);
-            return target;            
+            return kernel32.GetReparsePointTarget(path);
         }
     }
 }

@@ -71,8 +71,7 @@ namespace Zaldaro.Engine.Common.Search.Profiling
         {
             // Unlike the other members this builds a real term, so keyword setup still yields
             // usable terms; encodings are ignored.
-            var keywordSearchTerm = new KeywordSearchTermFactory().Create(term, termType, list);
-            return keywordSearchTerm;
+            return new KeywordSearchTermFactory().Create(term, termType, list);
         }
 
         public void WriteHit(IArtifact artifact, IWriteHitEventArgs writeHitEventArgs)

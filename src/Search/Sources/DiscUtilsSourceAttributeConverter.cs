@@ -118,8 +118,7 @@ namespace Zaldaro.Engine.Common.Search.Sources
                 valueAsString = discUtilsAttribute.Value.ToString();
             }
 
-            var categorizedAttributeType = new CategorizedSourceAttributeType(convertedType, CaseSourceAttributeCategories.None, valueAsString);
-            return categorizedAttributeType;
+            return new CategorizedSourceAttributeType(convertedType, CaseSourceAttributeCategories.None, valueAsString);
         }
 
         private static ICategorizedSourceAttributeType BuildExtendedAttributeCaseAttribute(ISourceAttribute<DataStream> extendedAttributeAttribute)

@@ -18,8 +18,7 @@ namespace Zaldaro.Engine.Common.Search.Artifacts.HitActions
         public Task OnHitAsync(IArtifactMetadata artifact, IScanArtifactHit storedHit, IEnumerable<ICategorizedHitFragment> hitFragments, CancellationToken cancellationToken)
         {
             // A completed task means callers awaiting it never block.
-            var cachedResult = Task.FromResult(0);
-            return cachedResult;
+            return Task.FromResult(0);
         }
 
         public void Dispose()
