@@ -64,10 +64,10 @@ namespace Zaldaro.Engine.Common.Search
 
 				// A short read leaves the trailing bytes zero, so the decoded string cannot match
 				// and the file is treated as not a database.
-				int bytesum = stream.Read(bytes, 0, 15);
-				var Mydata = Encoding.Default.GetString(bytes);
+				int bytesRead = stream.Read(bytes, 0, 15);
+				var header = Encoding.Default.GetString(bytes);
 
-				return Mydata.Equals("SQLite format 3", StringComparison.Ordinal);
+				return header.Equals("SQLite format 3", StringComparison.Ordinal);
 
 			}
 		}
