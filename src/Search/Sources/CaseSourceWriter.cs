@@ -131,23 +131,23 @@ namespace Zaldaro.Engine.Common.Search.Sources
                 // image share a single evidence record.
                 if (!searchInfo.ScanInformation.ExploredSourceEvidences.Contains(rootSourcePath))
                 {
-                    var sourceEvidece = _managerProvider.Source.GetEvidenceBySource(rootSource).FirstOrDefault();
+                    var sourceEvidence = _managerProvider.Source.GetEvidenceBySource(rootSource).FirstOrDefault();
 
                     // An existing evidence record is reused only when its id matches the search
                     // definition. Otherwise a new record is created and added to the case info.
-                    if (sourceEvidece == null || searchDef.SourceEvidenceId != sourceEvidece.SourceEvidenceId)
+                    if (sourceEvidence == null || searchDef.SourceEvidenceId != sourceEvidence.SourceEvidenceId)
                     {
-                        sourceEvidece = _managerProvider.Source.CreateSourceEvidence(rootSource,
-                                                                                     searchInfo.EvidenceNumber,
-                                                                                     rootSource.Value,
-                                                                                     searchDef.SearchingMode,
-                                                                                     _scan,
-                                                                                     searchDef.SourceEvidenceId);
+                        sourceEvidence = _managerProvider.Source.CreateSourceEvidence(rootSource,
+                                                                                      searchInfo.EvidenceNumber,
+                                                                                      rootSource.Value,
+                                                                                      searchDef.SearchingMode,
+                                                                                      _scan,
+                                                                                      searchDef.SourceEvidenceId);
 
-                        _managerProvider.Source.AddToCaseInfo(_caseInfo, sourceEvidece);
+                        _managerProvider.Source.AddToCaseInfo(_caseInfo, sourceEvidence);
                     }
 
-                    searchInfo.ScanInformation.ExploredSourceEvidences.AddSourceEvidence(rootSourcePath, sourceEvidece);
+                    searchInfo.ScanInformation.ExploredSourceEvidences.AddSourceEvidence(rootSourcePath, sourceEvidence);
                 }
             }
 
