@@ -97,10 +97,10 @@ namespace Zaldaro.Engine.Common.Search.Sources
         /// </summary>
         private ISource GetClosestExistingParentFromPath(ISource ancestor, ISearchInformation searchInfo, string path)
         {
-            var add = PathHelper.SplitPath(path);
+            var pathParts = PathHelper.SplitPath(path);
             var source = ancestor;
             var key = searchInfo.FileFolderSourcePrefix;
-            foreach (var part in add)
+            foreach (var part in pathParts)
             {
                 key = PathHelper.CombinePaths(key, part);
                 var nextGen = _managerProvider
