@@ -51,8 +51,8 @@ namespace Zaldaro.Engine.Common.Search
             {
                 // Definitions that share a controller are acquired in one Acquire call, and their
                 // evidence numbers are joined with ", ".
-                var groupBy = _imagingDefinitions.Values.GroupBy(def => def.Controller);
-                foreach (var group in groupBy)
+                var definitionsByController = _imagingDefinitions.Values.GroupBy(def => def.Controller);
+                foreach (var group in definitionsByController)
                 {
                     var controller = group.Key;
                     var evidenceNumber = CreateEvidenceNumber(@group);
