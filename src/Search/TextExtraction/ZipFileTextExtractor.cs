@@ -49,7 +49,7 @@ namespace Zaldaro.Engine.Common.Search.TextExtraction
                 // unpacked under the temporary folder, which is removed when this method returns.
                 using (var zip = _zipFileSystemFactory.Create(() => stream, zipTempPath, false))
                 {
-                    var resp = new System.Text.StringBuilder();
+                    var contents = new System.Text.StringBuilder();
                     foreach (string item in zip.GetFiles(string.Empty))
                     {
                         string mime = MimeTypeMap.GetMimeType(PathHelper.GetExtension(item));
@@ -60,12 +60,12 @@ namespace Zaldaro.Engine.Common.Search.TextExtraction
                             using (SparseStream itemStream = zip.GetFileContentProvider(item).GetStream())
                             {
                                 // A null result, such as a failed document parse, appends nothing.
-                                resp.Append(contentExtractor.ParseFileContents(itemStream, mime));
+                                contents.Append(contentExtractor.ParseFileContents(itemStream, mime));
                             }
                         }
                     }
 
-                    return resp.ToString();
+                    return contents.ToString();
                 }
             }
         }
