@@ -180,18 +180,14 @@ namespace Zaldaro.Engine.Common.Search.Sources
             Contract.Require(entry.Exists(), $"Can not create source for non-existing entry {entry}.");
 
             var sourceType = entry is IDirectory ? SourceType.ChildFolder : SourceType.File;
-            var source = CreateSourceForEntry(searchInfo, entry, sourceType);
-
-            return source;
+            return CreateSourceForEntry(searchInfo, entry, sourceType);
         }
 
         public ISource CreateSourceForImage(ISearchInformation searchInfo, IFile path)
         {
             Contract.Require(path.Exists(), $"Can not create Image source for non-existing entry {path}.");
 
-            var source = CreateSourceForEntry(searchInfo, path, SourceType.Image);
-
-            return source;
+            return CreateSourceForEntry(searchInfo, path, SourceType.Image);
         }
 
         /// <summary>
@@ -414,11 +410,9 @@ namespace Zaldaro.Engine.Common.Search.Sources
         /// </summary>
         private ISource CreateSourceIfPhysicalOrImage(IExploredSourceCollection<ISource> exploredSources, IRootSourceLocationInfo locationInfo, SourceType sourceType, ISource source)
         {
-            var returnSource = sourceType.Equals(SourceType.Image) || sourceType.Equals(SourceType.Physical)
+            return sourceType.Equals(SourceType.Image) || sourceType.Equals(SourceType.Physical)
                             ? _locationToSourceConverter.CreateSourceForLocation(source, exploredSources, locationInfo).Else(source)
                             : source;
-
-            return returnSource;
         }
 
         /// <summary>

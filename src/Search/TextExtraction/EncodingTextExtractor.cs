@@ -46,9 +46,7 @@ namespace Zaldaro.Engine.Common.Search.TextExtraction
             // afterwards.
             using (var sr = new StreamReader(stream, _encoding))
             {
-                string text = sr.ReadToEnd();
-
-                return text;
+                return sr.ReadToEnd();
             }
         }
     }
