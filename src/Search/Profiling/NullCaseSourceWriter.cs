@@ -50,9 +50,9 @@ namespace Zaldaro.Engine.Common.Search.Profiling
             return new LegacySource(this._typeIdFactory, searchInfo, entry?.Path, searchInfo.EvidenceNumber, SourceType.UnInitialized);
         }
 
-        public ISource CreateSourceForImage(ISearchInformation searchInfo, IFile path)
+        public ISource CreateSourceForImage(ISearchInformation searchInfo, IFile imageFile)
         {
-            return new LegacySource(this._typeIdFactory, searchInfo, path?.Path, searchInfo.EvidenceNumber, SourceType.UnInitialized);
+            return new LegacySource(this._typeIdFactory, searchInfo, imageFile?.Path, searchInfo.EvidenceNumber, SourceType.UnInitialized);
         }
 
         public ISource CreateSource(ISource parent, SourceType sourceType, string value)

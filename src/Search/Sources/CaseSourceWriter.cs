@@ -183,11 +183,11 @@ namespace Zaldaro.Engine.Common.Search.Sources
             return CreateSourceForEntry(searchInfo, entry, sourceType);
         }
 
-        public ISource CreateSourceForImage(ISearchInformation searchInfo, IFile path)
+        public ISource CreateSourceForImage(ISearchInformation searchInfo, IFile imageFile)
         {
-            Contract.Require(path.Exists(), $"Can not create Image source for non-existing entry {path}.");
+            Contract.Require(imageFile.Exists(), $"Can not create Image source for non-existing entry {imageFile}.");
 
-            return CreateSourceForEntry(searchInfo, path, SourceType.Image);
+            return CreateSourceForEntry(searchInfo, imageFile, SourceType.Image);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Zaldaro.Engine.Common.Search.Sources
         /// Takes an IFile, not a string path, so it is distinct from the string overload on the
         /// legacy writer interface.
         /// </summary>
-        ISource CreateSourceForImage(ISearchInformation searchInfo, IFile path);
+        ISource CreateSourceForImage(ISearchInformation searchInfo, IFile imageFile);
 
         /// <summary>
         /// Helper method to create source info object
