@@ -117,12 +117,12 @@ namespace Zaldaro.Engine.Common.Search
 					//write to TXT
 					using (var writer = new StreamWriter(Path.Combine(outputDir, "SchemaInfo.txt"), true))
 					{
-						using (var wr = new JsonTextWriter(writer))
+						using (var jsonWriter = new JsonTextWriter(writer))
 						{
-							wr.Formatting = Newtonsoft.Json.Formatting.Indented;
+							jsonWriter.Formatting = Newtonsoft.Json.Formatting.Indented;
 
 							var serializer = new JsonSerializer();
-							serializer.Serialize(wr, importantTableColumns);
+							serializer.Serialize(jsonWriter, importantTableColumns);
 							// A comma after each JSON object lets successive dumps in the file be
 							// separated when they are later concatenated.
 							writer.WriteLine(",");
@@ -178,12 +178,12 @@ namespace Zaldaro.Engine.Common.Search
 				StreamHelper.PumpStreams(inputStream, outputStream);
 		}
 
-		private static Dictionary<string, string> GetColumnsForTable(SQLiteConnection rdb, string tableName)
+		private static Dictionary<string, string> GetColumnsForTable(SQLiteConnection connection, string tableName)
 		{
 			string getColumnInfo = "pragma table_info('" + tableName?.Replace("'", "''") + "')";
 			Dictionary<string, string> colInfoDict = new Dictionary<string, string>();
 
-			using (var commandGetColumnInfo = new SQLiteCommand(getColumnInfo, rdb))
+			using (var commandGetColumnInfo = new SQLiteCommand(getColumnInfo, connection))
 			{
 				try
 				{
@@ -203,13 +203,13 @@ namespace Zaldaro.Engine.Common.Search
 			return colInfoDict;
 		}
 
-		private static string GetDbVersion(SQLiteConnection rdb, IFile parseFile)
+		private static string GetDbVersion(SQLiteConnection connection, IFile parseFile)
 		{
 
-			const string guery = "pragma USER_VERSION";
+			const string query = "pragma USER_VERSION";
 			string dbVersion = string.Empty;
 
-			using (var commandDbVersion = new SQLiteCommand(guery, rdb))
+			using (var commandDbVersion = new SQLiteCommand(query, connection))
 			{
 				try
 				{
