@@ -131,23 +131,23 @@ namespace Zaldaro.Engine.Common.Search.Sources
                 // image share a single evidence record.
                 if (!searchInfo.ScanInformation.ExploredSourceEvidences.Contains(rootSourcePath))
                 {
-                    var sourceEvidece = _managerProvider.Source.GetEvidenceBySource(rootSource).FirstOrDefault();
+                    var sourceEvidence = _managerProvider.Source.GetEvidenceBySource(rootSource).FirstOrDefault();
 
                     // An existing evidence record is reused only when its id matches the search
                     // definition. Otherwise a new record is created and added to the case info.
-                    if (sourceEvidece == null || searchDef.SourceEvidenceId != sourceEvidece.SourceEvidenceId)
+                    if (sourceEvidence == null || searchDef.SourceEvidenceId != sourceEvidence.SourceEvidenceId)
                     {
-                        sourceEvidece = _managerProvider.Source.CreateSourceEvidence(rootSource,
-                                                                                     searchInfo.EvidenceNumber,
-                                                                                     rootSource.Value,
-                                                                                     searchDef.SearchingMode,
-                                                                                     _scan,
-                                                                                     searchDef.SourceEvidenceId);
+                        sourceEvidence = _managerProvider.Source.CreateSourceEvidence(rootSource,
+                                                                                      searchInfo.EvidenceNumber,
+                                                                                      rootSource.Value,
+                                                                                      searchDef.SearchingMode,
+                                                                                      _scan,
+                                                                                      searchDef.SourceEvidenceId);
 
-                        _managerProvider.Source.AddToCaseInfo(_caseInfo, sourceEvidece);
+                        _managerProvider.Source.AddToCaseInfo(_caseInfo, sourceEvidence);
                     }
 
-                    searchInfo.ScanInformation.ExploredSourceEvidences.AddSourceEvidence(rootSourcePath, sourceEvidece);
+                    searchInfo.ScanInformation.ExploredSourceEvidences.AddSourceEvidence(rootSourcePath, sourceEvidence);
                 }
             }
 
@@ -180,18 +180,14 @@ namespace Zaldaro.Engine.Common.Search.Sources
             Contract.Require(entry.Exists(), $"Can not create source for non-existing entry {entry}.");
 
             var sourceType = entry is IDirectory ? SourceType.ChildFolder : SourceType.File;
-            var source = CreateSourceForEntry(searchInfo, entry, sourceType);
-
-            return source;
+            return CreateSourceForEntry(searchInfo, entry, sourceType);
         }
 
-        public ISource CreateSourceForImage(ISearchInformation searchInfo, IFile path)
+        public ISource CreateSourceForImage(ISearchInformation searchInfo, IFile imageFile)
         {
-            Contract.Require(path.Exists(), $"Can not create Image source for non-existing entry {path}.");
+            Contract.Require(imageFile.Exists(), $"Can not create Image source for non-existing entry {imageFile}.");
 
-            var source = CreateSourceForEntry(searchInfo, path, SourceType.Image);
-
-            return source;
+            return CreateSourceForEntry(searchInfo, imageFile, SourceType.Image);
         }
 
         /// <summary>
@@ -414,11 +410,9 @@ namespace Zaldaro.Engine.Common.Search.Sources
         /// </summary>
         private ISource CreateSourceIfPhysicalOrImage(IExploredSourceCollection<ISource> exploredSources, IRootSourceLocationInfo locationInfo, SourceType sourceType, ISource source)
         {
-            var returnSource = sourceType.Equals(SourceType.Image) || sourceType.Equals(SourceType.Physical)
+            return sourceType.Equals(SourceType.Image) || sourceType.Equals(SourceType.Physical)
                             ? _locationToSourceConverter.CreateSourceForLocation(source, exploredSources, locationInfo).Else(source)
                             : source;
-
-            return returnSource;
         }
 
         /// <summary>
