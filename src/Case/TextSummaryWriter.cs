@@ -675,9 +675,9 @@ namespace Zaldaro.Engine.Common.Case
                     summaryBuilder.AppendLine($"Total Files Passed: {totalPassed}");
                     summaryBuilder.AppendLine($"Total Files Failed: {totalFailed}");
                     summaryBuilder.AppendLine($"Failed Files:");
-                    foreach (var image1 in failedImageResults)
+                    foreach (var failedFileName in failedImageResults)
                     {
-                        summaryBuilder.AppendLine(image1);
+                        summaryBuilder.AppendLine(failedFileName);
                     }
 
                     // The overall outcome comes from the image's own verified flag, not from the

@@ -313,9 +313,9 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                                         // skipped. They do not fail the image.
                                         if (containerVolume.ReasonNotSearchable != null)
                                         {
-                                            string info2 = @"Unsearchable volume detected, '" + containerVolume.FriendlyName + "' will not be added to search: " + containerVolume.ReasonNotSearchable.Value;
-                                            CliLogger.Instance.Info(info2);
-                                            Logger.Info(info2);
+                                            string unsearchableVolumeMessage = @"Unsearchable volume detected, '" + containerVolume.FriendlyName + "' will not be added to search: " + containerVolume.ReasonNotSearchable.Value;
+                                            CliLogger.Instance.Info(unsearchableVolumeMessage);
+                                            Logger.Info(unsearchableVolumeMessage);
                                             continue;
                                         }
 
