@@ -595,9 +595,9 @@ namespace Zaldaro.Engine.Common.Case
 
                 foreach (String item in searchList.Distinct())
                 {
-                    XmlElement test = summaryDoc.CreateElement("SearchItem");
-                    test.InnerText = item;
-                    search.AppendChild(test);
+                    XmlElement searchItemElement = summaryDoc.CreateElement("SearchItem");
+                    searchItemElement.InnerText = item;
+                    search.AppendChild(searchItemElement);
                 }
                 searchItems.AppendChild(search);
             }
