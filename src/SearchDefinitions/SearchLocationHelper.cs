@@ -240,7 +240,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                 {
                     string? newVolId = volumeId == null ? null : volumeId.Replace("PhysicalDrive" + physicalDeviceId.ToString(), "PhysicalDrive" + drv.DeviceId.ToString());
                     //Setting loc to the current loc allows function to quit after first found device.  This should occur.
-                    loc = GetVolumeLocationInfo(diskModel, drv.DeviceId, (string)newVolId, false); //Don't use recursion
+                    loc = GetVolumeLocationInfo(diskModel, drv.DeviceId, newVolId, false); //Don't use recursion
                     if (loc != null)
                         break;
                 }
