@@ -145,8 +145,7 @@ namespace Zaldaro.Engine.Common.Atlas
                 RegisterTemplates(handlebars);
 
                 var template = handlebars.Compile(source);
-                var html = template(data);
-                return html;
+                return template(data);
             }
             catch (Exception ex)
             {
@@ -432,8 +431,7 @@ namespace Zaldaro.Engine.Common.Atlas
                 return string.Empty;
             }
             using var reader = new StreamReader(stream);
-            var s = reader.ReadToEnd();
-            return s;
+            return reader.ReadToEnd();
         }
 
         private string FormatDatetime(DateTime datetime, string format = DateFormat, bool convertFromUtc = false)

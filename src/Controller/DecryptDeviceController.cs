@@ -209,9 +209,7 @@ namespace Zaldaro.Engine.Common.Controller
             var plugin = GetEncryptionPlugin(encryptionType);
             var decryptionContext = encryptedSearchDefinition.DecryptionContext;
             var decrypter = plugin.CreateDecrypter(decryptionContext, decryptionSettings);
-            var results = await decrypter.Decrypt(encryptedItem, cancellationToken);
-
-            return results;
+            return await decrypter.Decrypt(encryptedItem, cancellationToken);
         }
 
         private IEncryptionPlugin GetEncryptionPlugin(IEncryptionTypeInfo encryptionType)

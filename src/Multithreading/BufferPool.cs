@@ -70,8 +70,7 @@ namespace Zaldaro.Engine.Common.Multithreading
             {
                 if(_pool.Count > 0)
                 {
-                    var temp = _pool.Dequeue();
-                    return temp;
+                    return _pool.Dequeue();
                 }
                 else
                 {

@@ -10,16 +10,14 @@ namespace Zaldaro.Engine.Common.Multithreading
         {
             // Invariant culture gives the same number and date formatting on every worker,
             // whatever the host locale.
-            var thread = new Thread(() => work()) { Name = name, CurrentCulture = CultureInfo.InvariantCulture };
-            return thread;
+            return new Thread(() => work()) { Name = name, CurrentCulture = CultureInfo.InvariantCulture };
         }
 
         public IThreadWrapper CreateThreadWrapper(Action work, string name)
         {
             // Same setup as CreateThread, returned behind IThreadWrapper.
             var thread = new Thread(() => work()) { Name = name, CurrentCulture = CultureInfo.InvariantCulture };
-            var wrapper = new ThreadWrapper(thread);
-            return wrapper;
+            return new ThreadWrapper(thread);
         }
     }
 }

@@ -330,8 +330,7 @@ namespace Zaldaro.Engine.Common.PostProcessing
             return await GetJobAttributesByJobType(new CPSAnalysisJobKey().Id, (manager, job) =>
             {
                 var serializedJobParams = manager.JobStatusManager.GetJobAttribute(job.JobId, CPSTagsConfig);
-                var value = serializedJobParams.Value;
-                return value;
+                return serializedJobParams.Value;
             }, searchDefinitionId);
         }
 

@@ -64,8 +64,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
             {
                 // Returns the stored list in saved order, or an empty sequence when the scan has
                 // no attribute.
-                var definitions = JsonConvert.DeserializeObject<List<SearchDefinition>>(searchDefinitionScanAttribute.Value, _serializationSettings);
-                return definitions;
+                return JsonConvert.DeserializeObject<List<SearchDefinition>>(searchDefinitionScanAttribute.Value, _serializationSettings);
             }
             return Enumerable.Empty<ISearchDefinition>();
         }

@@ -62,8 +62,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                 Logger.Error("Unable to find device.", null);
                 return null;
             }
-            var returnDevice = _deviceComponentMutator.MutateComponents(device, components);
-            return returnDevice;
+            return _deviceComponentMutator.MutateComponents(device, components);
         }
 
         private static string GetRoot(string filePath)
@@ -114,9 +113,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
             {
                 return filePath;
             }
-            var path = System.IO.Path.Combine(System.Environment.CurrentDirectory, filePath);
-
-            return path;
+            return System.IO.Path.Combine(System.Environment.CurrentDirectory, filePath);
         }
     }
 }

@@ -151,9 +151,7 @@ namespace Zaldaro.Engine.Common.UserConfig
                 return null;
             }
 
-            var profile = new ArtifactProfile(profileName, _versionHelper, version, isDefault, containingSelection);
-
-            return profile;
+            return new ArtifactProfile(profileName, _versionHelper, version, isDefault, containingSelection);
         }
 
         /// <summary>

@@ -145,8 +145,7 @@ namespace Zaldaro.Engine.Common.Utilities
             // them), so the result may hold duplicates.
             var logFileExtensions = new[] { "log*txt*", "*.log*", "*.meta" };
 
-            var results = logFileExtensions.SelectMany(ext => Directory.GetFiles(folder, ext)).ToArray();
-            return results;
+            return logFileExtensions.SelectMany(ext => Directory.GetFiles(folder, ext)).ToArray();
         }
 
         /// <summary>

@@ -50,8 +50,7 @@ namespace Zaldaro.Engine.Common.Utilities
                                                     // Once the letter matches, the method returns even
                                                     // when drives has no entry with that name, so the
                                                     // result is null and later disks are not searched.
-                                                    var physicalDrive = drives.FirstOrDefault(x => x.Name.Equals(physicalDriveName, System.StringComparison.OrdinalIgnoreCase));
-                                                    return physicalDrive;
+                                                    return drives.FirstOrDefault(x => x.Name.Equals(physicalDriveName, System.StringComparison.OrdinalIgnoreCase));
                                                 }
                                             }
                                         }

@@ -102,14 +102,12 @@ namespace Zaldaro.Engine.Common.SearchDefinitions.JsonConverters
 
         private ILocationInfo CreateIosBackupLocationInfo(JToken jtoken, JsonSerializer serializer)
         {
-            var iosBackup = jtoken.ToObject<IosBackupLocationInfo>(serializer);
-            return iosBackup;
+            return jtoken.ToObject<IosBackupLocationInfo>(serializer);
         }
 
         private ILocationInfo CreateLegacyLocationInfo(JToken jtoken, JsonSerializer serializer)
         {
-            var locationInfo = jtoken.ToObject<LocationInfo>(serializer);
-            return locationInfo;
+            return jtoken.ToObject<LocationInfo>(serializer);
         }
 
         private bool TryGetValueFromJObject<T>(JObject jo, string key, out T value)

@@ -31,9 +31,8 @@ namespace Zaldaro.Engine.Common.SearchDefinitions.JsonConverters
         {
             // Always deserializes as ScanDefinition; the as-cast gives null rather than throwing
             // if the result is not one, and the JSON text "null" also yields null.
-            ScanDefinition result = (JsonConvert.DeserializeObject(serializedScanDefinition, typeof(ScanDefinition),
-                _settings) as ScanDefinition);
-            return result;
+            return JsonConvert.DeserializeObject(serializedScanDefinition, typeof(ScanDefinition),
+                _settings) as ScanDefinition;
         }
     }
 }

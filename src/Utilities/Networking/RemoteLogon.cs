@@ -142,8 +142,7 @@ namespace Zaldaro.Engine.Common.Utilities.Networking
             resource.LocalName = null; //This is an IPC connection so we don't care about local name.
             resource.RemoteName = serverName;
 
-            var result = WNetAddConnection2(ref resource, password, username, flags);
-            return result;
+            return WNetAddConnection2(ref resource, password, username, flags);
         }
         #endregion
     }
