@@ -165,7 +165,7 @@ namespace Zaldaro.Engine.Common.Atlas
         {
             // The order of this array sets the order of the sections in the rendered exam. Each
             // entry's "name" is a registered template key.
-            var data = new
+            return new
             {
                 subject = atlasItem.Title.ToUpperInvariant(),
                 titles = new[]
@@ -176,12 +176,11 @@ namespace Zaldaro.Engine.Common.Atlas
                     BuildArtifacts()
                 }
             };
-            return data;
         }
 
         private object BuildAxiomInfo(DateTime generationTime)
         {
-            var data = new
+            return new
             {
                 name = AxiomInfoTemplate,
                 headerLabel = "AXIOM INFORMATION",
@@ -203,13 +202,11 @@ namespace Zaldaro.Engine.Common.Atlas
                     CreatePair(PropertyKeys.RuntimeVersion, Environment.Version)
                 }
             };
-            
-            return data;
         }
 
         private object BuildSearchResults()
         {
-            var data = new
+            return new
             {
                 name = SearchResultsTemplate,
 
@@ -236,7 +233,6 @@ namespace Zaldaro.Engine.Common.Atlas
                     _caseSummary.Exceptions.Select(x => x.ToString()).ToArray() : new[] { None },
                 
             };
-            return data;
         }
 
         private KeyValuePair<string, object>[] GetVerification()
@@ -294,13 +290,12 @@ namespace Zaldaro.Engine.Common.Atlas
                 })
                 .OrderBy(x => x.name);
 
-            var data = new
+            return new
             {
                 name = ArtifactsTemplate,
                 totalResults = results.Sum(x => x.Count).ToString("N0"),
                 categories = groupResults
             };
-            return data;
         }
 
         private object BuildScanSummaryTemplate()
@@ -357,12 +352,11 @@ namespace Zaldaro.Engine.Common.Atlas
                 .WithValue(f =>
                     dataTuples.Add(CreatePair(PropertyKeys.DateRangeFilter, f)));
 
-            var data = new
+            return new
             {
                 name = ScanSummaryTemplate,
                 values = dataTuples.ToArray()
             };
-            return data;
         }
 
         private void RegisterPartials(IHandlebars handlebars)

@@ -65,7 +65,7 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
             // passed straight on to the imaging option filter.
             var device = _fileFolderSearchDefinitionFactoryHelper.GetFileFolderDevice(filePaths);
 
-            var definition = _acquireImagingSearchDefinitionFactory.Create(
+            return _acquireImagingSearchDefinitionFactory.Create(
                 device,
                 System.IO.Path.Combine(caseInfo.AcquireImagePath, caseInfo.AcquireImageFolder),
                 caseInfo.Notes,
@@ -74,8 +74,6 @@ namespace Zaldaro.Engine.Common.SearchDefinitions
                 _imageTypeFilter.FilterImagerOptions(device).First(x => x.DeviceImagerInfo.ShortName == "F&F"),
                 SearchLevel.UserSelected,
                 ((IRootSourceLocationInfo)locationInfo).Platform);
-
-            return definition;
         }
     }
 }

@@ -49,10 +49,9 @@ namespace Zaldaro.Engine.Common.SearchDefinitions.JsonConverters
             try
             {
                 var jo = JToken.ReadFrom(reader);
-                var fileHashListOptions = new FileHashListOptions(jo["FileSkippingEnabled"].Value<bool>(), _hashLookup, 
+                return new FileHashListOptions(jo["FileSkippingEnabled"].Value<bool>(), _hashLookup, 
                     jo["MaximumFileSizeToHashMb"].Value<long>(), (FileHashType)jo["SelectedFileHashType"].Value<int>(), 
                     jo["FileHashingEnabled"].Value<bool>());
-                return fileHashListOptions;
             }
             catch (Exception)
             {
