@@ -222,8 +222,7 @@ namespace Zaldaro.Engine.Common.Case
                 AppendHeading(summaryBuilder, "Privileged content exclusion counts:", '=');
                 foreach(var (keyword, count) in summary.PrivilegedContentKeywordMatchCounter){
                     var taggableKeyword = keyword as ITaggableKeyword;
-                    var indivisualCount = count;
-                    summaryBuilder.AppendLine($"{taggableKeyword.Value}: {indivisualCount}");
+                    summaryBuilder.AppendLine($"{taggableKeyword.Value}: {count}");
                 }
             }
             
