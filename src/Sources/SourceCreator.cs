@@ -31,11 +31,11 @@ namespace Zaldaro.Engine.Common.Sources
             Contract.RequireNotNull(accessibilityWriter, nameof(accessibilityWriter));
             Contract.RequireNotNull(sourceAttributeConverter, nameof(sourceAttributeConverter));
 
-            var fileFc = new FileInfoWriter(managerProvider, accessibilityWriter, sourceAttributeConverter);
-            var fileCreator = new FileSpecificSourceCreator(managerProvider, sourcePathProvider, sourceHashCreator, sourceSanitizer, fileFc);
+            var fileInfoWriter = new FileInfoWriter(managerProvider, accessibilityWriter, sourceAttributeConverter);
+            var fileCreator = new FileSpecificSourceCreator(managerProvider, sourcePathProvider, sourceHashCreator, sourceSanitizer, fileInfoWriter);
 
-            var dirFc = new DirectoryInfoWriter(managerProvider, accessibilityWriter, sourceAttributeConverter);
-            var dirCreator = new DirectorySpecificSourceCreator(managerProvider, sourcePathProvider, sourceSanitizer, dirFc);
+            var dirInfoWriter = new DirectoryInfoWriter(managerProvider, accessibilityWriter, sourceAttributeConverter);
+            var dirCreator = new DirectorySpecificSourceCreator(managerProvider, sourcePathProvider, sourceSanitizer, dirInfoWriter);
 
             // The mapping is built once and never changed. Types such as Folder have no entry and
             // are rejected in CreateSource.

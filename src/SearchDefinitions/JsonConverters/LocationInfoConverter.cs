@@ -82,9 +82,9 @@ namespace Zaldaro.Engine.Common.SearchDefinitions.JsonConverters
                     return null;
                 }
                 
-                var intPlatform = (Platform)platform;
+                var locationPlatform = (Platform)platform;
 
-                if (intPlatform == Platform.IOSBackup)
+                if (locationPlatform == Platform.IOSBackup)
                 {
                     return CreateIosBackupLocationInfo(jo, serializer);
                 }
