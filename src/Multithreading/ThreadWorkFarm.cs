@@ -36,7 +36,8 @@ namespace Zaldaro.Engine.Common.Multithreading
         /// </summary>
         private const int THREAD_TIMEOUT = 45;
         /// <summary>
-        /// Milliseconds Stop waits for the timeout monitor to exit before moving on.
+        /// Milliseconds between staggered thread wake-ups, and that Stop waits for the timeout
+        /// monitor to exit before moving on.
         /// </summary>
         private const int THREAD_STAGGER_SIZE = 5000;
         /// <summary>
@@ -116,7 +117,7 @@ namespace Zaldaro.Engine.Common.Multithreading
             }
             // Zero means no throttling, because available memory can never be below zero bytes.
             _ramThrottlingLimit = 0;
-            _threadWaitScheduler = new ThreadWaitScheduler(5000);
+            _threadWaitScheduler = new ThreadWaitScheduler(THREAD_STAGGER_SIZE);
 
             var computerInfo = new ComputerInfo();
 
@@ -292,7 +293,7 @@ namespace Zaldaro.Engine.Common.Multithreading
         /// </summary>
         private void SetThreadTimeout()
         {
-            var actualTimeoutSetting = (double) 45;
+            var actualTimeoutSetting = (double) THREAD_TIMEOUT;
             try
             {
                 var executableLocation = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
