@@ -145,8 +145,7 @@ namespace Zaldaro.Engine.Common.Atlas
                 RegisterTemplates(handlebars);
 
                 var template = handlebars.Compile(source);
-                var html = template(data);
-                return html;
+                return template(data);
             }
             catch (Exception ex)
             {
@@ -166,7 +165,7 @@ namespace Zaldaro.Engine.Common.Atlas
         {
             // The order of this array sets the order of the sections in the rendered exam. Each
             // entry's "name" is a registered template key.
-            var data = new
+            return new
             {
                 subject = atlasItem.Title.ToUpperInvariant(),
                 titles = new[]
@@ -177,12 +176,11 @@ namespace Zaldaro.Engine.Common.Atlas
                     BuildArtifacts()
                 }
             };
-            return data;
         }
 
         private object BuildAxiomInfo(DateTime generationTime)
         {
-            var data = new
+            return new
             {
                 name = AxiomInfoTemplate,
                 headerLabel = "AXIOM INFORMATION",
@@ -204,13 +202,11 @@ namespace Zaldaro.Engine.Common.Atlas
                     CreatePair(PropertyKeys.RuntimeVersion, Environment.Version)
                 }
             };
-            
-            return data;
         }
 
         private object BuildSearchResults()
         {
-            var data = new
+            return new
             {
                 name = SearchResultsTemplate,
 
@@ -237,7 +233,6 @@ namespace Zaldaro.Engine.Common.Atlas
                     _caseSummary.Exceptions.Select(x => x.ToString()).ToArray() : new[] { None },
                 
             };
-            return data;
         }
 
         private KeyValuePair<string, object>[] GetVerification()
@@ -295,13 +290,12 @@ namespace Zaldaro.Engine.Common.Atlas
                 })
                 .OrderBy(x => x.name);
 
-            var data = new
+            return new
             {
                 name = ArtifactsTemplate,
                 totalResults = results.Sum(x => x.Count).ToString("N0"),
                 categories = groupResults
             };
-            return data;
         }
 
         private object BuildScanSummaryTemplate()
@@ -358,12 +352,11 @@ namespace Zaldaro.Engine.Common.Atlas
                 .WithValue(f =>
                     dataTuples.Add(CreatePair(PropertyKeys.DateRangeFilter, f)));
 
-            var data = new
+            return new
             {
                 name = ScanSummaryTemplate,
                 values = dataTuples.ToArray()
             };
-            return data;
         }
 
         private void RegisterPartials(IHandlebars handlebars)
@@ -432,8 +425,7 @@ namespace Zaldaro.Engine.Common.Atlas
                 return string.Empty;
             }
             using var reader = new StreamReader(stream);
-            var s = reader.ReadToEnd();
-            return s;
+            return reader.ReadToEnd();
         }
 
         private string FormatDatetime(DateTime datetime, string format = DateFormat, bool convertFromUtc = false)

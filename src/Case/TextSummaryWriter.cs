@@ -222,8 +222,7 @@ namespace Zaldaro.Engine.Common.Case
                 AppendHeading(summaryBuilder, "Privileged content exclusion counts:", '=');
                 foreach(var (keyword, count) in summary.PrivilegedContentKeywordMatchCounter){
                     var taggableKeyword = keyword as ITaggableKeyword;
-                    var indivisualCount = count;
-                    summaryBuilder.AppendLine($"{taggableKeyword.Value}: {indivisualCount}");
+                    summaryBuilder.AppendLine($"{taggableKeyword.Value}: {count}");
                 }
             }
             
@@ -675,9 +674,9 @@ namespace Zaldaro.Engine.Common.Case
                     summaryBuilder.AppendLine($"Total Files Passed: {totalPassed}");
                     summaryBuilder.AppendLine($"Total Files Failed: {totalFailed}");
                     summaryBuilder.AppendLine($"Failed Files:");
-                    foreach (var image1 in failedImageResults)
+                    foreach (var failedFileName in failedImageResults)
                     {
-                        summaryBuilder.AppendLine(image1);
+                        summaryBuilder.AppendLine(failedFileName);
                     }
 
                     // The overall outcome comes from the image's own verified flag, not from the

@@ -82,9 +82,9 @@ namespace Zaldaro.Engine.Common.SearchDefinitions.JsonConverters
                     return null;
                 }
                 
-                var intPlatform = (Platform)platform;
+                var locationPlatform = (Platform)platform;
 
-                if (intPlatform == Platform.IOSBackup)
+                if (locationPlatform == Platform.IOSBackup)
                 {
                     return CreateIosBackupLocationInfo(jo, serializer);
                 }
@@ -102,14 +102,12 @@ namespace Zaldaro.Engine.Common.SearchDefinitions.JsonConverters
 
         private ILocationInfo CreateIosBackupLocationInfo(JToken jtoken, JsonSerializer serializer)
         {
-            var iosBackup = jtoken.ToObject<IosBackupLocationInfo>(serializer);
-            return iosBackup;
+            return jtoken.ToObject<IosBackupLocationInfo>(serializer);
         }
 
         private ILocationInfo CreateLegacyLocationInfo(JToken jtoken, JsonSerializer serializer)
         {
-            var locationInfo = jtoken.ToObject<LocationInfo>(serializer);
-            return locationInfo;
+            return jtoken.ToObject<LocationInfo>(serializer);
         }
 
         private bool TryGetValueFromJObject<T>(JObject jo, string key, out T value)
