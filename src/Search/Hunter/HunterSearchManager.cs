@@ -137,11 +137,8 @@ namespace Zaldaro.Engine.Common.Search.Hunter
             {
                 return;
             }
-            // A hunter runs only if it has no platform or its platform shares at least one flag
-            // with the definition's platform.
             var hunters = _searchDefinitionHunters[registrationType]
-                .Where(h => ((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) == Platform.None ||
-                    (((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) & searchDefinition.Platform) != 0)
+                .Where(h => RunsOn(_platformTranslator, h.Platform, searchDefinition.Platform))
                 .ToList();
             // All hunters run at once on the thread pool, so they must tolerate concurrent use of
             // the same source.
@@ -184,8 +181,7 @@ namespace Zaldaro.Engine.Common.Search.Hunter
                 return;
             }
             var hunters = _searchDefinitionHunters[registrationType]
-                .Where(h => ((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) == Platform.None ||
-                    (((IEngineTranslator<PlatformIds, Platform>)_platformTranslator).ToEngineType(h.Platform) & searchDefinition.Platform) != 0);
+                .Where(h => RunsOn(_platformTranslator, h.Platform, searchDefinition.Platform));
             foreach(var searchDefinitionHunter in hunters)
             {
                 Try.InReleaseMode(() => searchDefinitionHunter.Hunt(GetContext(source), CancellationToken.None));
@@ -205,6 +201,16 @@ namespace Zaldaro.Engine.Common.Search.Hunter
             }
             _statusInitialized = true;
             _searchStatus.StartLiveSystemSearch();
+        }
+
+        /// <summary>
+        /// A hunter with no platform runs on every search; any other runs only if its platform
+        /// shares at least one flag with the search's platform.
+        /// </summary>
+        private static bool RunsOn(IPlatformTranslator platformTranslator, PlatformIds hunterPlatform, Platform platform)
+        {
+            var enginePlatform = ((IEngineTranslator<PlatformIds, Platform>)platformTranslator).ToEngineType(hunterPlatform);
+            return enginePlatform == Platform.None || (enginePlatform & platform) != 0;
         }
 
         /// <summary>
@@ -228,8 +234,7 @@ namespace Zaldaro.Engine.Common.Search.Hunter
                     {
                         // Hunters with no platform register on every search; others only if they
                         // share a flag with the search platform. Null hunters are skipped.
-                        if (hunter != null && (((IEngineTranslator<PlatformIds, Platform>)platformTranslator).ToEngineType(hunter.Platform) == Platform.None ||
-                            (((IEngineTranslator<PlatformIds, Platform>)platformTranslator).ToEngineType(hunter.Platform) & searchPlatform) != 0))
+                        if (hunter != null && RunsOn(platformTranslator, hunter.Platform, searchPlatform))
                         {
                             Try.InReleaseMode(() => hunter.Register(this));
                         }
