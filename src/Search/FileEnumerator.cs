@@ -100,9 +100,7 @@ namespace Zaldaro.Engine.Common.Search
 
 				// For EnCase images, the root file system contains the leading slash
 				// A folder already reached through a followed reparse point is not read again.
-				var next = dirQueue.First();
-				var nextAlternative = next.StartsWith("\\") ? next.Substring(1) : "\\" + next;
-				if (folders.Contains(next) || folders.Contains(nextAlternative))
+				if (IsListed(folders, dirQueue.First()))
 				{
 					dirQueue.RemoveAt(0);
 					continue;
@@ -136,6 +134,15 @@ namespace Zaldaro.Engine.Common.Search
 			}
 		}
 		
+		/// <summary>
+		/// A folder counts as listed with or without its leading backslash.
+		/// </summary>
+		private static bool IsListed(ICollection<string> folders, string path)
+		{
+			var alternativeFormatting = path.StartsWith("\\") ? path.Substring(1) : "\\" + path;
+			return folders.Contains(path) || folders.Contains(alternativeFormatting);
+		}
+
 		private void EnumerateSingleThreaded(List<string> dirQueue, string searchPattern, List<string> filesList, string path)
 		{
 			RetrieveDirectoriesWithinPath(dirQueue, path);
@@ -176,8 +183,7 @@ namespace Zaldaro.Engine.Common.Search
 					path = _symLinkParser.ParseSymkLink(path).Substring(2);
 
                     // This just means that we are skipping over the symlink because we (or a parent folder) have already been enumerated.
-                    var alternativeFormatting = path.StartsWith("\\") ? path.Substring(1) : "\\" + path;
-                    if (folders.Contains(path) || folders.Contains(alternativeFormatting))
+                    if (IsListed(folders, path))
 					{
 						return false;
 					}
