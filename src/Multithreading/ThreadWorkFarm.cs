@@ -389,8 +389,8 @@ namespace Zaldaro.Engine.Common.Multithreading
                         if (wt.ThreadStatus == WorkerThread.Status.Searching && wt.WorkItemRunTime > ThreadTimeoutInterval)
                         {
                             _timeoutHelper.ReportTimeout(wt);
-                            // Blocks for up to 10 seconds per thread while the lock is held, then
-                            // aborts the thread.
+                            // Waits up to 10 seconds per thread for it to exit while the lock is
+                            // held, then aborts a thread that has not.
                             wt.Timeout();
                             currentThreads.Add(wt);
                         }

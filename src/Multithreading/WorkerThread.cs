@@ -165,18 +165,18 @@ namespace Zaldaro.Engine.Common.Multithreading
         }
 
         /// <summary>
-        /// Called on the monitor thread. It holds _lock for up to 10 seconds, so ThreadStatus reads
-        /// on this worker block until the thread exits or is aborted.
+        /// Called on the monitor thread. It waits up to 10 seconds, without holding _lock, for the
+        /// thread to exit, and aborts it if it has not.
         /// </summary>
         internal void Timeout()
         {
+            Stop();
+            if (!_thread.Join(10000))
+            {
+                _thread.Abort();
+            }
             lock (_lock)
             {
-                Stop();
-                if (!_thread.Join(10000))
-                {
-                    _thread.Abort();
-                }
                 // Set after the join or abort, overwriting any Dead or Stopped status the thread
                 // set while exiting.
                 _threadStatus = Status.Timeout;

@@ -112,13 +112,13 @@ namespace Zaldaro.Engine.Common.Search
                     _platformTransformer.ToApiType(searchDef.Platform),
                     searchDef);
 
-            // The hunter gets its own root source of the Hunter type, separate from the Scan
-            // source passed to Search.
-            hunterSearchManager.ScanSearchableSource = new RootSearchableSource(
+            // The scan hunters get the Scan source; Search gets a root source of the Hunter type
+            // for the search-definition hunters.
+            hunterSearchManager.ScanSearchableSource = scanSearchableSource;
+            hunterSearchManager.Search(searchDef, new RootSearchableSource(
                 SearchType.Hunter,
                 _platformTransformer.ToApiType(searchDef.Platform),
-                searchDef);
-            hunterSearchManager.Search(searchDef, scanSearchableSource);
+                searchDef));
 
             return searchInfo;
         }
